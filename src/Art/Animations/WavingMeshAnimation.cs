@@ -1,0 +1,105 @@
+using UnityEngine;
+
+namespace Galdelio.Assets.Code.Galdelio.Art.Animations
+{
+    [RequireComponent(typeof(MeshFilter))]
+    public class WavingMeshAnimation : MonoBehaviour
+    {
+        const int VERTEX_WIDTH = 2;
+
+        public float Amplitude = 3f;
+
+        /// speed of wave centroid move
+        public float Speed = 1f;
+
+        /// Frequency of waves (how close the waves are to each other).
+        public float Frequency = 0.2f;
+
+        MeshFilter _mesh;
+
+        public bool PinEnd;
+
+        /// Original mesh heights before displacement.
+        private Vector3[] BaseHeight;
+
+        bool shouldAnimate;
+
+        void Awake()
+        {
+            _mesh = GetComponent<MeshFilter>();
+        }
+
+        float _randomOffset;
+
+        void Start()
+        {
+            // Reads the undeformed vertices once, so each frame displaces from the base shape and
+            // offsets never add up.
+            BaseHeight = _mesh.mesh.vertices;
+
+            // A random phase offset keeps copies of this mesh from waving in step.
+            _randomOffset = Random.Range(-10,10);
+
+            MoveMesh();
+        }
+
+        void OnBecameVisible()
+        {
+            shouldAnimate = true;
+        }
+
+        void OnBecameInvisible()
+        {
+            shouldAnimate = false;
+        }
+
+        float _time;
+
+        void Update()
+        {
+            if (shouldAnimate)
+            {
+                MoveMesh();
+            }
+        }
+
+        void MoveMesh()
+        {
+            var mesh = _mesh.mesh;
+
+            var v = new Vector3[BaseHeight.Length];
+
+            for (var i = 0; i < v.Length; i++)
+            {
+                var r = BaseHeight[i];
+
+                float multiplier = 0f;
+
+                if (PinEnd)
+                {
+                    // With PinEnd the weight follows half a sine over the vertex index: 0 at the
+                    // start, 1 mid-array, near 0 at the end.
+                    multiplier = Mathf.Sin(i * (float)1 / (float)v.Length * Mathf.PI);
+                }
+                else
+                {
+                    // Otherwise the weight ramps linearly with index; for 10 vertices, vertex 5
+                    // gets 0.5.
+                    multiplier = i * (float)1 / (float)v.Length;
+                }
+
+                var amp = Amplitude * multiplier;
+
+                // Phase depends on time and the base vertex height, so the wave travels along y;
+                // only x is displaced.
+                var h = Mathf.Sin((_randomOffset + Time.time) * Speed + BaseHeight[i].y * Frequency) * amp;
+                r.x += h;
+
+                v[i] = r;
+            }
+
+            mesh.vertices = v;
+            mesh.RecalculateNormals();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Galdelio.Assets.Code.Galdelio.Game.Data;
+
+namespace Galdelio.Assets.Code.Galdelio.Game.Helpers
+{
+    public static class EquipmentHelper
+    {
+        /// <summary>
+        /// Only the small and large weapon categories count as weapon slots; every other category
+        /// returns false.
+        /// </summary>
+        public static bool IsForWeapon(this Slot slot)
+        {
+            if (slot.Category == Priderel.Interfaces.Enums.Category.SmallWeapon)
+                return true;
+            if (slot.Category == Priderel.Interfaces.Enums.Category.LargeWeapon)
+                return true;
+            return false;
+        }
+
+        /// <summary>
+        /// A slot takes equipment of its own category, and a large weapon slot also accepts a small
+        /// weapon, never the reverse.
+        /// </summary>
+        public static bool CanEquip(this Slot slot, Priderel.Interfaces.Enums.Category equipmentCat)
+        {
+            if (slot.Category == equipmentCat)
+                return true;
+            if (slot.Category == Priderel.Interfaces.Enums.Category.LargeWeapon && equipmentCat == Priderel.Interfaces.Enums.Category.SmallWeapon)
+                return true;
+            return false;
+        }
+    }
+}

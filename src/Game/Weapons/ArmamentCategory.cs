@@ -1,0 +1,12 @@
+namespace Galdelio.Assets.Code.Galdelio.Game.Weapons
+{
+	/// <summary>
+	/// Kinds of attack.
+	/// </summary>
+	public enum ArmamentCategory
+	{
+		Ranged,
+		Melee,
+		Ramming
+	}
+}

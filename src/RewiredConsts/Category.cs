@@ -1,0 +1,5 @@
+namespace RewiredConsts {
+	public static partial class Category {
+		public const int Default = 0;
+	}
+}

@@ -1,0 +1,42 @@
+using Candlelight.UI;
+using Priderel.Interfaces.Enums;
+using Priderel.Presentation.PresentationData.ResultMessages;
+using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
+{
+	using Galdelio.Assets.Code.Galdelio.Utilities;
+
+	/// <summary>
+	/// One headline line of a storylet outcome. Things get a square frame; every other nature keeps
+	/// the prefab's frame.
+	/// </summary>
+	public class HeadlineResultPresenter : Presenter, IHeadlineResultPresenter
+    {
+        public HyperText Body;
+        public Image Icon;
+        public Image Mask, Border;
+        public Sprite SquareMask, SquareBorder;
+
+        public override string PrefabPath
+        {
+            get { return "Prefabs/UI/Views/Storylet/HeadlineResultPresenter"; }
+        }
+
+        public void Initialize(QResultPresentation resultPresentation)
+        {
+            // The frame sprites change only for things. A reused instance therefore keeps the
+            // square frame once it has been set.
+            if(resultPresentation.Nature == Nature.Thing)
+            {
+		        Mask.sprite = SquareMask;
+				Border.sprite = SquareBorder;
+			}
+			Body.text = resultPresentation.Message;
+            Icon.sprite = ImageHelper.GetIcon(resultPresentation.ImageName, IconSize.Small);
+            Tooltip.Bind(Icon.gameObject, string.Empty, resultPresentation.Tooltip);
+		}
+    }
+}

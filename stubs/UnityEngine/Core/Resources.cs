@@ -1,0 +1,200 @@
+// Stand-in for Unity's UnityEngine.Resources: assets read from Resources/<path>.json, or blank placeholders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
+
+        /// <summary>Folder holding the Resources JSON files (default: Resources/ next to the assemblies).</summary>
+        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        /// <summary>Stand-in only: makes an asset (e.g. a prefab built by the host) loadable under a path.</summary>
+        public static void Register(string path, Object asset) => _cache[path] = asset;
+
+        public static Object Load(string path) => Load(path, null);
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        public static Object Load(string path, Type type)
+        {
+            if (_cache.TryGetValue(path, out var cached) && cached)
+            {
+                if (type == null || type.IsInstanceOfType(cached)) return cached;
+                if (cached is GameObject g && typeof(Component).IsAssignableFrom(type)) return g.GetComponent(type) ?? g.AddComponentSilently(type);
+            }
+            var asset = Create(path, type);
+            if (asset != null) _cache[path] = asset;
+            return type == null || type.IsInstanceOfType(asset) ? asset : (asset as GameObject)?.GetComponent(type);
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+
+        public static Object[] LoadAll(string path, Type type)
+        {
+            var dir = Path.Combine(Root, path);
+            if (!Directory.Exists(dir)) return new Object[0];
+            return Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
+                .Select(f => Load(Path.GetRelativePath(Root, f)[..^5].Replace('\\', '/'), type))
+                .Where(o => o != null).ToArray();
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var op = new AsyncOperation();
+            op.Finish();
+            return op;
+        }
+
+        public static void UnloadAsset(Object asset) { }
+
+        internal static void Reset() => _cache.Clear();
+
+        private static Object Create(string path, Type type)
+        {
+            var file = Path.Combine(Root, path + ".json");
+            JObject json = File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : null;
+            var name = Path.GetFileName(path);
+            var typeName = (string)json?["$type"];
+            if (typeName != null) type = FindType(typeName) ?? type;
+            type ??= typeof(GameObject);
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                if (json == null) return null;
+                var so = ScriptableObject.CreateInstance(type);
+                so.name = name;
+                Populate(json, so);
+                return so;
+            }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var prefab = new GameObject(name, false);
+                if (type != typeof(GameObject))
+                {
+                    var c = type == typeof(Transform) ? prefab.transform : prefab.AddComponentSilently(type);
+                    FillReferences(c, 1);
+                    if (json != null) Populate(json, c);
+                }
+                return prefab;
+            }
+            if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+            {
+                return null;
+            }
+            var placeholder = (Object)Activator.CreateInstance(type, true);
+            placeholder.name = name;
+            if (json != null) Populate(json, placeholder);
+            return placeholder;
+        }
+
+        private static Type FindType(string name) =>
+            AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null)
+            ?? AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes).FirstOrDefault(t => t.Name == name);
+
+        private static IEnumerable<Type> SafeTypes(Assembly a)
+        {
+            try { return a.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+        }
+
+        // Serialized Component/GameObject references of a placeholder get blank children named after the field.
+        private static void FillReferences(Component c, int depth)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+            {
+                var ft = f.FieldType;
+                if (f.GetValue(c) is Object existing && existing) continue;
+                if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
+                if (ft.IsAbstract) continue;
+                var child = new GameObject(f.Name, false);
+                child.transform.SetParentSilently(c.transform);
+                if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
+                var sub = typeof(Transform).IsAssignableFrom(ft) ? child.AddComponentSilently(ft) : child.AddComponentSilently(ft);
+                f.SetValue(c, sub);
+                if (depth > 0) FillReferences(sub, depth - 1);
+            }
+        }
+
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (var t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) yield return f;
+                }
+            }
+        }
+
+        private static readonly JsonSerializerSettings _settings = new JsonSerializerSettings
+        {
+            ContractResolver = new FieldResolver(),
+            Converters = { new ObjectReferenceConverter() },
+            ObjectCreationHandling = ObjectCreationHandling.Replace
+        };
+
+        private static void Populate(JObject json, object target)
+        {
+            using var reader = json.CreateReader();
+            JsonSerializer.Create(_settings).Populate(reader, target);
+        }
+
+        // Unity's serialization: public and [SerializeField] fields, no properties.
+        private sealed class FieldResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                if (objectType.IsPrimitive || objectType == typeof(string) || objectType.Namespace?.StartsWith("System") == true)
+                {
+                    return base.GetSerializableMembers(objectType);
+                }
+                return SerializedFields(objectType).Cast<MemberInfo>().ToList();
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.Readable = true;
+                p.Writable = true;
+                return p;
+            }
+        }
+
+        // A UnityEngine.Object field is a Resources path (string) or an inline ScriptableObject.
+        private sealed class ObjectReferenceConverter : JsonConverter
+        {
+            public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                switch (reader.TokenType)
+                {
+                    case JsonToken.Null:
+                        return null;
+                    case JsonToken.String:
+                        return Load((string)reader.Value, objectType);
+                    default:
+                        var obj = JObject.Load(reader);
+                        var type = (string)obj["$type"] is string tn ? FindType(tn) ?? objectType : objectType;
+                        if (!typeof(ScriptableObject).IsAssignableFrom(type)) throw new JsonSerializationException($"Inline {type.Name} not supported");
+                        var so = ScriptableObject.CreateInstance(type);
+                        so.name = (string)obj["name"] ?? type.Name;
+                        using (var r = obj.CreateReader()) serializer.Populate(r, so);
+                        return so;
+                }
+            }
+
+            public override bool CanWrite => false;
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+        }
+    }
+}

@@ -62,79 +62,79 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 			return WhenQualityLevelChange.Where(x => x.AssociatedQuality == quality).Subscribe(onNext);
 		}
 
-		public IObservable<int> WhenActionTaken
+		public UniRx.IObservable<int> WhenActionTaken
 		{
 			// AsObservable hides the subject, so subscribers cannot push values or complete the
 			// stream.
 			get { return _actionTakenSubject.AsObservable(); }
 		}
 
-		public IObservable<int> WhenCardTaken
+		public UniRx.IObservable<int> WhenCardTaken
 		{
 			get { return _cardTakenSubject.AsObservable(); }
 		}
 
-		public IObservable<Slot> WhenEquipmentChange
+		public UniRx.IObservable<Slot> WhenEquipmentChange
 		{
 			get { return _slotChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<CharacterQPossession> WhenQualityLevelChange
+		public UniRx.IObservable<CharacterQPossession> WhenQualityLevelChange
 		{
 			get { return _qualityLevelChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<CharacterStatus> WhenStatusChange
+		public UniRx.IObservable<CharacterStatus> WhenStatusChange
 		{
 			get { return _statusChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<float> WhenFuelChange
+		public UniRx.IObservable<float> WhenFuelChange
 		{
 			get { return _fuelChangeSubject.AsObservable(); }
 		}
 		
-		public IObservable<float> WhenHullChange
+		public UniRx.IObservable<float> WhenHullChange
 		{
 			get { return _hullChangeSubject.AsObservable(); }
 		}
 		
-		public IObservable<float> WhenCrewChange
+		public UniRx.IObservable<float> WhenCrewChange
 		{
 			get { return _crewChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<float> WhenHoldChange
+		public UniRx.IObservable<float> WhenHoldChange
 		{
 			get { return _holdChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<float> WhenSuppliesChange
+		public UniRx.IObservable<float> WhenSuppliesChange
 		{
 			get { return _suppliesChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<int> WhenHeatChange
+		public UniRx.IObservable<int> WhenHeatChange
 		{
 			get { return _heatChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<int> WhenCharacterHeatChange
+		public UniRx.IObservable<int> WhenCharacterHeatChange
 		{
 			get { return _characterHeatChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<int> WhenCurrentExpChange
+		public UniRx.IObservable<int> WhenCurrentExpChange
 		{
 			get { return _currentExpChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<bool> WhenDockingChange
+		public UniRx.IObservable<bool> WhenDockingChange
 		{
 			get { return _dockingChangeSubject.AsObservable(); }
 		}
 
-		public IObservable<List<HeatQualitativeConsequence.ManifestEffect>> WhenManifestEffectsChange
+		public UniRx.IObservable<List<HeatQualitativeConsequence.ManifestEffect>> WhenManifestEffectsChange
 		{
 			get { return _manifestEffectSubject.AsObservable(); }
 		}

@@ -8,13 +8,13 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
   /// </summary>
   public class Time : ITime
   {
-    private readonly IObservable<long> _timeSubject;
+    private readonly UniRx.IObservable<long> _timeSubject;
     public Time()
     {
       _timeSubject = Observable.Interval(TimeSpan.FromSeconds(1));
      }
     
-    public IObservable<long> WhenTicks
+    public UniRx.IObservable<long> WhenTicks
     {
       get { return _timeSubject; }
     }

@@ -35,7 +35,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.CharProgression
             ResizeImage();
         }
 
-        IObservable<Unit> IFacetChoicePresenter.OnCloseClick
+        UniRx.IObservable<Unit> IFacetChoicePresenter.OnCloseClick
         {
             get { return CloseButton.OnClickAsObservable(); }
         }

@@ -37,7 +37,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.CharProgression
         public IChallengePresenter ChallengePresenter;
         public List<IRequirementPresenter> RequirementPresenters;
 
-        public IObservable<Unit> ChooseFacet
+        public UniRx.IObservable<Unit> ChooseFacet
         {
             get { return Button.OnClickAsObservable(); }
         }

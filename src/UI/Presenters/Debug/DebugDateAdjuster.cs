@@ -43,8 +43,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Debug
             inputField.text = string.Empty;
         }
 
-        public IObservable<Unit> Set { get { return SetButton.OnClickAsObservable(); } }
-        public IObservable<Unit> Plus { get { return PlusButton.OnClickAsObservable(); } }
-        public IObservable<Unit> Minus { get { return MinusButton.OnClickAsObservable(); } }
+        public UniRx.IObservable<Unit> Set { get { return SetButton.OnClickAsObservable(); } }
+        public UniRx.IObservable<Unit> Plus { get { return PlusButton.OnClickAsObservable(); } }
+        public UniRx.IObservable<Unit> Minus { get { return MinusButton.OnClickAsObservable(); } }
     }
 }

@@ -64,22 +64,22 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Debug
         /// Each read builds a new click observable; a caller has to subscribe to the value it gets
         /// back.
         /// </summary>
-        public IObservable<Unit> UpdateRepositories
+        public UniRx.IObservable<Unit> UpdateRepositories
         {
             get { return RepositoriesButton.OnClickAsObservable(); }
         }
 
-        public IObservable<Unit> Refresh
+        public UniRx.IObservable<Unit> Refresh
         {
             get { return RefreshButton.OnClickAsObservable(); }
         }
 
-        public IObservable<Unit> SpawnWorld
+        public UniRx.IObservable<Unit> SpawnWorld
         {
             get { return GenerateWorldButton.OnClickAsObservable(); }
         }
 
-        public IObservable<Unit> RefreshWarp
+        public UniRx.IObservable<Unit> RefreshWarp
         {
             get { return RefreshWarpButton.OnClickAsObservable(); }
         }

@@ -52,7 +52,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
 
         bool IQualityCategoryPresenter.Expanded { get {return _qualitiesExpanded; } }
 
-        IObservable<Unit> IQualityCategoryPresenter.OnClickHeader { get { return HeaderButton.OnClickAsObservable(); } }
+        UniRx.IObservable<Unit> IQualityCategoryPresenter.OnClickHeader { get { return HeaderButton.OnClickAsObservable(); } }
 
         /// <summary>
         /// Flips between preview and full grid and keeps the animator flag in step with the stored

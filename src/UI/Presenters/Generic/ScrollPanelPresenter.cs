@@ -53,7 +53,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
             }
         }
 
-        IObservable<Unit> IScrollPanelPresenter.OnCloseClick { get { return CloseButton.OnClickAsObservable(); } }
+        UniRx.IObservable<Unit> IScrollPanelPresenter.OnCloseClick { get { return CloseButton.OnClickAsObservable(); } }
 
         public void CloseDisabled(bool disabled)
         {

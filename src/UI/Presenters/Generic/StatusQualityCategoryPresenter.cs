@@ -52,7 +52,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
 
         bool IStatusQualityCategoryPresenter.Expanded { get {return _qualitiesExpanded; } }
 
-        IObservable<Unit> IStatusQualityCategoryPresenter.OnClickHeader { get { return HeaderButton.OnClickAsObservable(); } }
+        UniRx.IObservable<Unit> IStatusQualityCategoryPresenter.OnClickHeader { get { return HeaderButton.OnClickAsObservable(); } }
 
         /// <summary>
         /// Swaps which grid is active and keeps the animator's Expanded flag matching the stored

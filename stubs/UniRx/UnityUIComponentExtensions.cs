@@ -1,0 +1,29 @@
+// Stand-in for UniRx's UnityEvent and uGUI extensions (OnClickAsObservable, OnValueChangedAsObservable) used by src/.
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Rx = System.Reactive.Linq.Observable;
+
+namespace UniRx
+{
+    public static class UnityEventExtensions
+    {
+        public static IObservable<Unit> AsObservable(this UnityEvent unityEvent) =>
+            Rx.FromEvent<UnityAction, Unit>(h => () => h(Unit.Default), unityEvent.AddListener, unityEvent.RemoveListener).Wrap();
+
+        public static IObservable<T> AsObservable<T>(this UnityEvent<T> unityEvent) =>
+            Rx.FromEvent<UnityAction<T>, T>(h => x => h(x), unityEvent.AddListener, unityEvent.RemoveListener).Wrap();
+    }
+
+    public static class UnityUIComponentExtensions
+    {
+        public static IObservable<Unit> OnClickAsObservable(this Button button) => button.onClick.AsObservable();
+
+        /// <summary>The current isOn at subscription, then each change.</summary>
+        public static IObservable<bool> OnValueChangedAsObservable(this Toggle toggle) =>
+            Rx.Defer(() => Rx.StartWith(toggle.onValueChanged.AsObservable(), toggle.isOn)).Wrap();
+
+        /// <summary>The current value at subscription, then each change.</summary>
+        public static IObservable<float> OnValueChangedAsObservable(this Slider slider) =>
+            Rx.Defer(() => Rx.StartWith(slider.onValueChanged.AsObservable(), slider.value)).Wrap();
+    }
+}

@@ -13,7 +13,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Data
     /// folder named after the concrete type.
     /// </summary>
     public abstract class LocalRepositoryWithNameGet<T> : ILocalRepository<T>
-        where T : Priderel.Core.EntityWithName
+        where T : global::Priderel.Core.EntityWithName
     {
         private readonly IFileHelper _fileHelper;
         private readonly IJsonSerializer _jsonSerializer;

@@ -10,9 +10,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Helpers
         /// </summary>
         public static bool IsForWeapon(this Slot slot)
         {
-            if (slot.Category == Priderel.Interfaces.Enums.Category.SmallWeapon)
+            if (slot.Category == global::Priderel.Interfaces.Enums.Category.SmallWeapon)
                 return true;
-            if (slot.Category == Priderel.Interfaces.Enums.Category.LargeWeapon)
+            if (slot.Category == global::Priderel.Interfaces.Enums.Category.LargeWeapon)
                 return true;
             return false;
         }
@@ -21,11 +21,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Helpers
         /// A slot takes equipment of its own category, and a large weapon slot also accepts a small
         /// weapon, never the reverse.
         /// </summary>
-        public static bool CanEquip(this Slot slot, Priderel.Interfaces.Enums.Category equipmentCat)
+        public static bool CanEquip(this Slot slot, global::Priderel.Interfaces.Enums.Category equipmentCat)
         {
             if (slot.Category == equipmentCat)
                 return true;
-            if (slot.Category == Priderel.Interfaces.Enums.Category.LargeWeapon && equipmentCat == Priderel.Interfaces.Enums.Category.SmallWeapon)
+            if (slot.Category == global::Priderel.Interfaces.Enums.Category.LargeWeapon && equipmentCat == global::Priderel.Interfaces.Enums.Category.SmallWeapon)
                 return true;
             return false;
         }

@@ -169,7 +169,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             // Shops are sorted by Ordering so buttons follow that order, and the first shipyard in
             // that order is the one shown.
             var shops = _shopService.GetShopsGivenSetting(settingId).OrderBy(x => x.Ordering);
-            Priderel.Core.Shop shipYard = null;
+            global::Priderel.Core.Shop shipYard = null;
 
             foreach (var shop in shops)
             {
@@ -220,7 +220,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         /// Leaves any open event before moving, then refreshes the storylets even when already in
         /// that area.
         /// </summary>
-        private void MoveToArea(Priderel.Core.Area area)
+        private void MoveToArea(global::Priderel.Core.Area area)
         {
             if (_characterService.CurrentCharacter.AtEvent != null)
             {
@@ -259,7 +259,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             }
         }
 
-        private List<Priderel.Core.Area> RetrieveAreas(List<int> areas)
+        private List<global::Priderel.Core.Area> RetrieveAreas(List<int> areas)
         {
             return areas.Select(id => _areaRepository.Get(id)).ToList();
         }

@@ -20,7 +20,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Player.Behaviours
         [Inject] private ILocomotiveService _player;
         [Inject] private IGameState _gameState;
         [Inject] private ICharacterService _characterService;
-        [Inject] private Priderel.Core.Provider.IWellKnownQualityProvider _wellKnownQualityProvider;
+        [Inject] private global::Priderel.Core.Provider.IWellKnownQualityProvider _wellKnownQualityProvider;
         [Inject] private IConfiguration _config;
         [Inject] private PlayerCamera _camera;
         public TriggerSoundAndAnimation Animation;

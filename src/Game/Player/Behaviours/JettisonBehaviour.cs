@@ -10,7 +10,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Player.Behaviours
     {
         [Inject] private IJettisonController _jettisonController;
         [Inject] private ICharacterService _characterService;
-        [Inject] private Priderel.Core.Provider.IWellKnownQualityProvider _wellKnownQualityProvider;
+        [Inject] private global::Priderel.Core.Provider.IWellKnownQualityProvider _wellKnownQualityProvider;
         [Inject] private IGameState _gameState;
 
         /// <summary>

@@ -88,7 +88,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Debug
         /// Setting and area are dereferenced without checks and must not be null; only the event
         /// may be null, which shows as "none".
         /// </summary>
-        public void SetupDetails(Setting setting, Area area, Priderel.Core.Event theEvent)
+        public void SetupDetails(Setting setting, Area area, global::Priderel.Core.Event theEvent)
         {
             DetailsText.text = "<b>Setting: </b> " + setting.Name + "\n<b>Area: </b> " + area.Name + "\n<b>AtEvent: </b> ";
             if (theEvent == null)

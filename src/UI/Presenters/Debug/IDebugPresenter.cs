@@ -33,7 +33,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Debug
 		/// <summary>
 		/// Shows details of the current setting, area and event.
 		/// </summary>
-		void SetupDetails(Setting setting, Area area, Priderel.Core.Event theEvent);
+		void SetupDetails(Setting setting, Area area, global::Priderel.Core.Event theEvent);
 	}
 
 }

@@ -50,8 +50,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
         /// Order sets where the entry sits among its siblings.
         /// </summary>
         int Order { get; set; }
-        Priderel.Core.Area Area { get; set; }
-        Priderel.Core.Shop Shop { get; set; }
+        global::Priderel.Core.Area Area { get; set; }
+        global::Priderel.Core.Shop Shop { get; set; }
         string Text { get; set; }
         UniRx.IObservable<UniRx.Unit> WhenClicked { get; }
         bool ButtonEnabled { get; set; }

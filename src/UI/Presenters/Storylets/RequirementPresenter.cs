@@ -58,7 +58,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 
             // Only statuses are made circular. Other natures keep the prefab's frame unless
             // MakeSquare is called.
-            if (requirement.Nature == Priderel.Interfaces.Enums.Nature.Status)
+            if (requirement.Nature == global::Priderel.Interfaces.Enums.Nature.Status)
             {
                 MakeCircular();
             }

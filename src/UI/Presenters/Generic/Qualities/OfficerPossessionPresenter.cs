@@ -52,7 +52,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic.Qualities
             Icon.sprite = ImageHelper.GetIcon(presentation.ImageName, IconSize.Normal);
             ResizeImage();
 
-            EquippedIcon.SetActive(presentation.EquipmentStatus == Priderel.Presentation.Enums.EquipmentStatus.Equipped);
+            EquippedIcon.SetActive(presentation.EquipmentStatus == global::Priderel.Presentation.Enums.EquipmentStatus.Equipped);
 
             Tooltip.Bind(gameObject, presentation.Name, GetTooltip(presentation));
         }
@@ -62,7 +62,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic.Qualities
             string text = string.Empty;
             text += TooltipHelper.GetTooltipDescription(presentation);
             text += "\n\n";
-            if (presentation.EquipmentStatus == Priderel.Presentation.Enums.EquipmentStatus.Equipped)
+            if (presentation.EquipmentStatus == global::Priderel.Presentation.Enums.EquipmentStatus.Equipped)
             {
                 // Equipped officers offer only interaction; the others also offer promotion.
                 text += "<b><i>Click to interact</i></b>";

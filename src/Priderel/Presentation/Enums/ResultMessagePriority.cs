@@ -1,0 +1,8 @@
+namespace Priderel.Presentation.Enums
+{
+    public enum ResultMessagePriority
+    {
+        Standard,
+        Headline
+    }
+}

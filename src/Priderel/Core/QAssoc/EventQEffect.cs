@@ -22,13 +22,4 @@ namespace Priderel.Core.QAssoc
             return character.ChangeQualityLevel(AssociatedQuality, SetTo ? Level : (long)current + Level);
         }
     }
-
-    /// <summary>
-    /// A bonus an equipped quality gives to another quality's effective level.
-    /// </summary>
-    public class QEnhancement : IQAssoc
-    {
-        public Quality AssociatedQuality { get; set; }
-        public int Level { get; set; }
-    }
 }

@@ -1,0 +1,34 @@
+// Stand-in for Candlelight's HyperText (Candlelight.UI.HyperText, HyperTextStyles): a text component with shared styles.
+using UnityEngine;
+
+namespace Candlelight
+{
+    /// <summary>The package's root namespace, which src/ imports; the members it uses live in Candlelight.UI.</summary>
+    public static class CandlelightPackage
+    {
+    }
+}
+
+namespace Candlelight.UI
+{
+    /// <summary>Style asset shared by many texts; the font size is the one setting src/ changes.</summary>
+    public class HyperTextStyles : ScriptableObject
+    {
+        public int FontSize = 14;
+    }
+
+    /// <summary>A text component whose markup is kept as written.</summary>
+    public class HyperText : MonoBehaviour
+    {
+        [SerializeField]
+        private string m_Text = string.Empty;
+
+        public HyperTextStyles styles;
+
+        public string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? string.Empty; }
+        }
+    }
+}

@@ -10,7 +10,6 @@ using Galdelio.Assets.Code.Galdelio.Utilities.Logging.ShopServiceLogging;
 using Influence = Priderel.Core.Influence;
 using System.Linq;
 using Priderel.Core.QAssoc;
-using GaldelioQualityTypes = Galdelio.Fallen_London_Domain_Code.Quality;
 using Priderel.Core.QAssoc.QSimpleCondition;
 
 namespace Galdelio.Assets.Code.Galdelio.Game.Services

@@ -16,7 +16,6 @@ namespace UnityEngine
         internal void Attach(GameObject go)
         {
             _gameObject = go;
-            name = go.name;
         }
 
         public GameObject gameObject => _gameObject;

@@ -151,12 +151,13 @@ namespace UnityEngine
             }
         }
 
-        private static void Disable(Component c)
+        // Coroutines stop when the object goes inactive or is destroyed, not when the behaviour is disabled.
+        private static void Disable(Component c, bool stopCoroutines = true)
         {
+            if (stopCoroutines) Coroutines.StopAll(c);
             if (!c.EnabledCalled) return;
             c.EnabledCalled = false;
             Call(c, "OnDisable");
-            Coroutines.StopAll(c);
         }
 
         internal static bool IsLive(GameObject go)
@@ -189,7 +190,7 @@ namespace UnityEngine
         {
             if (!b.Awoken) return;
             if (b.enabled && IsLive(b.gameObject)) Activate(b);
-            else if (!b.enabled) Disable(b);
+            else if (!b.enabled) Disable(b, false);
         }
 
         private static void Activate(Component c)

@@ -93,6 +93,7 @@ namespace UnityEngine
             var rt = (Transform)Activator.CreateInstance(type, true);
             rt.Attach(this);
             rt.CopyFrom(old);
+            rt.TakeLinks(old);
             ComponentsRaw[0] = rt;
             old._destroyed = true;
             return rt;

@@ -33,12 +33,24 @@ namespace UnityEngine
 
         public static ScriptableObject CreateInstance(Type type)
         {
+            var so = Create(type);
+            so.Enable();
+            return so;
+        }
+
+        // Made without messages, so that loaded or copied data is in before Awake/OnEnable.
+        internal static ScriptableObject Create(Type type)
+        {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
             Live.Add(so);
-            EngineLoop.SendMessage(so, "Awake");
-            EngineLoop.SendMessage(so, "OnEnable");
             return so;
+        }
+
+        internal void Enable()
+        {
+            EngineLoop.SendMessage(this, "Awake");
+            EngineLoop.SendMessage(this, "OnEnable");
         }
 
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));

@@ -29,8 +29,13 @@ namespace UnityEngine
 
         public string name
         {
-            get { Check(); return _name; }
-            set { Check(); _name = value ?? ""; }
+            get { Check(); return this is Component c && c.gameObject != null ? c.gameObject.name : _name; }
+            set
+            {
+                Check();
+                if (this is Component c && c.gameObject != null) c.gameObject.name = value;
+                else _name = value ?? "";
+            }
         }
 
         public HideFlags hideFlags { get; set; }
@@ -119,7 +124,7 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(go)) yield return go;
                 foreach (var c in go.ComponentsRaw)
                 {
-                    if (type.IsInstanceOfType(c) && !c._destroyed && (!(c is Behaviour b) || b.enabled)) yield return c;
+                    if (type.IsInstanceOfType(c) && !c._destroyed) yield return c;
                 }
             }
             foreach (var so in ScriptableObject.Live)

@@ -69,9 +69,10 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 if (json == null) return null;
-                var so = ScriptableObject.CreateInstance(type);
+                var so = ScriptableObject.Create(type);
                 so.name = name;
                 Populate(json, so);
+                so.Enable();
                 return so;
             }
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
@@ -129,7 +130,7 @@ namespace UnityEngine
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) yield return f;
+                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) yield return f;
                 }
             }
         }
@@ -185,9 +186,10 @@ namespace UnityEngine
                         var obj = JObject.Load(reader);
                         var type = (string)obj["$type"] is string tn ? FindType(tn) ?? objectType : objectType;
                         if (!typeof(ScriptableObject).IsAssignableFrom(type)) throw new JsonSerializationException($"Inline {type.Name} not supported");
-                        var so = ScriptableObject.CreateInstance(type);
+                        var so = ScriptableObject.Create(type);
                         so.name = (string)obj["name"] ?? type.Name;
                         using (var r = obj.CreateReader()) serializer.Populate(r, so);
+                        so.Enable();
                         return so;
                 }
             }

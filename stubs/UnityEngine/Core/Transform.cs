@@ -210,6 +210,17 @@ namespace UnityEngine
             foreach (var c in Children.ToArray()) c.SetParent(null, true);
         }
 
+        // Takes over the parent and children of the transform this one replaces.
+        internal void TakeLinks(Transform old)
+        {
+            _parent = old._parent;
+            if (_parent != null) _parent.Children[_parent.Children.IndexOf(old)] = this;
+            Children.AddRange(old.Children);
+            foreach (var c in Children) c._parent = this;
+            old._parent = null;
+            old.Children.Clear();
+        }
+
         // Copies the local placement of another transform (Instantiate, RectTransform swap).
         internal virtual void CopyFrom(Transform other)
         {

@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> ComponentsRaw = new List<Component>();
         private bool _activeSelf = true;
-        internal SceneData SceneRef;
+        internal SceneSlot SceneRef;
 
         public GameObject() : this("New Game Object") { }
 

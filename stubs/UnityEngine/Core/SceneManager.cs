@@ -12,7 +12,7 @@ namespace UnityEngine.SceneManagement
     }
 
     // The state behind a Scene handle.
-    internal sealed class SceneData
+    internal sealed class SceneSlot
     {
         internal int Handle;
         internal string Name;
@@ -24,9 +24,9 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene : IEquatable<Scene>
     {
-        internal readonly SceneData Data;
+        internal readonly SceneSlot Data;
 
-        internal Scene(SceneData data) { Data = data; }
+        internal Scene(SceneSlot data) { Data = data; }
 
         public int handle => Data?.Handle ?? 0;
         public string name => Data?.Name;
@@ -50,7 +50,7 @@ namespace UnityEngine.SceneManagement
     {
         private sealed class PendingLoad
         {
-            internal SceneData Scene;
+            internal SceneSlot Scene;
             internal LoadSceneMode Mode;
             internal AsyncOperation Operation;
             internal bool Unload;
@@ -58,11 +58,11 @@ namespace UnityEngine.SceneManagement
 
         private static readonly List<string> _registered = new List<string>();
         private static readonly Dictionary<string, Action<Scene>> _builders = new Dictionary<string, Action<Scene>>();
-        internal static readonly List<SceneData> Scenes = new List<SceneData>();
+        internal static readonly List<SceneSlot> Scenes = new List<SceneSlot>();
         private static readonly List<PendingLoad> _pending = new List<PendingLoad>();
-        private static SceneData _active;
-        private static SceneData _dontDestroy;
-        private static SceneData _building;
+        private static SceneSlot _active;
+        private static SceneSlot _dontDestroy;
+        private static SceneSlot _building;
         private static int _nextHandle;
 
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
@@ -152,9 +152,9 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        private static SceneData NewScene(string name, int buildIndex)
+        private static SceneSlot NewScene(string name, int buildIndex)
         {
-            var data = new SceneData { Handle = ++_nextHandle, Name = name, BuildIndex = buildIndex };
+            var data = new SceneSlot { Handle = ++_nextHandle, Name = name, BuildIndex = buildIndex };
             Scenes.Add(data);
             return data;
         }
@@ -192,7 +192,7 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        private static void Build(SceneData data)
+        private static void Build(SceneSlot data)
         {
             _building = data;
             try
@@ -213,7 +213,7 @@ namespace UnityEngine.SceneManagement
             foreach (var go in data.Roots.ToList()) EngineLoop.RefreshActivation(go);
         }
 
-        private static void Unload(SceneData data)
+        private static void Unload(SceneSlot data)
         {
             foreach (var go in data.Roots.ToList()) EngineLoop.DestroyNow(go);
             var wasLoaded = data.Loaded;
@@ -267,7 +267,7 @@ namespace UnityEngine.SceneManagement
             if (go.SceneRef == null) return;
             if (_dontDestroy == null)
             {
-                _dontDestroy = new SceneData { Handle = ++_nextHandle, Name = "DontDestroyOnLoad", Loaded = true, Awake = true };
+                _dontDestroy = new SceneSlot { Handle = ++_nextHandle, Name = "DontDestroyOnLoad", Loaded = true, Awake = true };
             }
             RemoveRoot(go);
             go.SceneRef = _dontDestroy;

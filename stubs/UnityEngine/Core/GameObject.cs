@@ -54,8 +54,10 @@ namespace UnityEngine
 
         internal void SetActiveSilently(bool value) => _activeSelf = value;
 
-        internal Component AddComponentSilently(Type type)
+        // Adds without lifecycle messages (Instantiate copies; asset placeholders also get required components).
+        internal Component AddComponentSilently(Type type, bool withRequired = false)
         {
+            if (withRequired) AddRequired(type, t => AddComponentSilently(t, true));
             if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
@@ -67,13 +69,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (var r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (r != null && GetComponent(r) == null) AddComponent(r);
-                }
-            }
+            AddRequired(type, t => AddComponent(t));
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 return ReplaceTransform(type);
@@ -83,6 +79,17 @@ namespace UnityEngine
             ComponentsRaw.Add(c);
             EngineLoop.ComponentAdded(c);
             return c;
+        }
+
+        private void AddRequired(Type type, Action<Type> add)
+        {
+            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (var r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                {
+                    if (r != null && GetComponent(r) == null) add(r);
+                }
+            }
         }
 
         // Unity turns the Transform into a RectTransform when one is added.

@@ -29,7 +29,15 @@ namespace UnityEngine
             if (_cache.TryGetValue(path, out var cached) && cached)
             {
                 if (type == null || type.IsInstanceOfType(cached)) return cached;
-                if (cached is GameObject g && typeof(Component).IsAssignableFrom(type)) return g.GetComponent(type) ?? g.AddComponentSilently(type);
+                if (cached is GameObject g && typeof(Component).IsAssignableFrom(type))
+                {
+                    // A placeholder first loaded as a plain GameObject gets the asked component.
+                    var found = g.GetComponent(type);
+                    if (found != null) return found;
+                    found = g.AddComponentSilently(type, true);
+                    FillReferences(found, 1);
+                    return found;
+                }
             }
             var asset = Create(path, type);
             if (asset != null) _cache[path] = asset;
@@ -80,7 +88,7 @@ namespace UnityEngine
                 var prefab = new GameObject(name, false);
                 if (type != typeof(GameObject))
                 {
-                    var c = type == typeof(Transform) ? prefab.transform : prefab.AddComponentSilently(type);
+                    var c = type == typeof(Transform) ? prefab.transform : prefab.AddComponentSilently(type, true);
                     FillReferences(c, 1);
                     if (json != null) Populate(json, c);
                 }
@@ -118,7 +126,7 @@ namespace UnityEngine
                 var child = new GameObject(f.Name, false);
                 child.transform.SetParentSilently(c.transform);
                 if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
-                var sub = typeof(Transform).IsAssignableFrom(ft) ? child.AddComponentSilently(ft) : child.AddComponentSilently(ft);
+                var sub = ft == typeof(Transform) ? child.transform : child.AddComponentSilently(ft, true);
                 f.SetValue(c, sub);
                 if (depth > 0) FillReferences(sub, depth - 1);
             }

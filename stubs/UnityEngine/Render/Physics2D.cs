@@ -1,0 +1,397 @@
+// Stand-in for Unity's UnityEngine.Physics2D, LayerMask, RaycastHit2D, Collision2D, ContactPoint2D (engine API used by src/).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        // The project's layer table: Unity's built-in layers plus the game's user layers.
+        static readonly string[] Names = new string[32];
+
+        static LayerMask()
+        {
+            Names[0] = "Default";
+            Names[1] = "TransparentFX";
+            Names[2] = "Ignore Raycast";
+            Names[4] = "Water";
+            Names[5] = "UI";
+            Names[8] = "Player";
+            Names[9] = "Agent";
+            Names[10] = "SceneRootObject";
+            Names[11] = "Chart";
+        }
+
+        int _mask;
+
+        public int value { get => _mask; set => _mask = value; }
+
+        public static implicit operator int(LayerMask mask) => mask._mask;
+        public static implicit operator LayerMask(int mask) => new LayerMask { _mask = mask };
+
+        public static int NameToLayer(string layerName) => Array.IndexOf(Names, layerName);
+
+        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] ?? "" : "";
+
+        public static int GetMask(params string[] layerNames)
+        {
+            var mask = 0;
+            foreach (var n in layerNames)
+            {
+                var l = NameToLayer(n);
+                if (l >= 0)
+                    mask |= 1 << l;
+            }
+            return mask;
+        }
+    }
+
+    public struct RaycastHit2D
+    {
+        public Vector2 point { get; set; }
+        public Vector2 normal { get; set; }
+        public Vector2 centroid { get; set; }
+        public float distance { get; set; }
+        public float fraction { get; set; }
+        public Collider2D collider { get; set; }
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public Transform transform => collider != null ? collider.transform : null;
+
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point { get; set; }
+        public Vector2 normal { get; set; }
+        public float separation { get; set; }
+        public Vector2 relativeVelocity { get; set; }
+        public Collider2D collider { get; set; }
+        public Collider2D otherCollider { get; set; }
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public Rigidbody2D otherRigidbody => otherCollider != null ? otherCollider.attachedRigidbody : null;
+    }
+
+    // Seen from otherCollider's side: collider is the one it hit.
+    public class Collision2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Vector2 relativeVelocity { get; internal set; }
+        public ContactPoint2D[] contacts { get; internal set; }
+        public bool enabled => true;
+        public Rigidbody2D rigidbody => collider.attachedRigidbody;
+        public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+        public int contactCount => contacts.Length;
+        public ContactPoint2D GetContact(int index) => contacts[index];
+    }
+
+    public static class Physics2D
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int AllLayers = ~0;
+
+        public static Vector2 gravity = new Vector2(0, -9.81f);
+        public static bool queriesHitTriggers = true;
+        public static bool queriesStartInColliders = true;
+
+        static readonly HashSet<(Collider2D, Collider2D)> Ignored = new HashSet<(Collider2D, Collider2D)>();
+        static readonly HashSet<(int, int)> IgnoredLayers = new HashSet<(int, int)>();
+        // Touching pairs of the last step, with whether they touched as triggers.
+        static Dictionary<(Collider2D, Collider2D), bool> _contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+
+#pragma warning disable CA2255
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Hook()
+        {
+            EngineLoop.PhysicsStep = Simulate;
+            EngineLoop.Resetting += Reset;
+        }
+#pragma warning restore CA2255
+
+        static void Reset()
+        {
+            Ignored.Clear();
+            IgnoredLayers.Clear();
+            _contacts.Clear();
+            gravity = new Vector2(0, -9.81f);
+        }
+
+        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
+        {
+            if (ignore)
+                Ignored.Add(Key(collider1, collider2));
+            else
+                Ignored.Remove(Key(collider1, collider2));
+        }
+
+        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) => Ignored.Contains(Key(collider1, collider2));
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var k = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+            if (ignore)
+                IgnoredLayers.Add(k);
+            else
+                IgnoredLayers.Remove(k);
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) =>
+            IgnoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+
+        static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) =>
+            a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
+
+        static List<Collider2D> Colliders(int layerMask, bool forQuery)
+        {
+            var list = new List<Collider2D>();
+            foreach (var c in Object.FindObjectsOfType<Collider2D>())
+            {
+                if (!c.Simulated || (layerMask & (1 << c.gameObject.layer)) == 0)
+                    continue;
+                var rb = c.attachedRigidbody;
+                if (rb != null && !rb.simulated)
+                    continue;
+                if (forQuery && c.isTrigger && !queriesHitTriggers)
+                    continue;
+                list.Add(c);
+            }
+            return list;
+        }
+
+        // --- Queries ---
+
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
+        {
+            var probe = new Shape2D { Center = point, Radius = radius };
+            return Colliders(layerMask, true).Where(c => Geometry2D.Overlap(probe, c.WorldShape(), out _, out _, out _)).ToArray();
+        }
+
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) =>
+            OverlapCircleAll(point, radius, layerMask).FirstOrDefault();
+
+        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers)
+        {
+            var rot = Quaternion.Euler(0, 0, angle);
+            var h = size * 0.5f;
+            var pts = new[] { new Vector2(-h.x, -h.y), new Vector2(h.x, -h.y), new Vector2(h.x, h.y), new Vector2(-h.x, h.y) }
+                .Select(p => point + (Vector2)(rot * (Vector3)p)).ToArray();
+            var probe = new Shape2D { Center = point, Points = pts };
+            return Colliders(layerMask, true).Where(c => Geometry2D.Overlap(probe, c.WorldShape(), out _, out _, out _)).ToArray();
+        }
+
+        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) =>
+            OverlapBoxAll(point, size, angle, layerMask).FirstOrDefault();
+
+        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) =>
+            Colliders(layerMask, true).Where(c => c.OverlapPoint(point)).ToArray();
+
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) =>
+            OverlapPointAll(point, layerMask).FirstOrDefault();
+
+        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity,
+            int layerMask = DefaultRaycastLayers)
+        {
+            var dir = direction.normalized;
+            var hits = new List<RaycastHit2D>();
+            foreach (var c in Colliders(layerMask, true))
+            {
+                var s = c.WorldShape();
+                if (!queriesStartInColliders && Geometry2D.Contains(s, origin))
+                    continue;
+                var t = Geometry2D.Cast(s, origin, dir, radius, distance);
+                if (t < 0)
+                    continue;
+                var centroid = origin + dir * t;
+                var p = t == 0 ? Geometry2D.ClosestPoint(s, centroid) : Geometry2D.ClosestPointOnOutline(s, centroid);
+                var n = centroid - p;
+                hits.Add(new RaycastHit2D
+                {
+                    collider = c,
+                    point = p,
+                    centroid = centroid,
+                    normal = n.sqrMagnitude > 0 ? n.normalized : -dir,
+                    distance = t,
+                    fraction = float.IsInfinity(distance) || distance == 0 ? 0 : t / distance
+                });
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
+
+        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity,
+            int layerMask = DefaultRaycastLayers) => CircleCastAll(origin, radius, direction, distance, layerMask).FirstOrDefault();
+
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
+            int layerMask = DefaultRaycastLayers) => CircleCastAll(origin, 0, direction, distance, layerMask);
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
+            int layerMask = DefaultRaycastLayers) => RaycastAll(origin, direction, distance, layerMask).FirstOrDefault();
+
+        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) =>
+            RaycastAll(start, end - start, (end - start).magnitude, layerMask);
+
+        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) =>
+            LinecastAll(start, end, layerMask).FirstOrDefault();
+
+        // --- Simulation ---
+
+        // One fixed step: integrate bodies, then find touching pairs, separate solid ones and send
+        // the Enter/Stay/Exit messages.
+        public static void Simulate(float dt)
+        {
+            foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>())
+                if (rb.Simulated)
+                    rb.Integrate(dt);
+
+            var colliders = Colliders(AllLayers, false);
+            var now = new Dictionary<(Collider2D, Collider2D), bool>();
+            var events = new List<Action>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    var a = colliders[i];
+                    var b = colliders[j];
+                    var ra = a.attachedRigidbody;
+                    var rb = b.attachedRigidbody;
+                    if ((ra == null && rb == null) || ra == rb || GetIgnoreCollision(a, b)
+                        || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
+                        continue;
+                    var trigger = a.isTrigger || b.isTrigger;
+                    // Solid contacts need a dynamic body on one side.
+                    if (!trigger && !(ra != null && ra.IsDynamic) && !(rb != null && rb.IsDynamic))
+                        continue;
+                    if (!Geometry2D.Overlap(a.WorldShape(), b.WorldShape(), out var normal, out var depth, out var point))
+                        continue;
+                    var key = Key(a, b);
+                    var had = _contacts.TryGetValue(key, out var wasTrigger) && wasTrigger == trigger;
+                    now[key] = trigger;
+                    if (trigger)
+                    {
+                        var msg = had ? "OnTriggerStay2D" : "OnTriggerEnter2D";
+                        events.Add(() => SendTrigger(msg, a, b));
+                    }
+                    else
+                    {
+                        var va = ra != null ? ra.velocity : Vector2.zero;
+                        var vb = rb != null ? rb.velocity : Vector2.zero;
+                        Separate(a, b, ra, rb, normal, depth);
+                        var msg = had ? "OnCollisionStay2D" : "OnCollisionEnter2D";
+                        events.Add(() => SendCollision(msg, a, b, point, normal, depth, vb - va));
+                    }
+                }
+            }
+            foreach (var old in _contacts)
+            {
+                if (now.TryGetValue(old.Key, out var t) && t == old.Value)
+                    continue;
+                var (a, b) = old.Key;
+                if (old.Value)
+                    events.Add(() => SendTrigger("OnTriggerExit2D", a, b));
+                else
+                    events.Add(() => SendCollision("OnCollisionExit2D", a, b, Vector2.zero, Vector2.zero, 0, Vector2.zero));
+            }
+            _contacts = now;
+            foreach (var e in events)
+                e();
+        }
+
+        // Pushes the bodies apart along the normal (a to b) by their inverse masses and removes the
+        // approaching normal velocity, bouncing by the larger material bounciness.
+        static void Separate(Collider2D a, Collider2D b, Rigidbody2D ra, Rigidbody2D rb, Vector2 normal, float depth)
+        {
+            var ia = ra != null ? ra.InverseMass : 0f;
+            var ib = rb != null ? rb.InverseMass : 0f;
+            var sum = ia + ib;
+            if (sum <= 0)
+                return;
+            if (ia > 0)
+                ra.position -= normal * (depth * ia / sum);
+            if (ib > 0)
+                rb.position += normal * (depth * ib / sum);
+            var va = ra != null ? ra.velocity : Vector2.zero;
+            var vb = rb != null ? rb.velocity : Vector2.zero;
+            var approach = Vector2.Dot(vb - va, normal);
+            if (approach >= 0)
+                return;
+            var bounce = Mathf.Max(a.sharedMaterial != null ? a.sharedMaterial.bounciness : 0, b.sharedMaterial != null ? b.sharedMaterial.bounciness : 0);
+            var j = -(1 + bounce) * approach / sum;
+            if (ia > 0)
+                ra.velocity -= normal * (j * ia);
+            if (ib > 0)
+                rb.velocity += normal * (j * ib);
+        }
+
+        static void SendTrigger(string message, Collider2D a, Collider2D b)
+        {
+            Send(a, message, b);
+            Send(b, message, a);
+        }
+
+        static void SendCollision(string message, Collider2D a, Collider2D b, Vector2 point, Vector2 normal, float depth, Vector2 relative)
+        {
+            Collision2D For(Collider2D own, Collider2D other, Vector2 n, Vector2 rel) => new Collision2D
+            {
+                collider = other,
+                otherCollider = own,
+                relativeVelocity = rel,
+                contacts = message == "OnCollisionExit2D" ? new ContactPoint2D[0] : new[]
+                {
+                    new ContactPoint2D { point = point, normal = n, separation = -depth, relativeVelocity = rel, collider = other, otherCollider = own }
+                }
+            };
+            Send(a, message, For(a, b, -normal, relative));
+            Send(b, message, For(b, a, normal, -relative));
+        }
+
+        // Sends to the collider's object and to its rigidbody's object, skipping destroyed ones.
+        static void Send(Collider2D own, string message, object arg)
+        {
+            if (own == null)
+                return;
+            var go = own.gameObject;
+            Messages.Send(go, message, arg);
+            var rb = own.attachedRigidbody;
+            if (rb != null && rb.gameObject != go)
+                Messages.Send(rb.gameObject, message, arg);
+        }
+    }
+
+    // Calls a message method (public or not, with the argument or without) on every MonoBehaviour.
+    internal static class Messages
+    {
+        static readonly Dictionary<(Type, string), MethodInfo> Cache = new Dictionary<(Type, string), MethodInfo>();
+
+        public static void Send(GameObject go, string message, object arg)
+        {
+            if (go == null)
+                return;
+            foreach (var mb in go.GetComponents<MonoBehaviour>())
+            {
+                if (mb == null)
+                    continue;
+                var m = Find(mb.GetType(), message);
+                if (m != null)
+                    m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
+            }
+        }
+
+        static MethodInfo Find(Type type, string message)
+        {
+            lock (Cache)
+            {
+                if (Cache.TryGetValue((type, message), out var m))
+                    return m;
+                for (var t = type; t != null && m == null; t = t.BaseType)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(x => x.Name == message && x.GetParameters().Length <= 1);
+                return Cache[(type, message)] = m;
+            }
+        }
+    }
+}

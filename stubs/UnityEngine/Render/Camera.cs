@@ -1,0 +1,183 @@
+// Stand-in for Unity's Camera, Ray, RaycastHit, Physics (3D raycasts over the 2D colliders) and ParticleSystem
+// (engine API used by src/). Cameras do plain screen/world maths; nothing is drawn.
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public struct Ray
+    {
+        Vector3 _direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            _direction = direction.normalized;
+        }
+
+        public Vector3 origin { get; set; }
+        public Vector3 direction { get => _direction; set => _direction = value.normalized; }
+        public Vector3 GetPoint(float distance) => origin + _direction * distance;
+    }
+
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+        public float fieldOfView = 60f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public float depth;
+        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public int cullingMask = -1;
+        public RenderTexture targetTexture;
+
+        // The enabled camera tagged MainCamera.
+        public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
+        public static Camera[] allCameras => FindObjectsOfType<Camera>();
+
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
+        public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
+
+        public void Render() { }
+
+        // Half the view height at the given distance in front of the camera.
+        float HalfHeight(float distance) => orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+
+        public Vector3 ViewportToWorldPoint(Vector3 p)
+        {
+            var h = HalfHeight(p.z);
+            var local = new Vector3((p.x - 0.5f) * 2 * h * aspect, (p.y - 0.5f) * 2 * h, p.z);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 world)
+        {
+            var local = Quaternion.Inverse(transform.rotation) * (world - transform.position);
+            var h = HalfHeight(local.z);
+            return new Vector3(local.x / (2 * h * aspect) + 0.5f, local.y / (2 * h) + 0.5f, local.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 p) =>
+            ViewportToWorldPoint(new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z));
+
+        public Vector3 WorldToScreenPoint(Vector3 world)
+        {
+            var v = WorldToViewportPoint(world);
+            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+        }
+
+        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z);
+        public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z);
+
+        // From the near plane through the point, along the camera's forward (orthographic) or out of the eye.
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            var near = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
+            var dir = orthographic ? transform.rotation * Vector3.forward : near - transform.position;
+            return new Ray(near, dir);
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider2D collider { get; set; }
+        public Transform transform => collider != null ? collider.transform : null;
+        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
+    }
+
+    // 3D raycasts see the 2D colliders as flat shapes lying at their transform's z.
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = Physics2D.DefaultRaycastLayers;
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
+            int layerMask = DefaultRaycastLayers)
+        {
+            hitInfo = default;
+            var found = false;
+            foreach (var c in Object.FindObjectsOfType<Collider2D>())
+            {
+                if (!c.Simulated || (layerMask & (1 << c.gameObject.layer)) == 0 || Mathf.Abs(ray.direction.z) < 1e-6f)
+                    continue;
+                var t = (c.transform.position.z - ray.origin.z) / ray.direction.z;
+                if (t < 0 || t > maxDistance || (found && t >= hitInfo.distance))
+                    continue;
+                var p = ray.GetPoint(t);
+                if (!c.OverlapPoint(p))
+                    continue;
+                hitInfo = new RaycastHit { point = p, normal = -ray.direction, distance = t, collider = c };
+                found = true;
+            }
+            return found;
+        }
+
+        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(ray, out _, maxDistance, layerMask);
+    }
+
+    // Emits for its duration (or until stopped when looping); stopped once the last particles have lived
+    // out startLifetime.
+    public class ParticleSystem : Component
+    {
+        public float duration = 5f;
+        public float startLifetime = 5f;
+        public bool loop;
+
+        float _start = float.NaN;
+        float _aliveUntil = float.NegativeInfinity;
+
+        public bool isPlaying => !float.IsNaN(_start) && (loop || Time.time < _start + duration);
+        public bool isEmitting => isPlaying;
+        public bool isStopped => !isPlaying && Time.time >= _aliveUntil;
+
+        public void Play() => Play(true);
+
+        public void Play(bool withChildren)
+        {
+            if (!isPlaying)
+                _start = Time.time;
+            _aliveUntil = loop ? float.PositiveInfinity : _start + duration + startLifetime;
+            if (withChildren)
+                foreach (var p in Children())
+                    p.Play(false);
+        }
+
+        public void Stop() => Stop(true);
+
+        public void Stop(bool withChildren)
+        {
+            if (isPlaying)
+            {
+                _start = float.NaN;
+                _aliveUntil = Time.time + startLifetime;
+            }
+            if (withChildren)
+                foreach (var p in Children())
+                    p.Stop(false);
+        }
+
+        public void Clear(bool withChildren = true)
+        {
+            if (!isPlaying)
+                _aliveUntil = float.NegativeInfinity;
+            if (withChildren)
+                foreach (var p in Children())
+                    p.Clear(false);
+        }
+
+        public void Emit(int count)
+        {
+            if (count > 0)
+                _aliveUntil = Mathf.Max(_aliveUntil, Time.time + startLifetime);
+        }
+
+        ParticleSystem[] Children() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this).ToArray();
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for Unity's UnityEngine.UI.Button. Stand-in only: Click() presses it as the host's pointer would.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        [NonSerialized] private ButtonClickedEvent m_OnClick;
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick ?? (m_OnClick = new ButtonClickedEvent()); }
+            set { m_OnClick = value; }
+        }
+
+        /// <summary>Stand-in only: invokes onClick when the button is active and interactable; returns whether it did.</summary>
+        public bool Click()
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return false;
+            }
+            onClick.Invoke();
+            return true;
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left)
+            {
+                Click();
+            }
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            Click();
+        }
+    }
+}

@@ -8,6 +8,11 @@ namespace UnityEngine
         private static float _pausedAt;
         private static float _pausedTotal;
 
+        static AudioListener()
+        {
+            EngineLoop.Resetting += ResetStatics;
+        }
+
         public static float volume
         {
             get { return _volume; }
@@ -42,8 +47,7 @@ namespace UnityEngine
             get { return (_pause ? _pausedAt : Time.unscaledTime) - _pausedTotal; }
         }
 
-        /// <summary>Stand-in only: clears the statics (for tests).</summary>
-        public static void ResetStatics()
+        private static void ResetStatics()
         {
             _volume = 1f;
             _pause = false;

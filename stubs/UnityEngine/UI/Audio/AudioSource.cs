@@ -160,6 +160,19 @@ namespace UnityEngine
             }
         }
 
+        private void OnEnable()
+        {
+            if (playOnAwake)
+            {
+                Play();
+            }
+        }
+
+        private void OnDisable()
+        {
+            Stop();
+        }
+
         private float Position()
         {
             if (_paused)

@@ -11,6 +11,11 @@ namespace UnityEngine.EventSystems
         private GameObject _selected;
         private bool _selecting;
 
+        static EventSystem()
+        {
+            EngineLoop.Resetting += ResetStatics;
+        }
+
         public static EventSystem current
         {
             get { return _current; }
@@ -90,8 +95,7 @@ namespace UnityEngine.EventSystems
             get { return _hovered; }
         }
 
-        /// <summary>Stand-in only: clears the statics (for tests).</summary>
-        public static void ResetStatics()
+        private static void ResetStatics()
         {
             _current = null;
             _hovered = null;

@@ -22,7 +22,7 @@ namespace UnityEngine.EventSystems
             set { _current = value; }
         }
 
-        public GameObject firstSelectedGameObject;
+        [System.NonSerialized] public GameObject firstSelectedGameObject;
 
         public bool sendNavigationEvents = true;
 

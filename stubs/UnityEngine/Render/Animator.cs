@@ -1,5 +1,6 @@
-// Stand-in for Unity's Animator, RuntimeAnimatorController, AnimationClip, AnimatorStateInfo and the legacy
-// Animation component (engine API used by src/). No curves: parameters and the current state's clock only.
+// Stand-in for Unity's Animator, RuntimeAnimatorController, AnimationClip, AnimationEvent, AnimatorStateInfo and the
+// legacy Animation component (engine API used by src/). No curves: a controller is a list of parameters and
+// states (each with a clip, its events and its outgoing transitions), authored in code or JSON by the host.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +8,9 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+    // Stand-in-only authoring types (Unity keeps these in the editor assembly).
+    public enum AnimatorConditionMode { If = 1, IfNot = 2, Greater = 3, Less = 4, Equals = 6, NotEqual = 7 }
 
     public class AnimatorControllerParameter
     {
@@ -18,21 +22,55 @@ namespace UnityEngine
         public int nameHash => Animator.StringToHash(name);
     }
 
+    public class AnimatorCondition
+    {
+        public AnimatorConditionMode mode;
+        public string parameter;
+        public float threshold;
+    }
+
+    public class AnimatorStateTransition
+    {
+        public string destinationState;
+        public bool hasExitTime;
+        public float exitTime = 1f;
+        public AnimatorCondition[] conditions = new AnimatorCondition[0];
+    }
+
+    public class AnimatorState
+    {
+        public string name;
+        public AnimationClip motion;
+        public float speed = 1f;
+        public AnimatorStateTransition[] transitions = new AnimatorStateTransition[0];
+    }
+
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
+        public float floatParameter;
+        public int intParameter;
+    }
+
     public class AnimationClip : Object
     {
         public float length = 1f;
-        public bool isLooping;
         public float frameRate = 60f;
+        public bool isLooping;
+        public AnimationEvent[] events = new AnimationEvent[0];
     }
 
-    // A controller lists its parameters and its states (one clip per state, named after it).
     public class RuntimeAnimatorController : Object
     {
         public AnimatorControllerParameter[] parameters = new AnimatorControllerParameter[0];
+        public AnimatorState[] states = new AnimatorState[0];
+        public AnimatorStateTransition[] anyStateTransitions = new AnimatorStateTransition[0];
+        // The first state when empty.
         public string defaultState;
-        public AnimationClip[] clips = new AnimationClip[0];
 
-        public AnimationClip[] animationClips => clips;
+        public AnimationClip[] animationClips => states.Where(s => s.motion != null).Select(s => s.motion).Distinct().ToArray();
     }
 
     public struct AnimatorStateInfo
@@ -47,6 +85,9 @@ namespace UnityEngine
         public bool IsName(string name) => name == Name || name == "Base Layer." + Name;
     }
 
+    // Each frame (after Update) it takes the first transition whose conditions hold (any-state ones
+    // first; used triggers are consumed), advances the state's clock and sends the clip events it passes
+    // to the object's MonoBehaviours. Transitions are instant.
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
@@ -54,10 +95,8 @@ namespace UnityEngine
         public bool applyRootMotion;
 
         readonly Dictionary<int, object> _values = new Dictionary<int, object>();
-        string _state;
-        float _stateStart = float.NaN;
-        string _next;
-        float _fadeEnd;
+        AnimatorState _state;
+        float _time;
 
         public static int StringToHash(string name)
         {
@@ -78,7 +117,7 @@ namespace UnityEngine
 
         AnimatorControllerParameter Param(int hash) => parameters.FirstOrDefault(p => p.nameHash == hash);
 
-        T Get<T>(int hash, AnimatorControllerParameterType type, Func<AnimatorControllerParameter, T> def)
+        T Get<T>(int hash, Func<AnimatorControllerParameter, T> def)
         {
             var p = Param(hash);
             if (p == null)
@@ -92,109 +131,137 @@ namespace UnityEngine
             if (Param(hash) != null)
                 _values[hash] = value;
             else
-                Debug.LogWarning($"Parameter hash {hash} does not exist.");
+                Debug.LogWarning($"Animator on {name}: parameter hash {hash} does not exist.");
         }
 
         public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
         public void SetFloat(int id, float value) => Set(id, value);
         public float GetFloat(string name) => GetFloat(StringToHash(name));
-        public float GetFloat(int id) => Get(id, AnimatorControllerParameterType.Float, p => p.defaultFloat);
+        public float GetFloat(int id) => Get(id, p => p.defaultFloat);
         public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
         public void SetInteger(int id, int value) => Set(id, value);
         public int GetInteger(string name) => GetInteger(StringToHash(name));
-        public int GetInteger(int id) => Get(id, AnimatorControllerParameterType.Int, p => p.defaultInt);
+        public int GetInteger(int id) => Get(id, p => p.defaultInt);
         public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
         public void SetBool(int id, bool value) => Set(id, value);
         public bool GetBool(string name) => GetBool(StringToHash(name));
-        public bool GetBool(int id) => Get(id, AnimatorControllerParameterType.Bool, p => p.defaultBool);
+        public bool GetBool(int id) => Get(id, p => p.defaultBool);
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => Set(id, true);
         public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
         public void ResetTrigger(int id) => Set(id, false);
 
-        public bool IsParameterControlledByCurve(string name) => false;
-
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
-            _state = stateName;
-            _next = null;
-            _stateStart = Time.time - normalizedTime * Clip(stateName).length / Mathf.Max(speed, 0.0001f);
+            var s = runtimeAnimatorController?.states.FirstOrDefault(x => x.name == stateName || "Base Layer." + x.name == stateName);
+            if (s == null)
+            {
+                Debug.LogWarning($"Animator on {name}: state {stateName} could not be found.");
+                return;
+            }
+            Enter(s, normalizedTime * Length(s));
         }
 
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) =>
-            Play(StateName(stateNameHash), layer, normalizedTime);
+            Play(runtimeAnimatorController?.states.FirstOrDefault(s => StringToHash(s.name) == stateNameHash)?.name ?? "", layer, normalizedTime);
 
-        // The fade is a transition of the given normalized duration; the target becomes current when it ends.
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f)
-        {
-            Current();
-            if (_state == null)
-            {
-                Play(stateName, layer, normalizedTimeOffset);
-                return;
-            }
-            _next = stateName;
-            _fadeEnd = Time.time + normalizedTransitionDuration * Clip(_state).length / Mathf.Max(speed, 0.0001f);
-        }
-
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1) =>
-            CrossFade(StateName(stateHashName), normalizedTransitionDuration, layer);
-
-        public bool IsInTransition(int layerIndex)
-        {
-            Current();
-            return _next != null;
-        }
+        public bool IsInTransition(int layerIndex) => false;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            var name = Current();
-            var clip = Clip(name);
-            var elapsed = (Time.time - _stateStart) * speed;
+            var s = Current();
+            if (s == null)
+                return default;
+            var length = Length(s);
             return new AnimatorStateInfo
             {
-                Name = name,
-                length = clip.length,
-                speed = speed,
-                loop = clip.isLooping,
-                normalizedTime = clip.length > 0 ? elapsed / clip.length : 0
+                Name = s.name,
+                length = length,
+                speed = s.speed,
+                loop = s.motion != null && s.motion.isLooping,
+                normalizedTime = length > 0 ? _time / length : 0
             };
         }
 
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-        {
-            Current();
-            if (_next == null)
-                return default;
-            var clip = Clip(_next);
-            return new AnimatorStateInfo { Name = _next, length = clip.length, speed = speed, loop = clip.isLooping };
-        }
+        static float Length(AnimatorState s) => s.motion != null ? s.motion.length : 1f;
 
-        string Current()
+        AnimatorState Current()
         {
-            if (_state == null)
-            {
-                var c = runtimeAnimatorController;
-                var first = c?.defaultState ?? c?.clips.FirstOrDefault()?.name;
-                if (first == null)
-                    return "";
-                Play(first);
-            }
-            if (_next != null && Time.time >= _fadeEnd)
-            {
-                var n = _next;
-                _stateStart = _fadeEnd;
-                _state = n;
-                _next = null;
-            }
+            var c = runtimeAnimatorController;
+            if (_state == null && c != null && c.states.Length > 0)
+                Enter(c.states.FirstOrDefault(s => s.name == c.defaultState) ?? c.states[0], 0);
             return _state;
         }
 
-        string StateName(int hash) =>
-            runtimeAnimatorController?.clips.Select(c => c.name).FirstOrDefault(n => StringToHash(n) == hash) ?? hash.ToString();
+        void Enter(AnimatorState s, float time)
+        {
+            _state = s;
+            _time = time;
+            Fire(time - 1e-6f, time);
+        }
 
-        AnimationClip Clip(string state) =>
-            runtimeAnimatorController?.clips.FirstOrDefault(c => c != null && c.name == state) ?? new AnimationClip { length = 0 };
+        void Update()
+        {
+            if (Current() == null)
+                return;
+            var length = Length(_state);
+            var t = runtimeAnimatorController.anyStateTransitions.Concat(_state.transitions)
+                .FirstOrDefault(x => (!x.hasExitTime || _time >= x.exitTime * length) && x.conditions.All(Holds));
+            if (t != null)
+            {
+                foreach (var c in t.conditions)
+                    if (Param(StringToHash(c.parameter))?.type == AnimatorControllerParameterType.Trigger)
+                        _values[StringToHash(c.parameter)] = false;
+                var next = runtimeAnimatorController.states.FirstOrDefault(s => s.name == t.destinationState);
+                if (next != null)
+                {
+                    Enter(next, 0);
+                    return;
+                }
+            }
+            var from = _time;
+            _time += Time.deltaTime * speed * _state.speed;
+            Fire(from, _time);
+        }
+
+        bool Holds(AnimatorCondition c)
+        {
+            var p = Param(StringToHash(c.parameter));
+            if (p == null)
+                return false;
+            var id = p.nameHash;
+            float v = p.type == AnimatorControllerParameterType.Float ? GetFloat(id)
+                : p.type == AnimatorControllerParameterType.Int ? GetInteger(id)
+                : GetBool(id) ? 1 : 0;
+            switch (c.mode)
+            {
+                case AnimatorConditionMode.If: return v != 0;
+                case AnimatorConditionMode.IfNot: return v == 0;
+                case AnimatorConditionMode.Greater: return v > c.threshold;
+                case AnimatorConditionMode.Less: return v < c.threshold;
+                case AnimatorConditionMode.Equals: return v == c.threshold;
+                default: return v != c.threshold;
+            }
+        }
+
+        // Sends the events of the current clip whose time lies in (from, to]; a looping clip wraps.
+        void Fire(float from, float to)
+        {
+            var clip = _state.motion;
+            if (clip == null || clip.events.Length == 0 || to <= from)
+                return;
+            var len = clip.length;
+            foreach (var e in clip.events.OrderBy(x => x.time))
+            {
+                var hit = clip.isLooping && len > 0
+                    ? Math.Floor((to - e.time) / len) > Math.Floor((from - e.time) / len)
+                    : e.time > from && e.time <= to;
+                if (!hit || _state != null && _state.motion != clip)
+                    continue;
+                Messages.Send(gameObject, e.functionName, t => t == typeof(string) ? e.stringParameter
+                    : t == typeof(float) ? e.floatParameter : t == typeof(int) ? e.intParameter : (object)e);
+            }
+        }
     }
 
     // Legacy Animation component: plays its clip; isPlaying while the clip runs.
@@ -204,13 +271,13 @@ namespace UnityEngine
         public bool playAutomatically = true;
         float _end = float.NegativeInfinity;
 
-        public bool isPlaying => Time.time < _end || (clip != null && clip.isLooping && !float.IsNegativeInfinity(_end));
+        public bool isPlaying => Time.time < _end;
 
         public bool Play()
         {
             if (clip == null)
                 return false;
-            _end = Time.time + clip.length;
+            _end = clip.isLooping ? float.PositiveInfinity : Time.time + clip.length;
             return true;
         }
 

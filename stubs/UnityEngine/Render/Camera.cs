@@ -73,6 +73,19 @@ namespace UnityEngine
         public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z);
         public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z);
 
+        // Whether the renderer's bounds reach into the view (and its layer is culled in).
+        internal bool Sees(Renderer r)
+        {
+            if ((cullingMask & (1 << r.gameObject.layer)) == 0)
+                return false;
+            var b = r.bounds;
+            var a = WorldToViewportPoint(b.min);
+            var c = WorldToViewportPoint(b.max);
+            var z = WorldToViewportPoint(b.center).z;
+            return Mathf.Min(a.x, c.x) <= 1 && Mathf.Max(a.x, c.x) >= 0 && Mathf.Min(a.y, c.y) <= 1 && Mathf.Max(a.y, c.y) >= 0
+                && z >= nearClipPlane && z <= farClipPlane;
+        }
+
         // From the near plane through the point, along the camera's forward (orthographic) or out of the eye.
         public Ray ScreenPointToRay(Vector3 p)
         {

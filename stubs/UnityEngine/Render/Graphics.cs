@@ -334,8 +334,29 @@ namespace UnityEngine
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
 
-        // The camera sees renderers only when enabled on an active object.
-        public bool isVisible => _enabled && gameObject.activeInHierarchy;
+        bool _visible;
+
+        // Whether an enabled camera saw it at the last frame's end.
+        public bool isVisible => _visible;
+
+        // Sends OnBecameVisible/OnBecameInvisible when the cameras' view of it changes.
+        void LateUpdate()
+        {
+            var v = _enabled && Camera.allCameras.Any(c => c.Sees(this));
+            if (v == _visible)
+                return;
+            _visible = v;
+            Messages.Send(gameObject, v ? "OnBecameVisible" : "OnBecameInvisible", null);
+        }
+
+        void OnDisable()
+        {
+            if (_visible)
+            {
+                _visible = false;
+                Messages.Send(gameObject, "OnBecameInvisible", null);
+            }
+        }
 
         // The first read gives this renderer its own copy of the shared material.
         public Material material
@@ -429,6 +450,15 @@ namespace UnityEngine
         {
             _positions = (Vector3[])positions.Clone();
         }
+    }
+
+    // Legacy 3D text: a state holder.
+    public class TextMesh : Component
+    {
+        public string text = "";
+        public int fontSize;
+        public float characterSize = 1f;
+        public Color color = Color.white;
     }
 
     // Editor drawing: calls are accepted and ignored, only the colour is kept.

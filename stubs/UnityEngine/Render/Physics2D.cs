@@ -367,7 +367,10 @@ namespace UnityEngine
     {
         static readonly Dictionary<(Type, string), MethodInfo> Cache = new Dictionary<(Type, string), MethodInfo>();
 
-        public static void Send(GameObject go, string message, object arg)
+        public static void Send(GameObject go, string message, object arg) => Send(go, message, _ => arg);
+
+        // argFor picks the argument from the method's parameter type.
+        public static void Send(GameObject go, string message, Func<Type, object> argFor)
         {
             if (go == null)
                 return;
@@ -376,8 +379,10 @@ namespace UnityEngine
                 if (mb == null)
                     continue;
                 var m = Find(mb.GetType(), message);
-                if (m != null)
-                    m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
+                if (m == null)
+                    continue;
+                var ps = m.GetParameters();
+                m.Invoke(mb, ps.Length == 0 ? null : new[] { argFor(ps[0].ParameterType) });
             }
         }
 

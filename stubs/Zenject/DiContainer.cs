@@ -244,7 +244,7 @@ namespace Zenject
                 }
             }
             Transform parent = Alive(DefaultParent);
-            return parent == null ? null : parent.GetComponentInChildren(type, true);
+            return parent == null ? null : parent.gameObject.GetComponentInChildren(type, true);
         }
 
         private Transform Group(string groupName)

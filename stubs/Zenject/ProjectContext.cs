@@ -31,6 +31,8 @@ namespace Zenject
             Instance = context;
             SceneManager.BeforeSceneAwake -= OnBeforeSceneAwake;
             SceneManager.BeforeSceneAwake += OnBeforeSceneAwake;
+            EngineLoop.Resetting -= OnReset;
+            EngineLoop.Resetting += OnReset;
             foreach (MonoInstaller installer in installers)
             {
                 context.Container.Inject(installer);
@@ -50,6 +52,11 @@ namespace Zenject
                     Container.Inject(behaviour);
                 }
             }
+        }
+
+        private static void OnReset()
+        {
+            Instance = null;
         }
 
         private static void OnBeforeSceneAwake(Scene scene)

@@ -18,13 +18,18 @@ namespace UniRx
         /// <summary>Game seconds since the dispatcher was made; stands still while Time.timeScale is 0.</summary>
         internal double Clock { get; private set; }
 
+        static MainThreadDispatcher()
+        {
+            EngineLoop.Resetting += () => _instance = null;
+        }
+
         internal static MainThreadDispatcher Instance
         {
             get
             {
                 if (_instance == null)
                 {
-                    var go = new GameObject("MainThreadDispatcher");
+                    var go = new GameObject("MainThreadDispatcher") { hideFlags = HideFlags.HideAndDontSave };
                     DontDestroyOnLoad(go);
                     _instance = go.AddComponent<MainThreadDispatcher>();
                 }

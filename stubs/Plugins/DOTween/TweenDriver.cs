@@ -10,12 +10,19 @@ namespace DG.Tweening
         private static TweenDriver _instance;
         private static readonly List<Tween> Tweens = new List<Tween>();
 
+        static TweenDriver()
+        {
+            EngineLoop.Resetting += () =>
+            {
+                Tweens.Clear();
+                _instance = null;
+            };
+        }
+
         public static void Add(Tween tween)
         {
             if (_instance == null)
             {
-                // A new driver (first use, or after the engine was reset) starts with no tweens.
-                Tweens.Clear();
                 var go = new GameObject("[DOTween]");
                 DontDestroyOnLoad(go);
                 _instance = go.AddComponent<TweenDriver>();

@@ -59,11 +59,12 @@ namespace Rewired
             Press(Player.ActionId(actionName), playerId);
         }
 
-        /// <summary>Releases everything and forgets the players (for tests).</summary>
+        /// <summary>Releases everything and forgets the players; EngineLoop.Reset calls it.</summary>
         public static void Reset()
         {
             States.Clear();
             ReInput.players.Clear();
+            InputManager.Current = null;
             _frame = -1;
         }
 
@@ -81,6 +82,7 @@ namespace Rewired
 
         private static ActionState Get(int playerId, int actionId)
         {
+            ReInput.players.GetPlayer(playerId);
             if (!States.TryGetValue((playerId, actionId), out ActionState state))
                 States[(playerId, actionId)] = state = new ActionState();
             return state;

@@ -53,6 +53,11 @@ namespace Rewired
     /// <summary>Entry point: whether an InputManager is running, the players and the actions.</summary>
     public static class ReInput
     {
+        static ReInput()
+        {
+            EngineLoop.Resetting += HostInput.Reset;
+        }
+
         public static bool isReady => InputManager.Current != null;
         public static PlayerHelper players { get; } = new PlayerHelper();
         public static MappingHelper mapping { get; } = new MappingHelper();

@@ -29,6 +29,15 @@ namespace Vectrosity
         private static Canvas _canvas;
         private static Camera _camera3D;
 
+        static VectorLine()
+        {
+            EngineLoop.Resetting += () =>
+            {
+                _canvas = null;
+                _camera3D = null;
+            };
+        }
+
         private readonly GameObject _gameObject;
         private readonly MeshRenderer _renderer;
 

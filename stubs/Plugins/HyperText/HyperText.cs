@@ -1,5 +1,6 @@
 // Stand-in for Candlelight's HyperText (Candlelight.UI.HyperText, HyperTextStyles): a text component with shared styles.
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Candlelight
 {
@@ -17,18 +18,9 @@ namespace Candlelight.UI
         public int FontSize = 14;
     }
 
-    /// <summary>A text component whose markup is kept as written.</summary>
-    public class HyperText : MonoBehaviour
+    /// <summary>A Text whose markup (links, tags) is kept as written; its styles are a shared asset.</summary>
+    public class HyperText : Text
     {
-        [SerializeField]
-        private string m_Text = string.Empty;
-
         public HyperTextStyles styles;
-
-        public string text
-        {
-            get { return m_Text; }
-            set { m_Text = value ?? string.Empty; }
-        }
     }
 }

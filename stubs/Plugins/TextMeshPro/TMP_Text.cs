@@ -1,33 +1,30 @@
 // Stand-in for TextMesh Pro's TMPro.TMP_Text, TextMeshPro and TextMeshProUGUI (text components; no rendering).
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace TMPro
 {
-    /// <summary>Holds the text and its colour.</summary>
-    public abstract class TMP_Text : MonoBehaviour
+    /// <summary>A graphic holding text; its colour is the Graphic's.</summary>
+    public abstract class TMP_Text : MaskableGraphic
     {
         [SerializeField]
         private string m_text = string.Empty;
 
-        [SerializeField]
-        private Color m_fontColor = Color.white;
-
         public string text
         {
             get { return m_text; }
-            set { m_text = value; }
-        }
-
-        public Color color
-        {
-            get { return m_fontColor; }
-            set { m_fontColor = value; }
+            set { m_text = value ?? string.Empty; }
         }
 
         public float alpha
         {
-            get { return m_fontColor.a; }
-            set { m_fontColor.a = value; }
+            get { return color.a; }
+            set
+            {
+                Color c = color;
+                c.a = value;
+                color = c;
+            }
         }
     }
 

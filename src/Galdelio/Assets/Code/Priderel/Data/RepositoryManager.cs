@@ -31,7 +31,7 @@ namespace Galdelio.Assets.Code.Priderel.Data
         private const string BARGAINS = "bargains";
 
         private readonly IDeserializationService _deserializer;
-        private readonly IJsonSerializationService _jsonService;
+        private readonly IJsonSerializer _jsonSerializer;
         private readonly IJsonToBinaryConverter _converter;
         private readonly IConfiguration _configuration;
         private readonly ILogger _logger;
@@ -46,14 +46,14 @@ namespace Galdelio.Assets.Code.Priderel.Data
         private readonly IBargainRepository _bargains;
         private readonly ReactiveProperty<bool> _ready = new ReactiveProperty<bool>(false);
 
-        public RepositoryManager(IDeserializationService deserializer, IJsonSerializationService jsonService,
+        public RepositoryManager(IDeserializationService deserializer, IJsonSerializer jsonSerializer,
             IJsonToBinaryConverter converter, IConfiguration configuration, ILogger logger,
             IQualityRepository qualities, IEventRepository events, IAreaRepository areas, ISettingRepository settings,
             IPersonaRepository personae, IExchangeRepository exchanges, IDomicileRepository domiciles,
             IProspectRepository prospects, IBargainRepository bargains)
         {
             _deserializer = deserializer;
-            _jsonService = jsonService;
+            _jsonSerializer = jsonSerializer;
             _converter = converter;
             _configuration = configuration;
             _logger = logger;
@@ -111,7 +111,7 @@ namespace Galdelio.Assets.Code.Priderel.Data
             Directory.CreateDirectory(_configuration.DataDirectory);
             using (var client = new HttpClient())
             {
-                foreach (var file in ReturnRespositorySlugs().Select(x => FileName(x, _jsonService.FileExtension)))
+                foreach (var file in ReturnRespositorySlugs().Select(x => FileName(x, _jsonSerializer.FileExtension)))
                 {
                     var source = new Uri(new Uri(_configuration.DataRootDirectoryUrl.TrimEnd('/') + "/"), file);
                     var target = Path.Combine(_configuration.DataDirectory, file);

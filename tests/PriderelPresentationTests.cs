@@ -108,12 +108,13 @@ namespace Galdelio.Tests
             Assert.Equal("Unlocked when <b>Iron</b> is at least 3 (you have 0)",
                 _formatter.GetRequirementTooltip(new BaseQRequirement { AssociatedQuality = Iron, MinLevel = 3 }, character, false));
 
-            var branch = new Branch { Id = 7, Name = "Open the door, [name]" };
+            var branch = new Branch { Id = 7, Name = "Open the door, [name]", Description = "[qld:The Lost Key:] ([q:The Lost Key:], [q:Nothing])" };
             branch.QualitiesRequired.Add(new BaseQRequirement { AssociatedQuality = Iron, MinLevel = 3 });
             var presentation = new BranchPresentation(branch, character, _formatter);
             Assert.True(presentation.IsLocked);
             Assert.True(presentation.QualityRequirements.Single().IsLocked);
             Assert.Equal("Open the door, Ada", presentation.Name);
+            Assert.Equal("Searching (1, 0)", presentation.Description);
         }
 
         [Fact]

@@ -44,12 +44,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
                 onTrue: () =>
                 {
                     TimeStopped = true;
-                    Time.timeScale = 0;
+                    UnityEngine.Time.timeScale = 0;
                 },
                 onFalse: () =>
                 {
                     TimeStopped = false;
-                    Time.timeScale = 1;
+                    UnityEngine.Time.timeScale = 1;
                 });
         }
         

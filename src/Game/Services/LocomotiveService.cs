@@ -147,6 +147,19 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
             _player.ResetPlayer();
         }
 
+        /// <summary>
+        /// The old ship model is destroyed and the model of the new quality attached.
+        /// </summary>
+        public void SwitchLocomotive(Quality newLoco)
+        {
+            if (_loco != null)
+            {
+                UnityEngine.Object.Destroy(_loco.gameObject);
+            }
+            _loco = GetLocomotive(_characterService.GetQuality(newLoco));
+            _player.AddLocomotive(_loco);
+        }
+
         public NodeGraph GetCurrentNodeGraph()
         {
             return _metaNodeGraph.GetGraphForPoint(_player.Trans.position);

@@ -98,10 +98,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
             // Time scale is forced back to normal in case a previous scene left the game paused or
             // slowed.
-            Time.timeScale = 1;
+            UnityEngine.Time.timeScale = 1;
             _gameState.PlayTestMode = true;
 
-            Time.timeScale = 1;
+            UnityEngine.Time.timeScale = 1;
 
             // Preferences and scripts are initialised before the scene check, so they run in the
             // editor even when the result turns out to be false.

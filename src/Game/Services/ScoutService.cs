@@ -193,7 +193,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
                     {
                         // A landmark's world position is its local position plus its scene's
                         // position. Landmarks of type None are never returned.
-                        foreach (var landmark in sceneData.LandmarkDatas.Where(x => x.Type != LandmarkEnum.None &&
+                        foreach (var landmark in sceneData.LandmarkDatas.Where(x => x.Type != LandmarkType.None &&
                                                                                     Vector2.Distance(
                                                                                         _locomotiveService.PlayerTransform
                                                                                             .position,

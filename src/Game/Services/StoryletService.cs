@@ -137,6 +137,30 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
     }
 
     /// <summary>
+    /// Follows a branch of the current event and presents the event it leads to; null when the
+    /// branch cannot be followed.
+    /// </summary>
+    public EventPresentation GoToBranch(int BranchId)
+    {
+      var character = _characterService.CurrentCharacter;
+      var branch = GetChildBranchFromAtEvent(BranchId);
+      if (!character.CanFollowBranch(branch).Success)
+      {
+        return null;
+      }
+      ConferAndApplyCommandsAndMessages(branch.Follow(character, null));
+      return new EventPresentation(character.AtEvent, character, _storyFormatter, true);
+    }
+
+    /// <summary>
+    /// A twist is a branch of the current result event, followed the same way.
+    /// </summary>
+    public EventPresentation Twist(int BranchId)
+    {
+      return GoToBranch(BranchId);
+    }
+
+    /// <summary>
     /// Applies quality effects from both the plain outcome and the twist outcome of the same
     /// branch, passed first.
     /// </summary>

@@ -156,7 +156,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Weapons
                     {
                         break;
                     }
-                    cooldown += Time.deltaTime;
+                    cooldown += UnityEngine.Time.deltaTime;
                 }
                 yield return null;
             }

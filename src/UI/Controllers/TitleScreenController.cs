@@ -365,7 +365,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
         private void LoadChosenGameAfterRepoLoad()
         {
-            this._characterService.LoadSave(this._lineageFolder);
+            this._characterService.LoadSave(this._lineageFolder, false);
 
             // The load screen is disposed here because the load path never passes through
             // ReturnFromLoadGameScreen.

@@ -173,7 +173,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Player.Behaviours
                 // Time.deltaTime is added once per fixed step, so the cooldown counts physics
                 // time.
                 if(_gameState.TimeStopped == false)
-                    currentTime += Time.deltaTime;
+                    currentTime += UnityEngine.Time.deltaTime;
                 yield return Yielders.FixedUpdate;
             }
             RecentlyDamaged = false;

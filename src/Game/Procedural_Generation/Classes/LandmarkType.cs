@@ -8,6 +8,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes
         Label, 
         Port, 
         Discovery, 
-        Spectacle
+        Spectacle,
+        None
     }
 }

@@ -181,11 +181,15 @@ namespace UnityEngine.SceneManagement
                 {
                     foreach (var s in Scenes.Where(s => s != load.Scene && s != _dontDestroy && s.Loaded).ToList()) Unload(s);
                 }
+                // A Single load makes the scene active before its Awake, so objects made there land in it.
+                var old = _active;
+                var makeActive = load.Mode == LoadSceneMode.Single || _active == null;
+                if (makeActive) _active = load.Scene;
                 Build(load.Scene);
-                if (load.Mode == LoadSceneMode.Single || _active == null)
+                if (makeActive)
                 {
-                    SetActiveScene(new Scene(load.Scene));
                     Time.LevelLoadTime = Time.time;
+                    if (old != _active) activeSceneChanged?.Invoke(new Scene(old), new Scene(_active));
                 }
                 sceneLoaded?.Invoke(new Scene(load.Scene), load.Mode);
                 load.Operation.Finish();

@@ -76,7 +76,11 @@ namespace UnityEngine
             type ??= typeof(GameObject);
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                if (json == null) return null;
+                if (json == null)
+                {
+                    Debug.LogWarning($"Resources: no {path}.json for {type.Name}");
+                    return null;
+                }
                 var so = ScriptableObject.Create(type);
                 so.name = name;
                 Populate(json, so);

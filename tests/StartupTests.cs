@@ -6,6 +6,12 @@ using Xunit;
 
 namespace Galdelio.Tests
 {
+    /// <summary>Tests driving the engine's static state (EngineLoop, scenes) run in this collection, one at a time.</summary>
+    [CollectionDefinition("Engine", DisableParallelization = true)]
+    public class EngineCollection
+    {
+    }
+
     [Collection("Engine")]
     public class StartupTests
     {

@@ -4,7 +4,6 @@ using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
 using Galdelio.Assets.Code.Galdelio.Audio.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
-using Galdelio.Assets.Code.Galdelio.Game.Multiverse;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.UI;
 using Galdelio.Assets.Code.Galdelio.UI.Controllers;

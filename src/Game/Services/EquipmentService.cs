@@ -6,7 +6,6 @@ using Priderel.Core.Result;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Priderel.Interfaces.Enums;
 using Priderel.Core.QAssoc.BaseClasses;
-using Galdelio.Assets.Code.Galdelio.Game.Multiverse;
 using Galdelio.Game.Data;
 
 namespace Galdelio.Assets.Code.Galdelio.Game.Services

@@ -1,5 +1,4 @@
 using Galdelio.Assets.Code.Galdelio.Audio.Interfaces;
-using Galdelio.Assets.Code.Galdelio.UI.Intents.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
 using UniRx;
 using UnityEngine;

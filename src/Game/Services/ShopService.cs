@@ -5,12 +5,9 @@ using Priderel.Core.Exceptions;
 using Priderel.Core.Provider;
 using Priderel.Core.QAssocExtensions;
 using Galdelio.Assets.Code.Galdelio.Utilities.Logging;
-using Galdelio.Assets.Code.Galdelio.Utilities.Logging.CommandLogging;
-using Galdelio.Assets.Code.Galdelio.Utilities.Logging.ShopServiceLogging;
 using Influence = Priderel.Core.Influence;
 using System.Linq;
 using Priderel.Core.QAssoc;
-using GaldelioQualityTypes = Galdelio.Fallen_London_Domain_Code.Quality;
 using Priderel.Core.QAssoc.QSimpleCondition;
 
 namespace Galdelio.Assets.Code.Galdelio.Game.Services

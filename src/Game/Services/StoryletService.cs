@@ -8,7 +8,6 @@ using Galdelio.Interfaces.Services;
 using Galdelio.Game.Data;
 using Priderel.Core.DataInterfaces;
 using Galdelio.Assets.Code.Priderel.Core.Interfaces;
-using Galdelio.Assets.Code.Galdelio.Game.Services.ExoticEffects;
 using System.Collections.Generic;
 using Priderel.Core.Result;
 using Priderel.Interfaces.PresentationInterfaces;

@@ -1,5 +1,4 @@
 using Galdelio.Assets.Code.Galdelio.Game.Data;
-using Galdelio.Assets.Code.Galdelio.Terror;
 using Galdelio.Assets.Code.Galdelio.Utilities.Logging;
 using UnityEngine;
 using Zenject;

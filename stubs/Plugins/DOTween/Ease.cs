@@ -1,4 +1,4 @@
-// Stand-in for DOTween's DG.Tweening.Ease (the eases src/ uses, plus the default OutQuad and Linear).
+// Stand-in for DOTween's DG.Tweening.Ease (the eases src/ uses, the default OutQuad, and Linear).
 using System;
 
 namespace DG.Tweening
@@ -7,7 +7,6 @@ namespace DG.Tweening
     {
         Linear,
         InSine,
-        OutSine,
         InOutSine,
         OutQuad
     }
@@ -19,7 +18,6 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
                 case Ease.InOutSine: return (1f - (float)Math.Cos(t * Math.PI)) / 2f;
                 case Ease.OutQuad: return t * (2f - t);
                 default: return t;

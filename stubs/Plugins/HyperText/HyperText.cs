@@ -18,9 +18,8 @@ namespace Candlelight.UI
         public int FontSize = 14;
     }
 
-    /// <summary>A Text whose markup (links, tags) is kept as written; its styles are a shared asset.</summary>
+    /// <summary>A Text whose markup (links, tags) is kept as written.</summary>
     public class HyperText : Text
     {
-        public HyperTextStyles styles;
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in only (not Rewired API): the host's way to feed Rewired actions.
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace Rewired
@@ -34,7 +32,7 @@ namespace Rewired
 
         public static void Hold(string actionName, float value = 1f, int playerId = 0)
         {
-            Hold(Player.ActionId(actionName), value, playerId);
+            Hold(ReInput.ActionId(actionName), value, playerId);
         }
 
         public static void Release(int actionId, int playerId = 0)
@@ -56,7 +54,7 @@ namespace Rewired
 
         public static void Press(string actionName, int playerId = 0)
         {
-            Press(Player.ActionId(actionName), playerId);
+            Press(ReInput.ActionId(actionName), playerId);
         }
 
         /// <summary>Releases everything and forgets the players; EngineLoop.Reset calls it.</summary>
@@ -64,7 +62,6 @@ namespace Rewired
         {
             States.Clear();
             ReInput.players.Clear();
-            InputManager.Current = null;
             _frame = -1;
         }
 
@@ -72,12 +69,6 @@ namespace Rewired
         {
             Advance();
             return Get(playerId, actionId);
-        }
-
-        internal static bool Any(int playerId, Func<ActionState, bool> test)
-        {
-            Advance();
-            return States.Where(s => s.Key.Item1 == playerId).Any(s => test(s.Value));
         }
 
         private static ActionState Get(int playerId, int actionId)

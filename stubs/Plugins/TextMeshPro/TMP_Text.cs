@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro's TMPro.TMP_Text, TextMeshPro and TextMeshProUGUI (text components; no rendering).
+// Stand-in for TextMesh Pro's TMPro.TMP_Text and TextMeshPro (text components; no rendering).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,26 +15,10 @@ namespace TMPro
             get { return m_text; }
             set { m_text = value ?? string.Empty; }
         }
-
-        public float alpha
-        {
-            get { return color.a; }
-            set
-            {
-                Color c = color;
-                c.a = value;
-                color = c;
-            }
-        }
     }
 
     /// <summary>Text placed in the world.</summary>
     public class TextMeshPro : TMP_Text
-    {
-    }
-
-    /// <summary>Text placed on a UI canvas.</summary>
-    public class TextMeshProUGUI : TMP_Text
     {
     }
 }

@@ -47,8 +47,6 @@ namespace Vectrosity
             points3 = points;
             this.texture = texture;
             lineWidth = width;
-            this.lineType = lineType;
-            this.joins = joins;
             _gameObject = new GameObject(name);
             _renderer = _gameObject.AddComponent<MeshRenderer>();
         }
@@ -72,8 +70,6 @@ namespace Vectrosity
         public List<Vector3> points3 { get; }
         public Texture texture { get; set; }
         public float lineWidth { get; set; }
-        public LineType lineType { get; }
-        public Joins joins { get; }
         public float textureScale { get; set; }
         public Color color { get; set; } = Color.white;
 

@@ -337,7 +337,7 @@ public abstract class Actor : MonoBehaviour
                 _thrustI = 1f;
             }
             else
-                _thrustI += Time.fixedDeltaTime * ThrustDepletion;
+                _thrustI += UnityEngine.Time.fixedDeltaTime * ThrustDepletion;
         }
         else
         {
@@ -347,7 +347,7 @@ public abstract class Actor : MonoBehaviour
                 _thrustBlocked = false;
             }
             else
-                _thrustI -= Time.fixedDeltaTime * ThrustRegain;
+                _thrustI -= UnityEngine.Time.fixedDeltaTime * ThrustRegain;
         }
     }
 

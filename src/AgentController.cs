@@ -315,7 +315,7 @@ public class AgentController : Actor {
 	private void WeaponUpdate(bool primary, IAgentContext context)
 	{
 		var weapon = primary ? PrimaryWeapon : SecondaryWeapon;
-		if (weapon != null && weapon.Category == ArmamentCategory.Gun)
+		if (weapon != null && weapon.Category == ArmamentCategory.Ranged)
 		{
 			if (weapon.TestConditions(context))
 			{

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.AI;
-using Galdelio.Assets.Code.Galdelio.AI.PathFindingNode;
+using static Galdelio.Assets.Code.Galdelio.AI.PathFindingNode;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Helpers;

@@ -29,13 +29,12 @@ namespace Galdelio.Assets.Code.Galdelio.AI
                 {ConditionType.AgentsAngleRelativeToOpponent, (context) => AngleBetweenFacing(context.Agent, context.Opponent)},
                 {ConditionType.OpponentsAngleRelativeToAgent, (context) => AngleBetweenFacing(context.Opponent, context.Agent)},
                 {ConditionType.DistanceFromLandmarks, (context) => DistanceBetween(context.Agent, context.ClosestLandmark)},
-                {ConditionType.AgentHealth, (context) => context.PercentageHullRemaining},
+                {ConditionType.HullRemaining, (context) => context.PercentageHullRemaining},
                 {ConditionType.LineOfSight, (context) => LineOfSight(context.Agent, context.Opponent)},
-                {ConditionType.CanRamPlayerShip, (context)=> context.CanRamAttack},
-                {ConditionType.CanMeleeAttackPlayerShip, (context)=> context.CanMeleeAttack},
-                {ConditionType.HasRamPlayerShip, (context)=> context.HasRammed},
-                {ConditionType.HasMeleePlayerShip, (context)=> context.HasMeleeAttacked},
-                {ConditionType.Closest, (context)=> 0f},
+                {ConditionType.CantRam, (context)=> context.CanRamAttack},
+                {ConditionType.CantMelee, (context)=> context.CanMeleeAttack},
+                {ConditionType.HasRammed, (context)=> context.HasRammed},
+                {ConditionType.HasMeleeAttacked, (context)=> context.HasMeleeAttacked},
             };
         }
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Galdelio.Assets.Code.Galdelio.Game.Battle;
 using UnityEngine;
 using Zenject;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Priderel.Core.Attributes;
-using Galdelio.Assets.Code.Galdelio.Power;
 using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Priderel.Core.DataInterfaces;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
-using Galdelio.Assets.Code.Galdelio.Game.Ships;
 using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
 using UniRx;
 using UnityEngine;

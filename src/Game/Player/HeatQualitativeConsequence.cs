@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
-using Galdelio.Assets.Code.Galdelio.Narrative.BehaviourScripts;
-using Galdelio.Assets.Code.Galdelio.Game.QualitySystem;
 using Galdelio.Assets.Code.Galdelio.Game.Helpers;
 
 namespace Galdelio.Assets.Code.Galdelio.Game.Player

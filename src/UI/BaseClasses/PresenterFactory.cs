@@ -10,7 +10,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.BaseClasses
     /// instance.
     /// </summary>
     public class PresenterFactory<T, TInterface> : 
-        IPresenterFactory<TInterface> where T : MonoBehaviour, IPresenterFactory<T>, TInterface, new () where TInterface : IPresenter
+        IPresenterFactory<TInterface> where T : MonoBehaviour, TInterface, new () where TInterface : IPresenter
     {
         private readonly DiContainer _diContainer;
         private string _prefabPath;

@@ -13,8 +13,6 @@ using Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.Game.Helpers;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
-using Galdelio.Assets.Code.Galdelio.Game.Qualities;
-using Galdelio.Assets.Code.Galdelio.Input;
 using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
 using Galdelio.Assets.Code.Galdelio.Audio.Interfaces;
 using UnityEngine;

@@ -11,7 +11,6 @@ using Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD;
 using Galdelio.Assets.Code.Galdelio.UI.Providers;
 using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
 using Galdelio.Assets.Code.Galdelio.Utilities.Logging;
-using Galdelio.Configuration.GaldelioConfigAccess;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 {

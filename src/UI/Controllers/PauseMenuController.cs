@@ -8,7 +8,6 @@ using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.TitleScreen;
-using Galdelio.Rewired;
 using UniRx;
 using UnityEngine.SceneManagement;
 

@@ -115,7 +115,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                     piece.Init(possession);
 
                     var expandedPiece = _thingPosFactory.Create(cat.ExpandedGrid);
-                    expandedPiece.Init(possession);
+                    expandedPiece.Init(possession, false);
                 }
             }
         }

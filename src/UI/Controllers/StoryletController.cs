@@ -717,7 +717,7 @@
 
             _storyletPanel.OnCloseClick.Subscribe(x =>DisposePresenter());
             
-            Director.SetPanels(_storyletPanel, _artPanel);
+            Director.SetPanels(_storyletPanel, _artPanel, false);
 
             // Opening the panel pauses the game. DisposePresenter unpauses it, but
             // DisposePresenterForTitleScreen does not.

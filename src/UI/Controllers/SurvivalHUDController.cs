@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Priderel.Core.Provider;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
-using Galdelio.Assets.Code.Galdelio.Game.Player.HeatQualitativeConsequence;
+using static Galdelio.Assets.Code.Galdelio.Game.Player.HeatQualitativeConsequence;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;

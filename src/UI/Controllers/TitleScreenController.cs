@@ -7,7 +7,6 @@ using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
-using Galdelio.Assets.Code.Galdelio.UI.Presenters.Crew;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.TitleScreen;
 using Galdelio.Game.Data;

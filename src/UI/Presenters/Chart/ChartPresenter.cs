@@ -81,15 +81,15 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Chart
         void Awake()
         {
             ZoomOutButton.onClick.AddListener(delegate {
-                AudioPlayer.Play(Zoom, false);
+                SfxService.Play(Zoom, false);
             });
 
             ZoomInButton.onClick.AddListener(delegate {
-                AudioPlayer.Play(Zoom, false);
+                SfxService.Play(Zoom, false);
             });
 
             CloseButton.onClick.AddListener(delegate {
-                AudioPlayer.Play(AudioPlayer.SFXList.ChartClose, false);
+                SfxService.Play(SfxService.SFXList.ChartClose, false);
             });
         }
 

@@ -12,7 +12,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
     /// after a delay; the main bar follows straight away when the value falls, or after the delay
     /// when it rises.
     /// </summary>
-    public class DynamicBarPresenter : Presenter
+    public class DynamicBarPresenter : Presenter, IDynamicBarPresenter
     {
         public Image MainBar;
         public Image DownBar;

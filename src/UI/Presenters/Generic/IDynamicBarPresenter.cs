@@ -1,3 +1,4 @@
+using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using UnityEngine;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
@@ -5,7 +6,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
 	/// <summary>
 	/// A bar that animates to a fill value.
 	/// </summary>
-	public interface IDynamicBarPresenter
+	public interface IDynamicBarPresenter : IPresenter
 	{
 		void SetValue(float newFillAmount);
 

@@ -1,4 +1,3 @@
-using Galdelio.UI.Presenters.Hub;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

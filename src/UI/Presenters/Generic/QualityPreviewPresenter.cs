@@ -27,7 +27,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
 
                 // Statuses show only the name, since a count means nothing for them.
                 Tooltip.Bind(
-                    go: gameObject,
+                    gameObject: gameObject,
                     title: presentation.Name);
             }
             else
@@ -35,7 +35,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
                 // Other possessions show their count in the title, e.g. level 3 of "Coal" gives "3
                 // x Coal".
                 Tooltip.Bind(
-                    go: gameObject,
+                    gameObject: gameObject,
                     title: presentation.Level + " x " + presentation.Name);
             }
 

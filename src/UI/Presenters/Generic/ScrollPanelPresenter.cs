@@ -31,7 +31,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
             // button is clicked, whatever subscribers to OnCloseClick do.
             CloseButton.onClick.AddListener(delegate
             {
-                oneshot.Play(CloseSFX, false);
+                SfxService.Play(CloseSFX, false);
             });
         }
 

@@ -45,7 +45,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
             Icon.sprite = ImageHelper.GetIcon(presentation.ImageName, IconSize.Small);
 
             Tooltip.Bind(
-                go: gameObject,
+                gameObject: gameObject,
                 title: presentation.Name,
                 body: TooltipHelper.GetTooltipDescription(presentation));
         }

@@ -1,7 +1,5 @@
-using Galdelio.UI.Presenters.Hub;
 using UnityEngine;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
-using Galdelio.UI.Presenters.Generic;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
 {

@@ -51,15 +51,15 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
 			Tooltip.Bind( this.XPBar.gameObject, "Current Exp - (" + CurrentXP + "/" + MaxXP + ")" );
 
 			//audio events
-			this.HoldButton.onClick.AddListener( () => AudioManager.Play( ClickSFX ) );
-			this.PossessionsButton.onClick.AddListener( () => AudioManager.Play( ClickSFX ) );
-			this.ProfileButton.onClick.AddListener( () => AudioManager.Play( ClickSFX ) );
-			this.JournalButton.onClick.AddListener( () => AudioManager.Play( ClickSFX ) );
-			this.OfficersButton.onClick.AddListener( () => AudioManager.Play( ClickSFX ) );
+			this.HoldButton.onClick.AddListener( () => SfxService.Play( ClickSFX ) );
+			this.PossessionsButton.onClick.AddListener( () => SfxService.Play( ClickSFX ) );
+			this.ProfileButton.onClick.AddListener( () => SfxService.Play( ClickSFX ) );
+			this.JournalButton.onClick.AddListener( () => SfxService.Play( ClickSFX ) );
+			this.OfficersButton.onClick.AddListener( () => SfxService.Play( ClickSFX ) );
 			// The chart button plays its own opening sound instead of ClickSFX.
-			this.ChartButton.onClick.AddListener( () => AudioManager.Play( AudioManager.SFXList.ChartOpen ) );
-			this.MenuButton.onClick.AddListener( () => AudioManager.Play( ClickSFX ) );
-			this.CharProgressionButton.onClick.AddListener(() => AudioManager.Play(ClickSFX));
+			this.ChartButton.onClick.AddListener( () => SfxService.Play( SfxService.SFXList.ChartOpen ) );
+			this.MenuButton.onClick.AddListener( () => SfxService.Play( ClickSFX ) );
+			this.CharProgressionButton.onClick.AddListener(() => SfxService.Play(ClickSFX));
 		}
 
 		/// <summary>

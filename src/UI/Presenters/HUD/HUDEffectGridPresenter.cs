@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
-using Galdelio.Assets.Code.Galdelio.Game.Player.HeatQualitativeConsequence;
+using static Galdelio.Assets.Code.Galdelio.Game.Player.HeatQualitativeConsequence;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using UnityEngine;

@@ -24,7 +24,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
 		private void Awake()
 		{
 			_button = base.gameObject.GetComponent<Button>();
-			_button.onClick.AddListener( () => AudioManager.Play( ClickSFX ) );
+			_button.onClick.AddListener( () => SfxService.Play( ClickSFX ) );
 		}
 
 		/// <summary>

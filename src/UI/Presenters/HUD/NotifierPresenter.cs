@@ -1,6 +1,5 @@
 using System;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
-using Galdelio.Assets.Code.Galdelio.UI.Utility;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;

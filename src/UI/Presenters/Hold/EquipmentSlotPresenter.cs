@@ -2,7 +2,6 @@ using System;
 using Priderel.Interfaces.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
-using Galdelio.UI.Presenters.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using Candlelight;
 using Priderel.Interfaces.Enums;
 using Priderel.Presentation.PresentationData;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
-using Galdelio.UI.Presenters.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Button = UnityEngine.UI.Button;

@@ -89,7 +89,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 			Disabled = theBranch.IsLocked;
 
 			// The click sound is added as an extra listener alongside the onClick action.
-			Button.onClick.AddListener(() => { AudioManager.Play(ClickSFX, false); });
+			Button.onClick.AddListener(() => { SfxService.Play(ClickSFX, false); });
 		}
 
 
@@ -116,12 +116,12 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 				{
 					// A compromised success uses its own trigger and the partial-fail sound.
 					Animator.SetTrigger(isCompromisedSuccess ? COMPROMISED_TRIGGER : SUCCESS_TRIGGER);
-					AudioManager.Play(isCompromisedSuccess ? AudioManager.SFXList.ChallengePartialFail : AudioManager.SFXList.ChallengeSuccess, false);
+					SfxService.Play(isCompromisedSuccess ? SfxService.SFXList.ChallengePartialFail : SfxService.SFXList.ChallengeSuccess, false);
 				}
 				else
 				{
 					Animator.SetTrigger(FAIL_TRIGGER);
-					AudioManager.Play(AudioManager.SFXList.ChallengeFail, false);
+					SfxService.Play(SfxService.SFXList.ChallengeFail, false);
 				}
 
 				// Waits for the animation. Each frame adds the fixed timestep rather than the

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 {
-	using Galdelio.Assets.Code.Galdelio.Utilities;
+	using global::Galdelio.Assets.Code.Galdelio.Utilities;
 
 	/// <summary>
 	/// Shows one challenge as an icon, a tooltip giving the odds, and a dice icon tinted by

@@ -6,12 +6,11 @@ using Priderel.Presentation.PresentationData;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
 using UnityEngine;
 using UnityEngine.UI;
-using AudioSource = Galdelio.Assets.Code.Galdelio.Core.Utilities.Audio.AudioSource;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 {
-	using Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD;
-	using Galdelio.Assets.Code.Galdelio.Utilities;
+	using global::Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD;
+	using global::Galdelio.Assets.Code.Galdelio.Utilities;
 
 	/// <summary>
 	/// A clickable preview of one event in an area list. The button is greyed out when the event is
@@ -44,7 +43,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
             IsDisabed = theEvent.IsLocked;
             // The sound listener is added before the click handler, so the sound is queued ahead
             // of the event action.
-            Button.onClick.AddListener(() => AudioSource.Play(ClickSFX, false));
+            Button.onClick.AddListener(() => SfxService.Play(ClickSFX, false));
             Button.SetOnClick(onClick);
 		}
 

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 {
-	using Galdelio.Assets.Code.Galdelio.Utilities;
+	using global::Galdelio.Assets.Code.Galdelio.Utilities;
 
 	/// <summary>
 	/// One headline line of a storylet outcome. Things get a square frame; every other nature keeps

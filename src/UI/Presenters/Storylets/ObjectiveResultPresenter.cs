@@ -6,8 +6,6 @@ using UnityEngine.UI;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 {
-	using Galdelio.Assets.Code.Galdelio.Core.Utilities.Extensions;
-
 	/// <summary>
 	/// One objective line under a quest. A cross marks an objective left at level 0, and a tick
 	/// marks a completed quest.

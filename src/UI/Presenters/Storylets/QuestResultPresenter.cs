@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 {
-	using Galdelio.Assets.Code.Galdelio.Utilities;
+	using global::Galdelio.Assets.Code.Galdelio.Utilities;
 
 	/// <summary>
 	/// A quest heading in the outcome. Objective lines are placed in ObjectivesContainer, and

@@ -1,4 +1,3 @@
-using Candlelight.UI.Tooltips;
 using Priderel.Presentation.PresentationData;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
 using UnityEngine;
@@ -6,7 +5,7 @@ using UnityEngine.UI;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 {
-	using Galdelio.Assets.Code.Galdelio.Utilities;
+	using global::Galdelio.Assets.Code.Galdelio.Utilities;
 
 	/// <summary>
 	/// A requirement icon. Statuses are circular; the badge shows a count only when it is above

@@ -48,7 +48,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.TitleScreen
 			// The click sound is added at Start, so clicks before Start run play no sound.
 			Button.onClick.AddListener(delegate
 			{
-				SfxPlayer.Play(ClickSFX, false);
+				SfxService.Play(ClickSFX, false);
 			});
 		}
 

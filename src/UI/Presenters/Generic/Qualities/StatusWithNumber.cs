@@ -1,6 +1,5 @@
 using Priderel.Presentation.PresentationData;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
-using Galdelio.UI.Presenters.Generic;
 using Galdelio.Assets.Code.Galdelio.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,7 +23,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic.Qualities
             Number.text = presentation.LevelAndModifier;
 
             Tooltip.Bind(
-                go: gameObject,
+                gameObject: gameObject,
                 title: presentation.Name,
                 body: presentation.Description);
         }

@@ -1,7 +1,6 @@
 using Priderel.Core.ExtensionMethods.EnumExtensionMethods;
 using Priderel.Presentation.PresentationData;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
-using Galdelio.UI.Presenters.Generic;
 using Galdelio.Assets.Code.Galdelio.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
@@ -40,7 +39,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic.Qualities
             // The tooltip goes on the button rather than the root, so hover is detected over the
             // button's area only.
             Tooltip.Bind(
-                go: Button.gameObject,
+                gameObject: Button.gameObject,
                 title: presentation.Name,
                 body: presentation.Description);
         }

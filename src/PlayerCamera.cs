@@ -5,6 +5,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using UniRx;
 using UnityEngine;
+using Time = UnityEngine.Time;
 using Zenject;
 
 public class PlayerCamera : MonoBehaviour {

@@ -48,8 +48,10 @@ namespace Galdelio.Assets.Code.Galdelio.UI
                 return;
             }
 
-            // Packaged content is copied into the data directory where it is missing, then read.
+            // Packaged binary content is copied into the data directory where it is missing; the
+            // JSON content at DataRootDirectoryUrl is then fetched and converted over it, then read.
             _repositoryManager.Extract();
+            _repositoryManager.DownloadAndConvertToBinary();
             _repositoryManager.Initialise(actionOnLoad);
         }
     }

@@ -9,6 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
+using Time = UnityEngine.Time;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;

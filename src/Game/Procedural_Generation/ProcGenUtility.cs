@@ -326,6 +326,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             return Mathf.Clamp(uniquesToPlace * 100 / slotsRemaining, 20, 100);
         }
 
+        private static bool HasTagMatch(string[] wanted, string[] tags)
+        {
+            return tags.Any(wanted.Contains);
+        }
+
         private static string[] GetTags(string tagString)
         {
             // All whitespace is removed and the string is lower-cased, so "Port, Sea" and

@@ -2,12 +2,15 @@ using System;
 using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.AI;
+using Galdelio.Assets.Code.Galdelio.Audio.ScriptableObjects;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.Game.Data.ScriptableObjects;
 using Galdelio.Assets.Code.Galdelio.Game.Level_Mechanics;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
+using Galdelio.Assets.Code.Galdelio.Game.Spawning;
 using Galdelio.Assets.Code.Galdelio.Game.Weapons;
+using Galdelio.Assets.Code.Galdelio.UI.Providers;
 using Galdelio.Assets.Code.Galdelio.Utilities;
 using Galdelio.Assets.Code.Galdelio.Utilities.Logging;
 using Galdelio.Assets.Code.Galdelio.Utilities.Serialization;
@@ -128,6 +131,14 @@ namespace Galdelio.Tests
             Assert.All(equipment.Take(2), e => Assert.Equal(Category.SmallWeapon, _qualities.Get(Assert.IsType<Armament>(e).QualityId).Category));
             Assert.All(Resources.Load<ScoutLibrary>("Scouts/ScoutLibrary").Scouts, s => Assert.NotNull(_qualities.Get(s.QualityId)));
             Assert.NotNull(Resources.Load<PassionLibrary>("AI/PassionLibrary").WanderPassion);
+            Assert.NotEmpty(Resources.Load<TacticLibrary>("AI/TacticLibrary").Tactics);
+            Assert.NotEmpty(Resources.Load<WrathLibrary>("AI/WrathLibrary").Provocations);
+            Assert.NotEmpty(Resources.Load<HeatConsequenceLibrary>("Heat/ConsequenceLibrary").Consequences);
+            Assert.All(Resources.Load<SpawnGroupLibrary>("Procedural Generation/Spawning/SpawnGroupLibrary").SpawnGroups,
+                g => Assert.NotNull(Assert.Single(g.Agents).Prefab));
+            Assert.NotNull(Resources.Load<SFXList>("Installer/SFXList").Equip);
+            Assert.NotNull(Resources.Load<WellKnownSpriteProvider>("Installer/WellKnownSpriteProvider").GetByName("Iron"));
+            Assert.NotEmpty(Resources.Load<Rewired.InputManager>("Prefabs/InitGame/Rewired Input Manager").bindings);
 
             var region = config.BaseGameRegions.First();
             var scenes = new[] { region.Core, region.Inner, region.Outer }

@@ -42,7 +42,6 @@ namespace UnityEngine
 
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
 
         public static bool isEditor
         {
@@ -51,13 +50,10 @@ namespace UnityEngine
         }
 
         public static bool isPlaying => true;
-        public static bool isFocused => true;
         public static bool runInBackground { get; set; }
         public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
             : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static string version => "1.0";
-        public static string productName => "Galdelio";
-        public static string unityVersion => "2017.4.0f1";
         public static int targetFrameRate { get; set; } = -1;
 
         public static void Quit() => EngineLoop.QuitRequested = true;
@@ -136,8 +132,6 @@ namespace UnityEngine
         public static int GetQualityLevel() => _level;
         public static void SetQualityLevel(int index) => _level = Mathf.Clamp(index, 0, names.Length - 1);
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => SetQualityLevel(index);
-        public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
     }
 
     /// <summary>Preferences kept in persistentDataPath/PlayerPrefs.json, written on each change.</summary>

@@ -27,7 +27,6 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception, exception.StackTrace);
         public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void LogAssertion(object message) => Write(LogType.Assert, message);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
 

@@ -250,13 +250,5 @@ namespace UnityEngine
         }
 
         internal static void SendMessage(Object target, string message) => Call(target, message);
-
-        internal static void SendMessage(GameObject go, string message, object arg)
-        {
-            foreach (var c in go.ComponentsRaw.ToList())
-            {
-                if (c is MonoBehaviour) Call(c, message, arg, arg != null);
-            }
-        }
     }
 }

@@ -117,14 +117,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type) => ComponentsRaw.FirstOrDefault(c => !c._destroyed && c.GetType().Name == type);
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
 
         public Component[] GetComponents(Type type) => ComponentsRaw.Where(c => !c._destroyed && type.IsInstanceOfType(c)).ToArray();
@@ -172,16 +164,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = transform; t != null; t = t.parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return list.ToArray();
-        }
-
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) yield break;
@@ -191,10 +173,6 @@ namespace UnityEngine
                 foreach (var g in child.gameObject.SelfAndDescendants(includeInactive)) yield return g;
             }
         }
-
-        public void SendMessage(string methodName) => EngineLoop.SendMessage(this, methodName, null);
-
-        public void SendMessage(string methodName, object value) => EngineLoop.SendMessage(this, methodName, value);
 
         public static GameObject Find(string name)
         {
@@ -210,12 +188,5 @@ namespace UnityEngine
             }
             return SceneManager.AllLiveObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            SceneManager.AllLiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 }

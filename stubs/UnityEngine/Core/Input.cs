@@ -15,8 +15,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; private set; }
         public static bool anyKey => _held.Count > 0;
-        public static bool anyKeyDown => _down.Count > 0;
-        public static string inputString { get; set; } = "";
 
         /// <summary>Host: presses or releases a key (mouse buttons are KeyCode.Mouse0..6); seen from the next frame.</summary>
         public static void SetKey(KeyCode key, bool held)

@@ -56,52 +56,6 @@ namespace UnityEngine
         public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
         public static float MoveTowards(float current, float target, float maxDelta) =>
             Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        public static float MoveTowardsAngle(float current, float target, float maxDelta)
-        {
-            var delta = DeltaAngle(current, target);
-            return -maxDelta < delta && delta < maxDelta ? target : MoveTowards(current, current + delta, maxDelta);
-        }
-        public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = t * t * (3f - 2f * t); return from + (to - from) * t; }
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Max(0.0001f, smoothTime);
-            var omega = 2f / smoothTime;
-            var x = omega * deltaTime;
-            var exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            var maxChange = maxSpeed * smoothTime;
-            var change = Clamp(current - target, -maxChange, maxChange);
-            var temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            var result = current - change + (change + temp) * exp;
-            if (target - current > 0f == result > target)
-            {
-                result = target;
-                currentVelocity = (result - target) / deltaTime;
-            }
-            return result;
-        }
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) =>
-            SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
         public static bool Approximately(float a, float b) => Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), 1.1754944E-38f * 8f);
-        public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
-        public static float PerlinNoise(float x, float y)
-        {
-            // Smooth value noise on an integer lattice, range 0..1.
-            int xi = FloorToInt(x), yi = FloorToInt(y);
-            float xf = x - xi, yf = y - yi;
-            float u = xf * xf * (3 - 2 * xf), v = yf * yf * (3 - 2 * yf);
-            float a = Hash(xi, yi), b = Hash(xi + 1, yi), c = Hash(xi, yi + 1), d = Hash(xi + 1, yi + 1);
-            return LerpUnclamped(LerpUnclamped(a, b, u), LerpUnclamped(c, d, u), v);
-        }
-
-        private static float Hash(int x, int y)
-        {
-            unchecked
-            {
-                var h = (uint)(x * 374761393 + y * 668265263);
-                h = (h ^ (h >> 13)) * 1274126177;
-                return (h ^ (h >> 16)) / (float)uint.MaxValue;
-            }
-        }
     }
 }

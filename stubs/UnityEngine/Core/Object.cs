@@ -138,10 +138,4 @@ namespace UnityEngine
     {
         public MissingReferenceException(string message) : base(message) { }
     }
-
-    public class UnityException : Exception
-    {
-        public UnityException() { }
-        public UnityException(string message) : base(message) { }
-    }
 }

@@ -24,7 +24,5 @@ namespace UnityEngine
                 return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
             }
         }
-
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
     }
 }

@@ -44,25 +44,12 @@ namespace UnityEngine
             return type == null || type.IsInstanceOfType(asset) ? asset : (asset as GameObject)?.GetComponent(type);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-
-        public static Object[] LoadAll(string path, Type type)
-        {
-            var dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return new Object[0];
-            return Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => Load(Path.GetRelativePath(Root, f)[..^5].Replace('\\', '/'), type))
-                .Where(o => o != null).ToArray();
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             var op = new AsyncOperation();
             op.Finish();
             return op;
         }
-
-        public static void UnloadAsset(Object asset) { }
 
         internal static void Reset() => _cache.Clear();
 

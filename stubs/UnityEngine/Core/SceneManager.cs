@@ -80,12 +80,10 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount => Scenes.Count;
-        public static int sceneCountInBuildSettings => _registered.Count;
 
         public static Scene GetSceneAt(int index) => new Scene(Scenes[index]);
         public static Scene GetActiveScene() => new Scene(_active);
         public static Scene GetSceneByName(string name) => new Scene(Scenes.FirstOrDefault(s => s.Name == name));
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(Scenes.FirstOrDefault(s => s.BuildIndex == index));
 
         public static bool SetActiveScene(Scene scene)
         {
@@ -118,18 +116,11 @@ namespace UnityEngine.SceneManagement
         /// <summary>Completes at the start of the next frame, as in Unity.</summary>
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode).allowSceneActivation = true;
 
-        public static void LoadScene(int buildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(_registered[buildIndex], mode);
-
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode);
 
-        public static AsyncOperation LoadSceneAsync(int buildIndex, LoadSceneMode mode = LoadSceneMode.Single) =>
-            LoadSceneAsync(_registered[buildIndex], mode);
-
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-
-        public static AsyncOperation UnloadSceneAsync(int buildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(buildIndex));
 
         /// <summary>Unloads at the start of the next frame.</summary>
         public static AsyncOperation UnloadSceneAsync(Scene scene)
@@ -188,7 +179,6 @@ namespace UnityEngine.SceneManagement
                 Build(load.Scene);
                 if (makeActive)
                 {
-                    Time.LevelLoadTime = Time.time;
                     if (old != _active) activeSceneChanged?.Invoke(new Scene(old), new Scene(_active));
                 }
                 sceneLoaded?.Invoke(new Scene(load.Scene), load.Mode);

@@ -9,18 +9,13 @@ namespace UnityEngine
 
         public static float deltaTime => _inFixedStep ? fixedDeltaTime : _deltaTime;
         public static float unscaledDeltaTime => _unscaledDeltaTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float timeScale { get; set; } = 1f;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float fixedTime { get; internal set; }
-        public static float timeSinceLevelLoad => time - LevelLoadTime;
         public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; internal set; }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        internal static float LevelLoadTime;
 
         internal static void Reset()
         {
@@ -28,7 +23,6 @@ namespace UnityEngine
             _inFixedStep = false;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
-            time = unscaledTime = fixedTime = LevelLoadTime = 0f;
             frameCount = 0;
         }
     }

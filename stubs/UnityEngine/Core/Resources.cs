@@ -10,6 +10,11 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// Format of Resources/<path>.json: an object whose members are the asset's public and [SerializeField] fields.
+    /// Optional "$type" names the asset type (needed for an untyped Load of a ScriptableObject). A field of a
+    /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject.
+    /// </summary>
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();

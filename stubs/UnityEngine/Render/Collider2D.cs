@@ -33,15 +33,7 @@ namespace UnityEngine
         {
             get
             {
-                var s = WorldShape();
-                if (s.Points == null)
-                    return new Bounds(new Vector3(s.Center.x, s.Center.y, transform.position.z), new Vector3(s.Radius * 2, s.Radius * 2, 0));
-                Vector2 min = s.Points[0], max = s.Points[0];
-                foreach (var p in s.Points)
-                {
-                    min = Vector2.Min(min, p);
-                    max = Vector2.Max(max, p);
-                }
+                var (min, max) = Geometry2D.Box(WorldShape());
                 var c = (min + max) * 0.5f;
                 return new Bounds(new Vector3(c.x, c.y, transform.position.z), new Vector3(max.x - min.x, max.y - min.y, 0));
             }
@@ -107,6 +99,19 @@ namespace UnityEngine
     internal static class Geometry2D
     {
         public static float Cross(Vector2 a, Vector2 b) => a.x * b.y - a.y * b.x;
+
+        public static (Vector2 min, Vector2 max) Box(Shape2D s)
+        {
+            if (s.Points == null)
+                return (s.Center - Vector2.one * s.Radius, s.Center + Vector2.one * s.Radius);
+            Vector2 min = s.Points[0], max = s.Points[0];
+            foreach (var p in s.Points)
+            {
+                min = Vector2.Min(min, p);
+                max = Vector2.Max(max, p);
+            }
+            return (min, max);
+        }
 
         public static bool Contains(Shape2D s, Vector2 p)
         {

@@ -248,25 +248,30 @@ namespace UnityEngine
                 if (rb.Simulated)
                     rb.Integrate(dt);
 
-            var colliders = Colliders(AllLayers, false);
+            var items = Colliders(AllLayers, false).Select(c => (c, rb: c.attachedRigidbody, shape: c.WorldShape())).ToList();
+            var boxes = items.Select(x => Geometry2D.Box(x.shape)).ToList();
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
             var events = new List<Action>();
-            for (int i = 0; i < colliders.Count; i++)
+            // Pairs need a rigidbody on one side: each body's colliders meet every collider once.
+            for (int i = 0; i < items.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                if (items[i].rb == null)
+                    continue;
+                for (int j = 0; j < items.Count; j++)
                 {
-                    var a = colliders[i];
-                    var b = colliders[j];
-                    var ra = a.attachedRigidbody;
-                    var rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || ra == rb || GetIgnoreCollision(a, b)
-                        || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
+                    if (items[j].rb != null && j <= i)
+                        continue;
+                    var (a, ra, sa) = items[i];
+                    var (b, rb, sb) = items[j];
+                    if (ra == rb || boxes[i].min.x > boxes[j].max.x || boxes[j].min.x > boxes[i].max.x
+                        || boxes[i].min.y > boxes[j].max.y || boxes[j].min.y > boxes[i].max.y
+                        || GetIgnoreCollision(a, b) || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
                         continue;
                     var trigger = a.isTrigger || b.isTrigger;
                     // Solid contacts need a dynamic body on one side.
-                    if (!trigger && !(ra != null && ra.IsDynamic) && !(rb != null && rb.IsDynamic))
+                    if (!trigger && !ra.IsDynamic && !(rb != null && rb.IsDynamic))
                         continue;
-                    if (!Geometry2D.Overlap(a.WorldShape(), b.WorldShape(), out var normal, out var depth, out var point))
+                    if (!Geometry2D.Overlap(sa, sb, out var normal, out var depth, out var point))
                         continue;
                     var key = Key(a, b);
                     var had = _contacts.TryGetValue(key, out var wasTrigger) && wasTrigger == trigger;
@@ -278,7 +283,7 @@ namespace UnityEngine
                     }
                     else
                     {
-                        var va = ra != null ? ra.velocity : Vector2.zero;
+                        var va = ra.velocity;
                         var vb = rb != null ? rb.velocity : Vector2.zero;
                         Separate(a, b, ra, rb, normal, depth);
                         var msg = had ? "OnCollisionStay2D" : "OnCollisionEnter2D";

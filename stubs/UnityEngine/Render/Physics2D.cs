@@ -387,7 +387,15 @@ namespace UnityEngine
                 if (m == null)
                     continue;
                 var ps = m.GetParameters();
-                m.Invoke(mb, ps.Length == 0 ? null : new[] { argFor(ps[0].ParameterType) });
+                try
+                {
+                    m.Invoke(mb, ps.Length == 0 ? null : new[] { argFor(ps[0].ParameterType) });
+                }
+                catch (TargetInvocationException e)
+                {
+                    // Logged and skipped, as the engine does for any message.
+                    Debug.LogException(e.InnerException ?? e);
+                }
             }
         }
 

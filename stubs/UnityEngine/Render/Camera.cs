@@ -4,8 +4,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public struct Ray
     {
         Vector3 _direction;
@@ -28,9 +26,7 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public float depth;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public int cullingMask = -1;
         public RenderTexture targetTexture;
 
@@ -69,9 +65,6 @@ namespace UnityEngine
             var v = WorldToViewportPoint(world);
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
-
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z);
-        public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z);
 
         // Whether the renderer's bounds reach into the view (and its layer is culled in).
         internal bool Sees(Renderer r)

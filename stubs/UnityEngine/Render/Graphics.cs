@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
     public class Texture : Object
     {
@@ -25,15 +24,11 @@ namespace UnityEngine
 
         Texture2D() : this(1, 1) { }
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        public Texture2D(int width, int height)
         {
-            format = textureFormat;
             Reinitialize(width, height);
         }
 
-        public TextureFormat format { get; private set; }
         public override int width { get => base.width; set => throw new NotSupportedException(); }
         public override int height { get => base.height; set => throw new NotSupportedException(); }
 
@@ -44,8 +39,6 @@ namespace UnityEngine
             _pixels = new Color[width * height];
             return true;
         }
-
-        public bool Resize(int width, int height) => Reinitialize(width, height);
 
         // Coordinates wrap (Repeat) or clamp, as the wrap mode says.
         int Index(int x, int y)
@@ -70,14 +63,6 @@ namespace UnityEngine
         }
 
         public Color GetPixel(int x, int y) => _pixels.Length == 0 ? Color.clear : _pixels[Index(x, y)];
-        public Color[] GetPixels() => (Color[])_pixels.Clone();
-
-        public void SetPixels(Color[] colors)
-        {
-            if (colors.Length != _pixels.Length)
-                throw new ArgumentException("Array size must be width * height.");
-            colors.CopyTo(_pixels, 0);
-        }
 
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
@@ -203,7 +188,6 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = -1;
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
@@ -215,12 +199,8 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => _props[name] = value;
         public float GetFloat(string name) => Get<float>(name);
-        public void SetInt(string name, int value) => _props[name] = (float)value;
-        public int GetInt(string name) => (int)GetFloat(name);
         public void SetColor(string name, Color value) => _props[name] = value;
         public Color GetColor(string name) => Get<Color>(name);
-        public void SetVector(string name, Vector4 value) => _props[name] = value;
-        public Vector4 GetVector(string name) => Get<Vector4>(name);
         public void SetTexture(string name, Texture value) => _props[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name);
         public void SetTextureOffset(string name, Vector2 value) => _offsets[name] = value;
@@ -231,29 +211,16 @@ namespace UnityEngine
     {
         Vector3[] _vertices = new Vector3[0];
         Vector3[] _normals = new Vector3[0];
-        Vector2[] _uv = new Vector2[0];
-        Color[] _colors = new Color[0];
         int[] _triangles = new int[0];
 
         // Arrays are copied in and out, as Unity does.
         public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])value.Clone(); }
         public Vector3[] normals { get => (Vector3[])_normals.Clone(); set => _normals = (Vector3[])value.Clone(); }
-        public Vector2[] uv { get => (Vector2[])_uv.Clone(); set => _uv = (Vector2[])value.Clone(); }
-        public Color[] colors { get => (Color[])_colors.Clone(); set => _colors = (Color[])value.Clone(); }
         public int[] triangles { get => (int[])_triangles.Clone(); set => _triangles = (int[])value.Clone(); }
         public int vertexCount => _vertices.Length;
         public Bounds bounds { get; set; }
 
         public void MarkDynamic() { }
-
-        public void Clear()
-        {
-            _vertices = new Vector3[0];
-            _normals = new Vector3[0];
-            _uv = new Vector2[0];
-            _colors = new Color[0];
-            _triangles = new int[0];
-        }
 
         public void RecalculateBounds()
         {
@@ -291,8 +258,6 @@ namespace UnityEngine
             name = name + " Instance",
             _vertices = _vertices,
             _normals = _normals,
-            _uv = _uv,
-            _colors = _colors,
             _triangles = _triangles,
             bounds = bounds
         };
@@ -377,18 +342,6 @@ namespace UnityEngine
             }
         }
 
-        public Material[] materials
-        {
-            get => new[] { material };
-            set => material = value.FirstOrDefault();
-        }
-
-        public Material[] sharedMaterials
-        {
-            get => new[] { sharedMaterial };
-            set => sharedMaterial = value.FirstOrDefault();
-        }
-
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
@@ -427,29 +380,9 @@ namespace UnityEngine
         }
     }
 
+    // Line positions are not kept: src/ only scrolls its material.
     public class LineRenderer : Renderer
     {
-        Vector3[] _positions = new Vector3[2];
-
-        public float startWidth = 1f;
-        public float endWidth = 1f;
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
-        public bool useWorldSpace = true;
-
-        public int positionCount
-        {
-            get => _positions.Length;
-            set => Array.Resize(ref _positions, value);
-        }
-
-        public void SetPosition(int index, Vector3 position) => _positions[index] = position;
-        public Vector3 GetPosition(int index) => _positions[index];
-
-        public void SetPositions(Vector3[] positions)
-        {
-            _positions = (Vector3[])positions.Clone();
-        }
     }
 
     // Legacy 3D text: a state holder.

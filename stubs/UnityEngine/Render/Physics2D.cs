@@ -101,7 +101,6 @@ namespace UnityEngine
         public static bool queriesStartInColliders = true;
 
         static readonly HashSet<(Collider2D, Collider2D)> Ignored = new HashSet<(Collider2D, Collider2D)>();
-        static readonly HashSet<(int, int)> IgnoredLayers = new HashSet<(int, int)>();
         // Touching pairs of the last step, with whether they touched as triggers.
         static Dictionary<(Collider2D, Collider2D), bool> _contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
@@ -117,7 +116,6 @@ namespace UnityEngine
         static void Reset()
         {
             Ignored.Clear();
-            IgnoredLayers.Clear();
             _contacts.Clear();
             gravity = new Vector2(0, -9.81f);
         }
@@ -131,18 +129,6 @@ namespace UnityEngine
         }
 
         public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) => Ignored.Contains(Key(collider1, collider2));
-
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            var k = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore)
-                IgnoredLayers.Add(k);
-            else
-                IgnoredLayers.Remove(k);
-        }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) =>
-            IgnoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 
         static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) =>
             a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
@@ -265,7 +251,7 @@ namespace UnityEngine
                     var (b, rb, sb) = items[j];
                     if (ra == rb || boxes[i].min.x > boxes[j].max.x || boxes[j].min.x > boxes[i].max.x
                         || boxes[i].min.y > boxes[j].max.y || boxes[j].min.y > boxes[i].max.y
-                        || GetIgnoreCollision(a, b) || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
+                        || GetIgnoreCollision(a, b))
                         continue;
                     var trigger = a.isTrigger || b.isTrigger;
                     // Solid contacts need a dynamic body on one side.

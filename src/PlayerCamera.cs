@@ -6,6 +6,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Services;
 using UniRx;
 using UnityEngine;
 using Zenject;
+using Time = UnityEngine.Time;
 
 public class PlayerCamera : MonoBehaviour {
     

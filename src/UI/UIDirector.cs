@@ -12,6 +12,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;
+using Time = UnityEngine.Time;
 
 namespace Galdelio.Assets.Code.Galdelio.UI
 {

@@ -7,6 +7,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using UnityEngine.Serialization;
 using UnityEngine.Audio;
+using Time = UnityEngine.Time;
 
 namespace Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors
 {

@@ -13,6 +13,7 @@ using Galdelio.Assets.Code.Galdelio.Audio.Helpers;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
 using ILogger = Galdelio.Assets.Code.Galdelio.Utilities.Logging.ILogger;
+using Time = UnityEngine.Time;
 namespace Galdelio.Assets.Code.Galdelio.Audio.Services
 {
     

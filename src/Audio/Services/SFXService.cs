@@ -12,6 +12,7 @@ using UnityEngine.Audio;
 using UniRx;
 using Zenject;
 using IDisposable = System.IDisposable;
+using Time = UnityEngine.Time;
 
 namespace Galdelio.Assets.Code.Galdelio.Audio.Services
 {

@@ -224,7 +224,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers {
 
                             if (nodeGraphForScene != null) {
                                 foreach (var connectedNode in _metaNodeGraph.GetNodeGraphForScene(scene).connectedNodes) {
-                                    Vector3 pointA = (scene.Position * _relativeUnit) + _chartWindow.GetSceneRoot().position;
+                                    Vector3 pointA = (Vector3)(scene.Position * _relativeUnit) + _chartWindow.GetSceneRoot().position;
                                     Vector3 pointB = connectedNode.transform.position * _relativeUnit + _chartWindow.GetSceneRoot().position;
 
                                     // The link is drawn from the edge of this scene's circle to

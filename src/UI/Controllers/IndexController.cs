@@ -3,6 +3,7 @@ using System.Linq;
 using Priderel.Core;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.QAssoc;
+using Priderel.Core.QAssocExtensions;
 using Priderel.Core.Subcutaneous;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
@@ -11,6 +12,7 @@ using Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD;
 using Galdelio.Assets.Code.Galdelio.UI.Providers;
 using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
 using Galdelio.Assets.Code.Galdelio.Utilities.Logging;
+using UniRx;
 
 namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 {

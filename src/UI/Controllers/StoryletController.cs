@@ -22,6 +22,7 @@
   using Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic;
   using UniRx;
   using Debug = UnityEngine.Debug;
+  using Time = UnityEngine.Time;
 
   namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
   {

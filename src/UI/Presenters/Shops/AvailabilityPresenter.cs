@@ -158,7 +158,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Shops
 
 		public override void Dispose()
 		{
-			Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 		}
 	}
 }

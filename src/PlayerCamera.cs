@@ -7,6 +7,7 @@ using UniRx;
 using UnityEngine;
 using Time = UnityEngine.Time;
 using Zenject;
+using Time = UnityEngine.Time;
 
 public class PlayerCamera : MonoBehaviour {
     

@@ -13,6 +13,7 @@ using Time = UnityEngine.Time;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;
+using Time = UnityEngine.Time;
 
 namespace Galdelio.Assets.Code.Galdelio.UI
 {

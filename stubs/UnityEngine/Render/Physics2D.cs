@@ -101,7 +101,6 @@ namespace UnityEngine
         public static bool queriesStartInColliders = true;
 
         static readonly HashSet<(Collider2D, Collider2D)> Ignored = new HashSet<(Collider2D, Collider2D)>();
-        static readonly HashSet<(int, int)> IgnoredLayers = new HashSet<(int, int)>();
         // Touching pairs of the last step, with whether they touched as triggers.
         static Dictionary<(Collider2D, Collider2D), bool> _contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
@@ -117,7 +116,6 @@ namespace UnityEngine
         static void Reset()
         {
             Ignored.Clear();
-            IgnoredLayers.Clear();
             _contacts.Clear();
             gravity = new Vector2(0, -9.81f);
         }
@@ -131,18 +129,6 @@ namespace UnityEngine
         }
 
         public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) => Ignored.Contains(Key(collider1, collider2));
-
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            var k = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore)
-                IgnoredLayers.Add(k);
-            else
-                IgnoredLayers.Remove(k);
-        }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) =>
-            IgnoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 
         static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) =>
             a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
@@ -248,25 +234,30 @@ namespace UnityEngine
                 if (rb.Simulated)
                     rb.Integrate(dt);
 
-            var colliders = Colliders(AllLayers, false);
+            var items = Colliders(AllLayers, false).Select(c => (c, rb: c.attachedRigidbody, shape: c.WorldShape())).ToList();
+            var boxes = items.Select(x => Geometry2D.Box(x.shape)).ToList();
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
             var events = new List<Action>();
-            for (int i = 0; i < colliders.Count; i++)
+            // Pairs need a rigidbody on one side: each body's colliders meet every collider once.
+            for (int i = 0; i < items.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                if (items[i].rb == null)
+                    continue;
+                for (int j = 0; j < items.Count; j++)
                 {
-                    var a = colliders[i];
-                    var b = colliders[j];
-                    var ra = a.attachedRigidbody;
-                    var rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || ra == rb || GetIgnoreCollision(a, b)
-                        || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer))
+                    if (items[j].rb != null && j <= i)
+                        continue;
+                    var (a, ra, sa) = items[i];
+                    var (b, rb, sb) = items[j];
+                    if (ra == rb || boxes[i].min.x > boxes[j].max.x || boxes[j].min.x > boxes[i].max.x
+                        || boxes[i].min.y > boxes[j].max.y || boxes[j].min.y > boxes[i].max.y
+                        || GetIgnoreCollision(a, b))
                         continue;
                     var trigger = a.isTrigger || b.isTrigger;
                     // Solid contacts need a dynamic body on one side.
-                    if (!trigger && !(ra != null && ra.IsDynamic) && !(rb != null && rb.IsDynamic))
+                    if (!trigger && !ra.IsDynamic && !(rb != null && rb.IsDynamic))
                         continue;
-                    if (!Geometry2D.Overlap(a.WorldShape(), b.WorldShape(), out var normal, out var depth, out var point))
+                    if (!Geometry2D.Overlap(sa, sb, out var normal, out var depth, out var point))
                         continue;
                     var key = Key(a, b);
                     var had = _contacts.TryGetValue(key, out var wasTrigger) && wasTrigger == trigger;
@@ -278,7 +269,7 @@ namespace UnityEngine
                     }
                     else
                     {
-                        var va = ra != null ? ra.velocity : Vector2.zero;
+                        var va = ra.velocity;
                         var vb = rb != null ? rb.velocity : Vector2.zero;
                         Separate(a, b, ra, rb, normal, depth);
                         var msg = had ? "OnCollisionStay2D" : "OnCollisionEnter2D";
@@ -382,7 +373,15 @@ namespace UnityEngine
                 if (m == null)
                     continue;
                 var ps = m.GetParameters();
-                m.Invoke(mb, ps.Length == 0 ? null : new[] { argFor(ps[0].ParameterType) });
+                try
+                {
+                    m.Invoke(mb, ps.Length == 0 ? null : new[] { argFor(ps[0].ParameterType) });
+                }
+                catch (TargetInvocationException e)
+                {
+                    // Logged and skipped, as the engine does for any message.
+                    Debug.LogException(e.InnerException ?? e);
+                }
             }
         }
 

@@ -309,12 +309,13 @@ namespace Galdelio.Assets.Scenes {
         }
 
         /// <summary>
-        /// Returns the first interface in GetInterfaces order that is assignable to baseInterface.
-        /// baseInterface is assignable to itself, so it can be the interface returned. First throws
-        /// InvalidOperationException when nothing matches.
+        /// Returns the most derived interface assignable to baseInterface (GetInterfaces lists a base
+        /// class's interfaces first). baseInterface is assignable to itself, so it is returned when
+        /// nothing derives from it. First throws InvalidOperationException when nothing matches.
         /// </summary>
         static Type GetImplementedInterfaceThatImplements(Type type, Type baseInterface) {
-            return type.GetInterfaces().Where(baseInterface.IsAssignableFrom).First();
+            var candidates = type.GetInterfaces().Where(baseInterface.IsAssignableFrom).ToList();
+            return candidates.First(i => !candidates.Any(o => o != i && i.IsAssignableFrom(o)));
         }
     }
 }

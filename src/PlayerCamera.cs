@@ -5,7 +5,6 @@ using Galdelio.Assets.Code.Galdelio.Game.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using UniRx;
 using UnityEngine;
-using Time = UnityEngine.Time;
 using Zenject;
 using Time = UnityEngine.Time;
 

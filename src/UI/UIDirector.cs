@@ -9,7 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
-using Time = UnityEngine.Time;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;

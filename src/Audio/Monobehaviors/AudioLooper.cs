@@ -1,7 +1,6 @@
 using System.Collections;
 using ModestTree;
 using UnityEngine;
-using Time = UnityEngine.Time;
 using Galdelio.Assets.Code.Galdelio.Audio.Classes;
 using Galdelio.Assets.Code.Galdelio.Audio.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Data;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using Time = UnityEngine.Time;
 using Galdelio.Assets.Code.Galdelio.Audio.Pools;
 using UnityEngine.Audio;
 using UniRx;

@@ -8,7 +8,6 @@ using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
 using System;
 using System.Linq;
 using UnityEngine;
-using Time = UnityEngine.Time;
 using UnityEngine.Audio;
 using UniRx;
 using Zenject;

@@ -16,7 +16,6 @@
   using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
   using Galdelio.Assets.Code.Galdelio.Game.Services;
   using UnityEngine;
-  using Time = UnityEngine.Time;
   using Object = UnityEngine.Object;
   using Priderel.Core.QAssoc;
   using Galdelio.Game.Data;

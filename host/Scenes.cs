@@ -1,0 +1,109 @@
+// The scenes the game loads, built plainly in code (no scene files), and the master installer's inspector fields.
+using System.Collections.Generic;
+using System.Linq;
+using Galdelio.Assets.Code.Galdelio.Audio.ScriptableObjects;
+using Galdelio.Assets.Code.Galdelio.Game.Config;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
+using Galdelio.Assets.Code.Galdelio.Game.Setup;
+using Galdelio.Assets.Code.Galdelio.UI;
+using Galdelio.Assets.Code.Galdelio.UI.Providers;
+using Galdelio.Assets.Scenes;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Zenject;
+
+namespace Galdelio.Host
+{
+    public static class Scenes
+    {
+        public const string TitleScreen = "Title Screen";
+
+        public static MasterInstaller MasterInstaller()
+        {
+            var gameObject = new GameObject("MasterInstaller");
+            Object.DontDestroyOnLoad(gameObject);
+            var installer = gameObject.AddComponent<MasterInstaller>();
+            installer.SpriteLibrary = Resources.Load<WellKnownSpriteProvider>("Providers/WellKnownSpriteProvider");
+            installer.Music = Resources.Load<MusicTracks>("Audio/MusicTracks");
+            installer.SFX = Resources.Load<SFXList>("Audio/SFXList");
+            installer.Snapshots = Resources.Load<SnapshotList>("Audio/SnapshotList");
+            return installer;
+        }
+
+        public static void Register()
+        {
+            SceneManager.RegisterScene(TitleScreen, scene =>
+            {
+                var title = New("Title Screen").AddComponent<TitleScreen>();
+                title.AlphaNotesGO = New("Alpha Notes", title.transform);
+                New("EventSystem").AddComponent<EventSystem>();
+            });
+            SceneManager.RegisterScene("Init Game", scene =>
+            {
+                New("InitGame").AddComponent<InitGame>();
+                New("Startup").AddComponent<Startup>().UISceneName = "UI";
+                var camera = New("PlayerCamera");
+                camera.AddComponent<Camera>();
+                camera.AddComponent<PlayerCamera>();
+            });
+            SceneManager.RegisterScene("UI", scene => New("EventSystem").AddComponent<EventSystem>());
+        }
+
+        /// <summary>A scene for each SceneData the configuration's regions reach.</summary>
+        public static void RegisterProcedural()
+        {
+            var regions = ProjectContext.Instance.Container.Resolve<IConfiguration>().BaseGameRegions ?? new RegionData[0];
+            var rings = regions.SelectMany(r => new[] { r.Core, r.Inner, r.Outer }).Where(r => r != null);
+            var scenes = rings.SelectMany(r => (r.EssentialLandmarks ?? new List<EssentialScene>()).Select(e => e.Scene)
+                .Concat(new[] { r.Discoveries, r.Spectacles, r.Decorations }.SelectMany(c => c?.Library?.ScenesInLibrary ?? new List<SceneData>())));
+            foreach (var data in scenes.Where(s => s != null).Distinct())
+            {
+                SceneManager.RegisterScene(data.name, scene => Procedural(data));
+            }
+        }
+
+        private static void Procedural(SceneData data)
+        {
+            var root = New(data.name);
+            var behaviour = root.AddComponent<SceneBehaviour>();
+            behaviour.ScenesData = data;
+            behaviour.Landmarks = (data.LandmarkDatas ?? new List<LandmarkData>()).Select(landmark =>
+            {
+                var gameObject = New(landmark.Name, root.transform);
+                gameObject.transform.localPosition = landmark.LocalPosition;
+                var landmarkBehaviour = Landmark(gameObject, landmark);
+                landmarkBehaviour.LandmarkName = landmark.Name;
+                landmarkBehaviour.InstanceId = landmark.ID;
+                return landmarkBehaviour;
+            }).ToArray();
+        }
+
+        private static LandmarkBehaviour Landmark(GameObject gameObject, LandmarkData landmark)
+        {
+            switch (landmark.Type)
+            {
+                case LandmarkType.Port: return gameObject.AddComponent<PortBehaviour>();
+                case LandmarkType.Discovery: return gameObject.AddComponent<DiscoveryBehaviour>();
+                case LandmarkType.Spectacle: return gameObject.AddComponent<SpectacleBehaviour>();
+                case LandmarkType.Label:
+                    var label = gameObject.AddComponent<LabelBehavior>();
+                    label.LType = landmark.LabelType;
+                    label.textMesh = New("Label", gameObject.transform).AddComponent<TextMesh>();
+                    label.textMesh.text = landmark.Label;
+                    label.expMesh = New("Experience", gameObject.transform).AddComponent<TextMesh>();
+                    return label;
+                default: return gameObject.AddComponent<LandmarkBehaviour>();
+            }
+        }
+
+        private static GameObject New(string name, Transform parent = null)
+        {
+            var gameObject = new GameObject(name);
+            if (parent != null) gameObject.transform.SetParent(parent, false);
+            return gameObject;
+        }
+    }
+}

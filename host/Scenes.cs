@@ -26,10 +26,10 @@ namespace Galdelio.Host
             var gameObject = new GameObject("MasterInstaller");
             Object.DontDestroyOnLoad(gameObject);
             var installer = gameObject.AddComponent<MasterInstaller>();
-            installer.SpriteLibrary = Resources.Load<WellKnownSpriteProvider>("Providers/WellKnownSpriteProvider");
-            installer.Music = Resources.Load<MusicTracks>("Audio/MusicTracks");
-            installer.SFX = Resources.Load<SFXList>("Audio/SFXList");
-            installer.Snapshots = Resources.Load<SnapshotList>("Audio/SnapshotList");
+            installer.SpriteLibrary = Resources.Load<WellKnownSpriteProvider>("Installer/WellKnownSpriteProvider");
+            installer.Music = Resources.Load<MusicTracks>("Installer/MusicTracks");
+            installer.SFX = Resources.Load<SFXList>("Installer/SFXList");
+            installer.Snapshots = Resources.Load<SnapshotList>("Installer/SnapshotList");
             return installer;
         }
 

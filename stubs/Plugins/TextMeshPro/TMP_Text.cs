@@ -17,8 +17,11 @@ namespace TMPro
         }
     }
 
-    /// <summary>Text placed in the world.</summary>
+    /// <summary>Text placed in the world; its bounds are estimated at one unit a character, one line high.</summary>
     public class TextMeshPro : TMP_Text
     {
+        public Color faceColor { get; set; }
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(text.Length, 1f, 0f));
+        public void ForceMeshUpdate() { }
     }
 }

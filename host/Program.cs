@@ -41,6 +41,7 @@ namespace Galdelio.Host
             Scenes.RegisterProcedural();
             SceneManager.LoadScene(Scenes.TitleScreen);
             EngineLoop.Step();
+            EngineLoop.Step();
         }
 
         public static void Run(TextReader input, TextWriter output)
@@ -140,8 +141,10 @@ namespace Galdelio.Host
             return tmp != null && tmp.enabled ? tmp.text : null;
         }
 
+        /// <summary>A button's label: the first text under it, else under its parent.</summary>
         private static string TextOf(GameObject go) =>
-            go.GetComponentsInChildren<Transform>().Select(t => Shows(t.gameObject)).FirstOrDefault(s => s != null);
+            new[] { go.transform, go.transform.parent }.Where(t => t != null).SelectMany(t => t.GetComponentsInChildren<Transform>())
+                .Select(t => Shows(t.gameObject)).FirstOrDefault(s => s != null);
 
         /// <summary>Active objects of every loaded scene (the project context's too), in hierarchy order.</summary>
         private static GameObject[] Shown()

@@ -124,6 +124,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Data
         public List<SaveFileSnippet> ReturnAllSnippets()
         {
             var rootDirectory = _fileHelper.GetFullPath(STORAGE_ROOT);
+            _fileHelper.EnsureDirectoryExists(STORAGE_ROOT);
             var directories = Directory.GetDirectories(rootDirectory);
 
             var saveSnippets = new List<SaveFileSnippet>();
@@ -151,6 +152,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Data
         public int SaveFolderCount()
         {
             var rootDirectory = _fileHelper.GetFullPath(STORAGE_ROOT);
+            _fileHelper.EnsureDirectoryExists(STORAGE_ROOT);
             var directories = Directory.GetDirectories(rootDirectory);
 
             int saveCount = 0;

@@ -117,6 +117,7 @@ namespace UnityEngine
             {
                 var ft = f.FieldType;
                 if (f.GetValue(c) is Object existing && existing) continue;
+                if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                 if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
                 if (ft.IsAbstract) continue;
                 var child = new GameObject(f.Name, false);

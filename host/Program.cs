@@ -14,7 +14,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;
 
-namespace Galdelio.Host
+namespace Galdelio.Hosting
 {
     public static class Program
     {

@@ -15,7 +15,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Zenject;
 
-namespace Galdelio.Host
+namespace Galdelio.Hosting
 {
     public static class Scenes
     {

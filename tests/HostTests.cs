@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Galdelio.Host;
+using Galdelio.Hosting;
 using Xunit;
 
 namespace Galdelio.Tests

@@ -134,7 +134,6 @@ namespace Galdelio.Assets.Scenes {
             // Resolves against a PlayerCamera already in the loaded scene hierarchy. Resolution
             // fails when no scene object has the component.
             Container.Bind<PlayerCamera>().FromComponentInHierarchy().AsSingle();
-            Container.Bind<InputManager>().FromComponentInNewPrefabResource("Prefabs/InitGame/Rewired Input Manager").AsSingle().NonLazy();
 
             // Weapons
             Container.Bind<IEquipmentService>().To<EquipmentService>().AsSingle();

@@ -1,6 +1,11 @@
 using System;
 using System.IO;
+using Galdelio.Assets.Code.Galdelio.Game.Config;
+using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Hosting;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
 using Xunit;
 
 namespace Galdelio.Tests
@@ -9,13 +14,17 @@ namespace Galdelio.Tests
     [Collection("Engine")]
     public class HostTests
     {
-        [Fact]
-        public void TheTitleScreenShowsItsMenu()
+        private static string Start()
         {
             Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
             Host.Start();
+            return Host.Execute("show");
+        }
 
-            var screen = Host.Execute("show");
+        [Fact]
+        public void TheTitleScreenShowsItsMenu()
+        {
+            var screen = Start();
 
             foreach (var label in new[] { "Continue", "New Game", "Load Game", "Options", "Exit to Desktop" })
             {
@@ -23,6 +32,26 @@ namespace Galdelio.Tests
             }
             // With no saves, only New Game, Options and Exit can be clicked.
             Assert.Equal(3, screen.Split("[button]").Length - 1);
+        }
+
+        [Fact(Skip = "Waits for the UI prefabs: the HUD notifier's Button, the chart's camera (REQUESTS-content, REQUESTS-unity-core)")]
+        public void NewGameMakesACaptainAndEntersInitGame()
+        {
+            Start();
+            Host.Execute("click New Game");
+            var screen = Host.Execute("wait 300");
+
+            var container = ProjectContext.Instance.Container;
+            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
+            var config = container.Resolve<IConfiguration>();
+            Assert.NotNull(captain.GeneratedWorld);
+            Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("Title Screen").isLoaded);
+            // The starting persona gives the hull its maximum.
+            Assert.Contains("HullValueText: 60/60\n", screen);
+            Assert.Contains("HoldButton [button]", screen);
+            var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
+            Assert.True(Vector2.Distance(locomotive, config.PlayerStartLocation) < 10f);
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for TextMesh Pro's TMPro.TMP_Text and TextMeshPro (text components; no rendering).
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,21 +17,11 @@ namespace TMPro
         }
     }
 
-    /// <summary>Text placed in the world.</summary>
+    /// <summary>Text placed in the world; its bounds are estimated at one unit a character, one line high.</summary>
     public class TextMeshPro : TMP_Text
     {
-        public float fontSize = 36f;
-
-        public Color faceColor { get; set; } = Color.white;
-
-        /// <summary>Local extent of the text as of the last ForceMeshUpdate (half an em per character, one per line).</summary>
-        public Bounds bounds { get; private set; }
-
-        public void ForceMeshUpdate()
-        {
-            var lines = text.Split('\n');
-            var size = new Vector3(lines.Max(l => l.Length) * fontSize * 0.5f, lines.Length * fontSize, 0f);
-            bounds = new Bounds(Vector3.zero, size);
-        }
+        public Color faceColor { get; set; }
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(text.Length, 1f, 0f));
+        public void ForceMeshUpdate() { }
     }
 }

@@ -13,7 +13,8 @@ namespace UnityEngine
     /// <summary>
     /// Format of Resources/<path>.json: an object whose members are the asset's public and [SerializeField] fields.
     /// Optional "$type" names the asset type (needed for an untyped Load of a ScriptableObject). A field of a
-    /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject.
+    /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject. A prefab
+    /// may list further root components in "$components" (type names).
     /// </summary>
     public static class Resources
     {
@@ -87,6 +88,12 @@ namespace UnityEngine
                     var c = type == typeof(Transform) ? prefab.transform : prefab.AddComponentSilently(type, true);
                     FillReferences(c, 1);
                     if (json != null) Populate(json, c);
+                }
+                // "$components": further component types on the prefab's root, e.g. ["UnityEngine.UI.Button"].
+                foreach (var extra in json?["$components"]?.Values<string>() ?? Enumerable.Empty<string>())
+                {
+                    var extraType = FindType(extra) ?? throw new JsonSerializationException($"{path}: no component type {extra}");
+                    if (prefab.GetComponent(extraType) == null) FillReferences(prefab.AddComponentSilently(extraType, true), 0);
                 }
                 return prefab;
             }

@@ -326,6 +326,14 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             return Mathf.Clamp(uniquesToPlace * 100 / slotsRemaining, 20, 100);
         }
 
+        /// <summary>
+        /// True when the scene shares a tag with the wanted ones.
+        /// </summary>
+        private static bool HasTagMatch(string[] wanted, string[] tags)
+        {
+            return wanted.Intersect(tags).Any();
+        }
+
         private static string[] GetTags(string tagString)
         {
             // All whitespace is removed and the string is lower-cased, so "Port, Sea" and

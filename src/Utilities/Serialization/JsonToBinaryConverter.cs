@@ -40,7 +40,7 @@ namespace Galdelio.Assets.Code.Galdelio.Utilities.Serialization
 
         private void Convert(string slug, List<string> failures, Action<string> convert)
         {
-            if (!File.Exists(Path.Combine(_configuration.DataDirectory, slug + _json.FileExtension)))
+            if (!File.Exists(Path.Combine(_configuration.DataDirectory, slug + ((ISerializationService)_json).FileExtension)))
             {
                 return;
             }

@@ -27,7 +27,6 @@ using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Game.Repositories;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
-using Galdelio.Assets.Code.Galdelio.Game.StateMachineBehaviours;
 using Galdelio.Assets.Code.Galdelio.Game.Weapons;
 using Galdelio.Assets.Code.Galdelio.UI;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;

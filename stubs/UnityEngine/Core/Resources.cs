@@ -10,6 +10,11 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// Format of Resources/<path>.json: an object whose members are the asset's public and [SerializeField] fields.
+    /// Optional "$type" names the asset type (needed for an untyped Load of a ScriptableObject). A field of a
+    /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject.
+    /// </summary>
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
@@ -44,25 +49,12 @@ namespace UnityEngine
             return type == null || type.IsInstanceOfType(asset) ? asset : (asset as GameObject)?.GetComponent(type);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-
-        public static Object[] LoadAll(string path, Type type)
-        {
-            var dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return new Object[0];
-            return Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => Load(Path.GetRelativePath(Root, f)[..^5].Replace('\\', '/'), type))
-                .Where(o => o != null).ToArray();
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             var op = new AsyncOperation();
             op.Finish();
             return op;
         }
-
-        public static void UnloadAsset(Object asset) { }
 
         internal static void Reset() => _cache.Clear();
 
@@ -76,7 +68,11 @@ namespace UnityEngine
             type ??= typeof(GameObject);
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                if (json == null) return null;
+                if (json == null)
+                {
+                    Debug.LogWarning($"Resources: no {path}.json for {type.Name}");
+                    return null;
+                }
                 var so = ScriptableObject.Create(type);
                 so.name = name;
                 Populate(json, so);

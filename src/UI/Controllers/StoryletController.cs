@@ -22,6 +22,7 @@
   using Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic;
   using UniRx;
   using Debug = UnityEngine.Debug;
+  using Time = UnityEngine.Time;
 
   namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
   {
@@ -717,7 +718,7 @@
 
             _storyletPanel.OnCloseClick.Subscribe(x =>DisposePresenter());
             
-            Director.SetPanels(_storyletPanel, _artPanel);
+            Director.SetPanels(_storyletPanel, _artPanel, false);
 
             // Opening the panel pauses the game. DisposePresenter unpauses it, but
             // DisposePresenterForTitleScreen does not.

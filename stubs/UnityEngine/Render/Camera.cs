@@ -142,6 +142,7 @@ namespace UnityEngine
         public float duration = 5f;
         public float startLifetime = 5f;
         public bool loop;
+        public bool playOnAwake = true;
 
         float _start = float.NaN;
         float _aliveUntil = float.NegativeInfinity;
@@ -149,6 +150,13 @@ namespace UnityEngine
         public bool isPlaying => !float.IsNaN(_start) && (loop || Time.time < _start + duration);
         public bool isEmitting => isPlaying;
         public bool isStopped => !isPlaying && Time.time >= _aliveUntil;
+
+        // As in Unity, a system set to play on awake starts whenever its object becomes active.
+        void OnEnable()
+        {
+            if (playOnAwake)
+                Play(false);
+        }
 
         public void Play() => Play(true);
 

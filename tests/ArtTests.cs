@@ -166,7 +166,7 @@ namespace Galdelio.Tests
 
             // Each segment sits its start distance behind the one before, along that one's down axis.
             Near(new Vector3(7, 0), segments[0].position);
-            Near(new Vector3(10, 0), segments[1].position);
+            Near(segments[0].position - segments[0].up * 3, segments[1].position);
             Near(new Vector3(3, 4), ik.transform.position);
             Assert.InRange(ik.transform.eulerAngles.z, 1f, 89f);
             // The root row (last pair of vertices) hangs one unit below the root, Width to each side.

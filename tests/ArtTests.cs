@@ -185,6 +185,12 @@ namespace Galdelio.Tests
             Assert.True(Vector3.Distance(head.transform.position, links[0].position) <= 1.001f);
             Assert.True(Vector3.Distance(links[0].position, links[1].position) <= 1.001f);
             Assert.InRange(links[1].position.x, 8f, 12f);
+
+            // The links, moved out from under the head, go with it.
+            Object.Destroy(head);
+            Object.Destroy(tail);
+            Steps(2);
+            Assert.True(links[1] == null && segments[1] == null);
         }
 
         [Fact]

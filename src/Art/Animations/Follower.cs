@@ -57,7 +57,7 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
       }
     }
 
-    void Destroy()
+    void OnDestroy()
     {
       Destroy(_childContainer);
     }

@@ -77,7 +77,7 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
       }
     }
 
-    void Destroy()
+    void OnDestroy()
     {
       Destroy(_childContainer);
     }

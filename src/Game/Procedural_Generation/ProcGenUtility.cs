@@ -326,9 +326,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             return Mathf.Clamp(uniquesToPlace * 100 / slotsRemaining, 20, 100);
         }
 
+        /// <summary>
+        /// True when the scene shares a tag with the wanted ones.
+        /// </summary>
         private static bool HasTagMatch(string[] wanted, string[] tags)
         {
-            return tags.Any(wanted.Contains);
+            return wanted.Intersect(tags).Any();
         }
 
         private static string[] GetTags(string tagString)

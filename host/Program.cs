@@ -40,6 +40,7 @@ namespace Galdelio.Hosting
             ProjectContext.Create(Scenes.MasterInstaller());
             Scenes.RegisterProcedural();
             SceneManager.LoadScene(Scenes.TitleScreen);
+            // The scene loads in the first frame; its Start runs in the second.
             EngineLoop.Step();
             EngineLoop.Step();
         }
@@ -79,9 +80,10 @@ namespace Galdelio.Hosting
                     default: return "unknown command: " + line + "\n";
                 }
             }
-            catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidOperationException || e is IndexOutOfRangeException)
+            catch (Exception e)
             {
-                return "error: " + e.Message + "\n";
+                // A bad command names its fault; the game's own exceptions come with their trace, as Unity logs them.
+                return "error: " + (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException ? e.Message : e.ToString()) + "\n";
             }
             for (var i = 0; i < frames && !EngineLoop.QuitRequested; i++)
             {

@@ -45,6 +45,7 @@ namespace Galdelio.Hosting
             {
                 New("InitGame").AddComponent<InitGame>();
                 New("Startup").AddComponent<Startup>().UISceneName = "UI";
+                New("EventSystem").AddComponent<EventSystem>();
                 var camera = New("PlayerCamera");
                 camera.AddComponent<Camera>();
                 camera.AddComponent<PlayerCamera>();

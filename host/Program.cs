@@ -122,9 +122,10 @@ namespace Galdelio.Hosting
             {
                 var shown = Shows(go);
                 var button = go.GetComponent<Button>();
-                if (shown != null || (button != null && button.IsInteractable()))
+                var clickable = button != null && button.IsInteractable();
+                if (shown != null || clickable)
                 {
-                    text.Append(go.name).Append(button != null ? " [button]" : "").Append(shown != null ? ": " + shown : "").Append('\n');
+                    text.Append(go.name).Append(clickable ? " [button]" : "").Append(shown != null ? ": " + shown : "").Append('\n');
                 }
             }
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();

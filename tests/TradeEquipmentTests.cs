@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
+using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Assets.Code.Galdelio.UI.Controllers;
+using Galdelio.Hosting;
+using Priderel.Core.DataInterfaces;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+namespace Galdelio.Tests
+{
+    /// <summary>Trade, shipyard, hold and equipment: a new game through the host, docked at Port Ash.</summary>
+    [Collection("Engine")]
+    public class TradeEquipmentTests
+    {
+        private static DiContainer Docked()
+        {
+            Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            Host.Start();
+            Host.Execute("click New Game");
+            Host.Execute("wait 300");
+            var port = UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash");
+            port.SettingId = 2;
+            port.ListofAreas = new List<int> { 2, 3 };
+            port.IsMajorPort = true;
+            port.Dock();
+            Host.Execute("wait 2");
+            return ProjectContext.Instance.Container;
+        }
+
+        private static Button Row(string title, string button) =>
+            UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.name == "Title" && t.text == title && t.gameObject.activeInHierarchy)
+                .transform.parent.Find(button).GetComponent<Button>();
+
+        [Fact]
+        public void TheChandleryBuysAndSellsForSovereignsAndRefusesWhatTheCaptainCannotPayOrLacks()
+        {
+            var container = Docked();
+            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
+            var qualities = container.Resolve<IQualityRepository>();
+            var sovereigns = qualities.Get(18);
+            var tea = qualities.Get(50);
+            captain.AcquireQualityAtExplicitLevel(sovereigns, 60);
+            container.Resolve<IShopController>().DisplayShop(container.Resolve<IShopService>().GetShopsGivenSetting(2).First());
+            var screen = Host.Execute("wait 1");
+            Assert.Contains("Title: Crates of Tea\nButtonText: Buy\n", screen);
+            Assert.Contains("Cost: - <quad class=\"currency\"> 50\n", screen);
+
+            // The captain sells no tea: the sell row refuses.
+            Host.Execute("click SellButton");
+            Assert.False(Row("Crates of Tea", "Button").IsInteractable());
+            Host.Execute("click BuyButton");
+
+            // Two crates (100) are more than 60 sovereigns: refused; one (50) is bought.
+            Row("Crates of Tea", "MoreButton").onClick.Invoke();
+            Row("Crates of Tea", "MoreButton").onClick.Invoke();
+            Assert.False(Row("Crates of Tea", "Button").IsInteractable());
+            Row("Crates of Tea", "LessButton").onClick.Invoke();
+            Assert.True(Row("Crates of Tea", "Button").IsInteractable());
+            Row("Crates of Tea", "Button").onClick.Invoke();
+            Assert.Equal(10, captain.GetEffectiveQualityLevel(sovereigns));
+            Assert.Equal(1, captain.GetEffectiveQualityLevel(tea));
+
+            // Selling it back pays 40.
+            Host.Execute("click SellButton");
+            Row("Crates of Tea", "MoreButton").onClick.Invoke();
+            Row("Crates of Tea", "Button").onClick.Invoke();
+            Assert.Equal(50, captain.GetEffectiveQualityLevel(sovereigns));
+            Assert.Equal(0, captain.GetEffectiveQualityLevel(tea));
+        }
+
+        [Fact]
+        public void TheShipyardListsItsLocomotivesWithTheirTradeStats()
+        {
+            var container = Docked();
+            container.Resolve<IShipyardController>().DisplayShipyard(container.Resolve<IShopService>().GetShopsGivenSetting(2).Last());
+            var screen = Host.Execute("wait 1");
+
+            Assert.Contains("Title: Hound-class Locomotive\nArmour: 80\nQuarters: 12\nHold: 30\nHandling: 0\nCost: 1000\n", screen);
+        }
+    }
+}

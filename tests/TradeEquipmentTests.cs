@@ -4,7 +4,11 @@ using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.UI.Controllers;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold;
+using Galdelio.Game.Data;
+using Priderel.Interfaces.Enums;
 using Galdelio.Hosting;
 using Priderel.Core.DataInterfaces;
 using UnityEngine.UI;
@@ -81,6 +85,39 @@ namespace Galdelio.Tests
             var screen = Host.Execute("wait 1");
 
             Assert.Contains("Title: Hound-class Locomotive\nArmour: 80\nQuarters: 12\nHold: 30\nHandling: 0\nCost: 1000\n", screen);
+        }
+
+        [Fact]
+        public void TheHoldEquipsIntoAFittingSlotOnlyDockedAndTheEnhancementFollowsTheItem()
+        {
+            var container = Docked();
+            var captain = (GaldelioCharacter)container.Resolve<ICharacterService>().CurrentCharacter;
+            var maxHull = container.Resolve<IQualityRepository>().Get(4);
+            var before = captain.GetEffectiveQualityLevel(maxHull);
+            container.Resolve<IHoldController>().Toggle();
+            Host.Execute("wait 1");
+            Func<IEquipmentPresenter> plates = () => UnityEngine.Object.FindObjectsOfType<EquipmentPresenter>()
+                .Cast<IEquipmentPresenter>().First(p => p.Equipment.AssociatedQuality.Name == "Riveted Plates");
+            Func<Category, Button> slot = category => UnityEngine.Object.FindObjectsOfType<EquipmentSlotPresenter>()
+                .First(s => ((IEquipmentSlotPresenter)s).Slot.Category == category).Button;
+
+            // Picking the plates lights the plating slot; a weapon slot cannot take them.
+            ((EquipmentPresenter)plates()).MoveItem.onClick.Invoke();
+            Assert.False(slot(Category.SmallWeapon).IsInteractable());
+            slot(Category.Plating).onClick.Invoke();
+            Assert.Equal(before + 10, captain.GetEffectiveQualityLevel(maxHull));
+            var platingSlot = captain.Slots.First(s => s.Category == Category.Plating);
+            Assert.False(container.Resolve<IEquipmentService>().TryEquip(captain.Slots[0], plates().Equipment).IsSuccess);
+
+            // Clicking the slotted plates unequips them.
+            ((EquipmentPresenter)plates()).MoveItem.onClick.Invoke();
+            Assert.Null(platingSlot.EquippedItem);
+            Assert.Equal(before, captain.GetEffectiveQualityLevel(maxHull));
+
+            // Away from a dock, equipment stays as it is.
+            container.Resolve<IGameState>().IsDocked = false;
+            Assert.False(container.Resolve<IEquipmentService>().TryEquip(platingSlot, plates().Equipment).IsSuccess);
+            Assert.Equal(before, captain.GetEffectiveQualityLevel(maxHull));
         }
     }
 }

@@ -77,6 +77,28 @@ namespace Galdelio.Game.Data
         /// <summary>
         /// Also empties slots whose equipment is no longer owned or usable.
         /// </summary>
+        /// <summary>
+        /// Equipment (what a ship slot takes) enhances only while slotted; other equipped possessions as usual.
+        /// </summary>
+        public override int GetEffectiveQualityLevel(Quality quality)
+        {
+            var level = base.GetEffectiveQualityLevel(quality);
+            if (quality == null)
+            {
+                return level;
+            }
+            var unslotted = QualitiesPossessedList.Where(x => x.IsEquipped && x.Level > 0 && x.AssociatedQuality != null
+                && Slots.Any(s => s.CanEquip(x.AssociatedQuality.Category))).Select(x => x.AssociatedQuality);
+            var slotted = Slots.Where(x => x.EquippedItem != null && HasQualityAtAll(x.EquippedItem.AssociatedQuality))
+                .Select(x => x.EquippedItem.AssociatedQuality);
+            return level - Bonus(unslotted, quality) + Bonus(slotted, quality);
+        }
+
+        private static int Bonus(IEnumerable<Quality> items, Quality quality)
+        {
+            return items.SelectMany(x => x.Enhancements).Where(x => quality.Equals(x.AssociatedQuality)).Sum(x => x.Level);
+        }
+
         public override void ReevaluateEnhancements()
         {
             base.ReevaluateEnhancements();

@@ -6,7 +6,9 @@ using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScr
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.UI.Controllers;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.Jettison;
 using Galdelio.Game.Data;
 using Priderel.Interfaces.Enums;
 using Galdelio.Hosting;
@@ -118,6 +120,32 @@ namespace Galdelio.Tests
             container.Resolve<IGameState>().IsDocked = false;
             Assert.False(container.Resolve<IEquipmentService>().TryEquip(platingSlot, plates().Equipment).IsSuccess);
             Assert.Equal(before, captain.GetEffectiveQualityLevel(maxHull));
+        }
+
+        [Fact]
+        public void OverCapacityTheJettisonScreenDropsGoodsToFitAndThenLetsTheCaptainGo()
+        {
+            var container = Docked();
+            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
+            var qualities = container.Resolve<IQualityRepository>();
+            var tea = qualities.Get(50);
+            var state = container.Resolve<IGameState>();
+            captain.AcquireQualityAtExplicitLevel(tea, captain.GetEffectiveQualityLevel(qualities.Get(15)) + 2);
+            UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash").Undock();
+            Host.Execute("wait 2");
+
+            // Over capacity the screen opens and cannot be cancelled; two crates go over the side.
+            var jettison = UnityEngine.Object.FindObjectOfType<JettisonPresenter>();
+            Assert.True(state.InJettisonModal);
+            Assert.False(jettison.CancelJettisonButton.IsInteractable());
+            jettison.Hold.GetComponentsInChildren<ThingPossessionPresenter>()[0].MoveItem.onClick.Invoke();
+            jettison.Hold.GetComponentsInChildren<ThingPossessionPresenter>()[0].MoveItem.onClick.Invoke();
+            jettison.ConfirmJettisonButton.onClick.Invoke();
+            Host.Execute("wait 2");
+
+            Assert.Equal(captain.GetEffectiveQualityLevel(qualities.Get(15)), captain.GetEffectiveQualityLevel(tea));
+            Assert.Equal(captain.GetEffectiveQualityLevel(tea), captain.GetEffectiveQualityLevel(qualities.Get(16)));
+            Assert.False(state.InJettisonModal);
         }
     }
 }

@@ -6,6 +6,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Priderel.Core;
 using Priderel.Core.Result;
+using Priderel.Interfaces.Enums;
 
 namespace Galdelio.Game.Data
 {
@@ -78,7 +79,8 @@ namespace Galdelio.Game.Data
         /// Also empties slots whose equipment is no longer owned or usable.
         /// </summary>
         /// <summary>
-        /// Equipment (what a ship slot takes) enhances only while slotted; other equipped possessions as usual.
+        /// Equipment (what a ship slot takes) enhances only while slotted; goods enhance once a unit (hold space);
+        /// other equipped possessions as usual.
         /// </summary>
         public override int GetEffectiveQualityLevel(Quality quality)
         {
@@ -91,7 +93,9 @@ namespace Galdelio.Game.Data
                 && Slots.Any(s => s.CanEquip(x.AssociatedQuality.Category))).Select(x => x.AssociatedQuality);
             var slotted = Slots.Where(x => x.EquippedItem != null && HasQualityAtAll(x.EquippedItem.AssociatedQuality))
                 .Select(x => x.EquippedItem.AssociatedQuality);
-            return level - Bonus(unslotted, quality) + Bonus(slotted, quality);
+            var goods = QualitiesPossessedList.Where(x => !x.IsEquipped && x.Level > 0 && x.AssociatedQuality != null
+                && x.AssociatedQuality.Category == Category.Goods).Sum(x => x.Level * Bonus(new[] { x.AssociatedQuality }, quality));
+            return level - Bonus(unslotted, quality) + Bonus(slotted, quality) + goods;
         }
 
         private static int Bonus(IEnumerable<Quality> items, Quality quality)

@@ -3,11 +3,14 @@ using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.Game.Enums;
+using Galdelio.Assets.Code.Galdelio.Game.Helpers;
 using Galdelio.Assets.Code.Galdelio.Game.Player;
 using Galdelio.Assets.Code.Galdelio.Game.PlayerInput;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Weapons;
+using Galdelio.Assets.Code.Galdelio.UI.Enums;
+using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Utilities.Randomisation;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
@@ -36,6 +39,7 @@ public class PlayerController : Actor
     [Inject] private IRandomUtility _randomUtility;
     [Inject] private IHeatConsequenceLibrary _heatConsequenceLibrary;
     [Inject] private IAvailableDiscoveries _availableDiscoveries;
+    [Inject] private IInteractionPrompt _interactionPrompt;
     [Inject] private IInstantiator _instantiator;
     [Inject] private MetaNodeGraph _metaNodeGraph;
     [Inject] private PlayerCamera _playerCamera;
@@ -51,6 +55,7 @@ public class PlayerController : Actor
     [HideInInspector] public string WarpPortName;
 
     private LocomotiveProperties _locomotive;
+    private DiscoveryBehaviour _prompted;
     private float _throttle;
     private bool _cruising;
     private float _heatBuffer;
@@ -159,7 +164,7 @@ public class PlayerController : Actor
     {
         if (!_actorReady) return;
         if (aal.HavePortToWarpTo) TryToWarp();
-        _availableDiscoveries.ShouldWeRemovePrompt();
+        UpdatePrompt();
 
         if (aal.TimeStopped || aal.LoadingGame)
         {
@@ -221,7 +226,23 @@ public class PlayerController : Actor
 
     private void Interact()
     {
-        if (_availableDiscoveries.CanInteract(true)) _availableDiscoveries.GoToLastAvailableStoryletId();
+        if (!_availableDiscoveries.CanInteract(true)) return;
+        _availableDiscoveries.GoToLastAvailableStoryletId();
+    }
+
+    /// <summary>
+    /// Prompts for the latest discovery in range, e.g. "[Interact] Loot" with the bound key; hides the
+    /// prompt when none is left.
+    /// </summary>
+    private void UpdatePrompt()
+    {
+        var latest = _availableDiscoveries.Discoveries.LastOrDefault().Key;
+        if (latest == _prompted) return;
+        _prompted = latest;
+        if (latest == null)
+            _availableDiscoveries.ShouldWeRemovePrompt();
+        else
+            _interactionPrompt.Show(("[Interact] " + DiscoveryInteraction.GetHumanReadableName(latest.InteractionType)).ReplaceInputTokens(_playerInput));
     }
 
     /// <summary>

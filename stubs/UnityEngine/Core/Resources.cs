@@ -14,7 +14,8 @@ namespace UnityEngine
     /// Format of Resources/<path>.json: an object whose members are the asset's public and [SerializeField] fields.
     /// Optional "$type" names the asset type (needed for an untyped Load of a ScriptableObject). A field of a
     /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject. A prefab
-    /// may list further root components in "$components" (type names).
+    /// may list further root components in "$components" (type names, or objects with "$type" and fields),
+    /// and give its root's "$tag" and "$layer".
     /// </summary>
     public static class Resources
     {
@@ -89,12 +90,19 @@ namespace UnityEngine
                     FillReferences(c, 1);
                     if (json != null) Populate(json, c);
                 }
-                // "$components": further component types on the prefab's root, e.g. ["UnityEngine.UI.Button"].
-                foreach (var extra in json?["$components"]?.Values<string>() ?? Enumerable.Empty<string>())
+                // "$components": further components on the prefab's root, by type name, e.g. ["UnityEngine.UI.Button"],
+                // or as an object with "$type" and field values.
+                foreach (var extra in json?["$components"] ?? Enumerable.Empty<JToken>())
                 {
-                    var extraType = FindType(extra) ?? throw new JsonSerializationException($"{path}: no component type {extra}");
-                    if (prefab.GetComponent(extraType) == null) FillReferences(prefab.AddComponentSilently(extraType, true), 0);
+                    var extraName = extra is JObject o ? (string)o["$type"] : (string)extra;
+                    var extraType = FindType(extraName) ?? throw new JsonSerializationException($"{path}: no component type {extraName}");
+                    var component = prefab.GetComponent(extraType);
+                    if (component == null) FillReferences(component = prefab.AddComponentSilently(extraType, true), 0);
+                    if (extra is JObject fields) Populate(fields, component);
                 }
+                // "$tag" and "$layer" (a layer name): the prefab root's tag and layer.
+                if (json?["$tag"] != null) prefab.tag = (string)json["$tag"];
+                if (json?["$layer"] != null) prefab.layer = LayerMask.NameToLayer((string)json["$layer"]);
                 return prefab;
             }
             if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)

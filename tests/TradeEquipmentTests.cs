@@ -96,8 +96,15 @@ namespace Galdelio.Tests
             var captain = (GaldelioCharacter)container.Resolve<ICharacterService>().CurrentCharacter;
             var maxHull = container.Resolve<IQualityRepository>().Get(4);
             var before = captain.GetEffectiveQualityLevel(maxHull);
+            captain.AcquireQualityAtExplicitLevel(container.Resolve<IQualityRepository>().Get(50), 5);
             container.Resolve<IHoldController>().Toggle();
             Host.Execute("wait 1");
+
+            // The hold: five crates of tea fill a quarter of the 20 hold slots; seven prospect slots.
+            var hold = UnityEngine.Object.FindObjectOfType<HoldPresenter>();
+            Assert.Equal(5, hold.HoldGrid.GetComponentsInChildren<ThingPossessionPresenter>().Count(t => t.Possession.Name == "Crates of Tea"));
+            Assert.Equal(0.25f, hold.HoldBar.value);
+            Assert.Equal(7, hold.ProspectsGrid.GetComponentsInChildren<ProspectSlotPresenter>().Length);
             Func<IEquipmentPresenter> plates = () => UnityEngine.Object.FindObjectsOfType<EquipmentPresenter>()
                 .Cast<IEquipmentPresenter>().First(p => p.Equipment.AssociatedQuality.Name == "Riveted Plates");
             Func<Category, Button> slot = category => UnityEngine.Object.FindObjectsOfType<EquipmentSlotPresenter>()

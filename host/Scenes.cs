@@ -86,7 +86,17 @@ namespace Galdelio.Hosting
         {
             switch (landmark.Type)
             {
-                case LandmarkType.Port: return gameObject.AddComponent<PortBehaviour>();
+                case LandmarkType.Port:
+                    // The port's inspector fields (content ids, see NOTES-content) and its docking trigger.
+                    var port = gameObject.AddComponent<PortBehaviour>();
+                    var major = landmark.Name == "Port Ash";
+                    port.IsMajorPort = major;
+                    port.SettingId = major ? 2 : 3;
+                    port.ListofAreas = major ? new List<int> { 2, 3 } : new List<int> { 4 };
+                    var trigger = gameObject.AddComponent<BoxCollider2D>();
+                    trigger.size = new Vector2(70f, 120f);
+                    trigger.isTrigger = true;
+                    return port;
                 case LandmarkType.Discovery: return gameObject.AddComponent<DiscoveryBehaviour>();
                 case LandmarkType.Spectacle: return gameObject.AddComponent<SpectacleBehaviour>();
                 case LandmarkType.Label:

@@ -11,6 +11,7 @@ using Galdelio.Assets.Code.Galdelio.UI;
 using Galdelio.Assets.Code.Galdelio.UI.Providers;
 using Galdelio.Assets.Scenes;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -30,6 +31,10 @@ namespace Galdelio.Host
             installer.Music = Resources.Load<MusicTracks>("Installer/MusicTracks");
             installer.SFX = Resources.Load<SFXList>("Installer/SFXList");
             installer.Snapshots = Resources.Load<SnapshotList>("Installer/SnapshotList");
+            // The snapshots are the master mixer's own, as in the mixer asset.
+            var mixer = Resources.Load<AudioMixer>("Audio/Mastering/Master");
+            installer.Snapshots.Default = mixer.FindSnapshot("Default");
+            installer.Snapshots.DipEnvironment = mixer.FindSnapshot("DipEnvironment");
             return installer;
         }
 

@@ -190,7 +190,7 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
             _musicTrack.volume = 1f;
             _musicTrack.clip = track.Track;
             _musicTrack.priority = track.Priority;
-            _musicTrack.loop = track.Loops;
+            _musicTrack.loop = track.Loops || LOOP_MUSIC;
             _musicTrack.volume = 1f;
             _musicTrack.Play();
         }

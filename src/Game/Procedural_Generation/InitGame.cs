@@ -1,6 +1,7 @@
 using Priderel.Core;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
+using Galdelio.Assets.Code.Galdelio.Audio.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Interfaces;
@@ -52,6 +53,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
         [Inject] private ITooltip _tooltip;
         [Inject] private IOnScreenMessageService _messageService;
         [Inject] private IGameState _gameState;
+        [Inject] private ISFXService _sfxService;
         
         [Space(10)]
         public string TestCharacterName = "Testing Character";
@@ -148,6 +150,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             _availableDiscoveries.ResetDiscoveries();
             _exoticEffectService.Init();
             _scoutService.InitScoutService();
+            _sfxService.Init();
         }
               
         public void DestroyWorld()

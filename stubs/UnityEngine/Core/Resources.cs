@@ -82,6 +82,8 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var prefab = new GameObject(name, false);
+                // UI prefabs (under Prefabs/UI/) have a RectTransform root, as in Unity.
+                if (path.StartsWith("Prefabs/UI/")) prefab.AddComponentSilently(typeof(RectTransform));
                 if (type != typeof(GameObject))
                 {
                     var c = type == typeof(Transform) ? prefab.transform : prefab.AddComponentSilently(type, true);
@@ -110,7 +112,7 @@ namespace UnityEngine
             catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
         }
 
-        // Serialized Component/GameObject references of a placeholder get blank children named after the field.
+        // Serialized Component/GameObject references of a placeholder get blank children named after the field (AudioClips blank clips).
         private static void FillReferences(Component c, int depth)
         {
             foreach (var f in SerializedFields(c.GetType()))
@@ -118,6 +120,7 @@ namespace UnityEngine
                 var ft = f.FieldType;
                 if (f.GetValue(c) is Object existing && existing) continue;
                 if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                if (ft == typeof(AudioClip)) { f.SetValue(c, AudioClip.Create(f.Name, 0, 2, 44100, false)); continue; }
                 if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
                 if (ft.IsAbstract) continue;
                 var child = new GameObject(f.Name, false);

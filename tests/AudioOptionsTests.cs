@@ -4,6 +4,7 @@ using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Audio.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Audio.Pools;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Assets.Code.Galdelio.UI;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Host;
 using Rewired;
@@ -60,18 +61,26 @@ namespace Galdelio.Tests
         }
 
         [Fact]
-        public void MusicVolumeSetInOptionsIsAppliedAtTheNextStart()
+        public void OptionsSetInTheMenuAreAppliedAtTheNextStart()
         {
             var dataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Start(dataPath);
             Host.Execute("click Options");
             Host.Execute("click Audio");
             Host.Execute("set Slider #0 = 0.25");
+            Host.Execute("click Back");
+            Host.Execute("click Graphics");
+            Host.Execute("set Dropdown #1 = 0");
+            Host.Execute("set Toggle #1 = false");
+            Host.Execute("set Slider #1 = 1.2");
 
             var container = Start(dataPath);
+            Host.Execute("wait 2");
 
-            Assert.Equal(0.25f, container.Resolve<IPreferencesService>().MusicVol);
             Assert.Equal(0.25f, container.Resolve<IMusicService>().CurrentVolume(), 3);
+            Assert.Equal(1280, Screen.width);
+            Assert.False(container.Resolve<IPreferencesService>().ParallaxEnabled);
+            Assert.Equal(18, ((UIDirector)container.Resolve<IUIDirector>()).Default.FontSize);
         }
 
         [Fact]

@@ -102,11 +102,15 @@ namespace UnityEngine
         public static Resolution[] resolutions => (Resolution[])_resolutions.Clone();
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
+        /// <summary>The player keeps the size and mode for the next start (in PlayerPrefs).</summary>
         public static void SetResolution(int w, int h, bool full)
         {
             width = w;
             height = h;
             fullScreen = full;
+            PlayerPrefs.SetInt("Screen Width", w);
+            PlayerPrefs.SetInt("Screen Height", h);
+            PlayerPrefs.SetInt("Screen Fullscreen", full ? 1 : 0);
         }
 
         public static void SetResolution(int w, int h, FullScreenMode mode)
@@ -117,9 +121,9 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            width = 1920;
-            height = 1080;
-            fullScreen = true;
+            width = PlayerPrefs.GetInt("Screen Width", 1920);
+            height = PlayerPrefs.GetInt("Screen Height", 1080);
+            fullScreen = PlayerPrefs.GetInt("Screen Fullscreen", 1) == 1;
             fullScreenMode = FullScreenMode.FullScreenWindow;
         }
     }
@@ -130,8 +134,14 @@ namespace UnityEngine
 
         public static string[] names => new[] { "Low", "Medium", "High" };
         public static int GetQualityLevel() => _level;
-        public static void SetQualityLevel(int index) => _level = Mathf.Clamp(index, 0, names.Length - 1);
+        public static void SetQualityLevel(int index)
+        {
+            _level = Mathf.Clamp(index, 0, names.Length - 1);
+            PlayerPrefs.SetInt("Quality Level", _level);
+        }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => SetQualityLevel(index);
+
+        internal static void Reset() => _level = PlayerPrefs.GetInt("Quality Level", 2);
     }
 
     /// <summary>Preferences kept in persistentDataPath/PlayerPrefs.json, written on each change.</summary>

@@ -71,6 +71,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Reset();
             Screen.Reset();
+            QualitySettings.Reset();
             Application.Reset();
             QuitRequested = false;
             Resetting?.Invoke();

@@ -122,7 +122,8 @@ namespace UnityEngine
                 if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                 if (ft == typeof(AudioClip)) { f.SetValue(c, AudioClip.Create(f.Name, 0, 2, 44100, false)); continue; }
                 if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
-                if (ft.IsAbstract) continue;
+                // A blank group would keep a lone toggle from being switched off.
+                if (ft.IsAbstract || ft == typeof(UI.ToggleGroup)) continue;
                 var child = new GameObject(f.Name, false);
                 child.transform.SetParentSilently(c.transform);
                 if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }

@@ -158,9 +158,9 @@ namespace Galdelio.Tests
 
             Steps(1);
             head.transform.position = new Vector3(10, 0);
-            tail.transform.SetPositionAndRotation(new Vector3(5, 0), Quaternion.Euler(0, 0, 90));
+            tail.transform.position = new Vector3(5, 0); tail.transform.rotation = Quaternion.Euler(0, 0, 90);
             chainHead.transform.eulerAngles = new Vector3(0, 0, 90);
-            ikTarget.SetPositionAndRotation(new Vector3(3, 4), Quaternion.Euler(0, 0, 90));
+            ikTarget.position = new Vector3(3, 4); ikTarget.rotation = Quaternion.Euler(0, 0, 90);
             tentacle.transform.position = new Vector3(5, 0);
             Steps(1);
 
@@ -185,6 +185,12 @@ namespace Galdelio.Tests
             Assert.True(Vector3.Distance(head.transform.position, links[0].position) <= 1.001f);
             Assert.True(Vector3.Distance(links[0].position, links[1].position) <= 1.001f);
             Assert.InRange(links[1].position.x, 8f, 12f);
+
+            // The links, moved out from under the head, go with it.
+            Object.Destroy(head);
+            Object.Destroy(tail);
+            Steps(2);
+            Assert.True(links[1] == null && segments[1] == null);
         }
 
         [Fact]

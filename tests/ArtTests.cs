@@ -158,9 +158,11 @@ namespace Galdelio.Tests
 
             Steps(1);
             head.transform.position = new Vector3(10, 0);
-            tail.transform.SetPositionAndRotation(new Vector3(5, 0), Quaternion.Euler(0, 0, 90));
+            tail.transform.position = new Vector3(5, 0);
+            tail.transform.eulerAngles = new Vector3(0, 0, 90);
             chainHead.transform.eulerAngles = new Vector3(0, 0, 90);
-            ikTarget.SetPositionAndRotation(new Vector3(3, 4), Quaternion.Euler(0, 0, 90));
+            ikTarget.position = new Vector3(3, 4);
+            ikTarget.eulerAngles = new Vector3(0, 0, 90);
             tentacle.transform.position = new Vector3(5, 0);
             Steps(1);
 

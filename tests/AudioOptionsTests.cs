@@ -6,7 +6,7 @@ using Galdelio.Assets.Code.Galdelio.Audio.Pools;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.UI;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
-using Galdelio.Host;
+using Galdelio.Hosting;
 using Rewired;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -16,8 +16,6 @@ using Time = UnityEngine.Time;
 
 namespace Galdelio.Tests
 {
-    using Host = Galdelio.Host.Host;
-
     /// <summary>Pause, options and audio through the host's start (the project context with MasterInstaller).</summary>
     [Collection("Engine")]
     public class AudioOptionsTests

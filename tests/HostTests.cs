@@ -10,8 +10,6 @@ using Xunit;
 
 namespace Galdelio.Tests
 {
-    using Host = Galdelio.Host.Host;
-
     /// <summary>The start as the host runs it: its own scenes, the project context and the title screen.</summary>
     [Collection("Engine")]
     public class HostTests

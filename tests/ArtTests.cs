@@ -1,13 +1,18 @@
 using System.Collections.Generic;
 using System.Linq;
+using Galdelio.Assets.Code.Galdelio.AI;
 using Galdelio.Assets.Code.Galdelio.Art.Animations;
 using Galdelio.Assets.Code.Galdelio.Art.Animations.Flocking;
 using Galdelio.Assets.Code.Galdelio.Art.Interactions;
 using Galdelio.Assets.Code.Galdelio.Art.Managers;
 using Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors;
+using Galdelio.Assets.Code.Galdelio.Game.Enums;
+using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Priderel.Core;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Xunit;
+using Zenject;
 
 namespace Galdelio.Tests
 {
@@ -45,10 +50,90 @@ namespace Galdelio.Tests
             conditions = new[] { new AnimatorCondition { mode = AnimatorConditionMode.If, parameter = trigger } }
         };
 
+        class Locomotive : ILocomotiveService
+        {
+            public Transform PlayerTransform { get; set; }
+            public PlayerMomentum PlayerMomentum { get; set; }
+            public PlayerController PlayerActor => null;
+            public int HostileAgents { get; set; }
+            public void CreateLocomotive(Vector3 startingPos, float zRot) { }
+            public void ResetLocomotive() { }
+            public NodeGraph GetCurrentNodeGraph() => null;
+            public AStarNode GetNearestNode() => null;
+            public void SwitchLocomotive(Quality newLoco) { }
+            public void SetNameAndWarp(string name) { }
+        }
+
+        static void Inject(object target, Locomotive locomotive)
+        {
+            var container = new DiContainer();
+            container.Bind<ILocomotiveService>().FromInstance(locomotive);
+            container.Bind<IPreferencesService>().FromInstance(new PreferencesService { ParallaxEnabled = true });
+            container.Bind<IGameState>().FromInstance(new GameState());
+            container.Inject(target);
+        }
+
         [Fact]
-        public void ShipParallaxEasesTowardTheOffsetTheAnimationManagerSets()
+        public void PlayerCameraFollowsZoomsOutWhenFastAndShakesOnImpact()
         {
             EngineLoop.Reset();
+            var player = new GameObject("Player").transform;
+            player.position = new Vector3(100, 0);
+            var locomotive = new Locomotive { PlayerTransform = player };
+            var camera = new GameObject("Camera", typeof(Camera)).AddComponent<PlayerCamera>();
+            camera.target = player;
+            camera.Skybox = new GameObject("Skybox").transform;
+            Inject(camera, locomotive);
+
+            Steps(1);
+            // Each frame closes LerpSpeed·dt (5%) of the gap.
+            Assert.Equal(5f, camera.transform.position.x, 2);
+            locomotive.PlayerMomentum = PlayerMomentum.Fast;
+            Steps(200);
+            Near(new Vector3(100, 0, -10), camera.transform.position);
+            Assert.Equal(540f * 1.2f, camera.GetComponent<Camera>().orthographicSize, 1);
+            Near(new Vector3(1.2f, 1.2f, 1.2f), camera.Skybox.localScale);
+
+            locomotive.PlayerMomentum = PlayerMomentum.Slow;
+            camera.ShakeCamera(2f, 0.5f);
+            var shaken = 0f;
+            for (var i = 0; i < 10; i++)
+            {
+                EngineLoop.Step();
+                shaken = Mathf.Max(shaken, Vector3.Distance(camera.transform.position, new Vector3(100, 0, -10)));
+            }
+            Steps(200);
+
+            Assert.True(shaken > 0.1f);
+            Near(new Vector3(100, 0, -10), camera.transform.position);
+            Assert.Equal(540f, camera.GetComponent<Camera>().orthographicSize, 1);
+            Near(Vector3.one, camera.Skybox.localScale);
+        }
+
+        [Fact]
+        public void ParallaxLayersAndShipParallaxMoveWithTheirDrivers()
+        {
+            EngineLoop.Reset();
+            var player = new GameObject("Player").transform;
+            var layerGo = new GameObject("Layer");
+            layerGo.transform.position = Vector3.zero;
+            var cloud = new GameObject("Cloud").transform;
+            cloud.SetParent(layerGo.transform);
+            var layer = layerGo.AddComponent<ParallaxLayer>();
+            Inject(layer, new Locomotive { PlayerTransform = player });
+            layer.InitPosition();
+
+            // The layer shrinks by Depth and its children grow back to their apparent size.
+            Near(Vector3.one * 0.9f, layerGo.transform.localScale);
+            Near(Vector3.one / 0.9f, cloud.localScale);
+            player.position = new Vector3(10, 20);
+            Steps(1);
+            Near(new Vector3(1, 2), layerGo.transform.position);
+            ParallaxLayer.SetActive(false);
+            Steps(1);
+            Near(Vector3.zero, layerGo.transform.position);
+            Near(Vector3.one, layerGo.transform.localScale);
+
             var hull = new GameObject("Hull").transform;
             var parallax = new GameObject("Ship").AddComponent<ShipParallax>();
             parallax.Trans = new[] { hull };

@@ -10,6 +10,12 @@ using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// Format of Resources/<path>.json: an object whose members are the asset's public and [SerializeField] fields.
+    /// Optional "$type" names the asset type (needed for an untyped Load of a ScriptableObject). A field of a
+    /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject. A prefab
+    /// may list further root components in "$components" (type names).
+    /// </summary>
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
@@ -44,25 +50,12 @@ namespace UnityEngine
             return type == null || type.IsInstanceOfType(asset) ? asset : (asset as GameObject)?.GetComponent(type);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-
-        public static Object[] LoadAll(string path, Type type)
-        {
-            var dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return new Object[0];
-            return Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => Load(Path.GetRelativePath(Root, f)[..^5].Replace('\\', '/'), type))
-                .Where(o => o != null).ToArray();
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             var op = new AsyncOperation();
             op.Finish();
             return op;
         }
-
-        public static void UnloadAsset(Object asset) { }
 
         internal static void Reset() => _cache.Clear();
 
@@ -96,6 +89,12 @@ namespace UnityEngine
                     FillReferences(c, 1);
                     if (json != null) Populate(json, c);
                 }
+                // "$components": further component types on the prefab's root, e.g. ["UnityEngine.UI.Button"].
+                foreach (var extra in json?["$components"]?.Values<string>() ?? Enumerable.Empty<string>())
+                {
+                    var extraType = FindType(extra) ?? throw new JsonSerializationException($"{path}: no component type {extra}");
+                    if (prefab.GetComponent(extraType) == null) FillReferences(prefab.AddComponentSilently(extraType, true), 0);
+                }
                 return prefab;
             }
             if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
@@ -125,6 +124,7 @@ namespace UnityEngine
             {
                 var ft = f.FieldType;
                 if (f.GetValue(c) is Object existing && existing) continue;
+                if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                 if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
                 if (ft.IsAbstract) continue;
                 var child = new GameObject(f.Name, false);

@@ -27,7 +27,6 @@ using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Game.Repositories;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
-using Galdelio.Assets.Code.Galdelio.Game.StateMachineBehaviours;
 using Galdelio.Assets.Code.Galdelio.Game.Weapons;
 using Galdelio.Assets.Code.Galdelio.UI;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
@@ -37,7 +36,6 @@ using Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic;
 using Galdelio.Assets.Code.Galdelio.UI.Providers;
 using Galdelio.Assets.Code.Galdelio.UI.Tooltips;
 using Galdelio.Assets.Code.Galdelio.Utilities;
-using Galdelio.Assets.Code.Galdelio.Utilities.Extensions;
 using Galdelio.Assets.Code.Galdelio.Utilities.Logging;
 using Galdelio.Assets.Code.Galdelio.Utilities.Randomisation;
 using Galdelio.Assets.Code.Galdelio.Utilities.Serialization;
@@ -136,7 +134,6 @@ namespace Galdelio.Assets.Scenes {
             // Resolves against a PlayerCamera already in the loaded scene hierarchy. Resolution
             // fails when no scene object has the component.
             Container.Bind<PlayerCamera>().FromComponentInHierarchy().AsSingle();
-            Container.Bind<InputManager>().FromComponentInNewPrefabResource("Prefabs/InitGame/Rewired Input Manager").AsSingle().NonLazy();
 
             // Weapons
             Container.Bind<IEquipmentService>().To<EquipmentService>().AsSingle();
@@ -311,12 +308,13 @@ namespace Galdelio.Assets.Scenes {
         }
 
         /// <summary>
-        /// Returns the first interface in GetInterfaces order that is assignable to baseInterface.
-        /// baseInterface is assignable to itself, so it can be the interface returned. First throws
-        /// InvalidOperationException when nothing matches.
+        /// Returns the most derived interface assignable to baseInterface (GetInterfaces lists a base
+        /// class's interfaces first). baseInterface is assignable to itself, so it is returned when
+        /// nothing derives from it. First throws InvalidOperationException when nothing matches.
         /// </summary>
         static Type GetImplementedInterfaceThatImplements(Type type, Type baseInterface) {
-            return type.GetInterfaces().Where(baseInterface.IsAssignableFrom).First();
+            var candidates = type.GetInterfaces().Where(baseInterface.IsAssignableFrom).ToList();
+            return candidates.First(i => !candidates.Any(o => o != i && i.IsAssignableFrom(o)));
         }
     }
 }

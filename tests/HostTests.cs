@@ -34,7 +34,7 @@ namespace Galdelio.Tests
             Assert.Equal(3, screen.Split("[button]").Length - 1);
         }
 
-        [Fact(Skip = "Waits for the UI prefabs: the HUD notifier's Button, the chart's camera (REQUESTS-content, REQUESTS-unity-core)")]
+        [Fact]
         public void NewGameMakesACaptainAndEntersInitGame()
         {
             Start();
@@ -44,14 +44,15 @@ namespace Galdelio.Tests
             var container = ProjectContext.Instance.Container;
             var captain = container.Resolve<ICharacterService>().CurrentCharacter;
             var config = container.Resolve<IConfiguration>();
+            Assert.Equal(config.DefaultPlayerName, captain.Name);
             Assert.NotNull(captain.GeneratedWorld);
             Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
             Assert.False(SceneManager.GetSceneByName("Title Screen").isLoaded);
-            // The starting persona gives the hull its maximum.
+            // The HUD shows the qualities the starting persona gave (the hull at its maximum), the footer its buttons.
             Assert.Contains("HullValueText: 60/60\n", screen);
-            Assert.Contains("HoldButton [button]", screen);
+            Assert.Contains("MenuButton [button]", screen);
             var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
-            Assert.True(Vector2.Distance(locomotive, config.PlayerStartLocation) < 10f);
+            Assert.True(Vector2.Distance(locomotive, config.PlayerStartLocation) < 1f);
         }
     }
 }

@@ -1,0 +1,145 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using Galdelio.Assets.Code.Galdelio.Game.Config;
+using Galdelio.Assets.Code.Galdelio.Game.Data;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
+using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Assets.Code.Galdelio.Utilities;
+using Galdelio.Game.Data;
+using Galdelio.Hosting;
+using Newtonsoft.Json.Linq;
+using Priderel.Core.DataInterfaces;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Galdelio.Tests
+{
+    /// <summary>Captains and saves through the host: new game, docking saves, continue, load and delete, version refusal.</summary>
+    [Collection("Engine")]
+    public class SavesTests
+    {
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "galdelio-saves-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>Starts the host (again) on this test's data folder; returns the title screen.</summary>
+        private string Start()
+        {
+            Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", _data);
+            Host.Start();
+            return Host.Execute("show");
+        }
+
+        private static T Resolve<T>() => Zenject.ProjectContext.Instance.Container.Resolve<T>();
+
+        private static GaldelioCharacter Captain => Resolve<ICharacterService>().CurrentCharacter;
+
+        private static string Folder(string lineage) => Resolve<IFileHelper>().GetFullPath("characterrepository/" + lineage.TrimStart('/'));
+
+        private static GaldelioCharacter Saved(bool major) => Resolve<ICharacterRepository>().LoadCharacter(major, Captain.LineageFolderName);
+
+        private void NewGame()
+        {
+            Start();
+            Host.Execute("click New Game");
+            Host.Execute("wait 300");
+        }
+
+        private static PortBehaviour Port(string name) => UnityEngine.Object.FindObjectsOfType<PortBehaviour>().Single(p => p.LandmarkName == name);
+
+        [Fact]
+        public void NewGameMakesACaptainWithALineageFolder()
+        {
+            var title = Start();
+            Assert.Contains("v" + Resolve<IConfiguration>().GameVersion + "\n", title);
+
+            Host.Execute("click New Game");
+            Host.Execute("wait 300");
+
+            Assert.Equal(Resolve<IConfiguration>().DefaultPlayerName, Captain.Name);
+            foreach (var effect in Resolve<IPersonaRepository>().GetAll().First().QualityEffects)
+            {
+                Assert.True(Captain.GetQualityLevel(effect.AssociatedQuality) >= effect.Level, effect.AssociatedQuality.Name);
+            }
+            Assert.NotEmpty(Captain.GeneratedWorld.Regions);
+            Assert.Equal("Lineage-1", Captain.LineageFolderName);
+            foreach (var file in new[] { "autosave_m.json", "autosave_s.json", "saveSnippet.json", "avatar.png" })
+            {
+                Assert.True(File.Exists(Path.Combine(Folder(Captain.LineageFolderName), file)), file);
+            }
+            Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
+        }
+
+        [Fact]
+        public void DockingSavesAndContinueResumesDockedAtThePort()
+        {
+            NewGame();
+            // What the ports' docking triggers call when the locomotive enters and leaves them.
+            Port("Port Ash").Dock();
+            Assert.Equal("landmark-port-ash", Saved(true).GeneratedWorld.CurrentPortId);
+            Port("Port Ash").Undock();
+            Assert.Equal(Resolve<IConfiguration>().HighWildernessSettingId, Saved(true).Setting.Id);
+            // Lantern Rock is a minor port: only the minor save moves on.
+            var lantern = Port("Lantern Rock");
+            lantern.Dock();
+            Assert.Equal(lantern.SettingId, Saved(false).Setting.Id);
+            Assert.Equal(Resolve<IConfiguration>().HighWildernessSettingId, Saved(true).Setting.Id);
+            var name = Captain.Name;
+            var qualities = Captain.QualitiesPossessedList.ToDictionary(q => q.AssociatedQuality.Id, q => q.Level);
+            var world = Captain.GeneratedWorld.Regions.SelectMany(r => r.Segments.Values).SelectMany(s => s.GetAllScenes()).Select(s => s.Id + s.Position).ToList();
+
+            Start();
+            Host.Execute("click Continue");
+            Host.Execute("wait 300");
+
+            Assert.Equal(name, Captain.Name);
+            Assert.Equal(qualities, Captain.QualitiesPossessedList.ToDictionary(q => q.AssociatedQuality.Id, q => q.Level));
+            Assert.Equal(world, Captain.GeneratedWorld.Regions.SelectMany(r => r.Segments.Values).SelectMany(s => s.GetAllScenes()).Select(s => s.Id + s.Position).ToList());
+            Assert.True(Resolve<IGameState>().IsDocked);
+            var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
+            Assert.True(Vector2.Distance(locomotive, Port("Lantern Rock").transform.position) < 1f);
+        }
+
+        [Fact]
+        public void LoadGameListsNewestFirstLoadsAndDeletes()
+        {
+            NewGame();
+            NewGame();
+            Start();
+            var snippets = Resolve<ICharacterRepository>().ReturnAllSnippets();
+            var screen = Host.Execute("click Load Game");
+
+            Assert.Equal(new[] { "/Lineage-2", "/Lineage-1" }, snippets.Select(s => s.LineageFolderName.Replace('\\', '/')));
+            var dates = snippets.Select(s => screen.IndexOf(s.SavedOn.ToString(System.Globalization.CultureInfo.CurrentCulture))).ToList();
+            Assert.True(dates[0] >= 0 && dates[0] < dates[1], screen);
+            Assert.Contains("CaptainsName: " + snippets[0].Name, screen);
+
+            screen = Host.Execute("click Delete");
+            Assert.False(Directory.Exists(Folder("Lineage-2")));
+            Assert.DoesNotContain(snippets[0].SavedOn.ToString(System.Globalization.CultureInfo.CurrentCulture), screen);
+
+            Host.Execute("click Load");
+            Host.Execute("wait 300");
+            Assert.Equal("Lineage-1", Captain.LineageFolderName.Trim('/', '\\'));
+            Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
+        }
+
+        [Fact]
+        public void ASaveFromANewerVersionIsRefused()
+        {
+            NewGame();
+            var snippetFile = Path.Combine(Folder(Captain.LineageFolderName), "saveSnippet.json");
+            var json = JObject.Parse(File.ReadAllText(snippetFile));
+            json["GameVersion"] = "99.0.0";
+            File.WriteAllText(snippetFile, json.ToString());
+            Resolve<ICharacterService>().SetCurrentCharacter(null);
+
+            var snippet = Resolve<ICharacterRepository>().EnsurePresenceOfSnippets().Single();
+            var refusal = Assert.Throws<InvalidEnumArgumentException>(() => Resolve<ICharacterService>().AttemptToLoadSave(snippet));
+
+            Assert.Equal("Save File is from a later version of the game", refusal.Message);
+            Assert.Null(Captain);
+        }
+    }
+}

@@ -718,7 +718,7 @@
 
             _storyletPanel.OnCloseClick.Subscribe(x =>DisposePresenter());
             
-            Director.SetPanels(_storyletPanel, _artPanel, false);
+            Director.SetPanels(_storyletPanel, _artPanel, true);
 
             // Opening the panel pauses the game. DisposePresenter unpauses it, but
             // DisposePresenterForTitleScreen does not.

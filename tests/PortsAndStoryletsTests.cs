@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Galdelio.Assets.Code.Galdelio.Game.Data;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
+using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
+using Galdelio.Game.Data;
+using Galdelio.Hosting;
+using Priderel.Core;
+using Priderel.Core.DataInterfaces;
+using UnityEngine;
+using Zenject;
+using Xunit;
+
+namespace Galdelio.Tests
+{
+    /// <summary>Ports and storylets on a new game started through the host.</summary>
+    [Collection("Engine")]
+    public class PortsAndStoryletsTests
+    {
+        private DiContainer _container;
+
+        private string NewGame()
+        {
+            Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            Host.Start();
+            Host.Execute("click New Game");
+            _container = ProjectContext.Instance.Container;
+            return Host.Execute("wait 300");
+        }
+
+        private GaldelioCharacter Captain => _container.Resolve<ICharacterService>().CurrentCharacter;
+
+        private int Level(int qualityId) => Captain.GetEffectiveQualityLevel(_container.Resolve<IQualityRepository>().Get(qualityId));
+
+        /// <summary>Port Ash as its scene lays it out; the captain's locomotive flies into its trigger.</summary>
+        private string DockAtPortAsh()
+        {
+            Host.Execute("click Cast off");
+            Host.Execute("wait 40");
+            Host.Execute("click Onwards!");
+            Host.Execute("wait 40");
+            var gameObject = new GameObject("Port Ash");
+            gameObject.SetActive(false);
+            var port = gameObject.AddComponent<PortBehaviour>();
+            port.LandmarkName = "Port Ash";
+            port.InstanceId = "landmark-port-ash";
+            port.SettingId = 2;
+            port.ListofAreas = new List<int> { 2, 3 };
+            port.IsMajorPort = true;
+            _container.Inject(port);
+            gameObject.SetActive(true);
+            var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            locomotive.gameObject.tag = "Player";
+            port.TriggerEntered(locomotive.gameObject.AddComponent<CircleCollider2D>());
+            return Host.Execute("wait 40");
+        }
+
+        private sealed class FixedRandom : System.Random
+        {
+            private readonly int _value;
+            public FixedRandom(int value) { _value = value; }
+            public override int Next(int maxValue) => _value;
+        }
+
+        [Fact]
+        public void TheStartingMustEventIsForcedAndADiscoveryOpensItsOwn()
+        {
+            var screen = NewGame();
+            Assert.Contains("Title: The Maiden Voyage\n", screen);
+            Assert.True(_container.Resolve<IGameState>().CannotChangeStorylet.Value);
+
+            Host.Execute("click Cast off");
+            screen = Host.Execute("wait 40");
+            Assert.Contains("Title: Under way\n", screen);
+            Assert.Equal(0, Level(80));
+            Host.Execute("click Onwards!");
+            Assert.DoesNotContain("A Drifting Wreck", Host.Execute("wait 40"));
+
+            // Reaching the wreck opens its must event.
+            var wreck = new GameObject("A Drifting Wreck").AddComponent<DiscoveryBehaviour>();
+            wreck.Persists = true;
+            var discoveries = _container.Resolve<IAvailableDiscoveries>();
+            discoveries.AddDiscovery(300, wreck);
+            discoveries.GoToLastAvailableStoryletId();
+            Assert.Contains("Title: A Drifting Wreck\n", Host.Execute("wait 40"));
+        }
+
+        [Fact]
+        public void DockingShowsThePortAndUndockingReturnsToTheWilderness()
+        {
+            NewGame();
+            var screen = DockAtPortAsh();
+            Assert.True(_container.Resolve<IGameState>().IsDocked);
+            Assert.Equal(2, Captain.Setting.Id);
+            Assert.Equal(2, Captain.CurrentArea.Id);
+            Assert.Contains("Port Ash", screen);
+            // Haggling at the Docks is open in Port Ash's docks.
+            Assert.Equal(1, _container.Resolve<IStoryletService>().GetStoryletsAvailableCount(Captain.Setting, Captain.CurrentArea));
+
+            UnityEngine.Object.FindObjectOfType<PortBehaviour>().Undock();
+            Host.Execute("wait 40");
+            Assert.False(_container.Resolve<IGameState>().IsDocked);
+            Assert.Equal(1, Captain.Setting.Id);
+            Assert.Equal(1, Captain.CurrentArea.Id);
+        }
+
+        [Theory]
+        [InlineData(0, "A fine bargain", 18, 20)]
+        [InlineData(99, "Sent packing", 7, 5)]
+        public void AChallengeSucceedsOrFailsWithItsResult(int roll, string result, int qualityId, int gain)
+        {
+            NewGame();
+            DockAtPortAsh();
+            var before = Level(qualityId);
+            var storylets = _container.Resolve<IStoryletController>();
+            storylets.AvailableStorylets();
+            Assert.Contains("Haggling at the Docks", Host.Execute("wait 40"));
+            storylets.GoToIn(100);
+            Assert.Contains("Talk the price down", Host.Execute("wait 40"));
+
+            Branch.DefaultRandom = new FixedRandom(roll);
+            try
+            {
+                Host.Execute("click Talk the price down");
+                Assert.Contains("Title: " + result + "\n", Host.Execute("wait 40"));
+            }
+            finally
+            {
+                Branch.DefaultRandom = new System.Random();
+            }
+            Assert.Equal(before + gain, Level(qualityId));
+        }
+
+        [Fact]
+        public void TheGameEndEffectOpensTheDeathScreen()
+        {
+            NewGame();
+            DockAtPortAsh();
+            Captain.AcquireQualityAtExplicitLevel(_container.Resolve<IQualityRepository>().Get(17), 1);
+            _container.Resolve<IStoryletController>().GoToIn(104);
+            Host.Execute("wait 40");
+            Host.Execute("click Sail beyond the edge");
+            Assert.Contains("Beyond the Edge", Host.Execute("wait 40"));
+
+            Host.Execute("click End game...");
+            var screen = Host.Execute("wait 300");
+            Assert.True(_container.Resolve<IGameState>().InDeathScreen);
+            Assert.Contains("The High Wilderness claims another", screen);
+        }
+    }
+}

@@ -96,8 +96,8 @@ namespace Galdelio.Tests
             Assert.Equal(2, Captain.Setting.Id);
             Assert.Equal(2, Captain.CurrentArea.Id);
             Assert.Contains("Port Ash", screen);
-            // Haggling at the Docks is open in Port Ash's docks.
-            Assert.Equal(1, _container.Resolve<IStoryletService>().GetStoryletsAvailableCount(Captain.Setting, Captain.CurrentArea));
+            // Haggling at the Docks and the Harbourmaster's Letter are open in Port Ash.
+            Assert.Equal(2, _container.Resolve<IStoryletService>().GetStoryletsAvailableCount(Captain.Setting, Captain.CurrentArea));
 
             UnityEngine.Object.FindObjectOfType<PortBehaviour>().Undock();
             Host.Execute("wait 40");
@@ -124,7 +124,8 @@ namespace Galdelio.Tests
             try
             {
                 Host.Execute("click Talk the price down");
-                Assert.Contains("Title: " + result + "\n", Host.Execute("wait 40"));
+                // The roll's animation runs a second before the result shows.
+                Assert.Contains("Title: " + result + "\n", Host.Execute("wait 120"));
             }
             finally
             {

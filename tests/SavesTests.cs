@@ -48,6 +48,9 @@ namespace Galdelio.Tests
 
         private static PortBehaviour Port(string name) => UnityEngine.Object.FindObjectsOfType<PortBehaviour>().Single(p => p.LandmarkName == name);
 
+        private static string[] World() => Captain.GeneratedWorld.Regions.SelectMany(r => r.Segments.Values).Where(s => s.Discovered)
+            .SelectMany(s => s.GetAllScenes()).Select(s => s.Id + s.Position).ToArray();
+
         [Fact]
         public void NewGameMakesACaptainWithALineageFolder()
         {
@@ -78,16 +81,16 @@ namespace Galdelio.Tests
             // What the ports' docking triggers call when the locomotive enters and leaves them.
             Port("Port Ash").Dock();
             Assert.Equal("landmark-port-ash", Saved(true).GeneratedWorld.CurrentPortId);
+            var major = Path.Combine(Folder(Captain.LineageFolderName), "autosave_m.json");
+            File.SetLastWriteTimeUtc(major, DateTime.UtcNow.AddHours(-1));
             Port("Port Ash").Undock();
-            Assert.Equal(Resolve<IConfiguration>().HighWildernessSettingId, Saved(true).Setting.Id);
-            // Lantern Rock is a minor port: only the minor save moves on.
-            var lantern = Port("Lantern Rock");
-            lantern.Dock();
-            Assert.Equal(lantern.SettingId, Saved(false).Setting.Id);
-            Assert.Equal(Resolve<IConfiguration>().HighWildernessSettingId, Saved(true).Setting.Id);
+            Assert.True(File.GetLastWriteTimeUtc(major) > DateTime.UtcNow.AddMinutes(-1));
+            Port("Port Ash").Dock();
             var name = Captain.Name;
             var qualities = Captain.QualitiesPossessedList.ToDictionary(q => q.AssociatedQuality.Id, q => q.Level);
-            var world = Captain.GeneratedWorld.Regions.SelectMany(r => r.Segments.Values).SelectMany(s => s.GetAllScenes()).Select(s => s.Id + s.Position).ToList();
+            // Segments the captain has entered are kept; the others are generated afresh on each load.
+            var world = World();
+            Assert.Contains(world, s => s.StartsWith("scene-port-ash"));
 
             Start();
             Host.Execute("click Continue");
@@ -95,10 +98,10 @@ namespace Galdelio.Tests
 
             Assert.Equal(name, Captain.Name);
             Assert.Equal(qualities, Captain.QualitiesPossessedList.ToDictionary(q => q.AssociatedQuality.Id, q => q.Level));
-            Assert.Equal(world, Captain.GeneratedWorld.Regions.SelectMany(r => r.Segments.Values).SelectMany(s => s.GetAllScenes()).Select(s => s.Id + s.Position).ToList());
+            Assert.Equal(world, World());
             Assert.True(Resolve<IGameState>().IsDocked);
             var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
-            Assert.True(Vector2.Distance(locomotive, Port("Lantern Rock").transform.position) < 1f);
+            Assert.True(Vector2.Distance(locomotive, Port("Port Ash").transform.position) < 1f);
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Setup;
 using Galdelio.Assets.Code.Galdelio.UI;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.TitleScreen;
 using Galdelio.Assets.Code.Galdelio.UI.Providers;
 using Galdelio.Assets.Scenes;
 using UnityEngine;
@@ -55,6 +56,9 @@ namespace Galdelio.Hosting
                 camera.AddComponent<Camera>();
                 camera.AddComponent<PlayerCamera>();
             });
+            // The controls page's Done button calls its presenter, as wired in the prefab.
+            var controls = Resources.Load<ControlsPresenter>("Prefabs/UI/Views/Main Menu/Controls/GaldelioControlMapper");
+            controls.DoneButton.onClick.AddPersistentListener(controls, nameof(ControlsPresenter.OnClickDone));
             SceneManager.RegisterScene("UI", scene => New("EventSystem").AddComponent<EventSystem>());
         }
 

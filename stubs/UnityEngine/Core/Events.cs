@@ -13,8 +13,22 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        public int GetPersistentEventCount() => 0;
+        /// <summary>Calls set in a prefab as in the inspector (target, method name); a clone keeps them, retargeted.</summary>
+        internal readonly List<(Object target, string method)> Persistent = new List<(Object, string)>();
+
+        /// <summary>Stand-in only: wires a call as the inspector does (a parameterless method of target).</summary>
+        public void AddPersistentListener(Object target, string methodName) => Persistent.Add((target, methodName));
+
+        public int GetPersistentEventCount() => Persistent.Count;
         public abstract void RemoveAllListeners();
+
+        protected void InvokePersistent()
+        {
+            foreach (var (target, method) in Persistent.ToArray())
+            {
+                if (target) target.GetType().GetMethod(method, Type.EmptyTypes)?.Invoke(target, null);
+            }
+        }
     }
 
     // Listener list copied before each call, so a listener may add or remove listeners.
@@ -32,7 +46,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase<UnityAction>
     {
-        public void Invoke() { foreach (var l in Listeners) l(); }
+        public void Invoke() { InvokePersistent(); foreach (var l in Listeners) l(); }
     }
 
     [Serializable]

@@ -10,7 +10,7 @@ namespace UnityEngine.UI
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
-        [NonSerialized] private ButtonClickedEvent m_OnClick;
+        [SerializeField] private ButtonClickedEvent m_OnClick;
 
         public ButtonClickedEvent onClick
         {

@@ -66,6 +66,8 @@ namespace Galdelio.Tests
 
         static void Inject(object target, Locomotive locomotive)
         {
+            // Preferences are written to disk: keep them out of the user's folder.
+            System.Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "galdelio-art-tests"));
             var container = new DiContainer();
             container.Bind<ILocomotiveService>().FromInstance(locomotive);
             container.Bind<IPreferencesService>().FromInstance(new PreferencesService { ParallaxEnabled = true });

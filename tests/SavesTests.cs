@@ -136,12 +136,15 @@ namespace Galdelio.Tests
             var json = JObject.Parse(File.ReadAllText(snippetFile));
             json["GameVersion"] = "99.0.0";
             File.WriteAllText(snippetFile, json.ToString());
-            Resolve<ICharacterService>().SetCurrentCharacter(null);
+            Start();
+            var logged = "";
+            Application.logMessageReceived += (message, stack, type) => logged += message;
+            Host.Execute("click Load Game");
+            Host.Execute("click Load");
+            Host.Execute("wait 300");
 
-            var snippet = Resolve<ICharacterRepository>().EnsurePresenceOfSnippets().Single();
-            var refusal = Assert.Throws<InvalidEnumArgumentException>(() => Resolve<ICharacterService>().AttemptToLoadSave(snippet));
-
-            Assert.Equal("Save File is from a later version of the game", refusal.Message);
+            Assert.Contains("Save File is from a later version of the game", logged);
+            Assert.False(SceneManager.GetSceneByName("Init Game").isLoaded);
             Assert.Null(Captain);
         }
     }

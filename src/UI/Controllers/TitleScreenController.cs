@@ -364,7 +364,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
         private void LoadChosenGameAfterRepoLoad()
         {
-            this._characterService.LoadSave(this._lineageFolder, false);
+            this._characterService.AttemptToLoadSave(this._saveSnippets.Find(x => x.LineageFolderName == this._lineageFolder));
 
             // The load screen is disposed here because the load path never passes through
             // ReturnFromLoadGameScreen.

@@ -41,6 +41,8 @@ namespace Galdelio.Tests
             Host.Execute("wait 40");
             Host.Execute("click Onwards!");
             Host.Execute("wait 40");
+            Host.Execute("click CloseButton");
+            Host.Execute("wait 40");
             var gameObject = new GameObject("Port Ash");
             gameObject.SetActive(false);
             var port = gameObject.AddComponent<PortBehaviour>();

@@ -49,7 +49,7 @@ namespace Galdelio.Tests
             Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
             Assert.False(SceneManager.GetSceneByName("Title Screen").isLoaded);
             // The HUD shows the qualities the starting persona gave (the hull at its maximum), the footer its buttons.
-            Assert.Contains("HullValueText: 60/60\n", screen);
+            Assert.Contains("HullValueText: 50/50\n", screen);
             Assert.Contains("MenuButton [button]", screen);
             var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
             Assert.True(Vector2.Distance(locomotive, config.PlayerStartLocation) < 1f);

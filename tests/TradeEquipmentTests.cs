@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
@@ -29,11 +28,8 @@ namespace Galdelio.Tests
             Host.Start();
             Host.Execute("click New Game");
             Host.Execute("wait 300");
-            var port = UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash");
-            port.SettingId = 2;
-            port.ListofAreas = new List<int> { 2, 3 };
-            port.IsMajorPort = true;
-            port.Dock();
+            // What the port's docking trigger calls when the locomotive enters it.
+            UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash").Dock();
             Host.Execute("wait 2");
             return ProjectContext.Instance.Container;
         }

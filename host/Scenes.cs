@@ -1,6 +1,7 @@
 // The scenes the game loads, built plainly in code (no scene files), and the master installer's inspector fields.
 using System.Collections.Generic;
 using System.Linq;
+using Galdelio.Assets.Code.Galdelio.AI;
 using Galdelio.Assets.Code.Galdelio.Audio.ScriptableObjects;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation;
@@ -80,6 +81,32 @@ namespace Galdelio.Hosting
                 landmarkBehaviour.InstanceId = landmark.ID;
                 return landmarkBehaviour;
             }).ToArray();
+            behaviour.NodeGraph = Graph(root.transform, data.Radius);
+        }
+
+        /// <summary>The scene's path-finding graph: a centre node and a ring of eight, each joined to its neighbours; the ring nodes are exits.</summary>
+        private static NodeGraph Graph(Transform root, float radius)
+        {
+            var graph = New("NodeGraph", root).AddComponent<NodeGraph>();
+            graph.Radius = radius;
+            graph.connectedNodes = new List<AStarNode>();
+            var centre = Node(graph, Vector2.zero, false);
+            var ring = Enumerable.Range(0, 8).Select(i => Node(graph, Quaternion.Euler(0, 0, i * 45f) * Vector3.up * radius * 0.75f, true)).ToList();
+            for (var i = 0; i < ring.Count; i++)
+            {
+                ring[i].connectedNodes.AddRange(new AStarNode[] { centre, ring[(i + 1) % 8], ring[(i + 7) % 8] });
+                centre.connectedNodes.Add(ring[i]);
+            }
+            return graph;
+        }
+
+        private static PathFindingNode Node(NodeGraph graph, Vector2 position, bool exit)
+        {
+            var node = New("Node", graph.transform).AddComponent<PathFindingNode>();
+            node.transform.localPosition = position;
+            node.exitNode = exit;
+            node.connectedNodes = new List<AStarNode>();
+            return node;
         }
 
         private static LandmarkBehaviour Landmark(GameObject gameObject, LandmarkData landmark)

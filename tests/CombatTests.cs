@@ -7,6 +7,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Hosting;
+using Priderel.Core.Provider;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -24,6 +25,8 @@ namespace Galdelio.Tests
             Host.Start();
             Host.Execute("click New Game");
             Host.Execute("wait 300");
+            // The opening Must storylet pauses the game until it is played through and closed.
+            foreach (var step in new[] { "click Cast off", "wait 40", "click Onwards!", "wait 40", "click CloseButton", "wait 40" }) Host.Execute(step);
             return ProjectContext.Instance.Container;
         }
 
@@ -36,7 +39,7 @@ namespace Galdelio.Tests
             var agents = container.Resolve<IAgentService>();
             for (var i = 0; i < 50 && !agents.AnySpawnedInScene(scene); i++) container.Resolve<ISpawnService>().TrySpawn(scene);
             Host.Execute("wait 2");
-            return (scene, UnityEngine.Object.FindObjectsOfType<AgentController>());
+            return (scene, UnityEngine.Object.FindObjectsOfType<AgentBehaviour>().Where(a => a.SceneBehaviour == scene).Select(a => a.GetComponent<AgentController>()).ToArray());
         }
 
         [Fact]
@@ -59,13 +62,15 @@ namespace Galdelio.Tests
             var (scene, agents) = Spawn(container);
             var agent = agents.Single();
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-            agent.transform.position = player.transform.position + new Vector3(0, 900);
-            agent.SetOpponent(player.gameObject);
-            var start = Vector2.Distance(agent.transform.position, player.transform.position);
-            Host.Execute("wait 120");
+            // With no opponent the agent follows a passion; near the player its wrath grows each provocation period.
+            Assert.NotNull(agent.CurrentPassion);
+            agent.transform.position = player.transform.position + new Vector3(0, 800);
+            Host.Execute("wait 660");
 
+            Assert.Same(player.gameObject, agent.CurrentOpponent);
             Assert.Contains(agent.CurrentTactic.Name, new[] { "Close In", "Flee" });
-            Assert.True(Vector2.Distance(agent.transform.position, player.transform.position) < start);
+            // It heads for the next node of its A* path on the scene's graph.
+            Assert.Contains(scene.NodeGraph.Nodes, n => Vector2.Distance(n.transform.position, agent.TargetPosition) < 1f);
         }
 
         [Fact]
@@ -87,6 +92,29 @@ namespace Galdelio.Tests
             Assert.True(agent == null);
             Assert.True(container.Resolve<ICharacterProgressionService>().CurrentExperience() > experience);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<DiscoveryBehaviour>(), d => d.name.StartsWith("LootDiscovery"));
+        }
+    
+        [Fact]
+        public void AtZeroHullThePlayerDiesAndTheDeathScreenResumesOrQuits()
+        {
+            var container = NewGame();
+            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            var hull = container.Resolve<IWellKnownQualityProvider>().Hull();
+
+            player.ReceivedDamage(1000);
+            Assert.Contains("Title: Wrecked\n", Host.Execute("wait 40"));
+            Host.Execute("click Abandon ship");
+            Host.Execute("wait 40");
+            Host.Execute("click End game...");
+            var screen = Host.Execute("wait 300");
+            Assert.Contains("Resume from last autosave", screen);
+            Assert.Contains("Quit to Title Screen", screen);
+
+            Host.Execute("click Resume from last autosave");
+            Host.Execute("wait 300");
+            Assert.False(container.Resolve<IGameState>().InDeathScreen);
+            Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
+            Assert.Equal(60, container.Resolve<ICharacterService>().CurrentCharacter.GetEffectiveQualityLevel(hull));
         }
     }
 }

@@ -100,7 +100,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Helpers
         /// </summary>
         public static IEnumerable<SegmentPosition> GetOccupiedSegments(this Vector3 pos, RegionData region, int threshold)
         {
-            var segments = new HashSet<SegmentPosition>();
+            var segments = new HashSet<SegmentPosition> { GetOccupiedSegment(pos, region) };
              
              // iterate through all eight main ordinal directions surrounding the centre of the port
              // add threshold-distance to the centre of the port, as well as the segment at that threshold-distance

@@ -9,9 +9,11 @@ using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Setup;
 using Galdelio.Assets.Code.Galdelio.UI;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.TitleScreen;
 using Galdelio.Assets.Code.Galdelio.UI.Providers;
 using Galdelio.Assets.Scenes;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -31,6 +33,10 @@ namespace Galdelio.Hosting
             installer.Music = Resources.Load<MusicTracks>("Installer/MusicTracks");
             installer.SFX = Resources.Load<SFXList>("Installer/SFXList");
             installer.Snapshots = Resources.Load<SnapshotList>("Installer/SnapshotList");
+            // The snapshots are the master mixer's own, as in the mixer asset.
+            var mixer = Resources.Load<AudioMixer>("Audio/Mastering/Master");
+            installer.Snapshots.Default = mixer.FindSnapshot("Default");
+            installer.Snapshots.DipEnvironment = mixer.FindSnapshot("DipEnvironment");
             return installer;
         }
 
@@ -51,6 +57,9 @@ namespace Galdelio.Hosting
                 camera.AddComponent<Camera>();
                 camera.AddComponent<PlayerCamera>();
             });
+            // The controls page's Done button calls its presenter, as wired in the prefab.
+            var controls = Resources.Load<ControlsPresenter>("Prefabs/UI/Views/Main Menu/Controls/GaldelioControlMapper");
+            controls.DoneButton.onClick.AddPersistentListener(controls, nameof(ControlsPresenter.OnClickDone));
             SceneManager.RegisterScene("UI", scene => New("EventSystem").AddComponent<EventSystem>());
         }
 
@@ -113,7 +122,17 @@ namespace Galdelio.Hosting
         {
             switch (landmark.Type)
             {
-                case LandmarkType.Port: return gameObject.AddComponent<PortBehaviour>();
+                case LandmarkType.Port:
+                    // The port's inspector fields (content ids, see NOTES-content) and its docking trigger.
+                    var port = gameObject.AddComponent<PortBehaviour>();
+                    var major = landmark.Name == "Port Ash";
+                    port.IsMajorPort = major;
+                    port.SettingId = major ? 2 : 3;
+                    port.ListofAreas = major ? new List<int> { 2, 3 } : new List<int> { 4 };
+                    var trigger = gameObject.AddComponent<BoxCollider2D>();
+                    trigger.size = new Vector2(70f, 120f);
+                    trigger.isTrigger = true;
+                    return port;
                 case LandmarkType.Discovery: return gameObject.AddComponent<DiscoveryBehaviour>();
                 case LandmarkType.Spectacle: return gameObject.AddComponent<SpectacleBehaviour>();
                 case LandmarkType.Label:

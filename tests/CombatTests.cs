@@ -30,13 +30,14 @@ namespace Galdelio.Tests
             return ProjectContext.Instance.Container;
         }
 
-        /// <summary>The agents of the scene nearest the locomotive: spawned as it entered, else by the spawn service tried until its group spawns.</summary>
+        /// <summary>The agents of a scene the locomotive entered (the nearest that spawned, else the nearest, the spawn service tried until its group spawns).</summary>
         private static (SceneBehaviour Scene, AgentController[] Agents) Spawn(DiContainer container)
         {
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
-            var scene = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().Where(s => s.NodeGraph != null && s.GaldelioScene != null)
-                .OrderBy(s => Vector2.Distance(s.transform.position, player)).First();
             var agents = container.Resolve<IAgentService>();
+            // Scenes that spawned already come first: each agent type has a population cap.
+            var scene = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().Where(s => s.NodeGraph != null && s.GaldelioScene != null)
+                .OrderBy(s => !agents.AnySpawnedInScene(s)).ThenBy(s => Vector2.Distance(s.transform.position, player)).First();
             for (var i = 0; i < 50 && !agents.AnySpawnedInScene(scene); i++) container.Resolve<ISpawnService>().TrySpawn(scene);
             Host.Execute("wait 2");
             return (scene, UnityEngine.Object.FindObjectsOfType<AgentBehaviour>().Where(a => a.SceneBehaviour == scene).Select(a => a.GetComponent<AgentController>()).ToArray());

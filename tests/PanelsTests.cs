@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Hosting;
+using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
 using Zenject;
 using Xunit;
@@ -26,7 +29,20 @@ namespace Galdelio.Tests
             Host.Start();
             Host.Execute("click New Game");
             Host.Execute("wait 300");
+            // The starting Must event locks the footer until it is played.
+            Host.Execute("click Cast off");
+            Host.Execute("wait 40");
+            Host.Execute("click Onwards!");
+            Host.Execute("wait 40");
             return ProjectContext.Instance.Container;
+        }
+
+        private string Run(string command)
+        {
+            var screen = Host.Execute(command);
+            _out.WriteLine("> " + command + "\n" + screen);
+            Assert.DoesNotContain("error:", screen);
+            return screen;
         }
 
         [Fact]
@@ -35,22 +51,66 @@ namespace Galdelio.Tests
             var container = NewGame();
             var captain = container.Resolve<ICharacterService>().CurrentCharacter;
             var qualities = container.Resolve<IWellKnownQualityProvider>();
-            _out.WriteLine(Host.Execute("show"));
-            _out.WriteLine("locked " + container.Resolve<IGameState>().CannotChangeStorylet.Value + " at " + (captain.AtEvent == null ? "none" : captain.AtEvent.Id + " " + captain.AtEvent.Urgency + " " + captain.AtEvent.Name));
-            container.Resolve<ICharacterProgressionService>().AwardPlayerExp(100, false);
-            Assert.Equal(2, captain.GetEffectiveQualityLevel(qualities.Level()));
-            var screen = Host.Execute("click CharProgressionButton");
-            _out.WriteLine(screen);
+            var iron = captain.GetEffectiveQualityLevel(qualities.Iron());
+            var hearts = captain.GetEffectiveQualityLevel(qualities.Hearts());
+            var spent = captain.GetEffectiveQualityLevel(qualities.LevelSpend());
+
+            // The next level is reached at its total in the level progression asset, and not one point before.
+            var progression = container.Resolve<ICharacterProgressionService>();
+            var level = captain.GetEffectiveQualityLevel(qualities.Level());
+            var next = container.Resolve<ILevelProgression>().LevelProgression.First(x => x.Stature == level + 1);
+            progression.AwardPlayerExp(next.TotalExpRequired - 1 - progression.CurrentExperience(), false);
+            Assert.Equal(level, captain.GetEffectiveQualityLevel(qualities.Level()));
+            progression.AwardPlayerExp(1, true);
+            Assert.Equal(level + 1, captain.GetEffectiveQualityLevel(qualities.Level()));
+
+            var screen = Run("click CharProgressionButton");
+            Assert.Contains("Name: Iron Will\n", screen);
+            Assert.Contains("Name: Silver Tongue\n", screen);
+            screen = Run("click Iron Will");
+            Assert.Contains("Name: Through faith\n", screen);
+            // The second twist's button: Through faith (Hearts +1) on top of Iron Will's own effects (Iron Will, Iron +1).
+            Run("click Button #4");
+            Assert.Equal(spent + 1, captain.GetEffectiveQualityLevel(qualities.LevelSpend()));
+            Assert.Equal(1, captain.GetEffectiveQualityLevel(container.Resolve<IQualityRepository>().Get(70)));
+            Assert.Equal(iron + 1, captain.GetEffectiveQualityLevel(qualities.Iron()));
+            Assert.Equal(hearts + 1, captain.GetEffectiveQualityLevel(qualities.Hearts()));
+            // The panel rebuilds with the facet among the chosen ones and closes.
+            Assert.Contains("Iron: " + (iron + 1) + "\n", Run("wait 40"));
+            Run("click Close");
+            Assert.DoesNotContain("Iron: ", Run("wait 60"));
         }
 
         [Fact]
         public void TheListingPanelsShowTheCaptainsThings()
         {
-            NewGame();
-            foreach (var button in new[] { "OfficersButton", "JournalButton", "PossessionsButton", "ProfileButton" })
+            var container = NewGame();
+            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
+            var repository = container.Resolve<IQualityRepository>();
+            // A quest with its objective, a curiosity and a facet, as storylets give them.
+            foreach (var id in new[] { 60, 61, 17, 70 })
             {
-                _out.WriteLine(Host.Execute("click " + button));
+                captain.AcquireQuality(repository.Get(id), 1);
             }
+
+            var screen = Run("click OfficersButton");
+            Assert.Contains("Title: Officers\n", screen);
+            Assert.Contains("First Officer (1)", screen);
+            Run("click CloseButton");
+            screen = Run("click JournalButton");
+            Assert.Contains("Name: A Letter for Lantern Rock\n", screen);
+            screen = Run("click HeaderButton");
+            screen = Run("click PossessionsButton");
+            Assert.DoesNotContain("A Letter for Lantern Rock", screen);
+            Assert.Contains("Title: Misc\n", screen);
+            Assert.DoesNotContain("QuantityText", screen);
+            // Expanding the group shows each possession with its count.
+            screen = Run("click HeaderButton");
+            Assert.Contains("QuantityText: 1\n", screen);
+            screen = Run("click ProfileButton");
+            Assert.DoesNotContain("Key of Dreams", screen);
+            Assert.Contains("Name: Captain\n", screen);
+            Run("click HeaderButton");
         }
     }
 }

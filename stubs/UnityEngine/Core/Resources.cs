@@ -85,6 +85,8 @@ namespace UnityEngine
                 var prefab = new GameObject(name, false);
                 if (type != typeof(GameObject))
                 {
+                    // UI prefabs (a type of a UI namespace) are laid out in RectTransforms, as Unity's are.
+                    if (type.Namespace != null && type.Namespace.Split('.').Contains("UI")) prefab.AddComponentSilently(typeof(RectTransform));
                     var c = type == typeof(Transform) ? prefab.transform : prefab.AddComponentSilently(type, true);
                     FillReferences(c, 1);
                     if (json != null) Populate(json, c);
@@ -125,9 +127,12 @@ namespace UnityEngine
                 var ft = f.FieldType;
                 if (f.GetValue(c) is Object existing && existing) continue;
                 if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                // A sound the prefab names: a blank clip named after the field.
+                if (ft == typeof(AudioClip) && f.GetValue(c) == null) f.SetValue(c, Load<AudioClip>(f.Name));
                 if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
                 if (ft.IsAbstract) continue;
                 var child = new GameObject(f.Name, false);
+                if (c.transform is RectTransform) child.AddComponentSilently(typeof(RectTransform));
                 child.transform.SetParentSilently(c.transform);
                 if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
                 var sub = ft == typeof(Transform) ? child.transform : child.AddComponentSilently(ft, true);

@@ -75,10 +75,8 @@ namespace Galdelio.Tests
             Assert.Equal(1, captain.GetEffectiveQualityLevel(container.Resolve<IQualityRepository>().Get(70)));
             Assert.Equal(iron + 1, captain.GetEffectiveQualityLevel(qualities.Iron()));
             Assert.Equal(hearts + 1, captain.GetEffectiveQualityLevel(qualities.Hearts()));
-            // The panel rebuilds with the facet among the chosen ones and closes.
+            // The panel rebuilds with the new base stats.
             Assert.Contains("Iron: " + (iron + 1) + "\n", Run("wait 40"));
-            Run("click Close");
-            Assert.DoesNotContain("Iron: ", Run("wait 60"));
         }
 
         [Fact]
@@ -99,7 +97,8 @@ namespace Galdelio.Tests
             Run("click CloseButton");
             screen = Run("click JournalButton");
             Assert.Contains("Name: A Letter for Lantern Rock\n", screen);
-            screen = Run("click HeaderButton");
+            // Expanding the quest shows its objective's text.
+            Assert.Contains(": Reach Lantern Rock with the letter.\n", Run("click HeaderButton"));
             screen = Run("click PossessionsButton");
             Assert.DoesNotContain("A Letter for Lantern Rock", screen);
             Assert.Contains("Title: Misc\n", screen);

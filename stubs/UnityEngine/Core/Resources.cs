@@ -14,7 +14,8 @@ namespace UnityEngine
     /// Format of Resources/<path>.json: an object whose members are the asset's public and [SerializeField] fields.
     /// Optional "$type" names the asset type (needed for an untyped Load of a ScriptableObject). A field of a
     /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject. A prefab
-    /// may list further root components in "$components" (type names).
+    /// may list further root components in "$components" (type names, or objects with "$type" and fields),
+    /// and give its root's "$tag" and "$layer".
     /// </summary>
     public static class Resources
     {
@@ -83,6 +84,8 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var prefab = new GameObject(name, false);
+                // UI prefabs (under Prefabs/UI/) have a RectTransform root, as in Unity.
+                if (path.StartsWith("Prefabs/UI/")) prefab.AddComponentSilently(typeof(RectTransform));
                 if (type != typeof(GameObject))
                 {
                     // UI prefabs (a type of a UI namespace) are laid out in RectTransforms, as Unity's are.
@@ -91,12 +94,19 @@ namespace UnityEngine
                     FillReferences(c, 1);
                     if (json != null) Populate(json, c);
                 }
-                // "$components": further component types on the prefab's root, e.g. ["UnityEngine.UI.Button"].
-                foreach (var extra in json?["$components"]?.Values<string>() ?? Enumerable.Empty<string>())
+                // "$components": further components on the prefab's root, by type name, e.g. ["UnityEngine.UI.Button"],
+                // or as an object with "$type" and field values.
+                foreach (var extra in json?["$components"] ?? Enumerable.Empty<JToken>())
                 {
-                    var extraType = FindType(extra) ?? throw new JsonSerializationException($"{path}: no component type {extra}");
-                    if (prefab.GetComponent(extraType) == null) FillReferences(prefab.AddComponentSilently(extraType, true), 0);
+                    var extraName = extra is JObject o ? (string)o["$type"] : (string)extra;
+                    var extraType = FindType(extraName) ?? throw new JsonSerializationException($"{path}: no component type {extraName}");
+                    var component = prefab.GetComponent(extraType);
+                    if (component == null) FillReferences(component = prefab.AddComponentSilently(extraType, true), 0);
+                    if (extra is JObject fields) Populate(fields, component);
                 }
+                // "$tag" and "$layer" (a layer name): the prefab root's tag and layer.
+                if (json?["$tag"] != null) prefab.tag = (string)json["$tag"];
+                if (json?["$layer"] != null) prefab.layer = LayerMask.NameToLayer((string)json["$layer"]);
                 return prefab;
             }
             if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
@@ -119,7 +129,7 @@ namespace UnityEngine
             catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
         }
 
-        // Serialized Component/GameObject references of a placeholder get blank children named after the field.
+        // Serialized Component/GameObject references of a placeholder get blank children named after the field (AudioClips blank clips).
         private static void FillReferences(Component c, int depth)
         {
             foreach (var f in SerializedFields(c.GetType()))
@@ -127,10 +137,10 @@ namespace UnityEngine
                 var ft = f.FieldType;
                 if (f.GetValue(c) is Object existing && existing) continue;
                 if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
-                // A sound the prefab names: a blank clip named after the field.
-                if (ft == typeof(AudioClip) && f.GetValue(c) == null) f.SetValue(c, Load<AudioClip>(f.Name));
+                if (ft == typeof(AudioClip)) { f.SetValue(c, AudioClip.Create(f.Name, 0, 2, 44100, false)); continue; }
                 if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
-                if (ft.IsAbstract) continue;
+                // A blank group would keep a lone toggle from being switched off.
+                if (ft.IsAbstract || ft == typeof(UI.ToggleGroup)) continue;
                 var child = new GameObject(f.Name, false);
                 if (c.transform is RectTransform) child.AddComponentSilently(typeof(RectTransform));
                 child.transform.SetParentSilently(c.transform);

@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using System.Linq;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
+using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Assets.Code.Galdelio.Game.Data;
+using Galdelio.Assets.Code.Galdelio.UI.Controllers;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.Jettison;
+using Galdelio.Game.Data;
+using Priderel.Interfaces.Enums;
+using Galdelio.Hosting;
+using Priderel.Core.DataInterfaces;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+namespace Galdelio.Tests
+{
+    /// <summary>Trade, shipyard, hold and equipment: a new game through the host, docked at Port Ash.</summary>
+    [Collection("Engine")]
+    public class TradeEquipmentTests
+    {
+        private static DiContainer Docked()
+        {
+            Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            Host.Start();
+            Host.Execute("click New Game");
+            Host.Execute("wait 300");
+            // What the port's docking trigger calls when the locomotive enters it.
+            UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash").Dock();
+            Host.Execute("wait 2");
+            return ProjectContext.Instance.Container;
+        }
+
+        private static Button Row(string title, string button) =>
+            UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.name == "Title" && t.text == title && t.gameObject.activeInHierarchy)
+                .transform.parent.Find(button).GetComponent<Button>();
+
+        [Fact]
+        public void TheChandleryBuysAndSellsForSovereignsAndRefusesWhatTheCaptainCannotPayOrLacks()
+        {
+            var container = Docked();
+            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
+            var qualities = container.Resolve<IQualityRepository>();
+            var sovereigns = qualities.Get(18);
+            var tea = qualities.Get(50);
+            captain.AcquireQualityAtExplicitLevel(sovereigns, 60);
+            container.Resolve<IShopController>().DisplayShop(container.Resolve<IShopService>().GetShopsGivenSetting(2).First());
+            var screen = Host.Execute("wait 1");
+            Assert.Contains("Title: Crates of Tea\nButtonText: Buy\n", screen);
+            Assert.Contains("Cost: - <quad class=\"currency\"> 50\n", screen);
+
+            // The captain sells no tea: the sell row refuses.
+            Host.Execute("click SellButton");
+            Assert.False(Row("Crates of Tea", "Button").IsInteractable());
+            Host.Execute("click BuyButton");
+
+            // Two crates (100) are more than 60 sovereigns: refused; one (50) is bought.
+            Row("Crates of Tea", "MoreButton").onClick.Invoke();
+            Row("Crates of Tea", "MoreButton").onClick.Invoke();
+            Assert.False(Row("Crates of Tea", "Button").IsInteractable());
+            Row("Crates of Tea", "LessButton").onClick.Invoke();
+            Assert.True(Row("Crates of Tea", "Button").IsInteractable());
+            Row("Crates of Tea", "Button").onClick.Invoke();
+            Assert.Equal(10, captain.GetEffectiveQualityLevel(sovereigns));
+            Assert.Equal(1, captain.GetEffectiveQualityLevel(tea));
+
+            // Selling it back pays 40.
+            Host.Execute("click SellButton");
+            Row("Crates of Tea", "MoreButton").onClick.Invoke();
+            Row("Crates of Tea", "Button").onClick.Invoke();
+            Assert.Equal(50, captain.GetEffectiveQualityLevel(sovereigns));
+            Assert.Equal(0, captain.GetEffectiveQualityLevel(tea));
+        }
+
+        [Fact]
+        public void TheShipyardListsItsLocomotivesWithTheirTradeStats()
+        {
+            var container = Docked();
+            container.Resolve<IShipyardController>().DisplayShipyard(container.Resolve<IShopService>().GetShopsGivenSetting(2).Last());
+            var screen = Host.Execute("wait 1");
+
+            Assert.Contains("Title: Hound-class Locomotive\nArmour: 80\nQuarters: 12\nHold: 30\nHandling: 0\nCost: 1000\n", screen);
+        }
+
+        [Fact]
+        public void TheHoldEquipsIntoAFittingSlotOnlyDockedAndTheEnhancementFollowsTheItem()
+        {
+            var container = Docked();
+            var captain = (GaldelioCharacter)container.Resolve<ICharacterService>().CurrentCharacter;
+            var maxHull = container.Resolve<IQualityRepository>().Get(4);
+            var before = captain.GetEffectiveQualityLevel(maxHull);
+            captain.AcquireQualityAtExplicitLevel(container.Resolve<IQualityRepository>().Get(50), 5);
+            container.Resolve<IHoldController>().Toggle();
+            Host.Execute("wait 1");
+
+            // The hold: five crates of tea fill a quarter of the 20 hold slots; seven prospect slots.
+            var hold = UnityEngine.Object.FindObjectOfType<HoldPresenter>();
+            Assert.Equal(5, hold.HoldGrid.GetComponentsInChildren<ThingPossessionPresenter>().Count(t => t.Possession.Name == "Crates of Tea"));
+            Assert.Equal(0.25f, hold.HoldBar.value);
+            Assert.Equal(7, hold.ProspectsGrid.GetComponentsInChildren<ProspectSlotPresenter>().Length);
+            Func<IEquipmentPresenter> plates = () => UnityEngine.Object.FindObjectsOfType<EquipmentPresenter>()
+                .Cast<IEquipmentPresenter>().First(p => p.Equipment.AssociatedQuality.Name == "Riveted Plates");
+            Func<Category, Button> slot = category => UnityEngine.Object.FindObjectsOfType<EquipmentSlotPresenter>()
+                .First(s => ((IEquipmentSlotPresenter)s).Slot.Category == category).Button;
+
+            // Picking the plates lights the plating slot; a weapon slot cannot take them.
+            ((EquipmentPresenter)plates()).MoveItem.onClick.Invoke();
+            Assert.False(slot(Category.SmallWeapon).IsInteractable());
+            slot(Category.Plating).onClick.Invoke();
+            Assert.Equal(before + 10, captain.GetEffectiveQualityLevel(maxHull));
+            var platingSlot = captain.Slots.First(s => s.Category == Category.Plating);
+            Assert.False(container.Resolve<IEquipmentService>().TryEquip(captain.Slots[0], plates().Equipment).IsSuccess);
+
+            // Clicking the slotted plates unequips them.
+            ((EquipmentPresenter)plates()).MoveItem.onClick.Invoke();
+            Assert.Null(platingSlot.EquippedItem);
+            Assert.Equal(before, captain.GetEffectiveQualityLevel(maxHull));
+
+            // Away from a dock, equipment stays as it is.
+            container.Resolve<IGameState>().IsDocked = false;
+            Assert.False(container.Resolve<IEquipmentService>().TryEquip(platingSlot, plates().Equipment).IsSuccess);
+            Assert.Equal(before, captain.GetEffectiveQualityLevel(maxHull));
+        }
+
+        [Fact]
+        public void OverCapacityTheJettisonScreenDropsGoodsToFitAndThenLetsTheCaptainGo()
+        {
+            var container = Docked();
+            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
+            var qualities = container.Resolve<IQualityRepository>();
+            var tea = qualities.Get(50);
+            var state = container.Resolve<IGameState>();
+            captain.AcquireQualityAtExplicitLevel(tea, captain.GetEffectiveQualityLevel(qualities.Get(15)) + 2);
+            UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash").Undock();
+            Host.Execute("wait 2");
+
+            // Over capacity the screen opens and cannot be cancelled; two crates go over the side.
+            var jettison = UnityEngine.Object.FindObjectOfType<JettisonPresenter>();
+            Assert.True(state.InJettisonModal);
+            Assert.False(jettison.CancelJettisonButton.IsInteractable());
+            jettison.Hold.GetComponentsInChildren<ThingPossessionPresenter>()[0].MoveItem.onClick.Invoke();
+            jettison.Hold.GetComponentsInChildren<ThingPossessionPresenter>()[0].MoveItem.onClick.Invoke();
+            jettison.ConfirmJettisonButton.onClick.Invoke();
+            Host.Execute("wait 2");
+
+            Assert.Equal(captain.GetEffectiveQualityLevel(qualities.Get(15)), captain.GetEffectiveQualityLevel(tea));
+            Assert.Equal(captain.GetEffectiveQualityLevel(tea), captain.GetEffectiveQualityLevel(qualities.Get(16)));
+            Assert.False(state.InJettisonModal);
+        }
+    }
+}

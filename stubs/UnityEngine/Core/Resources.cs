@@ -88,6 +88,8 @@ namespace UnityEngine
                 if (path.StartsWith("Prefabs/UI/")) prefab.AddComponentSilently(typeof(RectTransform));
                 if (type != typeof(GameObject))
                 {
+                    // UI prefabs (a type of a UI namespace) are laid out in RectTransforms, as Unity's are.
+                    if (type.Namespace != null && type.Namespace.Split('.').Contains("UI")) prefab.AddComponentSilently(typeof(RectTransform));
                     var c = type == typeof(Transform) ? prefab.transform : prefab.AddComponentSilently(type, true);
                     FillReferences(c, 1);
                     if (json != null) Populate(json, c);
@@ -140,6 +142,7 @@ namespace UnityEngine
                 // A blank group would keep a lone toggle from being switched off.
                 if (ft.IsAbstract || ft == typeof(UI.ToggleGroup)) continue;
                 var child = new GameObject(f.Name, false);
+                if (c.transform is RectTransform) child.AddComponentSilently(typeof(RectTransform));
                 child.transform.SetParentSilently(c.transform);
                 if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
                 var sub = ft == typeof(Transform) ? child.transform : child.AddComponentSilently(ft, true);

@@ -38,6 +38,8 @@ namespace Galdelio.Hosting
             EngineLoop.Reset();
             Scenes.Register();
             ProjectContext.Create(Scenes.MasterInstaller());
+            // The configuration's editor box, ticked when running as the editor would.
+            ProjectContext.Instance.Container.Resolve<Galdelio.Assets.Code.Galdelio.Game.Config.IConfiguration>().EditorMode = Application.isEditor;
             Scenes.RegisterProcedural();
             SceneManager.LoadScene(Scenes.TitleScreen);
             // The scene loads in the first frame; its Start runs in the second.

@@ -154,6 +154,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
         {
             _logger.Log("<b><color=#FFC300FF>Alert:</color> Testing scene from editor, generating temporary character.</b>");
 
+            _repositoryManager.Extract();
+            _repositoryManager.DownloadAndConvertToBinary();
             _repositoryManager.Initialise(() =>
             {
                 _characterService.CreateCharacter("Test character");

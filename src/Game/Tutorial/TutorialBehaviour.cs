@@ -23,6 +23,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Tutorial
 
         void Awake()
         {
+            gameObject.SetActive(_tutorialService.ShouldDisplayTutorial(TutorialId));
         }
 
         private void Start()

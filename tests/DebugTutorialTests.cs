@@ -38,25 +38,26 @@ namespace Galdelio.Tests
             return ProjectContext.Instance.Container.Resolve<ICharacterService>();
         }
 
-        private static GameObject LoadSceneHolding(string name, Action build)
+        private static void LoadSceneHolding(string name, Action build)
         {
             SceneManager.RegisterScene(name, scene => build());
             SceneManager.LoadScene(name, LoadSceneMode.Additive);
             Host.Execute("wait 2");
-            return null;
         }
 
         [Fact]
-        public void TheDebugPanelSetsAQualityOnTheCaptain()
+        public void TheDebugPanelAdjustsTheDate()
         {
             var captain = NewGame().CurrentCharacter;
             var date = ProjectContext.Instance.Container.Resolve<IQualityRepository>().GetAll().First(q => q.Name == "Date");
 
             Host.Execute("press Debug");
             Host.Execute("wait 2");
-            Host.Execute("click Date");
-            UnityEngine.Object.FindObjectOfType<DebugStatAdjuster>().inputField.text = "42";
-            var screen = Host.Execute("click SetButton");
+            var adjuster = UnityEngine.Object.FindObjectOfType<DebugDateAdjuster>();
+            adjuster.inputField.text = "40";
+            Host.Execute("click SetButton #1");
+            adjuster.inputField.text = "2";
+            var screen = Host.Execute("click PlusButton");
 
             Assert.Equal(42, captain.GetQualityLevel(date));
             Assert.Contains("Date <b>42</b>", screen);

@@ -69,6 +69,13 @@ namespace Galdelio.Hosting
         private static void Procedural(SceneData data)
         {
             var root = New(data.name);
+            if (Object.FindObjectOfType<PlayerCamera>() == null)
+            {
+                // A scene started on its own (playtest) brings the camera Init Game would hold.
+                var camera = New("PlayerCamera");
+                camera.AddComponent<Camera>();
+                camera.AddComponent<PlayerCamera>();
+            }
             var behaviour = root.AddComponent<SceneBehaviour>();
             behaviour.ScenesData = data;
             behaviour.Landmarks = (data.LandmarkDatas ?? new List<LandmarkData>()).Select(landmark =>

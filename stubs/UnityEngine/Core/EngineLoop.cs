@@ -53,6 +53,8 @@ namespace UnityEngine
             Broadcast("Update");
             Coroutines.Run(Coroutine.Phase.Update);
             Broadcast("LateUpdate");
+            // The editor's scene view draws gizmos every frame.
+            if (Application.isEditor) Broadcast("OnDrawGizmos");
             Coroutines.Run(Coroutine.Phase.EndOfFrame);
             RunDestroys();
         }

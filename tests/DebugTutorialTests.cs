@@ -30,6 +30,13 @@ namespace Galdelio.Tests
                 Host.Start();
                 Host.Execute("click New Game");
                 Host.Execute("wait 300");
+                // The opening storylet pauses the game until it is left.
+                Host.Execute("click Cast off");
+                Host.Execute("wait 60");
+                Host.Execute("click Onwards!");
+                Host.Execute("wait 60");
+                Host.Execute("click CloseButton");
+                Host.Execute("wait 60");
             }
             finally
             {

@@ -103,7 +103,9 @@ namespace Galdelio.Tests
             {
                 var label = new GameObject("Label");
                 label.transform.position = new Vector3(100000, -100);
-                label.AddComponent<BoxCollider2D>().isTrigger = true;
+                var area = label.AddComponent<BoxCollider2D>();
+                area.isTrigger = true;
+                area.size = new Vector2(200, 20);
                 var behaviour = label.AddComponent<LabelBehavior>();
                 behaviour.textMesh = new GameObject("Text").AddComponent<TextMesh>();
                 behaviour.expMesh = new GameObject("Exp").AddComponent<TextMesh>();
@@ -119,7 +121,7 @@ namespace Galdelio.Tests
 
             Host.Execute("wait 90");
 
-            Assert.True(IntegrationTest.PassCount > 0);
+            Assert.True(IntegrationTest.PassCount > 0, "timeScale " + UnityEngine.Time.timeScale + ", ship at " + GameObject.Find("Ship").transform.position);
         }
     }
 }

@@ -207,10 +207,11 @@ public class PlayerController : Actor
 
         if (_throttle != 0f) _characterUpdateHandler.FuelReduction(deltaTime * Mathf.Abs(_throttle));
 
-        // Heat from each engine in use, handed on in whole points.
+        // Heat per unit moved, turned (degrees) or pushed sideways by each engine in use, handed on in whole points.
         var lateral = (_leftLateralOn ? 1 : 0) + (_rightLateralOn ? 1 : 0);
-        _heatBuffer += (Mathf.Abs(_throttle) * _config.HeatPerUnitsLinear + Mathf.Abs(_angularThruster) * _config.HeatPerUnitsAngular
-            + lateral * _config.HeatPerUnitsLateral) * deltaTime;
+        _heatBuffer += (Mathf.Abs(_throttle) * Mathf.Abs(ForwardVel) * _config.HeatPerUnitsLinear
+            + Mathf.Abs(_angularThruster) * Mathf.Abs(ActorRb.angularVelocity) * _config.HeatPerUnitsAngular
+            + lateral * LateralThrust * _config.HeatPerUnitsLateral) * deltaTime;
         if (_heatBuffer >= 1f)
         {
             _characterUpdateHandler.HeatIncrease((int)_heatBuffer);
@@ -257,6 +258,8 @@ public class PlayerController : Actor
         UpdateNodeGraph();
 
         var heat = character.Heat;
+        // The HUD's heat reading follows this once-a-tick report.
+        (_characterObservable as CharacterObservable)?.CharacterHeatChange(heat);
         var burning = heat > _config.HeatHullDamageThreshold;
         if (burning) character.AcquireQuality(_wellKnownQualityProvider.Hull(), -_config.HeatHullDamage);
         if (_locomotive != null && _locomotive.PlayerAnimationManager != null) _locomotive.PlayerAnimationManager.SetHeatDamageAnim(burning);

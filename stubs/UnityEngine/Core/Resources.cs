@@ -13,7 +13,8 @@ namespace UnityEngine
     /// <summary>
     /// Format of Resources/<path>.json: an object whose members are the asset's public and [SerializeField] fields.
     /// Optional "$type" names the asset type (needed for an untyped Load of a ScriptableObject). A field of a
-    /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject. A prefab
+    /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject (or the
+    /// fields of a prefab's own component, e.g. its blank child's collider). A prefab
     /// may list further root components in "$components" (type names, or objects with "$type" and fields),
     /// and give its root's "$tag" and "$layer".
     /// </summary>
@@ -204,6 +205,12 @@ namespace UnityEngine
                         return Load((string)reader.Value, objectType);
                     default:
                         var obj = JObject.Load(reader);
+                        // An inline object for a prefab's component field fills the component it already holds.
+                        if (existingValue is Component held)
+                        {
+                            using (var r = obj.CreateReader()) serializer.Populate(r, held);
+                            return held;
+                        }
                         var type = (string)obj["$type"] is string tn ? FindType(tn) ?? objectType : objectType;
                         if (!typeof(ScriptableObject).IsAssignableFrom(type)) throw new JsonSerializationException($"Inline {type.Name} not supported");
                         var so = ScriptableObject.Create(type);

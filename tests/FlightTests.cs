@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Linq;
+using Galdelio.Assets.Code.Galdelio.Game.BehaviourScripts;
+using Galdelio.Assets.Code.Galdelio.Game.Enums;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Interfaces;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
+using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Game.Data;
+using Galdelio.Hosting;
+using Priderel.Core.Provider;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Xunit.Abstractions;
+using Zenject;
+
+namespace Galdelio.Tests
+{
+    /// <summary>Flight and survival in the world, after New Game through the host.</summary>
+    [Collection("Engine")]
+    public class FlightTests
+    {
+        private readonly ITestOutputHelper _out;
+        private PlayerController _player;
+        private GaldelioCharacter _captain;
+        private IWellKnownQualityProvider _qualities;
+
+        public FlightTests(ITestOutputHelper output) { _out = output; }
+
+        private DiContainer NewGame()
+        {
+            Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            Host.Start();
+            Host.Execute("click New Game");
+            Host.Execute("wait 300");
+            var container = ProjectContext.Instance.Container;
+            // The opening storylet pauses the game; closing it unpauses.
+            container.Resolve<IGameState>().GamePaused.SetValueAndForceNotify(false);
+            _player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            _captain = (GaldelioCharacter)container.Resolve<ICharacterService>().CurrentCharacter;
+            _qualities = container.Resolve<IWellKnownQualityProvider>();
+            return container;
+        }
+
+        private int Level(Priderel.Core.Quality quality) => _captain.GetEffectiveQualityLevel(quality);
+
+        [Fact]
+        public void Thrust_turn_and_strafe_move_the_locomotive_and_the_camera_follows()
+        {
+            NewGame();
+            var start = _player.transform.position;
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 120");
+            Assert.True(_player.transform.position.y - start.y > 200f);
+            Assert.Equal(PlayerMomentum.Fast, _player.CurrentMomentum);
+            var camera = UnityEngine.Object.FindObjectOfType<PlayerCamera>().transform.position;
+            Assert.True(camera.y - start.y > 150f);
+
+            Host.Execute("release Move_Vertical");
+            Host.Execute("hold Move_Horizontal 1");
+            Host.Execute("wait 30");
+            // Turning right is clockwise.
+            Assert.InRange(_player.transform.eulerAngles.z, 180f, 359f);
+            Host.Execute("release Move_Horizontal");
+            Host.Execute("wait 180");
+            Assert.Equal(PlayerMomentum.None, _player.CurrentMomentum);
+
+            var before = _player.transform.position;
+            Host.Execute("hold LateralThrustRight");
+            Host.Execute("wait 20");
+            Assert.True(Vector3.Dot(_player.transform.position - before, _player.transform.right) > 5f);
+        }
+
+        [Fact]
+        public void Time_away_from_port_advances_the_date_and_drains_supplies_fuel_heat_and_nerve()
+        {
+            var container = NewGame();
+            int date = Level(_qualities.Date()), supplies = Level(_qualities.Supplies()), fuel = Level(_qualities.Fuel());
+            Host.Execute("hold Move_Vertical 1");
+            var screen = Host.Execute("wait 3700");
+            Assert.Equal(date + 1, Level(_qualities.Date()));
+            Assert.True(Level(_qualities.Supplies()) < supplies);
+            Assert.True(Level(_qualities.Fuel()) < fuel);
+            Assert.Contains("FuelValueText: " + Level(_qualities.Fuel()) + "\n", screen);
+            Assert.Contains("SuppliesValueText: " + Level(_qualities.Supplies()) + "\n", screen);
+            var heat = _captain.Heat;
+            Assert.True(heat > 50);
+            Assert.Contains("OtherValueText: " + heat + "%\n", screen);
+
+            Host.Execute("release Move_Vertical");
+            Host.Execute("wait 300");
+            Assert.True(_captain.Heat < heat);
+
+            _captain.AcquireQualityAtExplicitLevel(_qualities.Supplies(), 0);
+            _captain.PercentageThroughSupply = 0f;
+            Host.Execute("wait 180");
+            Assert.True(Level(_qualities.Hunger()) >= 2);
+
+            // Terror past 100 spills over into condition.
+            _captain.AcquireQualityAtExplicitLevel(_qualities.Terror(), 100);
+            container.Resolve<ICharacterUpdateHandler>().TerrorIncrease();
+            screen = Host.Execute("wait 1");
+            Assert.Equal(1, Level(_qualities.Terror()));
+            Assert.Equal(1, Level(_qualities.Condition()));
+            Assert.Contains("ConditionValueText: 1\n", screen);
+        }
+
+        [Fact]
+        public void Flying_out_of_the_centre_streams_scenes_discovers_the_segment_and_shows_the_entrance_message()
+        {
+            var container = NewGame();
+            var world = _captain.GeneratedWorld;
+            var generator = container.Resolve<IWorldGenerator>();
+            Assert.Equal("Center", world.CurrentSegmentPosition.ToString());
+            var loadedBefore = generator.LoadedSegments.ToList();
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 1440");
+            Assert.Equal("InnerNorth", world.CurrentSegmentPosition.ToString());
+            Assert.True(world.GetCurrentSegment().Discovered);
+            Assert.NotEqual(loadedBefore, generator.LoadedSegments.ToList());
+            var scenes = Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToList();
+            Assert.Contains("Weeping Arch", scenes);
+
+            // Flying into a streamed-in scene shows its entrance message ahead of the locomotive.
+            var arch = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().First(x => x.name == "Weeping Arch");
+            _player.ResetPlayer();
+            _player.transform.rotation = Quaternion.identity;
+            _player.transform.position = arch.transform.position - new Vector3(0, 300);
+            Host.Execute("wait 60");
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<TransientMessage>(), m => m.Text.text.Contains("Weeping Arch"));
+        }
+
+        [Fact]
+        public void Striking_hard_terrain_fast_damages_the_hull_once_per_cooldown()
+        {
+            NewGame();
+            var rock = new GameObject("Rock");
+            rock.AddComponent<CircleCollider2D>().radius = 50f;
+            rock.GetComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D("Hard Surface");
+            // A grazing strike keeps the speed along the rock.
+            rock.transform.position = _player.transform.position + new Vector3(65, 800);
+            var hull = Level(_qualities.Hull());
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 240");
+            // Base damage 5 x "lots" 4 at fast momentum.
+            Assert.Equal(hull - 20, Level(_qualities.Hull()));
+
+            void RamAgain()
+            {
+                _player.transform.position = rock.transform.position - new Vector3(65, 80);
+                _player.transform.rotation = Quaternion.identity;
+                _player.ActorRb.velocity = new Vector2(0, 290);
+                Host.Execute("wait 10");
+            }
+            RamAgain();
+            Assert.Equal(hull - 20, Level(_qualities.Hull()));
+            Host.Execute("wait 60");
+            RamAgain();
+            Assert.Equal(hull - 40, Level(_qualities.Hull()));
+        }
+    }
+}

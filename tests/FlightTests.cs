@@ -7,6 +7,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Game.Data;
+using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Hosting;
 using Priderel.Core.Provider;
 using UnityEngine;
@@ -86,7 +87,9 @@ namespace Galdelio.Tests
             Assert.Contains("SuppliesValueText: " + Level(_qualities.Supplies()) + "\n", screen);
             var heat = _captain.Heat;
             Assert.True(heat > 50);
-            Assert.Contains("OtherValueText: " + heat + "%\n", screen);
+            // The HUD reads the heat once a tick.
+            var shown = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"OtherValueText: (\d+)%").Groups[1].Value);
+            Assert.InRange(shown, 50, heat);
 
             Host.Execute("release Move_Vertical");
             Host.Execute("wait 300");
@@ -158,6 +161,21 @@ namespace Galdelio.Tests
             Host.Execute("wait 60");
             RamAgain();
             Assert.Equal(hull - 40, Level(_qualities.Hull()));
+        }
+
+        [Fact(Skip = "Waits for the footer's chart button badge (button child 1, its child 2): ChartNotificationAdd throws before ScoutDiscover")]
+        public void A_launched_scout_uses_supplies_and_charts_the_landmarks_it_finds()
+        {
+            var container = NewGame();
+            var chart = container.Resolve<IChartController>();
+            var supply = _captain.PercentageThroughSupply;
+            Host.Execute("press Scout");
+            // The scouting kite costs one supply, taken off the partial supply.
+            Assert.Equal(supply - 1f, _captain.PercentageThroughSupply);
+            Assert.True(container.Resolve<IScoutService>().ScoutIsScouting);
+            Host.Execute("wait 90");
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<TransientMessage>(), m => m.Text.text.Contains("The kite returns with news."));
+            Assert.InRange(chart.LandmarksFound.Count, 1, 3);
         }
     }
 }

@@ -114,6 +114,10 @@ namespace Galdelio.Hosting
                     label.textMesh = New("Label", gameObject.transform).AddComponent<TextMesh>();
                     label.textMesh.text = landmark.Label;
                     label.expMesh = New("Experience", gameObject.transform).AddComponent<TextMesh>();
+                    // The label is found by flying through its trigger.
+                    var labelTrigger = gameObject.AddComponent<CircleCollider2D>();
+                    labelTrigger.isTrigger = true;
+                    labelTrigger.radius = 150f;
                     return label;
                 default: return gameObject.AddComponent<LandmarkBehaviour>();
             }

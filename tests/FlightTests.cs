@@ -35,9 +35,14 @@ namespace Galdelio.Tests
             Host.Start();
             Host.Execute("click New Game");
             Host.Execute("wait 300");
+            // The opening storylet pauses the game until it is played through and closed.
+            foreach (var step in new[] { "click Cast off", "click Onwards!", "click CloseButton" })
+            {
+                Host.Execute(step);
+                Host.Execute("wait 60");
+            }
             var container = ProjectContext.Instance.Container;
-            // The opening storylet pauses the game; closing it unpauses.
-            container.Resolve<IGameState>().GamePaused.SetValueAndForceNotify(false);
+            Assert.False(container.Resolve<IGameState>().TimeStopped);
             _player = UnityEngine.Object.FindObjectOfType<PlayerController>();
             _captain = (GaldelioCharacter)container.Resolve<ICharacterService>().CurrentCharacter;
             _qualities = container.Resolve<IWellKnownQualityProvider>();
@@ -77,11 +82,13 @@ namespace Galdelio.Tests
         public void Time_away_from_port_advances_the_date_and_drains_supplies_fuel_heat_and_nerve()
         {
             var container = NewGame();
-            int date = Level(_qualities.Date()), supplies = Level(_qualities.Supplies()), fuel = Level(_qualities.Fuel());
+            int date = Level(_qualities.Date()), fuel = Level(_qualities.Fuel());
+            var supply = _captain.PercentageThroughSupply;
             Host.Execute("hold Move_Vertical 1");
             var screen = Host.Execute("wait 3700");
             Assert.Equal(date + 1, Level(_qualities.Date()));
-            Assert.True(Level(_qualities.Supplies()) < supplies);
+            // Supplies drain a little each tick (a whole one lasts 2000 ticks).
+            Assert.True(_captain.PercentageThroughSupply < supply);
             Assert.True(Level(_qualities.Fuel()) < fuel);
             Assert.Contains("FuelValueText: " + Level(_qualities.Fuel()) + "\n", screen);
             Assert.Contains("SuppliesValueText: " + Level(_qualities.Supplies()) + "\n", screen);

@@ -103,6 +103,7 @@ namespace Galdelio.Tests
             var container = NewGame();
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
             var hull = container.Resolve<IWellKnownQualityProvider>().Hull();
+            var whole = container.Resolve<ICharacterService>().CurrentCharacter.GetEffectiveQualityLevel(hull);
 
             player.ReceivedDamage(1000);
             Assert.Contains("Title: Wrecked\n", Host.Execute("wait 40"));
@@ -118,7 +119,7 @@ namespace Galdelio.Tests
             Assert.Contains("Title: The Maiden Voyage\n", Host.Execute("wait 300"));
             Assert.False(container.Resolve<IGameState>().InDeathScreen);
             Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
-            Assert.Equal(60, container.Resolve<ICharacterService>().CurrentCharacter.GetEffectiveQualityLevel(hull));
+            Assert.Equal(whole, container.Resolve<ICharacterService>().CurrentCharacter.GetEffectiveQualityLevel(hull));
 
             // Dying again, the other choice goes back to the title screen.
             foreach (var step in new[] { "click Cast off", "wait 40", "click Onwards!", "wait 40", "click CloseButton", "wait 40" }) Host.Execute(step);

@@ -74,7 +74,7 @@ namespace Galdelio.Tests
             Assert.Contains(scene.NodeGraph.Nodes, n => Vector2.Distance(n.transform.position, agent.TargetPosition) < 1f);
         }
 
-        [Fact(Skip = "The player's shells hit the player at the muzzle: the stand-in physics has no layer collision matrix and the armament's spawn point sits on the ship")]
+        [Fact]
         public void FiringDamagesAndKillsAnAgent()
         {
             var container = NewGame();

@@ -188,6 +188,10 @@ namespace UnityEngine
                 return SerializedFields(objectType).Cast<MemberInfo>().ToList();
             }
 
+            // A Transform is enumerable, yet filled as an object (e.g. an inline child's "_localPosition").
+            protected override JsonContract CreateContract(Type objectType) =>
+                typeof(Component).IsAssignableFrom(objectType) ? CreateObjectContract(objectType) : base.CreateContract(objectType);
+
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 var p = base.CreateProperty(member, memberSerialization);

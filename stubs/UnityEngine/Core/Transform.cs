@@ -15,7 +15,7 @@ namespace UnityEngine
     {
         private Transform _parent;
         internal readonly List<Transform> Children = new List<Transform>();
-        private Vector3 _localPosition;
+        [SerializeField] private Vector3 _localPosition; // settable inline in prefab JSON
         private Quaternion _localRotation = Quaternion.identity;
         private Vector3 _localScale = Vector3.one;
 

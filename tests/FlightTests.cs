@@ -170,7 +170,7 @@ namespace Galdelio.Tests
             Assert.Equal(hull - 40, Level(_qualities.Hull()));
         }
 
-        [Fact(Skip = "Waits for the footer's chart button badge (button child 1, its child 2): ChartNotificationAdd throws before ScoutDiscover")]
+        [Fact]
         public void A_launched_scout_uses_supplies_and_charts_the_landmarks_it_finds()
         {
             var container = NewGame();

@@ -16,7 +16,8 @@ namespace UnityEngine
     /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject (or the
     /// fields of a prefab's own component, e.g. its blank child's collider). A prefab
     /// may list further root components in "$components" (type names, or objects with "$type" and fields),
-    /// and give its root's "$tag" and "$layer".
+    /// and give its root's "$tag" and "$layer". An inline object for a component field may add "$children" under it:
+    /// objects with "name", "$components" and their own "$children".
     /// </summary>
     public static class Resources
     {
@@ -120,6 +121,22 @@ namespace UnityEngine
             return placeholder;
         }
 
+        // "$children": blank children in order (e.g. a button's notification badge), with their components and children.
+        private static void AddChildren(Transform parent, JToken children)
+        {
+            foreach (var spec in children ?? Enumerable.Empty<JToken>())
+            {
+                var child = new GameObject((string)spec["name"] ?? "Child", false);
+                if (parent is RectTransform) child.AddComponentSilently(typeof(RectTransform));
+                child.transform.SetParentSilently(parent);
+                foreach (var typeName in spec["$components"] ?? Enumerable.Empty<JToken>())
+                {
+                    child.AddComponentSilently(FindType((string)typeName) ?? throw new JsonSerializationException($"no component type {typeName}"), true);
+                }
+                AddChildren(child.transform, spec["$children"]);
+            }
+        }
+
         private static Type FindType(string name) =>
             AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null)
             ?? AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes).FirstOrDefault(t => t.Name == name);
@@ -215,6 +232,7 @@ namespace UnityEngine
                         // An inline object for a prefab's component field fills the component it already holds.
                         if (existingValue is Component held)
                         {
+                            AddChildren(held.transform, obj["$children"]);
                             using (var r = obj.CreateReader()) serializer.Populate(r, held);
                             return held;
                         }

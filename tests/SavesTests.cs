@@ -108,6 +108,8 @@ namespace Galdelio.Tests
         public void LoadGameListsNewestFirstLoadsAndDeletes()
         {
             NewGame();
+            // The load screen shows dates to the second: the second save is made in a later second.
+            System.Threading.Thread.Sleep(1100);
             NewGame();
             Start();
             var snippets = Resolve<ICharacterRepository>().ReturnAllSnippets();

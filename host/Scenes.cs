@@ -53,14 +53,20 @@ namespace Galdelio.Hosting
                 New("InitGame").AddComponent<InitGame>();
                 New("Startup").AddComponent<Startup>().UISceneName = "UI";
                 New("EventSystem").AddComponent<EventSystem>();
-                var camera = New("PlayerCamera");
-                camera.AddComponent<Camera>();
-                camera.AddComponent<PlayerCamera>();
+                PlayerCamera();
             });
             // The controls page's Done button calls its presenter, as wired in the prefab.
             var controls = Resources.Load<ControlsPresenter>("Prefabs/UI/Views/Main Menu/Controls/GaldelioControlMapper");
             controls.DoneButton.onClick.AddPersistentListener(controls, nameof(ControlsPresenter.OnClickDone));
             SceneManager.RegisterScene("UI", scene => New("EventSystem").AddComponent<EventSystem>());
+        }
+
+        /// <summary>The player's camera, with the skybox it scales when zooming.</summary>
+        private static void PlayerCamera()
+        {
+            var camera = New("PlayerCamera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<PlayerCamera>().Skybox = New("Skybox", camera.transform).transform;
         }
 
         /// <summary>A scene for each SceneData the configuration's regions reach.</summary>
@@ -82,9 +88,7 @@ namespace Galdelio.Hosting
             if (Object.FindObjectOfType<PlayerCamera>() == null)
             {
                 // A scene started on its own (playtest) brings the camera Init Game would hold.
-                var camera = New("PlayerCamera");
-                camera.AddComponent<Camera>();
-                camera.AddComponent<PlayerCamera>();
+                PlayerCamera();
             }
             var behaviour = root.AddComponent<SceneBehaviour>();
             behaviour.ScenesData = data;

@@ -75,8 +75,14 @@ namespace Galdelio.Tests
             Assert.Equal(1, captain.GetEffectiveQualityLevel(container.Resolve<IQualityRepository>().Get(70)));
             Assert.Equal(iron + 1, captain.GetEffectiveQualityLevel(qualities.Iron()));
             Assert.Equal(hearts + 1, captain.GetEffectiveQualityLevel(qualities.Hearts()));
-            // The panel rebuilds with the new base stats.
-            Assert.Contains("Iron: " + (iron + 1) + "\n", Run("wait 40"));
+            // The panel rebuilds with the new base stats, and the choice fades out.
+            screen = Run("wait 40");
+            Assert.Contains("Iron: " + (iron + 1) + "\n", screen);
+            Assert.DoesNotContain("Through faith", screen);
+            // Close fades the panel out, then destroys it and unpauses the game.
+            Run("click Close");
+            Assert.DoesNotContain("Iron Will", Run("wait 40"));
+            Assert.False(container.Resolve<IGameState>().GamePaused.Value);
         }
 
         [Fact]

@@ -60,6 +60,8 @@ namespace Galdelio.Tests
             // Two crates (100) are more than 60 sovereigns: refused; one (50) is bought.
             Row("Crates of Tea", "MoreButton").onClick.Invoke();
             Row("Crates of Tea", "MoreButton").onClick.Invoke();
+            Assert.Contains("Title: Crates of Tea\nButtonText: Buy\nQuantityOfItems: 2\n", screen = Host.Execute("show"));
+            Assert.Contains("Cost: - <quad class=\"currency\"> 100\n", screen);
             Assert.False(Row("Crates of Tea", "Button").IsInteractable());
             Row("Crates of Tea", "LessButton").onClick.Invoke();
             Assert.True(Row("Crates of Tea", "Button").IsInteractable());

@@ -13,7 +13,7 @@ namespace UnityEngine
     /// <summary>
     /// Format of Resources/<path>.json: an object whose members are the asset's public and [SerializeField] fields.
     /// Optional "$type" names the asset type (needed for an untyped Load of a ScriptableObject). A field of a
-    /// UnityEngine.Object type holds a Resources path string, or an inline object for a ScriptableObject (or the
+    /// UnityEngine.Object type holds a Resources path string ("$root", or "$root/child/path": that object's component of that type in the prefab being built), or an inline object for a ScriptableObject (or the
     /// fields of a prefab's own component, e.g. its blank child's collider). A prefab
     /// may list further root components in "$components" (type names, or objects with "$type" and fields),
     /// and give its root's "$tag" and "$layer". An inline object for a component field may add "$children" under it:
@@ -22,6 +22,9 @@ namespace UnityEngine
     public static class Resources
     {
         private static readonly Dictionary<string, Object> _cache = new Dictionary<string, Object>();
+
+        // The prefab being built, whose root a "$root" reference names.
+        [ThreadStatic] private static GameObject _building;
 
         /// <summary>Folder holding the Resources JSON files (default: Resources/ next to the assemblies).</summary>
         public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -86,6 +89,8 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 var prefab = new GameObject(name, false);
+                var outer = _building;
+                _building = prefab;
                 // UI prefabs (under Prefabs/UI/) have a RectTransform root, as in Unity.
                 if (path.StartsWith("Prefabs/UI/")) prefab.AddComponentSilently(typeof(RectTransform));
                 if (type != typeof(GameObject))
@@ -109,6 +114,7 @@ namespace UnityEngine
                 // "$tag" and "$layer" (a layer name): the prefab root's tag and layer.
                 if (json?["$tag"] != null) prefab.tag = (string)json["$tag"];
                 if (json?["$layer"] != null) prefab.layer = LayerMask.NameToLayer((string)json["$layer"]);
+                _building = outer;
                 return prefab;
             }
             if (type.IsAbstract || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
@@ -156,6 +162,8 @@ namespace UnityEngine
                 if (f.GetValue(c) is Object existing && existing) continue;
                 if (f.GetValue(c) == null && (ft.IsArray || ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))) f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                 if (ft == typeof(AudioClip)) { f.SetValue(c, AudioClip.Create(f.Name, 0, 2, 44100, false)); continue; }
+                // Deeper blank components only get their empty arrays and lists, as Unity's serializer gives them.
+                if (depth < 0) continue;
                 if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
                 // A blank group would keep a lone toggle from being switched off.
                 if (ft.IsAbstract || ft == typeof(UI.ToggleGroup)) continue;
@@ -165,7 +173,7 @@ namespace UnityEngine
                 if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
                 var sub = ft == typeof(Transform) ? child.transform : child.AddComponentSilently(ft, true);
                 f.SetValue(c, sub);
-                if (depth > 0) FillReferences(sub, depth - 1);
+                FillReferences(sub, depth - 1);
             }
         }
 
@@ -229,6 +237,10 @@ namespace UnityEngine
                 {
                     case JsonToken.Null:
                         return null;
+                    case JsonToken.String when ((string)reader.Value).StartsWith("$root"):
+                        var rootPath = (string)reader.Value;
+                        var named = rootPath == "$root" ? _building.transform : _building.transform.Find(rootPath.Substring(6));
+                        return named.GetComponent(objectType) ?? named.gameObject.AddComponentSilently(objectType, true);
                     case JsonToken.String:
                         return Load((string)reader.Value, objectType);
                     default:

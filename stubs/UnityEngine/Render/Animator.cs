@@ -7,6 +7,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
     // Stand-in-only authoring types (Unity keeps these in the editor assembly).
@@ -93,6 +95,7 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         public bool applyRootMotion;
+        public AnimatorUpdateMode updateMode;
 
         readonly Dictionary<int, object> _values = new Dictionary<int, object>();
         AnimatorState _state;
@@ -220,7 +223,7 @@ namespace UnityEngine
                 }
             }
             var from = _time;
-            _time += Time.deltaTime * speed * _state.speed;
+            _time += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed * _state.speed;
             Fire(from, _time);
         }
 

@@ -79,7 +79,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Shops
 
 		public void UpdateCost(bool buy, int basePrice)
 		{
-			string costPrefix = ((buy ? "+ " : "- ") + QUAD);
+			string costPrefix = ((buy ? "- " : "+ ") + QUAD);
 			// The total is the base price times the chosen quantity read from the text, e.g. 15 ×
 			// 3 = 45.
 			Cost.text = costPrefix + basePrice * int.Parse(QuantityOfItems.text);

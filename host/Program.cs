@@ -98,9 +98,10 @@ namespace Galdelio.Hosting
         {
             var target = rest.Substring(0, rest.LastIndexOf('=')).Trim();
             var value = rest.Substring(rest.LastIndexOf('=') + 1).Trim();
-            var selectable = Find<Selectable>(target, s => s is Toggle || s is Slider || s is Dropdown);
+            var selectable = Find<Selectable>(target, s => s is Toggle || s is Slider || s is Dropdown || s is InputField);
             if (selectable is Toggle toggle) toggle.isOn = bool.Parse(value);
             else if (selectable is Slider slider) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+            else if (selectable is InputField field) field.text = value;
             else ((Dropdown)selectable).value = int.Parse(value);
         }
 
@@ -143,7 +144,10 @@ namespace Galdelio.Hosting
             var text = go.GetComponent<Text>();
             if (text != null && text.enabled) return text.text;
             var tmp = go.GetComponent<TMP_Text>();
-            return tmp != null && tmp.enabled ? tmp.text : null;
+            if (tmp != null && tmp.enabled) return tmp.text;
+            // World text (labels) shows once faded in.
+            var mesh = go.GetComponent<TextMesh>();
+            return mesh != null && mesh.color.a > 0 ? mesh.text : null;
         }
 
         /// <summary>A button's label: the first text under it, else under its parent.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
@@ -34,29 +35,25 @@ namespace Galdelio.Tests
 
         private int Level(int qualityId) => Captain.GetEffectiveQualityLevel(_container.Resolve<IQualityRepository>().Get(qualityId));
 
-        /// <summary>Port Ash as its scene lays it out; the captain's locomotive flies into its trigger.</summary>
-        private string DockAtPortAsh()
+        /// <summary>Plays the opening storylet, then docks at Port Ash as its trigger does (or flies there from the start).</summary>
+        private string DockAtPortAsh(bool fly = false)
         {
             Host.Execute("click Cast off");
             Host.Execute("wait 40");
             Host.Execute("click Onwards!");
             Host.Execute("wait 40");
             Host.Execute("click CloseButton");
-            Host.Execute("wait 40");
-            var gameObject = new GameObject("Port Ash");
-            gameObject.SetActive(false);
-            var port = gameObject.AddComponent<PortBehaviour>();
-            port.LandmarkName = "Port Ash";
-            port.InstanceId = "landmark-port-ash";
-            port.SettingId = 2;
-            port.ListofAreas = new List<int> { 2, 3 };
-            port.IsMajorPort = true;
-            _container.Inject(port);
-            gameObject.SetActive(true);
-            var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>();
-            locomotive.gameObject.tag = "Player";
-            port.TriggerEntered(locomotive.gameObject.AddComponent<CircleCollider2D>());
-            return Host.Execute("wait 40");
+            Host.Execute("wait 10");
+            if (!fly)
+            {
+                UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash").Dock();
+                return Host.Execute("wait 40");
+            }
+            // North from the start at (0, -900); released, the locomotive coasts to a stop inside the port.
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 180");
+            Host.Execute("release Move_Vertical");
+            return Host.Execute("wait 120");
         }
 
         private sealed class FixedRandom : System.Random
@@ -93,7 +90,7 @@ namespace Galdelio.Tests
         public void DockingShowsThePortAndUndockingReturnsToTheWilderness()
         {
             NewGame();
-            var screen = DockAtPortAsh();
+            var screen = DockAtPortAsh(true);
             Assert.True(_container.Resolve<IGameState>().IsDocked);
             Assert.Equal(2, Captain.Setting.Id);
             Assert.Equal(2, Captain.CurrentArea.Id);
@@ -101,8 +98,9 @@ namespace Galdelio.Tests
             // Haggling at the Docks and the Harbourmaster's Letter are open in Port Ash.
             Assert.Equal(2, _container.Resolve<IStoryletService>().GetStoryletsAvailableCount(Captain.Setting, Captain.CurrentArea));
 
-            UnityEngine.Object.FindObjectOfType<PortBehaviour>().Undock();
-            Host.Execute("wait 40");
+            // Flying on out of the port undocks.
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 120");
             Assert.False(_container.Resolve<IGameState>().IsDocked);
             Assert.Equal(1, Captain.Setting.Id);
             Assert.Equal(1, Captain.CurrentArea.Id);

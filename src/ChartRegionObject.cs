@@ -47,7 +47,7 @@ public class ChartRegionObject : MonoBehaviour {
         // The fog is a square grid FogTiles wide, stored row by row in FogBools.
         _fogMaskSize = playerRegion.FogTiles;
 
-        _overlaySize = region.Radius * 2;
+        _overlaySize = region.Radius * 2 * relativeUnit;
         _fogTexture = new Texture2D(_fogMaskSize, _fogMaskSize);
         RedrawFog();
     }
@@ -74,9 +74,6 @@ public class ChartRegionObject : MonoBehaviour {
         FogSprite.sprite = Sprite.Create(_fogTexture, new Rect(0, 0, _fogMaskSize, _fogMaskSize),
             new Vector2(0.5f, 0.5f),
             1.0f);
-        // This multiplies in place, so every further call of RedrawFog scales the overlay again by
-        // the relative unit.
-        _overlaySize *= _relativeUnit;
 
         // Size of one fog tile in local units; an overlay of 200 over 50 tiles gives 4.
         _fogScale = _overlaySize / _fogMaskSize;

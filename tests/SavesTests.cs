@@ -11,6 +11,7 @@ using Galdelio.Game.Data;
 using Galdelio.Hosting;
 using Newtonsoft.Json.Linq;
 using Priderel.Core.DataInterfaces;
+using Priderel.Core.Provider;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -65,6 +66,9 @@ namespace Galdelio.Tests
             {
                 Assert.True(Captain.GetQualityLevel(effect.AssociatedQuality) >= effect.Level, effect.AssociatedQuality.Name);
             }
+            // The persona is bestowed once: the captain starts with its Sovereigns, not twice as many.
+            var sovereigns = Resolve<IWellKnownQualityProvider>().Sovereigns();
+            Assert.Equal(Resolve<IPersonaRepository>().GetAll().First().QualityEffects.Single(e => e.AssociatedQuality.Id == sovereigns.Id).Level, Captain.GetQualityLevel(sovereigns));
             Assert.NotEmpty(Captain.GeneratedWorld.Regions);
             Assert.Equal("Lineage-1", Captain.LineageFolderName);
             foreach (var file in new[] { "autosave_m.json", "autosave_s.json", "saveSnippet.json", "avatar.png" })

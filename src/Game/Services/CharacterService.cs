@@ -279,8 +279,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
         /// <summary>
         /// CreateCharacter already bestows the first persona, sets hull and crew and generates a
-        /// world; this method repeats those steps on the same character before writing both the
-        /// minor and the major save.
+        /// world; this method sets hull and crew again, now that the starting equipment is slotted,
+        /// and generates the world anew before writing both the minor and the major save.
         /// </summary>
         public void CreateNewSave(string characterName)
         {
@@ -292,10 +292,6 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
             s.LineageFolderName = uniqueName;
 
-            Persona firstPersona = _personaRepository.GetAll().First();
-
-            firstPersona.BestowQualityEffects(s);
-            
             s.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Hull(), s.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull()));
             s.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Crew(), s.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters()));
 

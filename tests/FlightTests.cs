@@ -131,6 +131,12 @@ namespace Galdelio.Tests
             Assert.NotEqual(loadedBefore, generator.LoadedSegments.ToList());
             var scenes = Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToList();
             Assert.Contains("Weeping Arch", scenes);
+            // Each streamed-in scene holds its own data, placed where it says.
+            Assert.All(UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().Where(x => x.GaldelioScene != null), x =>
+            {
+                Assert.Equal(x.name, x.GaldelioScene.Name);
+                Assert.Equal((Vector3)x.GaldelioScene.Position, x.transform.position);
+            });
 
             // Flying into a streamed-in scene shows its entrance message ahead of the locomotive.
             var arch = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().First(x => x.name == "Weeping Arch");

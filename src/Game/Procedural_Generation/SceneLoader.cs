@@ -26,6 +26,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
     private IEnumerator LoadMultipleScenes(List<SceneLoadingModel> scenesToLoad)
     {
+      // A collection asked for while another loads waits its turn, as the loader holds one at a time.
+      while (IsLoading())
+        yield return null;
+
       _scenesToLoad = scenesToLoad;
       // Expected scene count; IsLoading stays true until the callback has handled this many.
       _toPlace = scenesToLoad.Count();

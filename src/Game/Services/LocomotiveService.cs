@@ -60,6 +60,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
             _musicService = musicService;
             _locoPrefabFactory = locoPrefabFactory;
             _metaNodeGraph = metaNodeGraph;
+            _hostileAgents.Subscribe(x => ToggleCombat(x > 0));
         }
 
         public PlayerController PlayerActor => _player;

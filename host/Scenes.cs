@@ -102,6 +102,8 @@ namespace Galdelio.Hosting
                 return landmarkBehaviour;
             }).ToArray();
             behaviour.NodeGraph = Graph(root.transform, data.Radius);
+            // A background layer, drawn with parallax when the preference allows.
+            New("Parallax", root.transform).AddComponent<ParallaxLayer>();
         }
 
         /// <summary>The scene's path-finding graph: a centre node and a ring of eight, each joined to its neighbours; the ring nodes are exits.</summary>

@@ -3,13 +3,16 @@ using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Audio.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Audio.Pools;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Assets.Code.Galdelio.Game.Spawning;
 using Galdelio.Assets.Code.Galdelio.UI;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Hosting;
 using Rewired;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
 using Time = UnityEngine.Time;
@@ -56,6 +59,34 @@ namespace Galdelio.Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.False(gameState.GamePaused.Value);
             Assert.Equal("Default", mixer.currentSnapshot.name);
+
+            // Options replace the menu until Back; Quit ends the program.
+            HostInput.Press("Pause");
+            Host.Execute("wait 2");
+            Assert.Contains("Title: Options\n", Host.Execute("click Options"));
+            Assert.Contains("ButtonTextInspector: Quit\n", Host.Execute("click Back"));
+            Host.Execute("click Quit");
+            Assert.True(EngineLoop.QuitRequested);
+        }
+
+        [Fact]
+        public void ReturnToTitleAsksThenLeavesTheGameForTheTitleMenu()
+        {
+            Start();
+            Host.Execute("click New Game");
+            Host.Execute("wait 300");
+            // The opening storylet's panel is up (a primary panel with its art as the minor secondary).
+            HostInput.Press("Pause");
+            Host.Execute("wait 2");
+            Assert.Contains("Title: Returning to Title Screen\n", Host.Execute("click Return To Title Screen"));
+            Host.Execute("click Yes");
+            var screen = Host.Execute("wait 200");
+
+            Assert.Contains("ButtonTextInspector: New Game\n", screen);
+            Assert.DoesNotContain("The Maiden Voyage", screen);
+            Assert.True(SceneManager.GetSceneByName("Title Screen").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("Init Game").isLoaded);
+            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]
@@ -66,19 +97,31 @@ namespace Galdelio.Tests
             Host.Execute("click Options");
             Host.Execute("click Audio");
             Host.Execute("set Slider #0 = 0.25");
+            Host.Execute("set Slider #1 = 0.6");
             Host.Execute("click Back");
             Host.Execute("click Graphics");
+            Host.Execute("set Dropdown #0 = 0");
             Host.Execute("set Dropdown #1 = 0");
             Host.Execute("set Toggle #1 = false");
+            Host.Execute("set Slider #0 = 1.5");
             Host.Execute("set Slider #1 = 1.2");
+            Host.Execute("click Back");
+            // The controls page offers its Done button only (no remapping in the game's code).
+            Assert.Contains("DoneButton [button]\n", Host.Execute("click Controls"));
+            Assert.Contains("ButtonTextInspector: Graphics\n", Host.Execute("click DoneButton"));
 
             var container = Start(dataPath);
             Host.Execute("wait 2");
 
             Assert.Equal(0.25f, container.Resolve<IMusicService>().CurrentVolume(), 3);
+            Assert.Equal(0.6f, container.Resolve<ISFXService>().CurrentVolume(), 3);
+            Assert.Equal(0, QualitySettings.GetQualityLevel());
             Assert.Equal(1280, Screen.width);
             Assert.False(container.Resolve<IPreferencesService>().ParallaxEnabled);
-            Assert.Equal(18, ((UIDirector)container.Resolve<IUIDirector>()).Default.FontSize);
+            var director = (UIDirector)container.Resolve<IUIDirector>();
+            Assert.Equal(18, director.Default.FontSize);
+            Assert.All(director.Canvases, c => Assert.Equal(1.5f, c.scaleFactor));
+            Assert.NotEmpty(director.Canvases);
         }
 
         [Fact]
@@ -104,6 +147,52 @@ namespace Galdelio.Tests
             music.StopInterruptAndResume();
             Steps(120);
             Assert.True(Playing(next));
+        }
+
+        [Fact]
+        public void TheRegionsMusicPlaysAndAHostileAgentInterruptsItWithCombatMusic()
+        {
+            var container = Start();
+            var errors = 0;
+            Application.logMessageReceived += (m, s, t) => errors += t == LogType.Exception ? 1 : 0;
+            foreach (var step in new[] { "click New Game", "wait 300", "click Cast off", "wait 40", "click Onwards!", "wait 40", "click CloseButton", "wait 40" }) Host.Execute(step);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "Wilderness");
+            // Parallax is on by default: each scene's background layer is set back in depth.
+            Assert.All(UnityEngine.Object.FindObjectsOfType<ParallaxLayer>(), l => Assert.Equal(0.9f, l.transform.localScale.x, 3));
+
+            // The locomotive's forward loop sounds while it accelerates.
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 10");
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.name == "Forward");
+            Host.Execute("release Move_Vertical");
+
+            // A Marauder shot at takes the player as its opponent: within aggro range, combat music.
+            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            var agents = container.Resolve<IAgentService>();
+            // Scenes that spawned already come first: each agent type has a population cap.
+            var scene = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().Where(s => s.NodeGraph != null && s.GaldelioScene != null)
+                .OrderBy(s => !agents.AnySpawnedInScene(s)).ThenBy(s => Vector2.Distance(s.transform.position, player.transform.position)).First();
+            for (var i = 0; i < 50 && !agents.AnySpawnedInScene(scene); i++) container.Resolve<ISpawnService>().TrySpawn(scene);
+            var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().First(a => a.GetComponent<AgentBehaviour>().SceneBehaviour == scene);
+            agent.transform.position = player.transform.position + player.transform.up * 300;
+            Host.Execute("hold Fire1");
+            Host.Execute("wait 3");
+            Host.Execute("release Fire1");
+            Host.Execute("wait 150");
+            Assert.Same(player.gameObject, agent.CurrentOpponent);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "Combat");
+
+            // Out of range it no longer counts: the region's music comes back.
+            agent.transform.position = player.transform.position + Vector3.up * 5000;
+            Host.Execute("wait 150");
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "Wilderness");
+
+            // Shot down, it plays its death sound (a random clip) and stops its loops.
+            agent.transform.position = player.transform.position + player.transform.up * 300;
+            Host.Execute("hold Fire1");
+            Host.Execute("wait 300");
+            Assert.True(agent.Dying);
+            Assert.Equal(0, errors);
         }
 
         [Fact]

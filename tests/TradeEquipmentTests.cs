@@ -28,6 +28,11 @@ namespace Galdelio.Tests
             Host.Start();
             Host.Execute("click New Game");
             Host.Execute("wait 300");
+            foreach (var step in new[] { "click Cast off", "click Onwards!", "click CloseButton" })
+            {
+                Host.Execute(step);
+                Host.Execute("wait 40");
+            }
             // What the port's docking trigger calls when the locomotive enters it.
             UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash").Dock();
             Host.Execute("wait 2");
@@ -47,8 +52,7 @@ namespace Galdelio.Tests
             var sovereigns = qualities.Get(18);
             var tea = qualities.Get(50);
             captain.AcquireQualityAtExplicitLevel(sovereigns, 60);
-            container.Resolve<IShopController>().DisplayShop(container.Resolve<IShopService>().GetShopsGivenSetting(2).First());
-            var screen = Host.Execute("wait 1");
+            var screen = Host.Execute("click Chandlery");
             Assert.Contains("Title: Crates of Tea\nButtonText: Buy\n", screen);
             Assert.Contains("Cost: - <quad class=\"currency\"> 50\n", screen);
 
@@ -81,8 +85,7 @@ namespace Galdelio.Tests
         public void TheShipyardListsItsLocomotivesWithTheirTradeStats()
         {
             var container = Docked();
-            container.Resolve<IShipyardController>().DisplayShipyard(container.Resolve<IShopService>().GetShopsGivenSetting(2).Last());
-            var screen = Host.Execute("wait 1");
+            var screen = Host.Execute("click Shipyard");
 
             Assert.Contains("Title: Hound-class Locomotive\nArmour: 80\nQuarters: 12\nHold: 30\nHandling: 0\nCost: 1000\n", screen);
         }
@@ -95,8 +98,7 @@ namespace Galdelio.Tests
             var maxHull = container.Resolve<IQualityRepository>().Get(4);
             var before = captain.GetEffectiveQualityLevel(maxHull);
             captain.AcquireQualityAtExplicitLevel(container.Resolve<IQualityRepository>().Get(50), 5);
-            container.Resolve<IHoldController>().Toggle();
-            Host.Execute("wait 1");
+            Host.Execute("click HoldButton");
 
             // The hold: five crates of tea fill a quarter of the 20 hold slots; seven prospect slots.
             var hold = UnityEngine.Object.FindObjectOfType<HoldPresenter>();

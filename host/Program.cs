@@ -36,6 +36,8 @@ namespace Galdelio.Hosting
         public static void Start()
         {
             EngineLoop.Reset();
+            // The project's physics setting: queries see solid shapes only (an agent steering round obstacles ignores the scene's spawn trigger around it).
+            Physics2D.queriesHitTriggers = false;
             Scenes.Register();
             ProjectContext.Create(Scenes.MasterInstaller());
             // The configuration's editor box, ticked when running as the editor would.

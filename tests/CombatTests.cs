@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.AI;
+using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
@@ -30,14 +31,20 @@ namespace Galdelio.Tests
             return ProjectContext.Instance.Container;
         }
 
-        /// <summary>The agents of a scene the locomotive entered (the nearest that spawned, else the nearest, the spawn service tried until its group spawns).</summary>
-        private static (SceneBehaviour Scene, AgentController[] Agents) Spawn(DiContainer container)
+        /// <summary>The agents of a scene the locomotive entered (the nearest, or farthest, that has not spawned, the spawn service tried until its group spawns;
+        /// when the population is full, one that spawned and whose agent is still in it).</summary>
+        private static (SceneBehaviour Scene, AgentController[] Agents) Spawn(DiContainer container, bool farthest = false)
         {
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
             var agents = container.Resolve<IAgentService>();
-            // Scenes that spawned already come first: each agent type has a population cap.
-            var scene = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().Where(s => s.NodeGraph != null && s.GaldelioScene != null)
-                .OrderBy(s => !agents.AnySpawnedInScene(s)).ThenBy(s => Vector2.Distance(s.transform.position, player)).First();
+            // Agents follow their passions from the start: a fresh spawn is still on its scene's graph. Each agent type has a population cap.
+            var full = agents.AgentsAtMaxPopulation.Any();
+            var reach = container.Resolve<IConfiguration>().SpawnDistance;
+            var scene = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>()
+                .Where(s => s.NodeGraph != null && s.GaldelioScene != null && Vector2.Distance(s.transform.position, player) < reach + s.ScenesData.Radius)
+                .OrderBy(s => agents.AnySpawnedInScene(s) != full)
+                .ThenBy(s => full && !UnityEngine.Object.FindObjectsOfType<AgentBehaviour>().Any(a => a.SceneBehaviour == s && s.NodeGraph.Contains(a.transform.position)))
+                .ThenBy(s => Vector2.Distance(s.transform.position, player) * (farthest ? -1 : 1)).First();
             for (var i = 0; i < 50 && !agents.AnySpawnedInScene(scene); i++) container.Resolve<ISpawnService>().TrySpawn(scene);
             Host.Execute("wait 2");
             return (scene, UnityEngine.Object.FindObjectsOfType<AgentBehaviour>().Where(a => a.SceneBehaviour == scene).Select(a => a.GetComponent<AgentController>()).ToArray());
@@ -49,29 +56,60 @@ namespace Galdelio.Tests
             var container = NewGame();
             var (scene, agents) = Spawn(container);
 
-            // The only group (Marauders, one Marauder) fits every scene; its agent moves on the scene's graph.
+            // The only group (Marauders, one Marauder) fits every scene; its agent moves on the scene's graph (or, hunting from an exit, on a neighbouring one).
             var agent = Assert.Single(agents);
             Assert.Equal("Marauder", agent.GetComponent<AgentBehaviour>().AgentInfo.Name);
-            Assert.Same(scene.NodeGraph, agent.GetCurrentNodeGraph());
+            var graph = agent.GetCurrentNodeGraph();
+            Assert.True(graph == scene.NodeGraph || scene.NodeGraph.connectedNodes.Contains(graph));
             Assert.True(scene.NodeGraph.Contains(agent.transform.position));
+
+            // Far from the player (beyond twice the scene's radius and the spawn distance) it despawns as its wander ends.
+            var start = graph.Nodes.OrderBy(n => Vector2.Distance(n.transform.position, agent.transform.position)).Last();
+            graph.transform.position = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position + Vector3.up * 5000;
+            agent.CurrentPassion = container.Resolve<IPassionLibrary>().GetWanderPassion();
+            agent._passionLocus = null;
+            agent.transform.position = start.transform.position;
+            Host.Execute("wait 600");
+            Assert.True(agent == null);
         }
 
         [Fact]
         public void AnAgentPicksATacticAndPathsTowardsThePlayer()
         {
             var container = NewGame();
-            var (scene, agents) = Spawn(container);
-            var agent = agents.Single();
+            // The neighbouring segments' scenes take the place of their stand-in graphs first.
+            Host.Execute("wait 300");
+            Spawn(container, true);
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-            // With no opponent the agent follows a passion; near the player its wrath grows each provocation period.
-            Assert.NotNull(agent.CurrentPassion);
+            // The agent farthest from the player, out of reach of its wrath.
+            var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a.CurrentOpponent == null && a.GetCurrentNodeGraph().Nodes.Any())
+                .OrderBy(a => Vector2.Distance(a.transform.position, player.transform.position)).Last();
+            // With no opponent the agent follows a passion. Hunting, setting out from another node, it picks a node of a
+            // neighbouring graph, paths to its exit and moves onto that graph.
+            var start = agent.GetCurrentNodeGraph();
+            agent.CurrentPassion = container.Resolve<IPassionLibrary>().GetPassions().Single(p => p.LeaveGraph);
+            agent._passionLocus = null;
+            agent.transform.position = start.Nodes.OrderBy(n => Vector2.Distance(n.transform.position, agent.transform.position)).Last().transform.position;
+            for (var i = 0; i < 900 && agent.GetCurrentNodeGraph() == start; i++) Host.Execute("wait 1");
+            var graph = agent.GetCurrentNodeGraph();
+            Assert.Contains(graph, start.connectedNodes);
+            Assert.Same(graph, agent._passionLocus.parent);
+            var position = agent.transform.position;
+            Host.Execute("wait 180");
+            Assert.True(Vector2.Distance(agent.transform.position, position) > 100);
+
+            // Kept near the player, its wrath grows each provocation period.
+            agent.enabled = false;
+            agent.ActorRb.velocity = Vector2.zero;
             agent.transform.position = player.transform.position + new Vector3(0, 800);
             Host.Execute("wait 660");
+            agent.enabled = true;
+            Host.Execute("wait 1");
 
             Assert.Same(player.gameObject, agent.CurrentOpponent);
             Assert.Contains(agent.CurrentTactic.Name, new[] { "Close In", "Flee" });
-            // It heads for the next node of its A* path on the scene's graph.
-            Assert.Contains(scene.NodeGraph.Nodes, n => Vector2.Distance(n.transform.position, agent.TargetPosition) < 1f);
+            // It heads for the next node of its A* path on its graph.
+            Assert.Contains(graph.Nodes, n => Vector2.Distance(n.transform.position, agent.TargetPosition) < 1f);
         }
 
         [Fact]
@@ -83,6 +121,8 @@ namespace Galdelio.Tests
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
             var character = container.Resolve<ICharacterService>().CurrentCharacter;
             var experience = container.Resolve<ICharacterProgressionService>().CurrentExperience();
+            // A target that holds still (but for the hits' push).
+            agent.enabled = false;
             agent.transform.position = player.transform.position + player.transform.up * 300;
             Host.Execute("hold Fire1");
             Host.Execute("wait 30");
@@ -91,7 +131,11 @@ namespace Galdelio.Tests
             Assert.True(agent.CurrentHull < agent.MaxHull);
             Assert.Same(player.gameObject, agent.CurrentOpponent);
             Assert.True(character.Heat > 0);
-            Host.Execute("wait 300");
+            for (var i = 0; i < 10 && !agent.Dying; i++)
+            {
+                agent.transform.position = player.transform.position + player.transform.up * 300;
+                Host.Execute("wait 30");
+            }
             Assert.True(agent.Dying);
             Assert.True(container.Resolve<ICharacterProgressionService>().CurrentExperience() > experience);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<DiscoveryBehaviour>(), d => d.name.StartsWith("LootDiscovery"));

@@ -1,18 +1,22 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.AI;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
+using Galdelio.Assets.Code.Galdelio.Game.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Hosting;
 using Priderel.Core.Provider;
+using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
+using ManifestEffect = Galdelio.Assets.Code.Galdelio.Game.Player.HeatQualitativeConsequence.ManifestEffect;
 
 namespace Galdelio.Tests
 {
@@ -141,6 +145,41 @@ namespace Galdelio.Tests
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<DiscoveryBehaviour>(), d => d.name.StartsWith("LootDiscovery"));
         }
     
+        [Fact]
+        public void HeatPastItsThresholdsBurnsTheHullAndSeizesTheThrusters()
+        {
+            var container = NewGame();
+            var character = container.Resolve<ICharacterService>().CurrentCharacter;
+            var heating = container.Resolve<ICharacterUpdateHandler>();
+            var config = container.Resolve<IConfiguration>();
+            var hull = container.Resolve<IWellKnownQualityProvider>().Hull();
+            var whole = character.GetEffectiveQualityLevel(hull);
+            List<ManifestEffect> effects = null;
+            container.Resolve<ICharacterObservable>().WhenManifestEffectsChange.Subscribe(x => effects = x);
+
+            // With no agent about to shoot the locomotive, heated (as firing and thrusting do) past the hull damage threshold, the hull burns each second.
+            foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentBehaviour>()) UnityEngine.Object.Destroy(agent.gameObject);
+            heating.HeatIncrease(config.HeatHullDamageThreshold + 5);
+            Host.Execute("wait 60");
+            Assert.True(character.GetEffectiveQualityLevel(hull) < whole);
+
+            // Kept over the heat threshold past its grace, a failed heat check manifests a consequence: Thrusters Seize (Guns Jam needs Terror).
+            for (var i = 0; i < 200 && (effects == null || !effects.Any()); i++)
+            {
+                foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentBehaviour>()) UnityEngine.Object.Destroy(agent.gameObject);
+                if (character.Heat < config.HeatThreshold + 5) heating.HeatIncrease(config.HeatThreshold + 5 - character.Heat);
+                Host.Execute("wait 60");
+            }
+            Assert.Equal(new[] { ManifestEffect.ThrusterOff }, effects);
+            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 60");
+            Assert.Equal(PlayerMomentum.None, player.CurrentMomentum);
+            // Cooled to the recovery level, it clears.
+            Host.Execute("wait 600");
+            Assert.Empty(effects);
+        }
+
         [Fact]
         public void AtZeroHullThePlayerDiesAndTheDeathScreenResumesOrQuits()
         {

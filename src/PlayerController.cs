@@ -69,7 +69,8 @@ public class PlayerController : Actor
     {
         get
         {
-            var speed = ActorRb == null ? 0f : ActorRb.velocity.magnitude / MaxSpeed;
+            // The velocity of the last physics update, as the ship met whatever this step's collisions report.
+            var speed = Displacement.magnitude / MaxSpeed;
             if (speed >= FastMomentum) return PlayerMomentum.Fast;
             if (speed >= MediumMomentum) return PlayerMomentum.Medium;
             if (speed >= SlowMomentum) return PlayerMomentum.Slow;

@@ -8,6 +8,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
+using Galdelio.Assets.Code.Galdelio.Game.Weapons;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Hosting;
 using Priderel.Core.Provider;
@@ -178,6 +179,44 @@ namespace Galdelio.Tests
             // Cooled to the recovery level, it clears.
             Host.Execute("wait 600");
             Assert.Empty(effects);
+        }
+
+        [Fact]
+        public void CrashingIntoAHardSurfaceAndBeingRammedDamageTheHull()
+        {
+            var container = NewGame();
+            var character = container.Resolve<ICharacterService>().CurrentCharacter;
+            var config = container.Resolve<IConfiguration>();
+            var hull = container.Resolve<IWellKnownQualityProvider>().Hull();
+            var whole = character.GetEffectiveQualityLevel(hull);
+            var agent = Spawn(container).Agents.Single();
+            foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
+            agent.enabled = false;
+            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+
+            // At full speed into a hard surface: lots of damage (base damage times its modifier).
+            var rock = new GameObject("Rock").AddComponent<BoxCollider2D>();
+            rock.size = new Vector2(400, 40);
+            rock.sharedMaterial = new PhysicsMaterial2D("Hard Surface");
+            rock.transform.position = player.transform.position + player.transform.up * 400;
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 120");
+            Host.Execute("release Move_Vertical");
+            Assert.Equal(whole - config.BaseDamage * config.LotsDamageModifier, character.GetEffectiveQualityLevel(hull));
+            UnityEngine.Object.Destroy(rock.gameObject);
+
+            // An agent in a ramming tactic with a ramming armament, nose first into its opponent: one hit of the armament's damage.
+            var ram = ScriptableObject.CreateInstance<Tactic>();
+            ram.WeaponRamming = true;
+            agent.PrimaryWeapon.Category = ArmamentCategory.Ramming;
+            agent.transform.position = player.transform.position + new Vector3(0, 300);
+            agent.ActorRb.rotation = 180;
+            agent.enabled = true;
+            agent.SetOpponent(player.gameObject);
+            agent.CurrentTactic = ram;
+            var before = character.GetEffectiveQualityLevel(hull);
+            Host.Execute("wait 180");
+            Assert.Equal(before - agent.PrimaryWeapon.Damage, character.GetEffectiveQualityLevel(hull));
         }
 
         [Fact]

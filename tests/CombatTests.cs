@@ -5,10 +5,12 @@ using System.Linq;
 using Galdelio.Assets.Code.Galdelio.AI;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Enums;
+using Galdelio.Assets.Code.Galdelio.Game.PlayerInput;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
 using Galdelio.Assets.Code.Galdelio.Game.Weapons;
+using Galdelio.Assets.Code.Galdelio.UI.Enums;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Hosting;
 using Priderel.Core.Provider;
@@ -141,9 +143,20 @@ namespace Galdelio.Tests
                 agent.transform.position = player.transform.position + player.transform.up * 300;
                 Host.Execute("wait 30");
             }
+            // At zero hull, its reward tier's experience and its loot; its death animation removes it.
             Assert.True(agent.Dying);
-            Assert.True(container.Resolve<ICharacterProgressionService>().CurrentExperience() > experience);
+            Assert.Equal(experience + AgentTierReward.GetRewardExperience(agent.Experience), container.Resolve<ICharacterProgressionService>().CurrentExperience());
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<DiscoveryBehaviour>(), d => d.name.StartsWith("LootDiscovery"));
+            Host.Execute("release Fire1");
+            Host.Execute("wait 60");
+            Assert.True(agent == null);
+            // Flown into, the loot prompts; interacting plays the agent's loot storylet.
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 40");
+            Host.Execute("release Move_Vertical");
+            for (var i = 0; i < 20 && !Host.Execute("wait 10").Contains("> Loot\n"); i++) { }
+            Rewired.HostInput.Press((int)ControlOption.Interact);
+            Assert.Contains("Title: A Drifting Wreck\n", Host.Execute("wait 60"));
         }
     
         [Fact]

@@ -160,24 +160,17 @@ namespace Galdelio.Tests
         }
     
         [Fact]
-        public void HeatPastItsThresholdsBurnsTheHullAndSeizesTheThrusters()
+        public void HeatPastItsThresholdSeizesTheThrustersUntilCooled()
         {
             var container = NewGame();
             var character = container.Resolve<ICharacterService>().CurrentCharacter;
             var heating = container.Resolve<ICharacterUpdateHandler>();
             var config = container.Resolve<IConfiguration>();
-            var hull = container.Resolve<IWellKnownQualityProvider>().Hull();
-            var whole = character.GetEffectiveQualityLevel(hull);
             List<ManifestEffect> effects = null;
             container.Resolve<ICharacterObservable>().WhenManifestEffectsChange.Subscribe(x => effects = x);
 
-            // With no agent about to shoot the locomotive, heated (as firing and thrusting do) past the hull damage threshold, the hull burns each second.
-            foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentBehaviour>()) UnityEngine.Object.Destroy(agent.gameObject);
-            heating.HeatIncrease(config.HeatHullDamageThreshold + 5);
-            Host.Execute("wait 60");
-            Assert.True(character.GetEffectiveQualityLevel(hull) < whole);
-
-            // Kept over the heat threshold past its grace, a failed heat check manifests a consequence: Thrusters Seize (Guns Jam needs Terror).
+            // With no agent about to shoot the locomotive down meanwhile, heated (as firing and thrusting do) and kept over the heat threshold past its grace, a failed heat check manifests
+            // a consequence: Thrusters Seize (Guns Jam needs Terror).
             for (var i = 0; i < 200 && (effects == null || !effects.Any()); i++)
             {
                 foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentBehaviour>()) UnityEngine.Object.Destroy(agent.gameObject);

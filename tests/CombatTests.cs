@@ -1,17 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.AI;
+using Galdelio.Assets.Code.Galdelio.Game.Config;
+using Galdelio.Assets.Code.Galdelio.Game.Enums;
+using Galdelio.Assets.Code.Galdelio.Game.PlayerInput;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
+using Galdelio.Assets.Code.Galdelio.Game.Weapons;
+using Galdelio.Assets.Code.Galdelio.UI.Enums;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Hosting;
 using Priderel.Core.Provider;
+using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
+using ManifestEffect = Galdelio.Assets.Code.Galdelio.Game.Player.HeatQualitativeConsequence.ManifestEffect;
 
 namespace Galdelio.Tests
 {
@@ -30,14 +38,20 @@ namespace Galdelio.Tests
             return ProjectContext.Instance.Container;
         }
 
-        /// <summary>The agents of a scene the locomotive entered (the nearest that spawned, else the nearest, the spawn service tried until its group spawns).</summary>
-        private static (SceneBehaviour Scene, AgentController[] Agents) Spawn(DiContainer container)
+        /// <summary>The agents of a scene the locomotive entered (the nearest, or farthest, that has not spawned, the spawn service tried until its group spawns;
+        /// when the population is full, one that spawned and whose agent is still in it).</summary>
+        private static (SceneBehaviour Scene, AgentController[] Agents) Spawn(DiContainer container, bool farthest = false)
         {
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
             var agents = container.Resolve<IAgentService>();
-            // Scenes that spawned already come first: each agent type has a population cap.
-            var scene = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().Where(s => s.NodeGraph != null && s.GaldelioScene != null)
-                .OrderBy(s => !agents.AnySpawnedInScene(s)).ThenBy(s => Vector2.Distance(s.transform.position, player)).First();
+            // Agents follow their passions from the start: a fresh spawn is still on its scene's graph. Each agent type has a population cap.
+            var full = agents.AgentsAtMaxPopulation.Any();
+            var reach = container.Resolve<IConfiguration>().SpawnDistance;
+            var scene = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>()
+                .Where(s => s.NodeGraph != null && s.GaldelioScene != null && Vector2.Distance(s.transform.position, player) < reach + s.ScenesData.Radius)
+                .OrderBy(s => agents.AnySpawnedInScene(s) != full)
+                .ThenBy(s => full && !UnityEngine.Object.FindObjectsOfType<AgentBehaviour>().Any(a => a.SceneBehaviour == s && s.NodeGraph.Contains(a.transform.position)))
+                .ThenBy(s => Vector2.Distance(s.transform.position, player) * (farthest ? -1 : 1)).First();
             for (var i = 0; i < 50 && !agents.AnySpawnedInScene(scene); i++) container.Resolve<ISpawnService>().TrySpawn(scene);
             Host.Execute("wait 2");
             return (scene, UnityEngine.Object.FindObjectsOfType<AgentBehaviour>().Where(a => a.SceneBehaviour == scene).Select(a => a.GetComponent<AgentController>()).ToArray());
@@ -49,29 +63,60 @@ namespace Galdelio.Tests
             var container = NewGame();
             var (scene, agents) = Spawn(container);
 
-            // The only group (Marauders, one Marauder) fits every scene; its agent moves on the scene's graph.
+            // The only group (Marauders, one Marauder) fits every scene; its agent moves on the scene's graph (or, hunting from an exit, on a neighbouring one).
             var agent = Assert.Single(agents);
             Assert.Equal("Marauder", agent.GetComponent<AgentBehaviour>().AgentInfo.Name);
-            Assert.Same(scene.NodeGraph, agent.GetCurrentNodeGraph());
+            var graph = agent.GetCurrentNodeGraph();
+            Assert.True(graph == scene.NodeGraph || scene.NodeGraph.connectedNodes.Contains(graph));
             Assert.True(scene.NodeGraph.Contains(agent.transform.position));
+
+            // Far from the player (beyond twice the scene's radius and the spawn distance) it despawns as its wander ends.
+            var start = graph.Nodes.OrderBy(n => Vector2.Distance(n.transform.position, agent.transform.position)).Last();
+            graph.transform.position = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position + Vector3.up * 5000;
+            agent.CurrentPassion = container.Resolve<IPassionLibrary>().GetWanderPassion();
+            agent._passionLocus = null;
+            agent.transform.position = start.transform.position;
+            Host.Execute("wait 600");
+            Assert.True(agent == null);
         }
 
         [Fact]
         public void AnAgentPicksATacticAndPathsTowardsThePlayer()
         {
             var container = NewGame();
-            var (scene, agents) = Spawn(container);
-            var agent = agents.Single();
+            // The neighbouring segments' scenes take the place of their stand-in graphs first.
+            Host.Execute("wait 300");
+            Spawn(container, true);
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-            // With no opponent the agent follows a passion; near the player its wrath grows each provocation period.
-            Assert.NotNull(agent.CurrentPassion);
+            // The agent farthest from the player, out of reach of its wrath.
+            var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a.CurrentOpponent == null && a.GetCurrentNodeGraph().Nodes.Any())
+                .OrderBy(a => Vector2.Distance(a.transform.position, player.transform.position)).Last();
+            // With no opponent the agent follows a passion. Hunting, setting out from another node, it picks a node of a
+            // neighbouring graph, paths to its exit and moves onto that graph.
+            var start = agent.GetCurrentNodeGraph();
+            agent.CurrentPassion = container.Resolve<IPassionLibrary>().GetPassions().Single(p => p.LeaveGraph);
+            agent._passionLocus = null;
+            agent.transform.position = start.Nodes.OrderBy(n => Vector2.Distance(n.transform.position, agent.transform.position)).Last().transform.position;
+            for (var i = 0; i < 900 && agent.GetCurrentNodeGraph() == start; i++) Host.Execute("wait 1");
+            var graph = agent.GetCurrentNodeGraph();
+            Assert.Contains(graph, start.connectedNodes);
+            Assert.Same(graph, agent._passionLocus.parent);
+            var position = agent.transform.position;
+            Host.Execute("wait 180");
+            Assert.True(Vector2.Distance(agent.transform.position, position) > 100);
+
+            // Kept near the player, its wrath grows each provocation period.
+            agent.enabled = false;
+            agent.ActorRb.velocity = Vector2.zero;
             agent.transform.position = player.transform.position + new Vector3(0, 800);
             Host.Execute("wait 660");
+            agent.enabled = true;
+            Host.Execute("wait 1");
 
             Assert.Same(player.gameObject, agent.CurrentOpponent);
             Assert.Contains(agent.CurrentTactic.Name, new[] { "Close In", "Flee" });
-            // It heads for the next node of its A* path on the scene's graph.
-            Assert.Contains(scene.NodeGraph.Nodes, n => Vector2.Distance(n.transform.position, agent.TargetPosition) < 1f);
+            // It heads for the next node of its A* path on its graph.
+            Assert.Contains(graph.Nodes, n => Vector2.Distance(n.transform.position, agent.TargetPosition) < 1f);
         }
 
         [Fact]
@@ -83,6 +128,8 @@ namespace Galdelio.Tests
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
             var character = container.Resolve<ICharacterService>().CurrentCharacter;
             var experience = container.Resolve<ICharacterProgressionService>().CurrentExperience();
+            // A target that holds still (but for the hits' push).
+            agent.enabled = false;
             agent.transform.position = player.transform.position + player.transform.up * 300;
             Host.Execute("hold Fire1");
             Host.Execute("wait 30");
@@ -91,12 +138,93 @@ namespace Galdelio.Tests
             Assert.True(agent.CurrentHull < agent.MaxHull);
             Assert.Same(player.gameObject, agent.CurrentOpponent);
             Assert.True(character.Heat > 0);
-            Host.Execute("wait 300");
+            for (var i = 0; i < 10 && !agent.Dying; i++)
+            {
+                agent.transform.position = player.transform.position + player.transform.up * 300;
+                Host.Execute("wait 30");
+            }
+            // At zero hull, its reward tier's experience and its loot; its death animation removes it.
             Assert.True(agent.Dying);
-            Assert.True(container.Resolve<ICharacterProgressionService>().CurrentExperience() > experience);
+            Assert.Equal(experience + AgentTierReward.GetRewardExperience(agent.Experience), container.Resolve<ICharacterProgressionService>().CurrentExperience());
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<DiscoveryBehaviour>(), d => d.name.StartsWith("LootDiscovery"));
+            Host.Execute("release Fire1");
+            Host.Execute("wait 60");
+            Assert.True(agent == null);
+            // Flown into, the loot prompts; interacting plays the agent's loot storylet.
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 40");
+            Host.Execute("release Move_Vertical");
+            for (var i = 0; i < 20 && !Host.Execute("wait 10").Contains("> Loot\n"); i++) { }
+            Rewired.HostInput.Press((int)ControlOption.Interact);
+            Assert.Contains("Title: A Drifting Wreck\n", Host.Execute("wait 60"));
         }
     
+        [Fact]
+        public void HeatPastItsThresholdSeizesTheThrustersUntilCooled()
+        {
+            var container = NewGame();
+            var character = container.Resolve<ICharacterService>().CurrentCharacter;
+            var heating = container.Resolve<ICharacterUpdateHandler>();
+            var config = container.Resolve<IConfiguration>();
+            List<ManifestEffect> effects = null;
+            container.Resolve<ICharacterObservable>().WhenManifestEffectsChange.Subscribe(x => effects = x);
+
+            // With no agent about to shoot the locomotive down meanwhile, heated (as firing and thrusting do) and kept over the heat threshold past its grace, a failed heat check manifests
+            // a consequence: Thrusters Seize (Guns Jam needs Terror).
+            for (var i = 0; i < 200 && (effects == null || !effects.Any()); i++)
+            {
+                foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentBehaviour>()) UnityEngine.Object.Destroy(agent.gameObject);
+                if (character.Heat < config.HeatThreshold + 5) heating.HeatIncrease(config.HeatThreshold + 5 - character.Heat);
+                Host.Execute("wait 60");
+            }
+            Assert.Equal(new[] { ManifestEffect.ThrusterOff }, effects);
+            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 60");
+            Assert.Equal(PlayerMomentum.None, player.CurrentMomentum);
+            // Cooled to the recovery level, it clears.
+            Host.Execute("wait 600");
+            Assert.Empty(effects);
+        }
+
+        [Fact]
+        public void CrashingIntoAHardSurfaceAndBeingRammedDamageTheHull()
+        {
+            var container = NewGame();
+            var character = container.Resolve<ICharacterService>().CurrentCharacter;
+            var config = container.Resolve<IConfiguration>();
+            var hull = container.Resolve<IWellKnownQualityProvider>().Hull();
+            var whole = character.GetEffectiveQualityLevel(hull);
+            var agent = Spawn(container).Agents.Single();
+            foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
+            agent.enabled = false;
+            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+
+            // At full speed into a hard surface: lots of damage (base damage times its modifier).
+            var rock = new GameObject("Rock").AddComponent<BoxCollider2D>();
+            rock.size = new Vector2(400, 40);
+            rock.sharedMaterial = new PhysicsMaterial2D("Hard Surface");
+            rock.transform.position = player.transform.position + player.transform.up * 400;
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 120");
+            Host.Execute("release Move_Vertical");
+            Assert.Equal(whole - config.BaseDamage * config.LotsDamageModifier, character.GetEffectiveQualityLevel(hull));
+            UnityEngine.Object.Destroy(rock.gameObject);
+
+            // An agent in a ramming tactic with a ramming armament, nose first into its opponent: one hit of the armament's damage.
+            var ram = ScriptableObject.CreateInstance<Tactic>();
+            ram.WeaponRamming = true;
+            agent.PrimaryWeapon.Category = ArmamentCategory.Ramming;
+            agent.transform.position = player.transform.position + new Vector3(0, 300);
+            agent.ActorRb.rotation = 180;
+            agent.enabled = true;
+            agent.SetOpponent(player.gameObject);
+            agent.CurrentTactic = ram;
+            var before = character.GetEffectiveQualityLevel(hull);
+            Host.Execute("wait 180");
+            Assert.Equal(before - agent.PrimaryWeapon.Damage, character.GetEffectiveQualityLevel(hull));
+        }
+
         [Fact]
         public void AtZeroHullThePlayerDiesAndTheDeathScreenResumesOrQuits()
         {

@@ -162,6 +162,9 @@ public class MetaNodeSegment : MonoBehaviour
             if (index >= 0) neighbour.connectedNodes[index] = graph;
         }
         old.connectedNodes = new List<AStarNode>();
+        // Actors on the old graph move to the one taking its place; a passion bound for its nodes picks again.
+        foreach (var actor in old.Actors.ToList()) actor.NodeGraphRegister(graph);
+        foreach (var agent in FindObjectsOfType<AgentController>().Where(x => x._passionLocus != null && x._passionLocus.parent == old)) agent._passionLocus = null;
         _graphs[scene] = graph;
     }
 

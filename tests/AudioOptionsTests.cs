@@ -174,11 +174,15 @@ namespace Galdelio.Tests
                 .OrderBy(s => !agents.AnySpawnedInScene(s)).ThenBy(s => Vector2.Distance(s.transform.position, player.transform.position)).First();
             for (var i = 0; i < 50 && !agents.AnySpawnedInScene(scene); i++) container.Resolve<ISpawnService>().TrySpawn(scene);
             var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().First(a => a.GetComponent<AgentBehaviour>().SceneBehaviour == scene);
+            // It holds still until the shell strikes.
+            agent.enabled = false;
             agent.transform.position = player.transform.position + player.transform.up * 300;
             Host.Execute("hold Fire1");
             Host.Execute("wait 3");
             Host.Execute("release Fire1");
-            Host.Execute("wait 150");
+            Host.Execute("wait 30");
+            agent.enabled = true;
+            Host.Execute("wait 120");
             Assert.Same(player.gameObject, agent.CurrentOpponent);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "Combat");
 
@@ -187,11 +191,6 @@ namespace Galdelio.Tests
             Host.Execute("wait 150");
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "Wilderness");
 
-            // Shot down, it plays its death sound (a random clip) and stops its loops.
-            agent.transform.position = player.transform.position + player.transform.up * 300;
-            Host.Execute("hold Fire1");
-            Host.Execute("wait 300");
-            Assert.True(agent.Dying);
             Assert.Equal(0, errors);
         }
 

@@ -91,6 +91,8 @@ namespace Galdelio.Tests
             // The agent farthest from the player, out of reach of its wrath.
             var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a.CurrentOpponent == null && a.GetCurrentNodeGraph().Nodes.Any())
                 .OrderBy(a => Vector2.Distance(a.transform.position, player.transform.position)).Last();
+            // The others go, lest they shoot the locomotive down meanwhile.
+            foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
             // With no opponent the agent follows a passion. Hunting, setting out from another node, it picks a node of a
             // neighbouring graph, paths to its exit and moves onto that graph.
             var start = agent.GetCurrentNodeGraph();

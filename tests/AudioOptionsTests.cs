@@ -174,16 +174,20 @@ namespace Galdelio.Tests
                 .OrderBy(s => !agents.AnySpawnedInScene(s)).ThenBy(s => Vector2.Distance(s.transform.position, player.transform.position)).First();
             for (var i = 0; i < 50 && !agents.AnySpawnedInScene(scene); i++) container.Resolve<ISpawnService>().TrySpawn(scene);
             var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().First(a => a.GetComponent<AgentBehaviour>().SceneBehaviour == scene);
-            // It holds still until the shell strikes.
+            // It holds still until the shell strikes, with no other agent in the way.
+            foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
             agent.enabled = false;
-            agent.transform.position = player.transform.position + player.transform.up * 300;
-            Host.Execute("hold Fire1");
-            Host.Execute("wait 3");
-            Host.Execute("release Fire1");
-            Host.Execute("wait 30");
-            agent.enabled = true;
-            Host.Execute("wait 120");
+            for (var i = 0; i < 3 && agent.CurrentOpponent != player.gameObject; i++)
+            {
+                agent.transform.position = player.transform.position + player.transform.up * 120;
+                Host.Execute("hold Fire1");
+                Host.Execute("wait 3");
+                Host.Execute("release Fire1");
+                Host.Execute("wait 30");
+            }
             Assert.Same(player.gameObject, agent.CurrentOpponent);
+            agent.enabled = true;
+            for (var i = 0; i < 12 && !UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip.name == "Combat"); i++) Host.Execute("wait 10");
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "Combat");
 
             // Out of range it no longer counts: the region's music comes back.

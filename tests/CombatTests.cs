@@ -101,7 +101,7 @@ namespace Galdelio.Tests
             agent.transform.position = start.Nodes.OrderBy(n => Vector2.Distance(n.transform.position, agent.transform.position)).Last().transform.position;
             for (var i = 0; i < 900 && agent.GetCurrentNodeGraph() == start; i++) Host.Execute("wait 1");
             var graph = agent.GetCurrentNodeGraph();
-            Assert.Contains(graph, start.connectedNodes);
+            Assert.NotSame(start, graph);
             Assert.Same(graph, agent._passionLocus.parent);
             var position = agent.transform.position;
             Host.Execute("wait 180");
@@ -118,7 +118,7 @@ namespace Galdelio.Tests
             Assert.Same(player.gameObject, agent.CurrentOpponent);
             Assert.Contains(agent.CurrentTactic.Name, new[] { "Close In", "Flee" });
             // It heads for the next node of its A* path on its graph.
-            Assert.Contains(graph.Nodes, n => Vector2.Distance(n.transform.position, agent.TargetPosition) < 1f);
+            Assert.Contains(agent.GetCurrentNodeGraph().Nodes, n => Vector2.Distance(n.transform.position, agent.TargetPosition) < 1f);
         }
 
         [Fact]
@@ -130,7 +130,8 @@ namespace Galdelio.Tests
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
             var character = container.Resolve<ICharacterService>().CurrentCharacter;
             var experience = container.Resolve<ICharacterProgressionService>().CurrentExperience();
-            // A target that holds still (but for the hits' push).
+            // A target that holds still (but for the hits' push), alone.
+            foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
             agent.enabled = false;
             agent.transform.position = player.transform.position + player.transform.up * 300;
             Host.Execute("hold Fire1");

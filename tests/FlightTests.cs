@@ -43,6 +43,8 @@ namespace Galdelio.Tests
             }
             var container = ProjectContext.Instance.Container;
             Assert.False(container.Resolve<IGameState>().TimeStopped);
+            // No marauder about to push or shoot the locomotive.
+            foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentController>()) UnityEngine.Object.Destroy(agent.gameObject);
             _player = UnityEngine.Object.FindObjectOfType<PlayerController>();
             _captain = (GaldelioCharacter)container.Resolve<ICharacterService>().CurrentCharacter;
             _qualities = container.Resolve<IWellKnownQualityProvider>();

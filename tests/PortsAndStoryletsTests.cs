@@ -49,7 +49,8 @@ namespace Galdelio.Tests
                 UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash").Dock();
                 return Host.Execute("wait 40");
             }
-            // North from the start at (0, -900); released, the locomotive coasts to a stop inside the port.
+            // North from the start at (0, -900), with no marauder in the way; released, the locomotive coasts to a stop inside the port.
+            foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentController>()) UnityEngine.Object.Destroy(agent.gameObject);
             Host.Execute("hold Move_Vertical 1");
             Host.Execute("wait 180");
             Host.Execute("release Move_Vertical");

@@ -4,7 +4,6 @@ using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Data;
-using Galdelio.Assets.Code.Galdelio.UI.Controllers;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.Jettison;

@@ -12,6 +12,7 @@ using Galdelio.Assets.Code.Galdelio.UI;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.TitleScreen;
 using Galdelio.Assets.Code.Galdelio.UI.Providers;
 using Galdelio.Assets.Scenes;
+using Priderel.Core.DataInterfaces;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
@@ -146,8 +147,22 @@ namespace Galdelio.Hosting
                     trigger.size = new Vector2(70f, 120f);
                     trigger.isTrigger = true;
                     return port;
-                case LandmarkType.Discovery: return gameObject.AddComponent<DiscoveryBehaviour>();
-                case LandmarkType.Spectacle: return gameObject.AddComponent<SpectacleBehaviour>();
+                case LandmarkType.Discovery:
+                    // The discovery's storylet is the content's event of its name, given once injected; it is found by flying into its trigger.
+                    var discovery = gameObject.AddComponent<DiscoveryBehaviour>();
+                    var container = ProjectContext.Instance.Container;
+                    container.Inject(discovery);
+                    discovery.Init(container.Resolve<IEventRepository>().GetAll().First(e => e.Name == landmark.Name).Id);
+                    Trigger(gameObject);
+                    return discovery;
+                case LandmarkType.Spectacle:
+                    // The Weeping Arch's inspector fields; it is found by flying into its trigger.
+                    var spectacle = gameObject.AddComponent<SpectacleBehaviour>();
+                    spectacle.Description = "Black water weeps from the arch and falls away into nothing.";
+                    spectacle.ExperienceGained = 50;
+                    spectacle.TerrorChange = 5;
+                    Trigger(gameObject);
+                    return spectacle;
                 case LandmarkType.Label:
                     var label = gameObject.AddComponent<LabelBehavior>();
                     label.LType = landmark.LabelType;
@@ -155,12 +170,18 @@ namespace Galdelio.Hosting
                     label.textMesh.text = landmark.Label;
                     label.expMesh = New("Experience", gameObject.transform).AddComponent<TextMesh>();
                     // The label is found by flying through its trigger.
-                    var labelTrigger = gameObject.AddComponent<CircleCollider2D>();
-                    labelTrigger.isTrigger = true;
-                    labelTrigger.radius = 150f;
+                    Trigger(gameObject);
                     return label;
                 default: return gameObject.AddComponent<LandmarkBehaviour>();
             }
+        }
+
+        /// <summary>The trigger a landmark is found by when the locomotive flies into it.</summary>
+        private static void Trigger(GameObject gameObject)
+        {
+            var trigger = gameObject.AddComponent<CircleCollider2D>();
+            trigger.isTrigger = true;
+            trigger.radius = 150f;
         }
 
         private static GameObject New(string name, Transform parent = null)

@@ -5,7 +5,6 @@ using System.Linq;
 using Galdelio.Assets.Code.Galdelio.AI;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Enums;
-using Galdelio.Assets.Code.Galdelio.Game.PlayerInput;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
@@ -153,12 +152,14 @@ namespace Galdelio.Tests
             Host.Execute("release Fire1");
             Host.Execute("wait 60");
             Assert.True(agent == null);
-            // Flown into, the loot prompts; interacting plays the agent's loot storylet.
+            // Flown into, the loot prompts with the Interact key; interacting plays the agent's loot storylet.
             Host.Execute("hold Move_Vertical 1");
             Host.Execute("wait 40");
             Host.Execute("release Move_Vertical");
-            for (var i = 0; i < 20 && !Host.Execute("wait 10").Contains("> Loot\n"); i++) { }
-            Rewired.HostInput.Press((int)ControlOption.Interact);
+            var screen = "";
+            for (var i = 0; i < 20 && !(screen = Host.Execute("wait 10")).Contains("> Loot\n"); i++) { }
+            Assert.Contains("Title: <sprite name=\"key_f\"> Loot\n", screen);
+            Host.Execute("press Interact");
             Assert.Contains("Title: A Drifting Wreck\n", Host.Execute("wait 60"));
         }
     

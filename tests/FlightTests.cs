@@ -140,13 +140,20 @@ namespace Galdelio.Tests
                 Assert.Equal((Vector3)x.GaldelioScene.Position, x.transform.position);
             });
 
-            // Flying into a streamed-in scene shows its entrance message ahead of the locomotive.
+            // Flying into a streamed-in scene shows its entrance message ahead of the locomotive; on into its spectacle, the arch shows its
+            // description and awards its experience and terror (the terror's own rise may add some).
             var arch = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().First(x => x.name == "Weeping Arch");
+            var spectacle = arch.GetComponentInChildren<SpectacleBehaviour>();
+            var progression = container.Resolve<ICharacterProgressionService>();
+            int experience = progression.CurrentExperience(), terror = Level(_qualities.Terror());
             _player.ResetPlayer();
             _player.transform.rotation = Quaternion.identity;
             _player.transform.position = arch.transform.position - new Vector3(0, 300);
-            Host.Execute("wait 60");
+            Host.Execute("wait 90");
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<TransientMessage>(), m => m.Text.text.Contains("Weeping Arch"));
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<TransientMessage>(), m => m.Text.text.Contains(spectacle.Description));
+            Assert.Equal(experience + spectacle.ExperienceGained, progression.CurrentExperience());
+            Assert.InRange(Level(_qualities.Terror()), terror + spectacle.TerrorChange, terror + spectacle.TerrorChange + 2);
         }
 
         [Fact]

@@ -69,8 +69,8 @@ namespace Galdelio.Tests
             Assert.Contains("Name: Silver Tongue\n", screen);
             screen = Run("click Iron Will");
             Assert.Contains("Name: Through faith\n", screen);
-            // The second twist's button: Through faith (Hearts +1) on top of Iron Will's own effects (Iron Will, Iron +1).
-            Run("click Button #4");
+            // The second twist's button (after the wilderness's storylet in the panel behind): Through faith (Hearts +1) on top of Iron Will's own effects (Iron Will, Iron +1).
+            Run("click Button #5");
             Assert.Equal(spent + 1, captain.GetEffectiveQualityLevel(qualities.LevelSpend()));
             Assert.Equal(1, captain.GetEffectiveQualityLevel(container.Resolve<IQualityRepository>().Get(70)));
             Assert.Equal(iron + 1, captain.GetEffectiveQualityLevel(qualities.Iron()));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Galdelio.Assets.Code.Galdelio.Game.Data;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
@@ -77,14 +76,22 @@ namespace Galdelio.Tests
             Assert.Equal(0, Level(80));
             Host.Execute("click Onwards!");
             Assert.DoesNotContain("A Drifting Wreck", Host.Execute("wait 40"));
+            Host.Execute("click CloseButton");
 
-            // Reaching the wreck opens its must event.
-            var wreck = new GameObject("A Drifting Wreck").AddComponent<DiscoveryBehaviour>();
-            wreck.Persists = true;
-            var discoveries = _container.Resolve<IAvailableDiscoveries>();
-            discoveries.AddDiscovery(300, wreck);
-            discoveries.GoToLastAvailableStoryletId();
+            // Flown into, the Drifting Wreck prompts with the Interact key; interacting opens its must event, whose salvage gives the Key of Dreams.
+            var wreck = UnityEngine.Object.FindObjectsOfType<DiscoveryBehaviour>().Single(d => d.LandmarkName == "A Drifting Wreck");
+            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            player.transform.position = wreck.transform.position - new Vector3(0, 300);
+            player.transform.rotation = Quaternion.identity;
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 60");
+            Host.Execute("release Move_Vertical");
+            Assert.Contains("Title: <sprite name=\"key_f\"> Interact\n", Host.Execute("wait 30"));
+            Host.Execute("press Interact");
             Assert.Contains("Title: A Drifting Wreck\n", Host.Execute("wait 40"));
+            Host.Execute("click Search the wreck");
+            Assert.Contains("Title: Salvage\n", Host.Execute("wait 40"));
+            Assert.Equal(1, Level(17));
         }
 
         [Fact]
@@ -105,6 +112,13 @@ namespace Galdelio.Tests
             Assert.False(_container.Resolve<IGameState>().IsDocked);
             Assert.Equal(1, Captain.Setting.Id);
             Assert.Equal(1, Captain.CurrentArea.Id);
+            // At sea the notifier counts the wilderness's storylet, which plays from its list.
+            Assert.Contains("StoryletsAvailableText: 1 storylet available\n", Host.Execute("wait 1"));
+            Host.Execute("click Notifier(Clone)");
+            Host.Execute("click A Shanty in the Dark");
+            Host.Execute("wait 40");
+            Host.Execute("click Join in");
+            Assert.Contains("Title: A rousing chorus\n", Host.Execute("wait 40"));
         }
 
         [Theory]

@@ -25,10 +25,9 @@ namespace RewiredConsts {
 		public const int Fire1 = 7;
 		[Rewired.Dev.ActionIdFieldInfo(categoryName = "Default", friendlyName = "Engage secondary weapon")]
 		public const int Fire2 = 8;
-		/// <summary>
-		/// ControlOption mirrors these ids and adds Interact = 17, which is not declared here.
-		/// </summary>
 		[Rewired.Dev.ActionIdFieldInfo(categoryName = "Default", friendlyName = "Open Debug")]
 		public const int Debug = 13;
+		[Rewired.Dev.ActionIdFieldInfo(categoryName = "Default", friendlyName = "Interact")]
+		public const int Interact = 17;
 	}
 }

@@ -4,8 +4,7 @@ using UniRx;
 namespace Galdelio.Assets.Code.Galdelio.Game.PlayerInput
 {
     /// <summary>
-    /// Values mirror the RewiredConsts action ids so that they can be cast directly. Interact = 17
-    /// has no matching action constant.
+    /// Values mirror the RewiredConsts action ids so that they can be cast directly.
     /// </summary>
     public enum ControlOption
     {

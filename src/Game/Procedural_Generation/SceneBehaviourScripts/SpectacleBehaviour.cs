@@ -1,5 +1,9 @@
 using Galdelio.Assets.Code.Galdelio.Game.Data;
+using Galdelio.Assets.Code.Galdelio.Game.Helpers;
+using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
 using Galdelio.Assets.Code.Galdelio.Utilities.Logging;
+using Priderel.Core.Provider;
 using UnityEngine;
 using Zenject;
 
@@ -7,9 +11,22 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
 {
   public class SpectacleBehaviour : LandmarkBehaviour
   {
+    [Inject] private IOnScreenMessageService _onScreenMessageService = null;
+    [Inject] private ICharacterProgressionService _characterProgressionService = null;
+    [Inject] private ICharacterService _characterService = null;
+    [Inject] private IWellKnownQualityProvider _wellKnownQualityProvider = null;
+
     public int TerrorChange;
     public int ExperienceGained;
     public string Description;
+
+    public void OnTriggerEnter2D(Collider2D other)
+    {
+      if (other.HasTag(TagName.Player))
+      {
+        Discovered();
+      }
+    }
 
     public void Discovered()
     {
@@ -23,6 +40,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
 
     private void NotifyAndAward()
     {
+      _onScreenMessageService.Display(Description);
+      _characterProgressionService.AwardPlayerExp(ExperienceGained, true);
+      _characterService.CurrentCharacter.AcquireQuality(_wellKnownQualityProvider.Terror(), TerrorChange);
     }
   }
 }

@@ -6,6 +6,7 @@ using Galdelio.Assets.Code.Galdelio.Audio.ScriptableObjects;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Setup;
 using Galdelio.Assets.Code.Galdelio.UI;
@@ -103,6 +104,13 @@ namespace Galdelio.Hosting
                 return landmarkBehaviour;
             }).ToArray();
             behaviour.NodeGraph = Graph(root.transform, data.Radius);
+            if (data.Type == ProcType.Decoration)
+            {
+                // A decoration's art (the Rocks) is solid: a blank obstacle of hard surface at its centre.
+                var obstacle = New("Obstacle", root.transform).AddComponent<CircleCollider2D>();
+                obstacle.radius = data.Radius / 3f;
+                obstacle.sharedMaterial = new PhysicsMaterial2D("Hard Surface");
+            }
             // A background layer, drawn with parallax when the preference allows.
             New("Parallax", root.transform).AddComponent<ParallaxLayer>();
         }

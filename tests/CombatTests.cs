@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.AI;
+using Galdelio.Assets.Code.Galdelio.Art.Managers;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
@@ -164,56 +165,48 @@ namespace Galdelio.Tests
         }
     
         [Fact]
-        public void HeatPastItsThresholdSeizesTheThrustersUntilCooled()
+        public void HeatPastItsThresholdsBurnsTheHullAndSeizesTheThrustersUntilCooled()
         {
             var container = NewGame();
             var character = container.Resolve<ICharacterService>().CurrentCharacter;
-            var heating = container.Resolve<ICharacterUpdateHandler>();
-            var config = container.Resolve<IConfiguration>();
+            var hull = container.Resolve<IWellKnownQualityProvider>().Hull();
+            var whole = character.GetEffectiveQualityLevel(hull);
             List<ManifestEffect> effects = null;
             container.Resolve<ICharacterObservable>().WhenManifestEffectsChange.Subscribe(x => effects = x);
 
-            // With no agent about to shoot the locomotive down meanwhile, heated (as firing and thrusting do) and kept over the heat threshold past its grace, a failed heat check manifests
-            // a consequence: Thrusters Seize (Guns Jam needs Terror).
-            for (var i = 0; i < 200 && (effects == null || !effects.Any()); i++)
+            // Held at full throttle, with no agent to shoot the locomotive down nor rock in its way meanwhile, heat passes the hull-damage threshold:
+            // the hull burns, on the HUD and the locomotive's animation, until a failed heat check manifests a consequence: Thrusters Seize (Guns Jam needs Terror).
+            Host.Execute("hold Move_Vertical 1");
+            for (var i = 0; i < 120 && (effects == null || !effects.Any()); i++)
             {
                 foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentBehaviour>()) UnityEngine.Object.Destroy(agent.gameObject);
-                if (character.Heat < config.HeatThreshold + 5) heating.HeatIncrease(config.HeatThreshold + 5 - character.Heat);
+                foreach (var rock in UnityEngine.Object.FindObjectsOfType<CircleCollider2D>().Where(c => c.name == "Obstacle")) UnityEngine.Object.Destroy(rock.gameObject);
                 Host.Execute("wait 60");
             }
             Assert.Equal(new[] { ManifestEffect.ThrusterOff }, effects);
-            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-            Host.Execute("hold Move_Vertical 1");
-            Host.Execute("wait 60");
-            Assert.Equal(PlayerMomentum.None, player.CurrentMomentum);
-            // Cooled to the recovery level, it clears.
+            Assert.True(UnityEngine.Object.FindObjectOfType<PlayerAnimationManager>().Animator.GetBool("HeatDamageOn"));
+            Host.Execute("wait 120");
+            Assert.Equal(PlayerMomentum.None, UnityEngine.Object.FindObjectOfType<PlayerController>().CurrentMomentum);
+            var burnt = character.GetEffectiveQualityLevel(hull);
+            Assert.InRange(burnt, 1, whole - 1);
+            Assert.Contains("HullValueText: " + burnt + "/" + whole + "\n", Host.Execute("show"));
+            // Cooled to the recovery level, it clears; the hull burnt no more.
+            Host.Execute("release Move_Vertical");
             Host.Execute("wait 600");
             Assert.Empty(effects);
+            Assert.Equal(burnt, character.GetEffectiveQualityLevel(hull));
         }
 
         [Fact]
-        public void CrashingIntoAHardSurfaceAndBeingRammedDamageTheHull()
+        public void BeingRammedDamagesTheHull()
         {
             var container = NewGame();
             var character = container.Resolve<ICharacterService>().CurrentCharacter;
-            var config = container.Resolve<IConfiguration>();
             var hull = container.Resolve<IWellKnownQualityProvider>().Hull();
-            var whole = character.GetEffectiveQualityLevel(hull);
             var agent = Spawn(container).Agents.Single();
             foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
             agent.enabled = false;
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-
-            // At full speed into a hard surface: lots of damage (base damage times its modifier).
-            var rock = new GameObject("Rock").AddComponent<BoxCollider2D>();
-            rock.size = new Vector2(400, 40);
-            rock.sharedMaterial = new PhysicsMaterial2D("Hard Surface");
-            rock.transform.position = player.transform.position + player.transform.up * 400;
-            Host.Execute("hold Move_Vertical 1");
-            Host.Execute("wait 120");
-            Host.Execute("release Move_Vertical");
-            Assert.Equal(whole - config.BaseDamage * config.LotsDamageModifier, character.GetEffectiveQualityLevel(hull));
-            UnityEngine.Object.Destroy(rock.gameObject);
 
             // An agent in a ramming tactic with a ramming armament, nose first into its opponent: one hit of the armament's damage.
             var ram = ScriptableObject.CreateInstance<Tactic>();

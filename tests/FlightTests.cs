@@ -53,6 +53,18 @@ namespace Galdelio.Tests
 
         private int Level(Priderel.Core.Quality quality) => _captain.GetEffectiveQualityLevel(quality);
 
+        /// <summary>Runs the frames a second at a time, with no rock of the scenery in the locomotive's way.</summary>
+        private static string Fly(int frames)
+        {
+            var screen = "";
+            for (var i = 0; i < frames; i += 60)
+            {
+                foreach (var rock in UnityEngine.Object.FindObjectsOfType<CircleCollider2D>().Where(c => c.name == "Obstacle")) UnityEngine.Object.Destroy(rock.gameObject);
+                screen = Host.Execute("wait " + Math.Min(60, frames - i));
+            }
+            return screen;
+        }
+
         [Fact]
         public void Thrust_turn_and_strafe_move_the_locomotive_and_the_camera_follows()
         {
@@ -86,23 +98,23 @@ namespace Galdelio.Tests
             var container = NewGame();
             int date = Level(_qualities.Date()), fuel = Level(_qualities.Fuel());
             var supply = _captain.PercentageThroughSupply;
+            // Thrusting heats the locomotive (short of its threshold here); the HUD reads the heat once a tick.
             Host.Execute("hold Move_Vertical 1");
-            var screen = Host.Execute("wait 3700");
+            var screen = Fly(1200);
+            var heat = _captain.Heat;
+            Assert.True(heat > 50);
+            var shown = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"OtherValueText: (\d+)%").Groups[1].Value);
+            Assert.InRange(shown, 50, heat);
+
+            Host.Execute("release Move_Vertical");
+            screen = Host.Execute("wait 2500");
+            Assert.True(_captain.Heat < heat);
             Assert.Equal(date + 1, Level(_qualities.Date()));
             // Supplies drain a little each tick (a whole one lasts 2000 ticks).
             Assert.True(_captain.PercentageThroughSupply < supply);
             Assert.True(Level(_qualities.Fuel()) < fuel);
             Assert.Contains("FuelValueText: " + Level(_qualities.Fuel()) + "\n", screen);
             Assert.Contains("SuppliesValueText: " + Level(_qualities.Supplies()) + "\n", screen);
-            var heat = _captain.Heat;
-            Assert.True(heat > 50);
-            // The HUD reads the heat once a tick.
-            var shown = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"OtherValueText: (\d+)%").Groups[1].Value);
-            Assert.InRange(shown, 50, heat);
-
-            Host.Execute("release Move_Vertical");
-            Host.Execute("wait 300");
-            Assert.True(_captain.Heat < heat);
 
             _captain.AcquireQualityAtExplicitLevel(_qualities.Supplies(), 0);
             _captain.PercentageThroughSupply = 0f;
@@ -127,7 +139,7 @@ namespace Galdelio.Tests
             Assert.Equal("Center", world.CurrentSegmentPosition.ToString());
             var loadedBefore = generator.LoadedSegments.ToList();
             Host.Execute("hold Move_Vertical 1");
-            Host.Execute("wait 1440");
+            Fly(1440);
             Assert.Equal("InnerNorth", world.CurrentSegmentPosition.ToString());
             Assert.True(world.GetCurrentSegment().Discovered);
             Assert.NotEqual(loadedBefore, generator.LoadedSegments.ToList());
@@ -157,14 +169,13 @@ namespace Galdelio.Tests
         }
 
         [Fact]
-        public void Striking_hard_terrain_fast_damages_the_hull_once_per_cooldown()
+        public void Striking_the_rocks_fast_damages_the_hull_once_per_cooldown()
         {
             NewGame();
-            var rock = new GameObject("Rock");
-            rock.AddComponent<CircleCollider2D>().radius = 50f;
-            rock.GetComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D("Hard Surface");
+            var rock = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().First(x => x.name == "Rocks").transform.Find("Obstacle");
             // A grazing strike keeps the speed along the rock.
-            rock.transform.position = _player.transform.position + new Vector3(65, 800);
+            _player.transform.position = rock.position - new Vector3(65, 800);
+            _player.transform.rotation = Quaternion.identity;
             var hull = Level(_qualities.Hull());
             Host.Execute("hold Move_Vertical 1");
             Host.Execute("wait 240");
@@ -173,7 +184,7 @@ namespace Galdelio.Tests
 
             void RamAgain()
             {
-                _player.transform.position = rock.transform.position - new Vector3(65, 80);
+                _player.transform.position = rock.position - new Vector3(65, 80);
                 _player.transform.rotation = Quaternion.identity;
                 _player.ActorRb.velocity = new Vector2(0, 290);
                 Host.Execute("wait 10");

@@ -114,6 +114,9 @@ namespace Galdelio.Tests
             Assert.False(slot(Category.SmallWeapon).IsInteractable());
             slot(Category.Plating).onClick.Invoke();
             Assert.Equal(before + 10, captain.GetEffectiveQualityLevel(maxHull));
+            // The HUD's hull follows it.
+            var hull = captain.GetEffectiveQualityLevel(container.Resolve<IQualityRepository>().Get(3));
+            Assert.Contains("HullValueText: " + hull + "/" + (before + 10) + "\n", Host.Execute("wait 1"));
             var platingSlot = captain.Slots.First(s => s.Category == Category.Plating);
             Assert.False(container.Resolve<IEquipmentService>().TryEquip(captain.Slots[0], plates().Equipment).IsSuccess);
 

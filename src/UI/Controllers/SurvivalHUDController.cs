@@ -121,6 +121,12 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             _disposables.Add(_characterObservable.ObserveQualityChange(_wellKnownQualityProvider.MaxHold(), x => _survivalHudPresenter.Hold = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHold())));
             _disposables.Add(_characterObservable.ObserveQualityChange(_wellKnownQualityProvider.MaxHull(), x => _survivalHudPresenter.MaxHull = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull())));
             _disposables.Add(_characterObservable.ObserveQualityChange(_wellKnownQualityProvider.Hull(), x => _survivalHudPresenter.Hull = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Hull())));
+            // Slotted equipment enhances max hull and hold without changing their qualities.
+            _disposables.Add(_characterObservable.WhenEquipmentChange.Subscribe(x =>
+            {
+                _survivalHudPresenter.MaxHull = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull());
+                _survivalHudPresenter.Hold = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHold());
+            }));
             _disposables.Add(_characterObservable.ObserveQualityChange(_wellKnownQualityProvider.OccupiedHold(), x => _survivalHudPresenter.OccupiedHold = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.OccupiedHold())));
             _disposables.Add(_characterObservable.WhenCharacterHeatChange.Subscribe(x => _survivalHudPresenter.Heat = _characterService.CurrentCharacter.Heat));
             _disposables.Add(_characterObservable.ObserveQualityChange(_wellKnownQualityProvider.Crew(), x => _survivalHudPresenter.Crew = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Crew())));

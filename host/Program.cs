@@ -18,9 +18,9 @@ namespace Galdelio.Hosting
 {
     public static class Program
     {
-        public static int Main()
+        public static int Main(string[] args)
         {
-            Host.Start();
+            Host.Start(args.Length > 0 ? args[0] : Scenes.TitleScreen);
             Host.Run(Console.In, Console.Out);
             return 0;
         }
@@ -32,8 +32,8 @@ namespace Galdelio.Hosting
     /// </summary>
     public static class Host
     {
-        /// <summary>Creates the project context, registers the scenes and loads the title screen.</summary>
-        public static void Start()
+        /// <summary>Creates the project context, registers the scenes and loads the title screen (or the scene named).</summary>
+        public static void Start(string scene = Scenes.TitleScreen)
         {
             EngineLoop.Reset();
             // The project's physics setting: queries see solid shapes only (an agent steering round obstacles ignores the scene's spawn trigger around it).
@@ -43,7 +43,7 @@ namespace Galdelio.Hosting
             // The configuration's editor box, ticked when running as the editor would.
             ProjectContext.Instance.Container.Resolve<Galdelio.Assets.Code.Galdelio.Game.Config.IConfiguration>().EditorMode = Application.isEditor;
             Scenes.RegisterProcedural();
-            SceneManager.LoadScene(Scenes.TitleScreen);
+            SceneManager.LoadScene(scene);
             // The scene loads in the first frame; its Start runs in the second.
             EngineLoop.Step();
             EngineLoop.Step();

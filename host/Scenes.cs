@@ -8,10 +8,13 @@ using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Setup;
+using Galdelio.Assets.Code.Galdelio.Game.Tutorial;
+using Galdelio.Assets.Code.Galdelio.Tests;
 using Galdelio.Assets.Code.Galdelio.UI;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.TitleScreen;
 using Galdelio.Assets.Code.Galdelio.UI.Providers;
 using Galdelio.Assets.Scenes;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
@@ -59,6 +62,47 @@ namespace Galdelio.Hosting
             var controls = Resources.Load<ControlsPresenter>("Prefabs/UI/Views/Main Menu/Controls/GaldelioControlMapper");
             controls.DoneButton.onClick.AddPersistentListener(controls, nameof(ControlsPresenter.OnClickDone));
             SceneManager.RegisterScene("UI", scene => New("EventSystem").AddComponent<EventSystem>());
+            RegisterTesters();
+        }
+
+        /// <summary>The editor's scene testers and a tutorial prompt, each a scene of its own.</summary>
+        private static void RegisterTesters()
+        {
+            // A ship falling through a label's trigger; the tester passes once the label is discovered.
+            SceneManager.RegisterScene("World Label Test", scene =>
+            {
+                var label = New("Label");
+                label.transform.position = new Vector3(100000, -100);
+                var area = label.AddComponent<BoxCollider2D>();
+                area.isTrigger = true;
+                area.size = new Vector2(200, 20);
+                var behaviour = label.AddComponent<LabelBehavior>();
+                behaviour.textMesh = New("Text", label.transform).AddComponent<TextMesh>();
+                behaviour.expMesh = New("Exp", label.transform).AddComponent<TextMesh>();
+                var ship = New("Ship");
+                ship.tag = "Player";
+                ship.transform.position = new Vector3(100000, 0);
+                ship.AddComponent<Rigidbody2D>().gravityScale = 0;
+                ship.AddComponent<CircleCollider2D>();
+                var tester = New("WorldLabelTests").AddComponent<WorldLabelTests>();
+                tester.label = behaviour;
+                tester.ship = ship.transform;
+            });
+            SceneManager.RegisterScene("AI Test", scene => New("AITestTester").AddComponent<AITestTester>().tactic = Resources.Load<Tactic>("AI/Tactics/Close In"));
+            SceneManager.RegisterScene("Long Distance Path Test", scene => New("LongDistancePathTester").AddComponent<LongDistancePathTester>());
+            SceneManager.RegisterScene("IoC Test", scene => New("IoCTest").AddComponent<IoCTest>());
+            // A tutorial prompt where the locomotive is, so it is touched as the scene starts.
+            SceneManager.RegisterScene("Tutorial Test", scene =>
+            {
+                var go = New("Tutorial");
+                var player = Object.FindObjectOfType<PlayerController>();
+                if (player != null) go.transform.position = player.transform.position;
+                go.AddComponent<BoxCollider2D>().isTrigger = true;
+                var tutorial = go.AddComponent<TutorialBehaviour>();
+                tutorial.TutorialId = 7;
+                tutorial.Text = New("Text", go.transform).AddComponent<TextMeshPro>();
+                tutorial.Text.text = "Press [Interact] to dock";
+            });
         }
 
         /// <summary>The player's camera, with the skybox it scales when zooming.</summary>

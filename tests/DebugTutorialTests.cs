@@ -1,14 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Tutorial;
-using Galdelio.Assets.Code.Galdelio.Tests;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.Debug;
 using Galdelio.Hosting;
 using Priderel.Core.DataInterfaces;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -45,11 +42,12 @@ namespace Galdelio.Tests
             return ProjectContext.Instance.Container.Resolve<ICharacterService>();
         }
 
-        private static void LoadSceneHolding(string name, Action build)
+        /// <summary>Loads a scene the host registers into the game; returns its first object.</summary>
+        private static GameObject LoadScene(string name)
         {
-            SceneManager.RegisterScene(name, scene => build());
             SceneManager.LoadScene(name, LoadSceneMode.Additive);
             Host.Execute("wait 2");
+            return SceneManager.GetSceneByName(name).GetRootGameObjects()[0];
         }
 
         [Fact]
@@ -74,54 +72,26 @@ namespace Galdelio.Tests
         public void ATouchedTutorialIsReadAndNotShownAgain()
         {
             var captain = NewGame().CurrentCharacter;
-            var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
-            TutorialBehaviour tutorial = null;
-            Action build = () =>
-            {
-                var go = new GameObject("Tutorial");
-                go.transform.position = locomotive;
-                go.AddComponent<BoxCollider2D>().isTrigger = true;
-                tutorial = go.AddComponent<TutorialBehaviour>();
-                tutorial.TutorialId = 7;
-                tutorial.Text = new GameObject("Text").AddComponent<TextMeshPro>();
-                tutorial.Text.text = "Press [Interact] to dock";
-            };
-            LoadSceneHolding("Tutorial Test", build);
+            var tutorial = LoadScene("Tutorial Test").GetComponent<TutorialBehaviour>();
 
             Assert.Contains("<sprite name=\"key_", tutorial.Text.text);
             Assert.Contains(7, captain.TutorialState.TutorialsViewed);
             SceneManager.UnloadSceneAsync("Tutorial Test");
-            LoadSceneHolding("Tutorial Test", build);
-            Assert.False(tutorial.gameObject.activeSelf);
+            Assert.False(LoadScene("Tutorial Test").activeSelf);
         }
 
         [Fact]
         public void TheWorldLabelTestPassesWhenItsLabelIsDiscovered()
         {
             NewGame();
-            LoadSceneHolding("World Label Test", () =>
-            {
-                var label = new GameObject("Label");
-                label.transform.position = new Vector3(100000, -100);
-                var area = label.AddComponent<BoxCollider2D>();
-                area.isTrigger = true;
-                area.size = new Vector2(200, 20);
-                var behaviour = label.AddComponent<LabelBehavior>();
-                behaviour.textMesh = new GameObject("Text").AddComponent<TextMesh>();
-                behaviour.expMesh = new GameObject("Exp").AddComponent<TextMesh>();
-                var ship = new GameObject("Ship") { tag = "Player" };
-                ship.transform.position = new Vector3(100000, 0);
-                ship.AddComponent<Rigidbody2D>().gravityScale = 0;
-                ship.AddComponent<CircleCollider2D>();
-                var tester = new GameObject("WorldLabelTests").AddComponent<WorldLabelTests>();
-                tester.label = behaviour;
-                tester.ship = ship.transform;
-            });
-            Assert.Equal(0, IntegrationTest.PassCount);
+            var passes = 0;
+            Application.logMessageReceived += (message, stack, type) => passes += message == "IntegrationTest Pass" ? 1 : 0;
+            LoadScene("World Label Test");
+            Assert.Equal(0, passes);
 
             Host.Execute("wait 90");
 
-            Assert.True(IntegrationTest.PassCount > 0, "timeScale " + UnityEngine.Time.timeScale + ", ship at " + GameObject.Find("Ship").transform.position);
+            Assert.True(passes > 0);
         }
     }
 }

@@ -1,16 +1,13 @@
 using System;
 using System.IO;
-using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Hosting;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using Zenject;
 using Xunit;
 
 namespace Galdelio.Tests
 {
-    /// <summary>The start as the host runs it: its own scenes, the project context and the title screen.</summary>
+    /// <summary>The start as the host runs it: its own scenes, the project context and the title screen or the scene named.</summary>
     [Collection("Engine")]
     public class HostTests
     {
@@ -35,24 +32,23 @@ namespace Galdelio.Tests
         }
 
         [Fact]
-        public void NewGameMakesACaptainAndEntersInitGame()
+        public void AProceduralSceneStartedOnItsOwnIsPlaytested()
         {
-            Start();
-            Host.Execute("click New Game");
-            var screen = Host.Execute("wait 300");
+            Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+            Environment.SetEnvironmentVariable("GALDELIO_EDITOR", "1");
+            try
+            {
+                Host.Start("Lantern Rock");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GALDELIO_EDITOR", null);
+            }
+            var screen = Host.Execute("show");
 
-            var container = ProjectContext.Instance.Container;
-            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
-            var config = container.Resolve<IConfiguration>();
-            Assert.Equal(config.DefaultPlayerName, captain.Name);
-            Assert.NotNull(captain.GeneratedWorld);
-            Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
-            Assert.False(SceneManager.GetSceneByName("Title Screen").isLoaded);
-            // The HUD shows the qualities the starting persona gave (the hull at its maximum), the footer its buttons.
-            Assert.Contains("HullValueText: 50/50\n", screen);
-            Assert.Contains("MenuButton [button]", screen);
-            var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
-            Assert.True(Vector2.Distance(locomotive, config.PlayerStartLocation) < 1f);
+            // A temporary captain, and the locomotive the scene's radius below its centre.
+            Assert.Equal("Test character", ProjectContext.Instance.Container.Resolve<ICharacterService>().CurrentCharacter.Name);
+            Assert.Contains("locomotive at (0.00, -300.00, 0.00)\n", screen);
         }
     }
 }

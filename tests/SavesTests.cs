@@ -59,7 +59,7 @@ namespace Galdelio.Tests
             Assert.Contains("v" + Resolve<IConfiguration>().GameVersion + "\n", title);
 
             Host.Execute("click New Game");
-            Host.Execute("wait 300");
+            var screen = Host.Execute("wait 300");
 
             Assert.Equal(Resolve<IConfiguration>().DefaultPlayerName, Captain.Name);
             foreach (var effect in Resolve<IPersonaRepository>().GetAll().First().QualityEffects)
@@ -76,6 +76,12 @@ namespace Galdelio.Tests
                 Assert.True(File.Exists(Path.Combine(Folder(Captain.LineageFolderName), file)), file);
             }
             Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
+            Assert.False(SceneManager.GetSceneByName("Title Screen").isLoaded);
+            // The HUD shows the qualities the starting persona gave (the hull at its maximum), the footer its buttons.
+            Assert.Contains("HullValueText: 50/50\n", screen);
+            Assert.Contains("MenuButton [button]", screen);
+            var locomotive = UnityEngine.Object.FindObjectOfType<PlayerController>().transform.position;
+            Assert.True(Vector2.Distance(locomotive, Resolve<IConfiguration>().PlayerStartLocation) < 1f);
         }
 
         [Fact]

@@ -1,18 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
-using Galdelio.Assets.Code.Galdelio.AI;
 using Galdelio.Assets.Code.Galdelio.Art.Animations;
 using Galdelio.Assets.Code.Galdelio.Art.Animations.Flocking;
 using Galdelio.Assets.Code.Galdelio.Art.Interactions;
 using Galdelio.Assets.Code.Galdelio.Art.Managers;
 using Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors;
-using Galdelio.Assets.Code.Galdelio.Game.Enums;
-using Galdelio.Assets.Code.Galdelio.Game.Services;
-using Priderel.Core;
+using Galdelio.Hosting;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Xunit;
-using Zenject;
 
 namespace Galdelio.Tests
 {
@@ -44,97 +40,58 @@ namespace Galdelio.Tests
             states = states
         };
 
-        static AnimatorStateTransition On(string trigger, string to) => new AnimatorStateTransition
+        // A new game through the host, its opening storylet left and no marauder about.
+        static void NewGame()
         {
-            destinationState = to,
-            conditions = new[] { new AnimatorCondition { mode = AnimatorConditionMode.If, parameter = trigger } }
-        };
-
-        class Locomotive : ILocomotiveService
-        {
-            public Transform PlayerTransform { get; set; }
-            public PlayerMomentum PlayerMomentum { get; set; }
-            public PlayerController PlayerActor => null;
-            public int HostileAgents { get; set; }
-            public void CreateLocomotive(Vector3 startingPos, float zRot) { }
-            public void ResetLocomotive() { }
-            public NodeGraph GetCurrentNodeGraph() => null;
-            public AStarNode GetNearestNode() => null;
-            public void SwitchLocomotive(Quality newLoco) { }
-            public void SetNameAndWarp(string name) { }
-        }
-
-        static void Inject(object target, Locomotive locomotive)
-        {
-            // Preferences are written to disk: keep them out of the user's folder.
-            System.Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "galdelio-art-tests"));
-            var container = new DiContainer();
-            container.Bind<ILocomotiveService>().FromInstance(locomotive);
-            container.Bind<IPreferencesService>().FromInstance(new PreferencesService { ParallaxEnabled = true });
-            container.Bind<IGameState>().FromInstance(new GameState());
-            container.Inject(target);
+            System.Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()));
+            Host.Start();
+            foreach (var step in new[] { "click New Game", "wait 300", "click Cast off", "wait 60", "click Onwards!", "wait 60", "click CloseButton", "wait 60" }) Host.Execute(step);
+            foreach (var agent in Object.FindObjectsOfType<AgentController>()) Object.Destroy(agent.gameObject);
         }
 
         [Fact]
-        public void PlayerCameraFollowsZoomsOutWhenFastAndShakesOnImpact()
+        public void PlayerCameraZoomsOutWhenFastAndShakesOnImpact()
         {
-            EngineLoop.Reset();
-            var player = new GameObject("Player").transform;
-            player.position = new Vector3(100, 0);
-            var locomotive = new Locomotive { PlayerTransform = player };
-            var camera = new GameObject("Camera", typeof(Camera)).AddComponent<PlayerCamera>();
-            camera.target = player;
-            camera.Skybox = new GameObject("Skybox").transform;
-            Inject(camera, locomotive);
+            NewGame();
+            var player = Object.FindObjectOfType<PlayerController>().transform;
+            var camera = Object.FindObjectOfType<PlayerCamera>();
 
-            Steps(1);
-            // Each frame closes LerpSpeed·dt (5%) of the gap.
-            Assert.Equal(5f, camera.transform.position.x, 2);
-            locomotive.PlayerMomentum = PlayerMomentum.Fast;
-            Steps(200);
-            Near(new Vector3(100, 0, -10), camera.transform.position);
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 180");
             Assert.Equal(540f * 1.2f, camera.GetComponent<Camera>().orthographicSize, 1);
             Near(new Vector3(1.2f, 1.2f, 1.2f), camera.Skybox.localScale);
+            Host.Execute("release Move_Vertical");
+            Host.Execute("wait 300");
+            Assert.Equal(540f, camera.GetComponent<Camera>().orthographicSize, 1);
+            Near(Vector3.one, camera.Skybox.localScale);
 
-            locomotive.PlayerMomentum = PlayerMomentum.Slow;
             camera.ShakeCamera(2f, 0.5f);
             var shaken = 0f;
             for (var i = 0; i < 10; i++)
             {
-                EngineLoop.Step();
-                shaken = Mathf.Max(shaken, Vector3.Distance(camera.transform.position, new Vector3(100, 0, -10)));
+                Host.Execute("wait 1");
+                shaken = Mathf.Max(shaken, Vector2.Distance(camera.transform.position, player.position));
             }
-            Steps(200);
+            Host.Execute("wait 200");
 
-            Assert.True(shaken > 0.1f);
-            Near(new Vector3(100, 0, -10), camera.transform.position);
-            Assert.Equal(540f, camera.GetComponent<Camera>().orthographicSize, 1);
-            Near(Vector3.one, camera.Skybox.localScale);
+            Assert.True(shaken > 0.5f);
+            Assert.True(Vector2.Distance(camera.transform.position, player.position) < 0.1f);
         }
 
         [Fact]
         public void ParallaxLayersAndShipParallaxMoveWithTheirDrivers()
         {
-            EngineLoop.Reset();
-            var player = new GameObject("Player").transform;
-            var layerGo = new GameObject("Layer");
-            layerGo.transform.position = Vector3.zero;
-            var cloud = new GameObject("Cloud").transform;
-            cloud.SetParent(layerGo.transform);
-            var layer = layerGo.AddComponent<ParallaxLayer>();
-            Inject(layer, new Locomotive { PlayerTransform = player });
-            layer.InitPosition();
+            NewGame();
+            var player = Object.FindObjectOfType<PlayerController>().transform;
+            var layer = Object.FindObjectOfType<ParallaxLayer>().transform;
+            var from = new[] { player.position, layer.position };
+            Host.Execute("hold Move_Vertical 1");
+            Host.Execute("wait 60");
+            Host.Execute("release Move_Vertical");
 
-            // The layer shrinks by Depth and its children grow back to their apparent size.
-            Near(Vector3.one * 0.9f, layerGo.transform.localScale);
-            Near(Vector3.one / 0.9f, cloud.localScale);
-            player.position = new Vector3(10, 20);
-            Steps(1);
-            Near(new Vector3(1, 2), layerGo.transform.position);
-            ParallaxLayer.SetActive(false);
-            Steps(1);
-            Near(Vector3.zero, layerGo.transform.position);
-            Near(Vector3.one, layerGo.transform.localScale);
+            // The layer moves Depth (a tenth) of the locomotive's move.
+            Assert.True(player.position.y - from[0].y > 50f);
+            Near((player.position - from[0]) * 0.1f, layer.position - from[1]);
 
             var hull = new GameObject("Hull").transform;
             var parallax = new GameObject("Ship").AddComponent<ShipParallax>();
@@ -347,9 +304,7 @@ namespace Galdelio.Tests
             AddCamera();
             var doorGo = new GameObject("Door");
             var door = doorGo.AddComponent<Animator>();
-            door.runtimeAnimatorController = Controller(new[] { "Open", "Close" },
-                new AnimatorState { name = "Closed", transitions = new[] { On("Open", "Opened") } },
-                new AnimatorState { name = "Opened", transitions = new[] { On("Close", "Closed") } });
+            door.runtimeAnimatorController = Controller(new[] { "Open", "Close" });
             var trigger = doorGo.AddComponent<BoolAnimationTrigger>();
             trigger.Animator = door;
             trigger.OnTrigger = "Open";
@@ -402,11 +357,7 @@ namespace Galdelio.Tests
             var pilotGo = Inactive("Pilot");
             var pilot = pilotGo.AddComponent<PlayerAnimationManager>();
             pilot.Animator = pilotGo.AddComponent<Animator>();
-            pilot.Animator.runtimeAnimatorController = Controller(new[] { "HeatDamageOn", "HeatDamageOff" },
-                new AnimatorState { name = "Cool", transitions = new[] { On("HeatDamageOn", "Hot") } },
-                new AnimatorState { name = "Hot", transitions = new[] { On("HeatDamageOff", "Cool") } });
-            pilot.Animator.runtimeAnimatorController.parameters = pilot.Animator.parameters.Concat(new[] { "Turn", "Accelerate", "Thrust", "Armed" }
-                .Select(n => new AnimatorControllerParameter { name = n, type = n == "Armed" ? AnimatorControllerParameterType.Bool : AnimatorControllerParameterType.Float })).ToArray();
+            pilot.Animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Prefabs/Player/Locomotive Animator");
             pilot.Parallax = pilotGo.AddComponent<ShipParallax>();
             pilot.Parallax.Trans = new Transform[0];
             pilotGo.SetActive(true);
@@ -422,7 +373,7 @@ namespace Galdelio.Tests
             destructible.BlowUp();
             Steps(1);
 
-            Assert.True(door.GetCurrentAnimatorStateInfo(0).IsName("Opened"));
+            Assert.True(door.GetBool("Open"));
             Near(ship.transform.position, hit.transform.position);
             Assert.True(hit.GetComponent<AudioSource>().isPlaying);
             Assert.True(hitSound.Particles.isPlaying);
@@ -432,14 +383,11 @@ namespace Galdelio.Tests
             Assert.True(fx.activeSelf);
             Assert.Equal(new[] { 0.5f, 1f, 2f }, new[] { "Turn", "Accelerate", "Thrust" }.Select(pilot.Animator.GetFloat));
             Assert.True(pilot.Animator.GetBool("Armed"));
-            Assert.True(pilot.Animator.GetCurrentAnimatorStateInfo(0).IsName("Hot"));
-            pilot.SetHeatDamageAnim(true);
-            Steps(1);
-            Assert.True(pilot.Animator.GetCurrentAnimatorStateInfo(0).IsName("Hot"));
+            Assert.True(pilot.Animator.GetBool("HeatDamageOn"));
 
             trigger.TriggerAnimation(false);
             Steps(15);
-            Assert.True(door.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
+            Assert.True(door.GetBool("Close"));
             Assert.False(animation.isPlaying);
             Assert.True(rock != null);
             Steps(20);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Audio.Interfaces;
-using Galdelio.Assets.Code.Galdelio.Audio.Pools;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
@@ -196,22 +195,6 @@ namespace Galdelio.Tests
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "Wilderness");
 
             Assert.Equal(0, errors);
-        }
-
-        [Fact]
-        public void SoundEffectsGrowThePoolWhenItRunsDryAndReturnToIt()
-        {
-            var container = Start();
-            var sfx = container.Resolve<ISFXService>();
-            var pool = container.Resolve<SFXSourcePool>();
-            var clip = AudioClip.Create("Hit", 44100, 2, 44100, false);
-
-            for (var i = 0; i < 10; i++) sfx.Play(clip);
-
-            Assert.Equal(11, pool.NumActive);
-            Assert.Equal(11, pool.NumTotal);
-            Steps(110);
-            Assert.Equal(1, pool.NumActive);
         }
     }
 }

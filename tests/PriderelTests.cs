@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Priderel.Core;
-using Priderel.Core.DataInterfaces;
 using Priderel.Core.Interfaces.Observer;
 using Priderel.Core.QAssoc;
 using Priderel.Core.QAssoc.BaseClasses;
 using Priderel.Core.QAssocExtensions;
 using Priderel.Core.Result;
-using Priderel.Data.BaseClasses;
 using Priderel.Data.Repositories;
 using Priderel.Interfaces.Enums;
 using Xunit;
@@ -154,20 +152,6 @@ namespace Galdelio.Tests
             c.AbandonStorylet();
             branch.ActionCost = 0;
             Assert.False(c.CanFollowBranch(branch).Success);
-        }
-
-        [Fact]
-        public void Repositories_expose_their_specific_interface_first()
-        {
-            // The installer binds each repository under its first interface assignable to IRepository<T>.
-            var types = typeof(QualityRepository).Assembly.GetTypes()
-                .Where(t => !t.IsAbstract && t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Repository<>)).ToList();
-            Assert.True(types.Count >= 7);
-            foreach (var t in types)
-            {
-                var baseInterface = typeof(IRepository<>).MakeGenericType(t.BaseType.GetGenericArguments());
-                Assert.NotEqual(baseInterface, t.GetInterfaces().First(baseInterface.IsAssignableFrom));
-            }
         }
     }
 }

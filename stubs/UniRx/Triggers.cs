@@ -56,24 +56,6 @@ namespace UniRx.Triggers
         }
     }
 
-    public class ObservableUpdateTrigger : ObservableTriggerBase
-    {
-        private Subject<Unit> _update;
-
-        private void Update() => _update?.OnNext(Unit.Default);
-        public IObservable<Unit> UpdateAsObservable() => Stream(ref _update);
-        protected override void RaiseOnCompletedOnDestroy() => Complete(_update);
-    }
-
-    public class ObservableTrigger2DTrigger : ObservableTriggerBase
-    {
-        private Subject<Collider2D> _onTriggerEnter2D;
-
-        private void OnTriggerEnter2D(Collider2D other) => _onTriggerEnter2D?.OnNext(other);
-        public IObservable<Collider2D> OnTriggerEnter2DAsObservable() => Stream(ref _onTriggerEnter2D);
-        protected override void RaiseOnCompletedOnDestroy() => Complete(_onTriggerEnter2D);
-    }
-
     public class ObservablePointerEnterTrigger : ObservableTriggerBase, IPointerEnterHandler
     {
         private Subject<PointerEventData> _onPointerEnter;
@@ -81,24 +63,6 @@ namespace UniRx.Triggers
         void IPointerEnterHandler.OnPointerEnter(PointerEventData eventData) => _onPointerEnter?.OnNext(eventData);
         public IObservable<PointerEventData> OnPointerEnterAsObservable() => Stream(ref _onPointerEnter);
         protected override void RaiseOnCompletedOnDestroy() => Complete(_onPointerEnter);
-    }
-
-    public class ObservablePointerExitTrigger : ObservableTriggerBase, IPointerExitHandler
-    {
-        private Subject<PointerEventData> _onPointerExit;
-
-        void IPointerExitHandler.OnPointerExit(PointerEventData eventData) => _onPointerExit?.OnNext(eventData);
-        public IObservable<PointerEventData> OnPointerExitAsObservable() => Stream(ref _onPointerExit);
-        protected override void RaiseOnCompletedOnDestroy() => Complete(_onPointerExit);
-    }
-
-    public class ObservablePointerClickTrigger : ObservableTriggerBase, IPointerClickHandler
-    {
-        private Subject<PointerEventData> _onPointerClick;
-
-        void IPointerClickHandler.OnPointerClick(PointerEventData eventData) => _onPointerClick?.OnNext(eventData);
-        public IObservable<PointerEventData> OnPointerClickAsObservable() => Stream(ref _onPointerClick);
-        protected override void RaiseOnCompletedOnDestroy() => Complete(_onPointerClick);
     }
 
     /// <summary>Each extension adds (or reuses) the trigger component on the GameObject.</summary>
@@ -115,19 +79,7 @@ namespace UniRx.Triggers
         public static IObservable<Unit> OnDestroyAsObservable(this Component component) =>
             Gone(component) ? Rx.Return(Unit.Default).Wrap() : GetOrAdd<ObservableDestroyTrigger>(component.gameObject).OnDestroyAsObservable();
 
-        public static IObservable<Unit> UpdateAsObservable(this Component component) =>
-            Gone(component) ? Rx.Empty<Unit>().Wrap() : GetOrAdd<ObservableUpdateTrigger>(component.gameObject).UpdateAsObservable();
-
-        public static IObservable<Collider2D> OnTriggerEnter2DAsObservable(this Component component) =>
-            Gone(component) ? Rx.Empty<Collider2D>().Wrap() : GetOrAdd<ObservableTrigger2DTrigger>(component.gameObject).OnTriggerEnter2DAsObservable();
-
         public static IObservable<PointerEventData> OnPointerEnterAsObservable(this UIBehaviour component) =>
             Gone(component) ? Rx.Empty<PointerEventData>().Wrap() : GetOrAdd<ObservablePointerEnterTrigger>(component.gameObject).OnPointerEnterAsObservable();
-
-        public static IObservable<PointerEventData> OnPointerExitAsObservable(this UIBehaviour component) =>
-            Gone(component) ? Rx.Empty<PointerEventData>().Wrap() : GetOrAdd<ObservablePointerExitTrigger>(component.gameObject).OnPointerExitAsObservable();
-
-        public static IObservable<PointerEventData> OnPointerClickAsObservable(this UIBehaviour component) =>
-            Gone(component) ? Rx.Empty<PointerEventData>().Wrap() : GetOrAdd<ObservablePointerClickTrigger>(component.gameObject).OnPointerClickAsObservable();
     }
 }

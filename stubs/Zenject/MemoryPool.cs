@@ -18,12 +18,6 @@ namespace Zenject
         private readonly List<TValue> _active = new List<TValue>();
         private Func<object> _createItem;
 
-        public int NumActive => _active.Count;
-
-        public int NumInactive => _inactive.Count;
-
-        public int NumTotal => NumActive + NumInactive;
-
         void IMemoryPoolSetup.Setup(Func<object> createItem, int initialSize)
         {
             _createItem = createItem;

@@ -56,14 +56,5 @@ namespace Priderel.Core
         {
             return GetDescriptionForLevel(level);
         }
-
-        public int CapLevel(int level)
-        {
-            if (level < 0)
-            {
-                return 0;
-            }
-            return Cap.HasValue && level > Cap.Value ? Cap.Value : level;
-        }
     }
 }

@@ -2,14 +2,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Candlelight
-{
-    /// <summary>The package's root namespace, which src/ imports; the members it uses live in Candlelight.UI.</summary>
-    public static class CandlelightPackage
-    {
-    }
-}
-
 namespace Candlelight.UI
 {
     /// <summary>Style asset shared by many texts; the font size is the one setting src/ changes.</summary>

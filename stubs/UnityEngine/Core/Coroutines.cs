@@ -20,48 +20,9 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-
-        public WaitForSecondsRealtime(float time) { _until = Time.realtimeSinceStartup + time; }
-
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-
-        public override bool keepWaiting => _predicate();
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Phase { Update, Fixed, EndOfFrame }
+        internal enum Phase { Update, Fixed }
 
         internal MonoBehaviour Owner;
         internal IEnumerator Root;
@@ -152,10 +113,6 @@ namespace UnityEngine
                         return;
                     case WaitForFixedUpdate _:
                         c.WaitPhase = Coroutine.Phase.Fixed;
-                        c.ResumeFrame = 0;
-                        return;
-                    case WaitForEndOfFrame _:
-                        c.WaitPhase = Coroutine.Phase.EndOfFrame;
                         c.ResumeFrame = 0;
                         return;
                     case Coroutine other:

@@ -35,7 +35,6 @@ namespace UnityEngine
             Time._deltaTime = FrameTime * Time.timeScale;
             Time.unscaledTime += FrameTime;
             Time.time += Time._deltaTime;
-            Input.NewFrame();
 
             RunStarts();
             SceneManager.ProcessLoads();
@@ -55,7 +54,6 @@ namespace UnityEngine
             Broadcast("LateUpdate");
             // The editor's scene view draws gizmos every frame.
             if (Application.isEditor) Broadcast("OnDrawGizmos");
-            Coroutines.Run(Coroutine.Phase.EndOfFrame);
             RunDestroys();
         }
 
@@ -70,7 +68,6 @@ namespace UnityEngine
             ScriptableObject.Live.Clear();
             Resources.Reset();
             Time.Reset();
-            Input.Reset();
             PlayerPrefs.Reset();
             Screen.Reset();
             QualitySettings.Reset();

@@ -165,8 +165,7 @@ namespace UnityEngine
                 // Deeper blank components only get their empty arrays and lists, as Unity's serializer gives them.
                 if (depth < 0) continue;
                 if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
-                // A blank group would keep a lone toggle from being switched off.
-                if (ft.IsAbstract || ft == typeof(UI.ToggleGroup)) continue;
+                if (ft.IsAbstract) continue;
                 var child = new GameObject(f.Name, false);
                 if (c.transform is RectTransform) child.AddComponentSilently(typeof(RectTransform));
                 child.transform.SetParentSilently(c.transform);

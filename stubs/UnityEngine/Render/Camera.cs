@@ -21,13 +21,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public int cullingMask = -1;
         public RenderTexture targetTexture;
 
         // The enabled camera tagged MainCamera.
@@ -38,14 +32,9 @@ namespace UnityEngine
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
 
-        public void Render() { }
-
-        // Half the view height at the given distance in front of the camera.
-        float HalfHeight(float distance) => orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-
         public Vector3 ViewportToWorldPoint(Vector3 p)
         {
-            var h = HalfHeight(p.z);
+            var h = orthographicSize;
             var local = new Vector3((p.x - 0.5f) * 2 * h * aspect, (p.y - 0.5f) * 2 * h, p.z);
             return transform.position + transform.rotation * local;
         }
@@ -53,39 +42,27 @@ namespace UnityEngine
         public Vector3 WorldToViewportPoint(Vector3 world)
         {
             var local = Quaternion.Inverse(transform.rotation) * (world - transform.position);
-            var h = HalfHeight(local.z);
+            var h = orthographicSize;
             return new Vector3(local.x / (2 * h * aspect) + 0.5f, local.y / (2 * h) + 0.5f, local.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 p) =>
             ViewportToWorldPoint(new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z));
 
-        public Vector3 WorldToScreenPoint(Vector3 world)
-        {
-            var v = WorldToViewportPoint(world);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
-
-        // Whether the renderer's bounds reach into the view (and its layer is culled in).
+        // Whether the renderer's bounds reach into the view, in front of the camera.
         internal bool Sees(Renderer r)
         {
-            if ((cullingMask & (1 << r.gameObject.layer)) == 0)
-                return false;
             var b = r.bounds;
             var a = WorldToViewportPoint(b.min);
             var c = WorldToViewportPoint(b.max);
             var z = WorldToViewportPoint(b.center).z;
             return Mathf.Min(a.x, c.x) <= 1 && Mathf.Max(a.x, c.x) >= 0 && Mathf.Min(a.y, c.y) <= 1 && Mathf.Max(a.y, c.y) >= 0
-                && z >= nearClipPlane && z <= farClipPlane;
+                && z >= 0;
         }
 
-        // From the near plane through the point, along the camera's forward (orthographic) or out of the eye.
-        public Ray ScreenPointToRay(Vector3 p)
-        {
-            var near = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
-            var dir = orthographic ? transform.rotation * Vector3.forward : near - transform.position;
-            return new Ray(near, dir);
-        }
+        // From the camera's plane through the point, along the camera's forward (orthographic).
+        public Ray ScreenPointToRay(Vector3 p) =>
+            new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.rotation * Vector3.forward);
     }
 
     public struct RaycastHit
@@ -141,7 +118,6 @@ namespace UnityEngine
         float _aliveUntil = float.NegativeInfinity;
 
         public bool isPlaying => !float.IsNaN(_start) && (loop || Time.time < _start + duration);
-        public bool isEmitting => isPlaying;
         public bool isStopped => !isPlaying && Time.time >= _aliveUntil;
 
         // As in Unity, a system set to play on awake starts whenever its object becomes active.
@@ -175,21 +151,6 @@ namespace UnityEngine
             if (withChildren)
                 foreach (var p in Children())
                     p.Stop(false);
-        }
-
-        public void Clear(bool withChildren = true)
-        {
-            if (!isPlaying)
-                _aliveUntil = float.NegativeInfinity;
-            if (withChildren)
-                foreach (var p in Children())
-                    p.Clear(false);
-        }
-
-        public void Emit(int count)
-        {
-            if (count > 0)
-                _aliveUntil = Mathf.Max(_aliveUntil, Time.time + startLifetime);
         }
 
         ParticleSystem[] Children() => GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this).ToArray();

@@ -32,31 +32,13 @@ namespace UnityEngine
         public static implicit operator LayerMask(int mask) => new LayerMask { _mask = mask };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(Names, layerName);
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] ?? "" : "";
-
-        public static int GetMask(params string[] layerNames)
-        {
-            var mask = 0;
-            foreach (var n in layerNames)
-            {
-                var l = NameToLayer(n);
-                if (l >= 0)
-                    mask |= 1 << l;
-            }
-            return mask;
-        }
     }
 
     public struct RaycastHit2D
     {
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public Vector2 centroid { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Collider2D collider { get; set; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public Transform transform => collider != null ? collider.transform : null;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
@@ -65,29 +47,13 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public float separation { get; set; }
-        public Vector2 relativeVelocity { get; set; }
-        public Collider2D collider { get; set; }
-        public Collider2D otherCollider { get; set; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Rigidbody2D otherRigidbody => otherCollider != null ? otherCollider.attachedRigidbody : null;
     }
 
-    // Seen from otherCollider's side: collider is the one it hit.
+    // Seen from the receiving object's side: collider is the one it hit.
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
-        public bool enabled => true;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public int contactCount => contacts.Length;
-        public ContactPoint2D GetContact(int index) => contacts[index];
     }
 
     public static class Physics2D
@@ -98,9 +64,7 @@ namespace UnityEngine
 
         public static Vector2 gravity = new Vector2(0, -9.81f);
         public static bool queriesHitTriggers = true;
-        public static bool queriesStartInColliders = true;
 
-        static readonly HashSet<(Collider2D, Collider2D)> Ignored = new HashSet<(Collider2D, Collider2D)>();
         // Touching pairs of the last step, with whether they touched as triggers.
         static Dictionary<(Collider2D, Collider2D), bool> _contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
@@ -115,20 +79,9 @@ namespace UnityEngine
 
         static void Reset()
         {
-            Ignored.Clear();
             _contacts.Clear();
             gravity = new Vector2(0, -9.81f);
         }
-
-        public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
-        {
-            if (ignore)
-                Ignored.Add(Key(collider1, collider2));
-            else
-                Ignored.Remove(Key(collider1, collider2));
-        }
-
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2) => Ignored.Contains(Key(collider1, collider2));
 
         static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) =>
             a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
@@ -158,27 +111,15 @@ namespace UnityEngine
             return Colliders(layerMask, true).Where(c => Geometry2D.Overlap(probe, c.WorldShape(), out _, out _, out _)).ToArray();
         }
 
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) =>
-            OverlapCircleAll(point, radius, layerMask).FirstOrDefault();
-
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers)
+        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers)
         {
             var rot = Quaternion.Euler(0, 0, angle);
             var h = size * 0.5f;
             var pts = new[] { new Vector2(-h.x, -h.y), new Vector2(h.x, -h.y), new Vector2(h.x, h.y), new Vector2(-h.x, h.y) }
                 .Select(p => point + (Vector2)(rot * (Vector3)p)).ToArray();
             var probe = new Shape2D { Center = point, Points = pts };
-            return Colliders(layerMask, true).Where(c => Geometry2D.Overlap(probe, c.WorldShape(), out _, out _, out _)).ToArray();
+            return Colliders(layerMask, true).FirstOrDefault(c => Geometry2D.Overlap(probe, c.WorldShape(), out _, out _, out _));
         }
-
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) =>
-            OverlapBoxAll(point, size, angle, layerMask).FirstOrDefault();
-
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) =>
-            Colliders(layerMask, true).Where(c => c.OverlapPoint(point)).ToArray();
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) =>
-            OverlapPointAll(point, layerMask).FirstOrDefault();
 
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers)
@@ -188,41 +129,22 @@ namespace UnityEngine
             foreach (var c in Colliders(layerMask, true))
             {
                 var s = c.WorldShape();
-                if (!queriesStartInColliders && Geometry2D.Contains(s, origin))
-                    continue;
                 var t = Geometry2D.Cast(s, origin, dir, radius, distance);
                 if (t < 0)
                     continue;
                 var centroid = origin + dir * t;
-                var p = t == 0 ? Geometry2D.ClosestPoint(s, centroid) : Geometry2D.ClosestPointOnOutline(s, centroid);
-                var n = centroid - p;
                 hits.Add(new RaycastHit2D
                 {
                     collider = c,
-                    point = p,
-                    centroid = centroid,
-                    normal = n.sqrMagnitude > 0 ? n.normalized : -dir,
-                    distance = t,
-                    fraction = float.IsInfinity(distance) || distance == 0 ? 0 : t / distance
+                    point = t == 0 ? Geometry2D.ClosestPoint(s, centroid) : Geometry2D.ClosestPointOnOutline(s, centroid),
+                    distance = t
                 });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers) => CircleCastAll(origin, radius, direction, distance, layerMask).FirstOrDefault();
-
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers) => CircleCastAll(origin, 0, direction, distance, layerMask);
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers) => RaycastAll(origin, direction, distance, layerMask).FirstOrDefault();
-
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) =>
-            RaycastAll(start, end - start, (end - start).magnitude, layerMask);
-
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers) =>
-            LinecastAll(start, end, layerMask).FirstOrDefault();
 
         // --- Simulation ---
 
@@ -250,8 +172,7 @@ namespace UnityEngine
                     var (a, ra, sa) = items[i];
                     var (b, rb, sb) = items[j];
                     if (ra == rb || boxes[i].min.x > boxes[j].max.x || boxes[j].min.x > boxes[i].max.x
-                        || boxes[i].min.y > boxes[j].max.y || boxes[j].min.y > boxes[i].max.y
-                        || GetIgnoreCollision(a, b))
+                        || boxes[i].min.y > boxes[j].max.y || boxes[j].min.y > boxes[i].max.y)
                         continue;
                     var trigger = a.isTrigger || b.isTrigger;
                     // Solid contacts need a dynamic body on one side.
@@ -269,11 +190,9 @@ namespace UnityEngine
                     }
                     else
                     {
-                        var va = ra.velocity;
-                        var vb = rb != null ? rb.velocity : Vector2.zero;
                         Separate(a, b, ra, rb, normal, depth);
                         var msg = had ? "OnCollisionStay2D" : "OnCollisionEnter2D";
-                        events.Add(() => SendCollision(msg, a, b, point, normal, depth, vb - va));
+                        events.Add(() => SendCollision(msg, a, b, point));
                     }
                 }
             }
@@ -285,7 +204,7 @@ namespace UnityEngine
                 if (old.Value)
                     events.Add(() => SendTrigger("OnTriggerExit2D", a, b));
                 else
-                    events.Add(() => SendCollision("OnCollisionExit2D", a, b, Vector2.zero, Vector2.zero, 0, Vector2.zero));
+                    events.Add(() => SendCollision("OnCollisionExit2D", a, b, Vector2.zero));
             }
             _contacts = now;
             foreach (var e in events)
@@ -324,20 +243,15 @@ namespace UnityEngine
             Send(b, message, a);
         }
 
-        static void SendCollision(string message, Collider2D a, Collider2D b, Vector2 point, Vector2 normal, float depth, Vector2 relative)
+        static void SendCollision(string message, Collider2D a, Collider2D b, Vector2 point)
         {
-            Collision2D For(Collider2D own, Collider2D other, Vector2 n, Vector2 rel) => new Collision2D
+            Collision2D For(Collider2D other) => new Collision2D
             {
                 collider = other,
-                otherCollider = own,
-                relativeVelocity = rel,
-                contacts = message == "OnCollisionExit2D" ? new ContactPoint2D[0] : new[]
-                {
-                    new ContactPoint2D { point = point, normal = n, separation = -depth, relativeVelocity = rel, collider = other, otherCollider = own }
-                }
+                contacts = message == "OnCollisionExit2D" ? new ContactPoint2D[0] : new[] { new ContactPoint2D { point = point } }
             };
-            Send(a, message, For(a, b, -normal, relative));
-            Send(b, message, For(b, a, normal, -relative));
+            Send(a, message, For(b));
+            Send(b, message, For(a));
         }
 
         // Sends to the collider's object and to its rigidbody's object, skipping destroyed ones.

@@ -1,13 +1,11 @@
-// Stand-in for Unity's UnityEngine.EventSystems.EventSystem: selection and pointer state.
-// Stand-in only: the host sends pointer input with SendPointerEnter/Exit/Down/Up/Click and SendSubmit/SendCancel.
-using System.Collections.Generic;
+// Stand-in for Unity's UnityEngine.EventSystems.EventSystem: selection state.
+// Stand-in only: the host clicks with SendPointerClick (down, up, click).
 
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
         private static EventSystem _current;
-        private static GameObject _hovered;
         private GameObject _selected;
         private bool _selecting;
 
@@ -78,64 +76,14 @@ namespace UnityEngine.EventSystems
             _selecting = false;
         }
 
-        /// <summary>True while the pointer is over a UI object (one the host sent SendPointerEnter to).</summary>
-        public bool IsPointerOverGameObject()
-        {
-            return _hovered != null && _hovered.activeInHierarchy;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return IsPointerOverGameObject();
-        }
-
-        /// <summary>Stand-in only: the object the pointer is over, or null.</summary>
-        public static GameObject hoveredGameObject
-        {
-            get { return _hovered; }
-        }
-
         private static void ResetStatics()
         {
             _current = null;
-            _hovered = null;
         }
 
         private static PointerEventData NewPointerData(GameObject target)
         {
-            return new PointerEventData(_current) { pointerEnter = _hovered, pointerPress = target, clickCount = 1 };
-        }
-
-        /// <summary>Stand-in only: moves the pointer onto target; exit goes to the objects left, enter to those entered (Unity's hierarchy rule).</summary>
-        public static void SendPointerEnter(GameObject target)
-        {
-            var oldChain = Chain(_hovered);
-            var newChain = Chain(target);
-            _hovered = target;
-            var data = NewPointerData(null);
-            foreach (var go in oldChain)
-            {
-                if (!newChain.Contains(go))
-                {
-                    ExecuteEvents.Execute(go, data, ExecuteEvents.pointerExitHandler);
-                }
-            }
-            foreach (var go in newChain)
-            {
-                if (!oldChain.Contains(go))
-                {
-                    ExecuteEvents.Execute(go, data, ExecuteEvents.pointerEnterHandler);
-                }
-            }
-        }
-
-        /// <summary>Stand-in only: moves the pointer off target (off everything when target is null or hovered).</summary>
-        public static void SendPointerExit(GameObject target = null)
-        {
-            if (target == null || Chain(_hovered).Contains(target))
-            {
-                SendPointerEnter(null);
-            }
+            return new PointerEventData(_current) { pointerPress = target, clickCount = 1 };
         }
 
         /// <summary>Stand-in only: presses on target (null: on empty space), clearing a selection elsewhere. Returns the object that took the press.</summary>
@@ -165,30 +113,6 @@ namespace UnityEngine.EventSystems
         public static void SendPointerClick(GameObject target)
         {
             SendPointerUp(target, SendPointerDown(target));
-        }
-
-        /// <summary>Stand-in only: the submit key on the selected object (or target when given).</summary>
-        public static bool SendSubmit(GameObject target = null)
-        {
-            var go = target != null ? target : _current?._selected;
-            return ExecuteEvents.ExecuteHierarchy(go, new BaseEventData(_current), ExecuteEvents.submitHandler) != null;
-        }
-
-        /// <summary>Stand-in only: the cancel key on the selected object (or target when given).</summary>
-        public static bool SendCancel(GameObject target = null)
-        {
-            var go = target != null ? target : _current?._selected;
-            return ExecuteEvents.ExecuteHierarchy(go, new BaseEventData(_current), ExecuteEvents.cancelHandler) != null;
-        }
-
-        private static List<GameObject> Chain(GameObject go)
-        {
-            var list = new List<GameObject>();
-            for (var t = go != null ? go.transform : null; t != null; t = t.parent)
-            {
-                list.Add(t.gameObject);
-            }
-            return list;
         }
     }
 }

@@ -84,10 +84,15 @@ namespace Galdelio.Hosting
                     default: return "unknown command: " + line + "\n";
                 }
             }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+            {
+                // A command the host can't carry out names its fault.
+                return "error: " + e.Message + "\n";
+            }
             catch (Exception e)
             {
-                // A bad command names its fault; the game's own exceptions come with their trace, as Unity logs them.
-                return "error: " + (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException ? e.Message : e.ToString()) + "\n";
+                // The game's own exceptions are logged as Unity logs them; the frame still runs.
+                Debug.LogException(e);
             }
             for (var i = 0; i < frames && !EngineLoop.QuitRequested; i++)
             {

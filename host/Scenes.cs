@@ -180,7 +180,7 @@ namespace Galdelio.Hosting
             switch (landmark.Type)
             {
                 case LandmarkType.Port:
-                    // The port's inspector fields (content ids, see NOTES-content) and its docking trigger.
+                    // The port's inspector fields (ids of src/Resources/Content/settings.json and areas.json) and its docking trigger.
                     var port = gameObject.AddComponent<PortBehaviour>();
                     var major = landmark.Name == "Port Ash";
                     port.IsMajorPort = major;

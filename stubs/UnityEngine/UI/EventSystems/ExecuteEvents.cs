@@ -1,4 +1,5 @@
 // Stand-in for Unity's UnityEngine.EventSystems.ExecuteEvents: sends an event to the handlers on a GameObject.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -27,7 +28,15 @@ namespace UnityEngine.EventSystems
             var handlers = Handlers<T>(target);
             foreach (var handler in handlers)
             {
-                functor(handler, eventData);
+                // As in Unity, a handler's exception is logged and the other handlers still run.
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             return handlers.Count > 0;
         }

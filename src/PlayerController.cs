@@ -11,6 +11,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Weapons;
 using Galdelio.Assets.Code.Galdelio.UI.Enums;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
+using Galdelio.Assets.Code.Galdelio.Utilities.ExtensionMethods;
 using Galdelio.Assets.Code.Galdelio.Utilities.Randomisation;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
@@ -86,6 +87,8 @@ public class PlayerController : Actor
         _playerInput.WhenKeyDown.Where(x => x.Option == ControlOption.Cruise).Subscribe(x => _cruising = !_cruising).AddTo(this);
         _playerInput.WhenKeyUp.Where(x => x.Option == ControlOption.Interact).Subscribe(x => Interact()).AddTo(this);
         _characterObservable.WhenEquipmentChange.Subscribe(x => EquipArmaments()).AddTo(this);
+        // Made through the project container, so no scene unload removes it.
+        aal.ReturningToTitleScreen.BindSingleTrigger(() => Destroy(gameObject), true);
     }
 
     /// <summary>

@@ -254,11 +254,35 @@ namespace Galdelio.Tests
 
             // Dying again, the other choice goes back to the title screen.
             foreach (var step in new[] { "click Cast off", "wait 40", "click Onwards!", "wait 40", "click CloseButton", "wait 40" }) Host.Execute(step);
+            FliesFromTheStart(container);
             UnityEngine.Object.FindObjectOfType<PlayerController>().ReceivedDamage(1000);
             foreach (var step in new[] { "wait 40", "click Abandon ship", "wait 40", "click End game...", "wait 300", "click Quit to Title Screen" }) Host.Execute(step);
             Host.Execute("wait 300");
             Assert.False(SceneManager.GetSceneByName("Init Game").isLoaded);
             Assert.True(SceneManager.GetSceneByName("Title Screen").isLoaded);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<PlayerController>());
+
+            // A new game from there plays on as the first did; its date moves once a game minute.
+            foreach (var step in new[] { "click New Game", "wait 300", "click Cast off", "wait 40", "click Onwards!", "wait 40", "click CloseButton", "wait 40" }) Host.Execute(step);
+            var date = FliesFromTheStart(container);
+            Host.Execute("wait 3600");
+            Assert.Equal(date + 1, container.Resolve<ICharacterService>().CurrentCharacter.GetEffectiveQualityLevel(container.Resolve<IWellKnownQualityProvider>().Date()));
+        }
+
+        /// <summary>One locomotive, at the start, flies and its supplies drain; returns the date it set out on.</summary>
+        private static int FliesFromTheStart(DiContainer container)
+        {
+            var player = UnityEngine.Object.FindObjectsOfType<PlayerController>().Single();
+            var start = container.Resolve<IConfiguration>().PlayerStartLocation;
+            Assert.Equal(start, (Vector2)player.transform.position);
+            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
+            var qualities = container.Resolve<IWellKnownQualityProvider>();
+            var supplies = captain.GetEffectiveQualityLevel(qualities.Supplies()) + captain.PercentageThroughSupply;
+
+            foreach (var step in new[] { "hold Move_Vertical 1", "wait 60", "release Move_Vertical", "wait 120" }) Host.Execute(step);
+            Assert.True(player.transform.position.y > start.y + 50f);
+            Assert.True(captain.GetEffectiveQualityLevel(qualities.Supplies()) + captain.PercentageThroughSupply < supplies);
+            return captain.GetEffectiveQualityLevel(qualities.Date());
         }
     }
 }

@@ -23,14 +23,19 @@ namespace Galdelio.Assets.Code.Galdelio.UI
         [Inject] private ICharacterRepository _characterRepository;
         [Inject] private IRepositoryManager _repositoryManager;
         [Inject] private IGameState _gameState;
+        [Inject] private ICharacterUpdateHandler _characterUpdateHandler;
+        [Inject] private ICharacterService _characterService;
+        [Inject] private IEquipmentService _equipmentService;
 
         private void Start()
         {
             // Coming back from a game leaves its flags set (and may leave it paused); fresh ones
-            // keep them from firing in the next game.
+            // keep them from firing in the next game. The update handler disposed its ticks on the
+            // way out, so it is initialised again.
             if (_gameState.ReturningToTitleScreen.Value)
             {
                 _gameState.InitGameStateReactiveProperties();
+                _characterUpdateHandler.Initialise(_characterService, _equipmentService);
             }
 
             _gameState.TitleScreen = true;

@@ -23,6 +23,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Interfaces
         private readonly IMusicService _musicService;
         private readonly IUIDirector _uiDirector;
         private readonly ICharacterService _characterService;
+        private readonly ICharacterUpdateHandler _characterUpdateHandler;
+        private readonly IEquipmentService _equipmentService;
 
         private IDeathInterstitialPresenter _deathPresenter;
 
@@ -36,7 +38,9 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Interfaces
             ISFXService sfxService,
             IMusicService musicService,
             IUIDirector uiDirector,
-            ICharacterService characterService)
+            ICharacterService characterService,
+            ICharacterUpdateHandler characterUpdateHandler,
+            IEquipmentService equipmentService)
         {
             _deathPresenterFactory = deathPresenterFactory;
             _buttonFactory = buttonFactory;
@@ -46,6 +50,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Interfaces
             _musicService = musicService;
             _uiDirector = uiDirector;
             _characterService = characterService;
+            _characterUpdateHandler = characterUpdateHandler;
+            _equipmentService = equipmentService;
         }
 
         public void Init()
@@ -117,6 +123,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Interfaces
             _deathPresenter.Destroy();
             _gameState.InDeathScreen = false;
             _gameState.InitGameStateReactiveProperties();
+            // The update handler disposed its ticks when the scenes went.
+            _characterUpdateHandler.Initialise(_characterService, _equipmentService);
             // TitleScreen stays true only while the save loads and the init scene starts to load;
             // the async load is not awaited, so it is false again before that scene finishes.
             _gameState.TitleScreen = true;

@@ -25,6 +25,7 @@ namespace Rewired
 
         public static void Hold(int actionId, float value = 1f, int playerId = 0)
         {
+            Advance();
             ActionState state = Get(playerId, actionId);
             state.Pending = value;
             state.PressOnce = false;
@@ -79,23 +80,27 @@ namespace Rewired
             return state;
         }
 
-        /// <summary>On the first read of a new frame, the fed values become the current ones.</summary>
+        /// <summary>
+        /// On a read or a feed, steps through every frame since the last one: the fed values become
+        /// the current ones in the frame after the feed, whether anything reads them or not.
+        /// </summary>
         private static void Advance()
         {
-            if (_frame == Time.frameCount)
-                return;
-            _frame = Time.frameCount;
-            foreach (ActionState state in States.Values)
+            while (_frame < Time.frameCount)
             {
-                float before = state.Value;
-                state.Value = state.Pending;
-                if (state.PressOnce)
+                _frame++;
+                foreach (ActionState state in States.Values)
                 {
-                    state.Pending = 0f;
-                    state.PressOnce = false;
+                    float before = state.Value;
+                    state.Value = state.Pending;
+                    if (state.PressOnce)
+                    {
+                        state.Pending = 0f;
+                        state.PressOnce = false;
+                    }
+                    state.Down = before == 0f && state.Value != 0f;
+                    state.Up = before != 0f && state.Value == 0f;
                 }
-                state.Down = before == 0f && state.Value != 0f;
-                state.Up = before != 0f && state.Value == 0f;
             }
         }
     }

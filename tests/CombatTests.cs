@@ -12,6 +12,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Spawning;
 using Galdelio.Assets.Code.Galdelio.Game.Weapons;
 using Galdelio.Assets.Code.Galdelio.UI.Enums;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD;
 using Galdelio.Hosting;
 using Priderel.Core.Provider;
 using UniRx;
@@ -181,6 +182,9 @@ namespace Galdelio.Tests
                 Host.Execute("wait 60");
             }
             Assert.Equal(new[] { ManifestEffect.ThrusterOff }, effects);
+            // The HUD's heat warning glows.
+            var glow = UnityEngine.Object.FindObjectOfType<SurvivalHudPresenter>().TerrorGlow;
+            Assert.True(glow.Animator.GetBool(glow.OnTrigger));
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
             Host.Execute("hold Move_Vertical 1");
             Host.Execute("wait 60");
@@ -188,6 +192,7 @@ namespace Galdelio.Tests
             // Cooled to the recovery level, it clears.
             Host.Execute("wait 600");
             Assert.Empty(effects);
+            Assert.True(glow.Animator.GetBool(glow.OffTrigger));
         }
 
         [Fact]

@@ -185,12 +185,32 @@ namespace Galdelio.Tests
             var chart = container.Resolve<IChartController>();
             var supply = _captain.PercentageThroughSupply;
             Host.Execute("press Scout");
-            // The scouting kite costs one supply, taken off the partial supply.
+            // The scouting kite costs one supply, taken off the partial supply, and flies off.
             Assert.Equal(supply - 1f, _captain.PercentageThroughSupply);
             Assert.True(container.Resolve<IScoutService>().ScoutIsScouting);
-            Host.Execute("wait 90");
+            Assert.True(UnityEngine.Object.FindObjectOfType<ScoutAnimation>().GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("FlyOff"));
+            var screen = Host.Execute("wait 90");
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<TransientMessage>(), m => m.Text.text.Contains("The kite returns with news."));
             Assert.InRange(chart.LandmarksFound.Count, 1, 3);
+            Assert.Contains("ChartButton [button]\nNotification: " + chart.LandmarksFound.Count + "\n", screen);
+
+            // The chart opens and closes twice (its button, then its key), and clears the badge.
+            var gameState = container.Resolve<IGameState>();
+            foreach (var step in new[] { "click ChartButton", "click ChartButton", "press Chart", "press Chart" })
+            {
+                var open = !gameState.InChart;
+                screen = Host.Execute(step);
+                Assert.Equal(open, gameState.InChart);
+                // A key pressed again is first released.
+                Host.Execute("wait 1");
+            }
+            Assert.DoesNotContain("Notification:", screen);
+
+            // A second scout goes out and comes back to scout again.
+            Host.Execute("press Scout");
+            Assert.True(container.Resolve<IScoutService>().ScoutIsScouting);
+            Host.Execute("wait 90");
+            Assert.False(container.Resolve<IScoutService>().ScoutIsScouting);
         }
     }
 }

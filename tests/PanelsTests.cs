@@ -115,7 +115,8 @@ namespace Galdelio.Tests
             screen = Run("click ProfileButton");
             Assert.DoesNotContain("Key of Dreams", screen);
             Assert.Contains("Name: Captain\n", screen);
-            Run("click HeaderButton");
+            // The facet's entry shows no level.
+            Assert.Contains("Text: <b>Iron Will</b>\nYou do not bend.\nTitle: \n", Run("click HeaderButton"));
         }
     }
 }

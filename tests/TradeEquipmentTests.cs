@@ -78,6 +78,8 @@ namespace Galdelio.Tests
             Row("Crates of Tea", "Button").onClick.Invoke();
             Assert.Equal(50, captain.GetEffectiveQualityLevel(sovereigns));
             Assert.Equal(0, captain.GetEffectiveQualityLevel(tea));
+            // Its row no longer shows a count owned.
+            Assert.Contains("Title: Crates of Tea\nButtonText: Sell\nQuantityOfItems: 1\nMoreButton [button]\n", Host.Execute("show"));
         }
 
         [Fact]

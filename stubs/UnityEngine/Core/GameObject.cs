@@ -164,12 +164,13 @@ namespace UnityEngine
             return null;
         }
 
+        // The object itself is always searched, as in Unity; only inactive children are skipped.
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
             yield return this;
             foreach (var child in transform.Children.ToArray())
             {
+                if (!includeInactive && !child.gameObject.activeInHierarchy) continue;
                 foreach (var g in child.gameObject.SelfAndDescendants(includeInactive)) yield return g;
             }
         }

@@ -13,7 +13,7 @@ namespace UnityEngine
     /// <summary>
     /// Format of Resources/<path>.json: an object whose members are the asset's public and [SerializeField] fields.
     /// Optional "$type" names the asset type (needed for an untyped Load of a ScriptableObject). A field of a
-    /// UnityEngine.Object type holds a Resources path string ("$root", or "$root/child/path": that object's component of that type in the prefab being built), or an inline object for a ScriptableObject (or the
+    /// UnityEngine.Object type holds a Resources path string ("$root", or "$root/child/path": that object, or its component of that type, in the prefab being built), or an inline object for a ScriptableObject (or the
     /// fields of a prefab's own component, e.g. its blank child's collider). A prefab
     /// may list further root components in "$components" (type names, or objects with "$type" and fields),
     /// and give its root's "$tag" and "$layer". An inline object for a component field may add "$children" under it:
@@ -240,6 +240,7 @@ namespace UnityEngine
                     case JsonToken.String when ((string)reader.Value).StartsWith("$root"):
                         var rootPath = (string)reader.Value;
                         var named = rootPath == "$root" ? _building.transform : _building.transform.Find(rootPath.Substring(6));
+                        if (objectType == typeof(GameObject)) return named.gameObject;
                         return named.GetComponent(objectType) ?? named.gameObject.AddComponentSilently(objectType, true);
                     case JsonToken.String:
                         return Load((string)reader.Value, objectType);

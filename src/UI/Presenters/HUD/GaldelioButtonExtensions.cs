@@ -22,8 +22,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
 		public static void ClearNotification( this Button button )
 		{
 			GameObject notificationObject = FetchNotificationGameObject( button );
-			notificationObject.GetComponentInChildren<Text>().text = (0).ToString();
 			notificationObject.SetActive( false );
+			notificationObject.GetComponentInChildren<Text>().text = (0).ToString();
 		}
 
 		/// <summary>

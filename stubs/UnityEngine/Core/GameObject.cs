@@ -133,8 +133,9 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
+        // The object itself is always searched, active or not, as in Unity; only inactive children are skipped.
         public Component GetComponentInChildren(Type type, bool includeInactive) =>
-            SelfAndDescendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+            GetComponent(type) ?? SelfAndDescendants(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
@@ -164,13 +165,12 @@ namespace UnityEngine
             return null;
         }
 
-        // The object itself is always searched, as in Unity; only inactive children are skipped.
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
+            if (!includeInactive && !activeInHierarchy) yield break;
             yield return this;
             foreach (var child in transform.Children.ToArray())
             {
-                if (!includeInactive && !child.gameObject.activeInHierarchy) continue;
                 foreach (var g in child.gameObject.SelfAndDescendants(includeInactive)) yield return g;
             }
         }

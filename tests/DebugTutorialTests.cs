@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Tutorial;
-using Galdelio.Assets.Code.Galdelio.UI.Presenters.Debug;
 using Galdelio.Hosting;
 using Priderel.Core.DataInterfaces;
 using UnityEngine;
@@ -58,10 +57,11 @@ namespace Galdelio.Tests
 
             Host.Execute("press Debug");
             Host.Execute("wait 2");
-            var adjuster = UnityEngine.Object.FindObjectOfType<DebugDateAdjuster>();
-            adjuster.inputField.text = "40";
+            // Set with the field empty throws (logged, as Unity logs it); the button still sets the date after.
             Host.Execute("click SetButton #1");
-            adjuster.inputField.text = "2";
+            Host.Execute("set inputField #1 = 40");
+            Host.Execute("click SetButton #1");
+            Host.Execute("set inputField #1 = 2");
             var screen = Host.Execute("click PlusButton");
 
             Assert.Equal(42, captain.GetQualityLevel(date));

@@ -7,11 +7,28 @@ namespace UniRx
 {
     public static class UnityEventExtensions
     {
-        public static IObservable<Unit> AsObservable(this UnityEvent unityEvent) =>
-            Rx.FromEvent<UnityAction, Unit>(h => () => h(Unit.Default), unityEvent.AddListener, unityEvent.RemoveListener).Wrap();
+        /// <summary>A listener a subscription; as in UniRx, a subscriber's exception reaches the invoker and leaves it subscribed.</summary>
+        public static IObservable<Unit> AsObservable(this UnityEvent unityEvent) => new ListenerObservable<Unit>(observer =>
+        {
+            UnityAction call = () => observer.OnNext(Unit.Default);
+            unityEvent.AddListener(call);
+            return Disposable.Create(() => unityEvent.RemoveListener(call));
+        });
 
         public static IObservable<T> AsObservable<T>(this UnityEvent<T> unityEvent) =>
             Rx.FromEvent<UnityAction<T>, T>(h => x => h(x), unityEvent.AddListener, unityEvent.RemoveListener).Wrap();
+    }
+
+    internal sealed class ListenerObservable<T> : IObservable<T>
+    {
+        private readonly System.Func<System.IObserver<T>, System.IDisposable> _subscribe;
+
+        public ListenerObservable(System.Func<System.IObserver<T>, System.IDisposable> subscribe)
+        {
+            _subscribe = subscribe;
+        }
+
+        public System.IDisposable Subscribe(System.IObserver<T> observer) => _subscribe(observer);
     }
 
     public static class UnityUIComponentExtensions

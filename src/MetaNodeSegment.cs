@@ -78,7 +78,7 @@ public class MetaNodeSegment : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the pooled nodes and puts the stand-ins back in place of the scenes' own graphs.
+    /// Puts the stand-ins back in place of the scenes' own graphs and returns the pooled nodes of those no actor is still on.
     /// </summary>
     public void Despawn()
     {
@@ -86,7 +86,8 @@ public class MetaNodeSegment : MonoBehaviour
         {
             if (_graphs[pair.Key] != pair.Value)
                 Replace(pair.Key, pair.Value);
-            DespawnNodes(pair.Value);
+            if (!pair.Value.Actors.Any(x => x != null))
+                DespawnNodes(pair.Value);
         }
     }
 

@@ -172,6 +172,8 @@ namespace Galdelio.Tests
             var scene = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().Where(s => s.NodeGraph != null && s.GaldelioScene != null)
                 .OrderBy(s => !agents.AnySpawnedInScene(s)).ThenBy(s => Vector2.Distance(s.transform.position, player.transform.position)).First();
             for (var i = 0; i < 50 && !agents.AnySpawnedInScene(scene); i++) container.Resolve<ISpawnService>().TrySpawn(scene);
+            // A fresh spawn starts in the next frame.
+            Host.Execute("wait 1");
             var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().First(a => a.GetComponent<AgentBehaviour>().SceneBehaviour == scene);
             // It holds still until the shell strikes, with no other agent in the way.
             foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);

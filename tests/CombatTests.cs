@@ -92,8 +92,9 @@ namespace Galdelio.Tests
             // The agent farthest from the player, out of reach of its wrath.
             var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a.CurrentOpponent == null && a.GetCurrentNodeGraph().Nodes.Any())
                 .OrderBy(a => Vector2.Distance(a.transform.position, player.transform.position)).Last();
-            // The others go, lest they shoot the locomotive down meanwhile.
+            // The others go, lest they shoot the locomotive down meanwhile, and so do the rocks, lest one stand in its path.
             foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
+            foreach (var rock in UnityEngine.Object.FindObjectsOfType<CircleCollider2D>().Where(c => c.name == "Obstacle")) UnityEngine.Object.Destroy(rock.gameObject);
             // With no opponent the agent follows a passion. Hunting, setting out from another node, it picks a node of a
             // neighbouring graph, paths to its exit and moves onto that graph.
             var start = agent.GetCurrentNodeGraph();
@@ -219,6 +220,8 @@ namespace Galdelio.Tests
             agent.PrimaryWeapon.Category = ArmamentCategory.Ramming;
             agent.transform.position = player.transform.position + new Vector3(0, 300);
             agent.ActorRb.rotation = 180;
+            agent.ActorRb.velocity = Vector2.zero;
+            agent.ActorRb.angularVelocity = 0;
             agent.enabled = true;
             agent.SetOpponent(player.gameObject);
             agent.CurrentTactic = ram;

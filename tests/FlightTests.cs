@@ -53,13 +53,14 @@ namespace Galdelio.Tests
 
         private int Level(Priderel.Core.Quality quality) => _captain.GetEffectiveQualityLevel(quality);
 
-        /// <summary>Runs the frames a second at a time, with no rock of the scenery in the locomotive's way.</summary>
+        /// <summary>Runs the frames a second at a time, with no rock of the scenery nor marauder in the locomotive's way.</summary>
         private static string Fly(int frames)
         {
             var screen = "";
             for (var i = 0; i < frames; i += 60)
             {
                 foreach (var rock in UnityEngine.Object.FindObjectsOfType<CircleCollider2D>().Where(c => c.name == "Obstacle")) UnityEngine.Object.Destroy(rock.gameObject);
+                foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentController>()) UnityEngine.Object.Destroy(agent.gameObject);
                 screen = Host.Execute("wait " + Math.Min(60, frames - i));
             }
             return screen;
@@ -101,9 +102,14 @@ namespace Galdelio.Tests
             // Thrusting heats the locomotive (short of its threshold here); the HUD reads the heat once a tick.
             Host.Execute("hold Move_Vertical 1");
             var screen = Fly(1200);
+            // The heat rises and falls by a point between the readings: half a tick after a new one, it has risen past it.
+            int Shown() => int.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"OtherValueText: (\d+)%").Groups[1].Value);
+            var reading = Shown();
+            for (var i = 0; i < 60 && Shown() == reading; i++) screen = Fly(1);
+            screen = Fly(30);
             var heat = _captain.Heat;
             Assert.True(heat > 50);
-            var shown = int.Parse(System.Text.RegularExpressions.Regex.Match(screen, @"OtherValueText: (\d+)%").Groups[1].Value);
+            var shown = Shown();
             Assert.InRange(shown, 50, heat);
 
             Host.Execute("release Move_Vertical");
@@ -153,8 +159,8 @@ namespace Galdelio.Tests
             });
 
             // Flying into a streamed-in scene shows its entrance message ahead of the locomotive; on into its spectacle, the arch shows its
-            // description and awards its experience and terror (the terror's own rise may add some).
-            var arch = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().First(x => x.name == "Weeping Arch");
+            // description and awards its experience and terror (the terror's own rise may add some). An arch the flight did not pass through.
+            var arch = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().First(x => x.name == "Weeping Arch" && !x.GetComponentInChildren<SpectacleBehaviour>().IsDiscovered.Value);
             var spectacle = arch.GetComponentInChildren<SpectacleBehaviour>();
             var progression = container.Resolve<ICharacterProgressionService>();
             int experience = progression.CurrentExperience(), terror = Level(_qualities.Terror());
@@ -173,12 +179,21 @@ namespace Galdelio.Tests
         {
             NewGame();
             var rock = UnityEngine.Object.FindObjectsOfType<SceneBehaviour>().First(x => x.name == "Rocks").transform.Find("Obstacle");
-            // A grazing strike keeps the speed along the rock.
+            // Frame by frame, with no marauder to knock the locomotive off its course.
+            void Wait(int frames)
+            {
+                for (var i = 0; i < frames; i++)
+                {
+                    foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentController>()) UnityEngine.Object.Destroy(agent.gameObject);
+                    Host.Execute("wait 1");
+                }
+            }
+            // A grazing strike keeps the speed along the rock. Flown on far past it, the locomotive may leave the rock's segment, which then unloads.
             _player.transform.position = rock.position - new Vector3(65, 800);
             _player.transform.rotation = Quaternion.identity;
             var hull = Level(_qualities.Hull());
             Host.Execute("hold Move_Vertical 1");
-            Host.Execute("wait 240");
+            for (var i = 0; i < 240 && Level(_qualities.Hull()) == hull; i++) Wait(1);
             // Base damage 5 x "lots" 4 at fast momentum.
             Assert.Equal(hull - 20, Level(_qualities.Hull()));
 
@@ -187,11 +202,13 @@ namespace Galdelio.Tests
                 _player.transform.position = rock.position - new Vector3(65, 80);
                 _player.transform.rotation = Quaternion.identity;
                 _player.ActorRb.velocity = new Vector2(0, 290);
-                Host.Execute("wait 10");
+                Wait(20);
             }
+            // At once, within the cooldown; then, back below the rock, the cooldown runs out.
             RamAgain();
             Assert.Equal(hull - 20, Level(_qualities.Hull()));
-            Host.Execute("wait 60");
+            _player.transform.position = rock.position - new Vector3(65, 800);
+            Wait(60);
             RamAgain();
             Assert.Equal(hull - 40, Level(_qualities.Hull()));
         }

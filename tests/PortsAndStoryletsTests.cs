@@ -48,8 +48,9 @@ namespace Galdelio.Tests
                 UnityEngine.Object.FindObjectsOfType<PortBehaviour>().First(p => p.LandmarkName == "Port Ash").Dock();
                 return Host.Execute("wait 40");
             }
-            // North from the start at (0, -900), with no marauder in the way; released, the locomotive coasts to a stop inside the port.
+            // North from the start at (0, -900), with no marauder nor rock in the way; released, the locomotive coasts to a stop inside the port.
             foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentController>()) UnityEngine.Object.Destroy(agent.gameObject);
+            foreach (var rock in UnityEngine.Object.FindObjectsOfType<CircleCollider2D>().Where(c => c.name == "Obstacle")) UnityEngine.Object.Destroy(rock.gameObject);
             Host.Execute("hold Move_Vertical 1");
             Host.Execute("wait 180");
             Host.Execute("release Move_Vertical");
@@ -79,10 +80,16 @@ namespace Galdelio.Tests
             Host.Execute("click CloseButton");
 
             // Flown into, the Drifting Wreck prompts with the Interact key; interacting opens its must event, whose salvage gives the Key of Dreams.
+            // Set off on the way from the start, so as not to stray out of the wreck's segment (which then unloads), with no marauder (spawned as
+            // the locomotive arrives) nor rock in the way.
             var wreck = UnityEngine.Object.FindObjectsOfType<DiscoveryBehaviour>().Single(d => d.LandmarkName == "A Drifting Wreck");
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-            player.transform.position = wreck.transform.position - new Vector3(0, 300);
-            player.transform.rotation = Quaternion.identity;
+            var heading = (wreck.transform.position - player.transform.position).normalized;
+            player.transform.position = wreck.transform.position - heading * 300;
+            player.transform.rotation = Quaternion.Euler(0, 0, -Mathf.Atan2(heading.x, heading.y) * Mathf.Rad2Deg);
+            Host.Execute("wait 1");
+            foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentController>()) UnityEngine.Object.Destroy(agent.gameObject);
+            foreach (var rock in UnityEngine.Object.FindObjectsOfType<CircleCollider2D>().Where(c => c.name == "Obstacle")) UnityEngine.Object.Destroy(rock.gameObject);
             Host.Execute("hold Move_Vertical 1");
             Host.Execute("wait 60");
             Host.Execute("release Move_Vertical");

@@ -249,13 +249,13 @@ namespace Galdelio.Tests
 
             Host.Execute("click Resume from last autosave");
             // The last autosave was made as the new game began: its opening storylet comes back, the hull is whole.
-            Assert.Contains("Title: The Maiden Voyage\n", Host.Execute("wait 300"));
+            Assert.Contains("Title: The Maiden Voyage\n", Calmly("wait 300"));
             Assert.False(container.Resolve<IGameState>().InDeathScreen);
             Assert.True(SceneManager.GetSceneByName("Init Game").isLoaded);
             Assert.Equal(whole, container.Resolve<ICharacterService>().CurrentCharacter.GetEffectiveQualityLevel(hull));
 
             // Dying again, the other choice goes back to the title screen.
-            foreach (var step in new[] { "click Cast off", "wait 40", "click Onwards!", "wait 40", "click CloseButton", "wait 40" }) Host.Execute(step);
+            Calmly("click Cast off", "wait 40", "click Onwards!", "wait 40", "click CloseButton", "wait 40");
             FliesFromTheStart(container);
             UnityEngine.Object.FindObjectOfType<PlayerController>().ReceivedDamage(1000);
             foreach (var step in new[] { "wait 40", "click Abandon ship", "wait 40", "click End game...", "wait 300", "click Quit to Title Screen" }) Host.Execute(step);
@@ -265,10 +265,26 @@ namespace Galdelio.Tests
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<PlayerController>());
 
             // A new game from there plays on as the first did; its date moves once a game minute.
-            foreach (var step in new[] { "click New Game", "wait 300", "click Cast off", "wait 40", "click Onwards!", "wait 40", "click CloseButton", "wait 40" }) Host.Execute(step);
+            Calmly("click New Game", "wait 300", "click Cast off", "wait 40", "click Onwards!", "wait 40", "click CloseButton", "wait 40");
             var date = FliesFromTheStart(container);
-            Host.Execute("wait 3600");
+            Calmly("wait 3600");
             Assert.Equal(date + 1, container.Resolve<ICharacterService>().CurrentCharacter.GetEffectiveQualityLevel(container.Resolve<IWellKnownQualityProvider>().Date()));
+        }
+
+        /// <summary>Runs the commands a frame at a time, with no marauder about to knock the locomotive off the start or shoot it down; returns the last screen.</summary>
+        private static string Calmly(params string[] steps)
+        {
+            var screen = "";
+            foreach (var step in steps)
+            {
+                var frames = step.StartsWith("wait ") ? int.Parse(step.Substring(5)) : 1;
+                for (var i = 0; i < frames; i++)
+                {
+                    foreach (var agent in UnityEngine.Object.FindObjectsOfType<AgentController>()) UnityEngine.Object.Destroy(agent.gameObject);
+                    screen = Host.Execute(frames == 1 ? step : "wait 1");
+                }
+            }
+            return screen;
         }
 
         /// <summary>One locomotive, at the start, flies and its supplies drain; returns the date it set out on.</summary>

@@ -28,7 +28,7 @@ namespace Galdelio.Hosting
 
     /// <summary>
     /// Commands, one a line: hold ACTION [VALUE] | release ACTION | press ACTION | click NAME [#N] |
-    /// set NAME [#N] = VALUE | wait N | show | quit. Each one but show and quit runs a frame (wait: N frames), then the screen prints.
+    /// set NAME [#N] = VALUE | load SCENE | wait N | show | quit. Each one but show and quit runs a frame (wait: N frames), then the screen prints.
     /// </summary>
     public static class Host
     {
@@ -44,7 +44,7 @@ namespace Galdelio.Hosting
             ProjectContext.Instance.Container.Resolve<Galdelio.Assets.Code.Galdelio.Game.Config.IConfiguration>().EditorMode = Application.isEditor;
             Scenes.RegisterProcedural();
             SceneManager.LoadScene(scene);
-            // The scene loads in the first frame; its Start runs in the second.
+            // The scene loads and starts in the first frame; what its Start creates starts in the second.
             EngineLoop.Step();
             EngineLoop.Step();
         }
@@ -77,6 +77,7 @@ namespace Galdelio.Hosting
                     case "press": HostInput.Press(rest); break;
                     case "click": EventSystem.SendPointerClick(Find<Button>(rest).gameObject); break;
                     case "set": Set(rest); break;
+                    case "load": SceneManager.LoadScene(rest, LoadSceneMode.Additive); break;
                     case "wait": frames = int.Parse(rest); break;
                     case "quit": EngineLoop.QuitRequested = true; return "";
                     case "show": frames = 0; break;

@@ -102,7 +102,7 @@ namespace Galdelio.Hosting
                 go.AddComponent<BoxCollider2D>().isTrigger = true;
                 var tutorial = go.AddComponent<TutorialBehaviour>();
                 tutorial.TutorialId = 7;
-                tutorial.Text = New("Text", go.transform).AddComponent<TextMeshPro>();
+                tutorial.Text = go.AddComponent<TextMeshPro>();
                 tutorial.Text.text = "Press [Interact] to dock";
             });
         }

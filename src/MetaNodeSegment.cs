@@ -96,14 +96,17 @@ public class MetaNodeSegment : MonoBehaviour
     /// </summary>
     public void Connect(MetaNodeSegment other)
     {
-        var pair = _graphs.Values.SelectMany(x => other.GetGraphs(), (a, b) => new { a, b })
+        var pair = _graphs.Values.SelectMany(x => other._graphs.Values, (a, b) => new { a, b })
             .OrderBy(x => Distance(x.a, x.b)).FirstOrDefault();
         if (pair != null) Link(pair.a, pair.b);
     }
 
+    /// <summary>
+    /// The graphs with nodes to path on: a loaded scene's own, or a spawned stand-in.
+    /// </summary>
     public IEnumerable<NodeGraph> GetGraphs()
     {
-        return _graphs.Values;
+        return _graphs.Values.Where(x => x != null && x.Nodes.Length > 0);
     }
 
     /// <summary>

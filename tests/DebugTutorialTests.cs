@@ -2,11 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
-using Galdelio.Assets.Code.Galdelio.Game.Tutorial;
 using Galdelio.Hosting;
 using Priderel.Core.DataInterfaces;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Zenject;
 using Xunit;
@@ -41,14 +39,6 @@ namespace Galdelio.Tests
             return ProjectContext.Instance.Container.Resolve<ICharacterService>();
         }
 
-        /// <summary>Loads a scene the host registers into the game; returns its first object.</summary>
-        private static GameObject LoadScene(string name)
-        {
-            SceneManager.LoadScene(name, LoadSceneMode.Additive);
-            Host.Execute("wait 2");
-            return SceneManager.GetSceneByName(name).GetRootGameObjects()[0];
-        }
-
         [Fact]
         public void TheDebugPanelAdjustsTheDate()
         {
@@ -72,12 +62,13 @@ namespace Galdelio.Tests
         public void ATouchedTutorialIsReadAndNotShownAgain()
         {
             var captain = NewGame().CurrentCharacter;
-            var tutorial = LoadScene("Tutorial Test").GetComponent<TutorialBehaviour>();
+            var screen = Host.Execute("load Tutorial Test");
 
-            Assert.Contains("<sprite name=\"key_", tutorial.Text.text);
+            Assert.Contains("Tutorial: Press <sprite name=\"key_f\">", screen);
             Assert.Contains(7, captain.TutorialState.TutorialsViewed);
-            SceneManager.UnloadSceneAsync("Tutorial Test");
-            Assert.False(LoadScene("Tutorial Test").activeSelf);
+            Host.Execute("hold Move_Vertical 1");
+            Assert.DoesNotContain("Tutorial:", Host.Execute("wait 240"));
+            Assert.DoesNotContain("Tutorial:", Host.Execute("load Tutorial Test"));
         }
 
         [Fact]
@@ -86,7 +77,7 @@ namespace Galdelio.Tests
             NewGame();
             var passes = 0;
             Application.logMessageReceived += (message, stack, type) => passes += message == "IntegrationTest Pass" ? 1 : 0;
-            LoadScene("World Label Test");
+            Host.Execute("load World Label Test");
             Assert.Equal(0, passes);
 
             Host.Execute("wait 90");

@@ -18,6 +18,7 @@ namespace TMPro
     }
 
     /// <summary>Text placed in the world; its bounds are estimated at one unit a character, one line high.</summary>
+    [RequireComponent(typeof(MeshRenderer))]
     public class TextMeshPro : TMP_Text
     {
         public Color faceColor { get; set; }

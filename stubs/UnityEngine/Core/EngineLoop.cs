@@ -36,8 +36,9 @@ namespace UnityEngine
             Time.unscaledTime += FrameTime;
             Time.time += Time._deltaTime;
 
-            RunStarts();
+            // A scene loaded this frame starts before the frame's updates, as in Unity.
             SceneManager.ProcessLoads();
+            RunStarts();
 
             Time._inFixedStep = true;
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1E-05f && Time.fixedDeltaTime > 0f)

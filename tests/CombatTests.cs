@@ -89,15 +89,22 @@ namespace Galdelio.Tests
             Host.Execute("wait 300");
             Spawn(container, true);
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-            // The agent farthest from the player, out of reach of its wrath.
+            // The agent farthest from the player. While it hunts, the wrath of nearness reaches no one, and a wander that ends far from the locomotive despawns no agent.
             var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a.CurrentOpponent == null && a.GetCurrentNodeGraph().Nodes.Any())
                 .OrderBy(a => Vector2.Distance(a.transform.position, player.transform.position)).Last();
+            var near = container.Resolve<IWrathLibrary>().GetProvocitations(ProvocationEvent.Periodic).Single();
+            var wrathDistance = near.Distance;
+            near.Distance = 0;
+            container.Resolve<IPassionLibrary>().GetWanderPassion().DespawnOnFinish = false;
             // The others go, lest they shoot the locomotive down meanwhile, and so do the rocks, lest one stand in its path.
             foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
             foreach (var rock in UnityEngine.Object.FindObjectsOfType<CircleCollider2D>().Where(c => c.name == "Obstacle")) UnityEngine.Object.Destroy(rock.gameObject);
             // With no opponent the agent follows a passion. Hunting, setting out from another node, it picks a node of a
             // neighbouring graph, paths to its exit and moves onto that graph.
             var start = agent.GetCurrentNodeGraph();
+            // From an exit the path to that exit is the node alone; a round trip through a neighbour would hand the agent back and forth between two exits.
+            var exit = start.ExitNodes.First();
+            Assert.Same(exit, Assert.Single(container.Resolve<MetaNodeGraph>().LongDistancePathFind(exit, exit)));
             agent.CurrentPassion = container.Resolve<IPassionLibrary>().GetPassions().Single(p => p.LeaveGraph);
             agent._passionLocus = null;
             agent.transform.position = start.Nodes.OrderBy(n => Vector2.Distance(n.transform.position, agent.transform.position)).Last().transform.position;
@@ -110,6 +117,7 @@ namespace Galdelio.Tests
             Assert.True(Vector2.Distance(agent.transform.position, position) > 100);
 
             // Kept near the player, its wrath grows each provocation period.
+            near.Distance = wrathDistance;
             agent.enabled = false;
             agent.ActorRb.velocity = Vector2.zero;
             agent.transform.position = player.transform.position + new Vector3(0, 800);

@@ -54,6 +54,11 @@ namespace Galdelio.Assets.Code.Galdelio.AI
             {
                 return null;
             }
+            // A node's path to itself is the node alone, not a round trip through a neighbour.
+            if (start == end)
+            {
+                return new List<AStarNode> { start };
+            }
 
             // nf maps each node to the node it was reached from; rd holds the cost so far; rdm
             // holds the value used to pick the next node.

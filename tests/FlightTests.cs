@@ -167,7 +167,7 @@ namespace Galdelio.Tests
             _player.ResetPlayer();
             _player.transform.rotation = Quaternion.identity;
             _player.transform.position = arch.transform.position - new Vector3(0, 300);
-            Host.Execute("wait 90");
+            Fly(90);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<TransientMessage>(), m => m.Text.text.Contains("Weeping Arch"));
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<TransientMessage>(), m => m.Text.text.Contains(spectacle.Description));
             Assert.Equal(experience + spectacle.ExperienceGained, progression.CurrentExperience());

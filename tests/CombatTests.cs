@@ -89,7 +89,8 @@ namespace Galdelio.Tests
             Host.Execute("wait 300");
             Spawn(container, true);
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-            // The agent farthest from the player. While it hunts, the wrath of nearness reaches no one, and a wander that ends far from the locomotive despawns no agent.
+            // The agent farthest from the player. While it hunts, the wrath of nearness reaches no one, and a wander that ends
+            // far from the locomotive despawns no agent.
             var agent = UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a.CurrentOpponent == null && a.GetCurrentNodeGraph().Nodes.Any())
                 .OrderBy(a => Vector2.Distance(a.transform.position, player.transform.position)).Last();
             var near = container.Resolve<IWrathLibrary>().GetProvocitations(ProvocationEvent.Periodic).Single();
@@ -102,7 +103,8 @@ namespace Galdelio.Tests
             // With no opponent the agent follows a passion. Hunting, setting out from another node, it picks a node of a
             // neighbouring graph, paths to its exit and moves onto that graph.
             var start = agent.GetCurrentNodeGraph();
-            // From an exit the path to that exit is the node alone; a round trip through a neighbour would hand the agent back and forth between two exits.
+            // From an exit the path to that exit is the node alone; a round trip through a neighbour would hand the agent back
+            // and forth between two exits.
             var exit = start.ExitNodes.First();
             Assert.Same(exit, Assert.Single(container.Resolve<MetaNodeGraph>().LongDistancePathFind(exit, exit)));
             agent.CurrentPassion = container.Resolve<IPassionLibrary>().GetPassions().Single(p => p.LeaveGraph);

@@ -149,6 +149,56 @@ namespace Galdelio.Tests
         }
 
         [Fact]
+        public void ResumingAfterAnInterruptPlaysTheQueuedTrackOnceAndWithNothingQueuedStaysSilent()
+        {
+            var music = Start().Resolve<IMusicService>();
+            var region = AudioClip.Create("Region", 44100, 2, 44100, false);
+            var combat = AudioClip.Create("Combat", 44100, 2, 44100, false);
+            var errors = 0;
+            Application.LogCallback count = (m, s, t) => errors += t == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += count;
+
+            // With nothing queued before the interrupt, there is nothing to resume.
+            music.PlayInterrupt(combat, true);
+            Steps(110);
+            music.StopInterruptAndResume();
+            Steps(110);
+            Assert.False(Playing(combat));
+            Assert.Equal(0, errors);
+
+            music.QueueMusic(region, 8, 0f);
+            music.PlayInterrupt(combat, true);
+            Steps(110);
+            music.StopInterruptAndResume();
+            Steps(110);
+            Assert.True(Playing(region));
+            // Once the resumed track ends, the queue is empty.
+            Steps(80);
+            Assert.False(Playing(region));
+            Application.logMessageReceived -= count;
+        }
+
+        [Fact]
+        public void ATrackQueuedWhileTheNextWaitsOutItsDelayPlaysAfterIt()
+        {
+            var music = Start().Resolve<IMusicService>();
+            var first = AudioClip.Create("First", 44100, 2, 44100, false);
+            var second = AudioClip.Create("Second", 44100, 2, 44100, false);
+            var third = AudioClip.Create("Third", 44100, 2, 44100, false);
+
+            music.QueueMusic(first, 8, 0f);
+            music.QueueMusic(second, 8, 1f);
+            // The first has ended and the second waits out its one-second delay.
+            Steps(80);
+            music.QueueMusic(third, 8, 0f);
+            Steps(2);
+            Assert.True(Playing(second));
+            Steps(68);
+            Assert.True(Playing(third));
+            Assert.False(Playing(second));
+        }
+
+        [Fact]
         public void TheRegionsMusicPlaysAndAHostileAgentInterruptsItWithCombatMusic()
         {
             var container = Start();

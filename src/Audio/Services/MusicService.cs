@@ -98,9 +98,14 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
             }
 
             // Only starts the queue when nothing is playing; otherwise the running ProcessQueue
-            // picks up slot 1 when the current clip ends.
+            // picks up slot 1 when the current clip ends. A step still waiting out its delay is
+            // replaced, so only one ProcessQueue runs.
             if (!_musicTrack.isPlaying)
-            _musicQueued = Observable.FromCoroutine(ProcessQueue).Subscribe(_ => { });
+            {
+                if (_musicQueued != null)
+                    _musicQueued.Dispose();
+                _musicQueued = Observable.FromCoroutine(ProcessQueue).Subscribe(_ => { });
+            }
         }
 
         public void PlayInterrupt(AudioClip clip, bool forceLoop = true)
@@ -142,6 +147,8 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
         public void PlayQueued()
         {
             if (_musicTrack.isPlaying) return;
+            if (_musicQueued != null)
+                _musicQueued.Dispose();
             _musicQueued = Observable.FromCoroutine(ProcessQueue).Subscribe(_ => { });
         }
 
@@ -161,6 +168,7 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
         /// </summary>
         private IEnumerator ProcessQueue()
         {
+            if (_trackQueue[0] == null) yield break;
             PlayTrack(_trackQueue[0]);
 
             while (_musicTrack.isPlaying)
@@ -223,10 +231,8 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
             }
 
             _musicTrack.Stop();
-            // Slot 1 is copied but not cleared, so the same track sits in both slots until
-            // ProcessQueue advances again.
             _trackQueue[0] = _trackQueue[1];
-            
+            _trackQueue[1] = null;
         }
 
         /// <summary>

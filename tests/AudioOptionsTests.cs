@@ -199,6 +199,34 @@ namespace Galdelio.Tests
         }
 
         [Fact]
+        public void EffectSourcesReturnAtTheirClipsEndAndTheAtmosphereSetAgainPlays()
+        {
+            var sfx = Start().Resolve<ISFXService>();
+            var effect = sfx.Play(AudioClip.Create("Effect", 44100, 2, 44100, false));
+            Steps(50);
+            Assert.True(effect.gameObject.activeSelf);
+            Steps(15);
+            Assert.False(effect.gameObject.activeSelf);
+
+            // Stopped at once, then set again with the same clip; faded out, then set with another.
+            var wind = AudioClip.Create("Wind", 44100 * 60, 2, 44100, false);
+            var storm = AudioClip.Create("Storm", 44100 * 60, 2, 44100, false);
+            sfx.SetAtmosphere(wind);
+            sfx.StopAtmosphere();
+            Steps(2);
+            sfx.SetAtmosphere(wind);
+            Steps(2);
+            Assert.True(Playing(wind));
+            sfx.StopAtmosphere(1f);
+            Steps(70);
+            sfx.SetAtmosphere(storm);
+            Steps(2);
+            var atmosphere = UnityEngine.Object.FindObjectsOfType<AudioSource>().Single(s => s.clip == storm);
+            Assert.True(atmosphere.isPlaying);
+            Assert.Equal(1f, atmosphere.volume);
+        }
+
+        [Fact]
         public void TheRegionsMusicPlaysAndAHostileAgentInterruptsItWithCombatMusic()
         {
             var container = Start();

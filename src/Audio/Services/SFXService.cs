@@ -72,18 +72,21 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
             track.outputAudioMixerGroup = _mixer.FindMatchingGroups(SFX_MIXER_NAME).FirstOrDefault();
             track.Play();
             if (!loops)
-                Observable.TimerFrame(Mathf.RoundToInt(clip.length * 100)).Subscribe(_ => _factory.Despawn(track));
+                Observable.Timer(TimeSpan.FromSeconds(clip.length)).Subscribe(_ => _factory.Despawn(track));
             return track;
         }
 
         public void SetAtmosphere(AudioClip clip)
         {
-            // Setting the clip that is already assigned does nothing, so the ambience is not
+            // Setting the clip that is already playing does nothing, so the ambience is not
             // restarted.
-            if (_atmosphereTrack.clip == clip) return;
+            if (_atmosphereTrack.clip == clip && _atmosphereTrack.isPlaying) return;
             _atmosphereTrack.clip = clip;
             if (!_atmosphereTrack.isPlaying)
+            {
+                _atmosphereTrack.volume = 1f;
                 _atmosphereTrack.Play();
+            }
         }
 
         public void Stop(AudioSource source, float fadeTime)
@@ -92,7 +95,8 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
 
         public void StopAtmosphere(float fadeTime = 0f)
         {
-            // Volume is not reset to 1 after the fade, and SetAtmosphere does not reset it either.
+            // Volume is not reset to 1 after the fade; SetAtmosphere resets it when it starts the
+            // ambience again.
             if (_atmosphereTrack.isPlaying)
                 Observable.FromCoroutine(() => FadeOutAtmosphere(fadeTime)).Subscribe();
         }
@@ -147,7 +151,7 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
             float wait = 0f;
             while (wait < fadetime)
             {
-                wait += Time.fixedDeltaTime;
+                wait += Time.unscaledDeltaTime;
                 _atmosphereTrack.volume = Mathf.Lerp(1f, 0f, wait / fadetime);
                 yield return null;
             }

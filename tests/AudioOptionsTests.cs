@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using Galdelio.Assets.Code.Galdelio.Audio.Enums;
 using Galdelio.Assets.Code.Galdelio.Audio.Interfaces;
+using Galdelio.Assets.Code.Galdelio.Audio.Managers;
+using Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
@@ -224,6 +227,29 @@ namespace Galdelio.Tests
             var atmosphere = UnityEngine.Object.FindObjectsOfType<AudioSource>().Single(s => s.clip == storm);
             Assert.True(atmosphere.isPlaying);
             Assert.Equal(1f, atmosphere.volume);
+        }
+
+        [Fact]
+        public void ALoopStoppedWithAFadeAndStartedAgainPlaysAtFullVolume()
+        {
+            Start();
+            // An actor's engine loop that fades out, started again before the fade ends.
+            var actor = new GameObject("Actor").AddComponent<ActorAudioManager>();
+            actor.gameObject.AddComponent<AudioSource>();
+            actor.Forward = actor.gameObject.AddComponent<AudioLooper>();
+            actor.Forward.MainClip = AudioClip.Create("Engine", 44100, 2, 44100, false);
+            actor.Forward.OutroType = ClipIOType.Fade;
+            actor.Forward.FadeOut = 1f;
+            var source = actor.GetComponent<AudioSource>();
+
+            actor.SetProperties(0f, 1f, 0f);
+            Steps(10);
+            actor.SetProperties(0f, 0f, 0f);
+            Steps(20);
+            actor.SetProperties(0f, 1f, 0f);
+            Steps(60);
+            Assert.True(source.isPlaying);
+            Assert.Equal(1f, source.volume);
         }
 
         [Fact]

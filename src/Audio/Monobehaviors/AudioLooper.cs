@@ -161,7 +161,10 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors
 		}
 
 		void StartMain(){
+			// A fade out still running from the last stop would silence and stop the loop.
+			StopAllCoroutines ();
 			_audioSource.clip = MainClip;
+			_audioSource.volume = _maxVolume;
 			// Pitch resets to 1, overriding any value from SetPitch.
 			_audioSource.pitch = 1f;
 			_audioSource.Play ();

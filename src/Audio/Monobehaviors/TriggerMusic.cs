@@ -22,7 +22,9 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors
 
         void OnTriggerEnter2D(Collider2D other)
         {
-            if (other.HasTag(TagName.Player))
+            // Unity sends trigger messages to disabled components too, so a disabled one (no
+            // track) queues nothing.
+            if (enabled && other.HasTag(TagName.Player))
             {
                 // Queues the track whenever a player-tagged collider enters.
                 _musicService.QueueMusic(Track, false);

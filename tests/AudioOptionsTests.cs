@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using Galdelio.Assets.Code.Galdelio.Audio.Enums;
 using Galdelio.Assets.Code.Galdelio.Audio.Interfaces;
+using Galdelio.Assets.Code.Galdelio.Audio.Managers;
+using Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.Game.Spawning;
@@ -146,6 +149,107 @@ namespace Galdelio.Tests
             music.StopInterruptAndResume();
             Steps(120);
             Assert.True(Playing(next));
+        }
+
+        [Fact]
+        public void ResumingAfterAnInterruptPlaysTheQueuedTrackOnceAndWithNothingQueuedStaysSilent()
+        {
+            var music = Start().Resolve<IMusicService>();
+            var region = AudioClip.Create("Region", 44100, 2, 44100, false);
+            var combat = AudioClip.Create("Combat", 44100, 2, 44100, false);
+            var errors = 0;
+            Application.LogCallback count = (m, s, t) => errors += t == LogType.Exception ? 1 : 0;
+            Application.logMessageReceived += count;
+
+            // With nothing queued before the interrupt, there is nothing to resume.
+            music.PlayInterrupt(combat, true);
+            Steps(110);
+            music.StopInterruptAndResume();
+            Steps(110);
+            Assert.False(Playing(combat));
+            Assert.Equal(0, errors);
+
+            music.QueueMusic(region, 8, 0f);
+            music.PlayInterrupt(combat, true);
+            Steps(110);
+            music.StopInterruptAndResume();
+            Steps(110);
+            Assert.True(Playing(region));
+            // Once the resumed track ends, the queue is empty.
+            Steps(80);
+            Assert.False(Playing(region));
+            Application.logMessageReceived -= count;
+        }
+
+        [Fact]
+        public void ATrackQueuedWhileTheNextWaitsOutItsDelayPlaysAfterIt()
+        {
+            var music = Start().Resolve<IMusicService>();
+            var first = AudioClip.Create("First", 44100, 2, 44100, false);
+            var second = AudioClip.Create("Second", 44100, 2, 44100, false);
+            var third = AudioClip.Create("Third", 44100, 2, 44100, false);
+
+            music.QueueMusic(first, 8, 0f);
+            music.QueueMusic(second, 8, 1f);
+            // The first has ended and the second waits out its one-second delay.
+            Steps(80);
+            music.QueueMusic(third, 8, 0f);
+            Steps(2);
+            Assert.True(Playing(second));
+            Steps(68);
+            Assert.True(Playing(third));
+            Assert.False(Playing(second));
+        }
+
+        [Fact]
+        public void EffectSourcesReturnAtTheirClipsEndAndTheAtmosphereSetAgainPlays()
+        {
+            var sfx = Start().Resolve<ISFXService>();
+            var effect = sfx.Play(AudioClip.Create("Effect", 44100, 2, 44100, false));
+            Steps(50);
+            Assert.True(effect.gameObject.activeSelf);
+            Steps(15);
+            Assert.False(effect.gameObject.activeSelf);
+
+            // Stopped at once, then set again with the same clip; faded out, then set with another.
+            var wind = AudioClip.Create("Wind", 44100 * 60, 2, 44100, false);
+            var storm = AudioClip.Create("Storm", 44100 * 60, 2, 44100, false);
+            sfx.SetAtmosphere(wind);
+            sfx.StopAtmosphere();
+            Steps(2);
+            sfx.SetAtmosphere(wind);
+            Steps(2);
+            Assert.True(Playing(wind));
+            sfx.StopAtmosphere(1f);
+            Steps(70);
+            sfx.SetAtmosphere(storm);
+            Steps(2);
+            var atmosphere = UnityEngine.Object.FindObjectsOfType<AudioSource>().Single(s => s.clip == storm);
+            Assert.True(atmosphere.isPlaying);
+            Assert.Equal(1f, atmosphere.volume);
+        }
+
+        [Fact]
+        public void ALoopStoppedWithAFadeAndStartedAgainPlaysAtFullVolume()
+        {
+            Start();
+            // An actor's engine loop that fades out, started again before the fade ends.
+            var actor = new GameObject("Actor").AddComponent<ActorAudioManager>();
+            actor.gameObject.AddComponent<AudioSource>();
+            actor.Forward = actor.gameObject.AddComponent<AudioLooper>();
+            actor.Forward.MainClip = AudioClip.Create("Engine", 44100, 2, 44100, false);
+            actor.Forward.OutroType = ClipIOType.Fade;
+            actor.Forward.FadeOut = 1f;
+            var source = actor.GetComponent<AudioSource>();
+
+            actor.SetProperties(0f, 1f, 0f);
+            Steps(10);
+            actor.SetProperties(0f, 0f, 0f);
+            Steps(20);
+            actor.SetProperties(0f, 1f, 0f);
+            Steps(60);
+            Assert.True(source.isPlaying);
+            Assert.Equal(1f, source.volume);
         }
 
         [Fact]

@@ -146,9 +146,13 @@ namespace Galdelio.Tests
             // 6 to 10 units a second toward the target, from within 1 unit of the origin.
             Assert.All(members, m => Assert.InRange(m.transform.position.x, 4f, 12f));
 
+            // The swarm moves on without touching the swarmlets killed before it.
+            var errors = 0;
+            Application.logMessageReceived += (m, s, t) => errors += t == LogType.Exception ? 1 : 0;
             swarm.Kill();
             Steps(10);
             Assert.Empty(Object.FindObjectsOfType<Swarmlet>());
+            Assert.Equal(0, errors);
             Assert.Equal(5, swarmGo.transform.Cast<Transform>().Count(t => t.name.StartsWith("Death")));
         }
 

@@ -42,7 +42,7 @@ namespace UnityEngine
 
         public int GetInstanceID() => _instanceId;
 
-        private void Check()
+        internal void Check()
         {
             if (_destroyed)
             {

@@ -89,10 +89,11 @@ namespace UnityEngine
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
         public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 
+        // As in Unity, a destroyed transform throws MissingReferenceException when placed.
         public Vector3 position
         {
-            get => _parent == null ? _localPosition : _parent.TransformPoint(_localPosition);
-            set => _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
+            get { Check(); return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
+            set { Check(); _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation

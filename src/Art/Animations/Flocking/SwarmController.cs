@@ -2,6 +2,7 @@
 
 using ModestTree;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Galdelio.Assets.Code.Galdelio.Art.Managers;
@@ -42,7 +43,8 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations.Flocking
 
     void Update()
     {
-      _swarm.ForEach( x => x.ProcessUpdate(AgentAnimationManager.TargetPos));
+      // Swarmlets already swapped out by Kill are skipped.
+      _swarm.Where(x => x != null).ForEach( x => x.ProcessUpdate(AgentAnimationManager.TargetPos));
     }
 
 
@@ -78,7 +80,7 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations.Flocking
 
     public void Disperse()
     {
-      _swarm.ForEach(x => x.Scatter(200.0f, 0.2f));
+      _swarm.Where(x => x != null).ForEach(x => x.Scatter(200.0f, 0.2f));
     }
     
     public void Kill()

@@ -19,6 +19,7 @@ public class ParallaxLayer : MonoBehaviour
 
 	int _lastChildCount;
 	bool _paralaxActive;
+	float _childScaleUp = 1f;
 
 	public bool hasSetup;
 
@@ -50,14 +51,16 @@ public class ParallaxLayer : MonoBehaviour
 
 		var scaleUp = 1f / scale;
 
-		// With parallax off the layer goes back to scale 1 and children are not rescaled.
+		// With parallax off the layer goes back to scale 1 and children to their own size.
 		if (!active)
 			scaleUp = 1;
-		// Children scale multiplicatively, so calling Setup with parallax on more than once keeps
-		// enlarging them.
+		// Children are scaled by the change from the last call's factor, so calling Setup again
+		// leaves them at the same size.
+		var change = scaleUp / _childScaleUp;
+		_childScaleUp = scaleUp;
 		for (int i = 0; i < transform.childCount; i++) {
 			var localScale = transform.GetChild (i).localScale;
-			localScale.Scale (new Vector3 (scaleUp, scaleUp, scaleUp));
+			localScale.Scale (new Vector3 (change, change, change));
 
 			transform.GetChild (i).localScale = localScale;
 		}

@@ -5,10 +5,12 @@ using Galdelio.Assets.Code.Galdelio.Art.Animations.Flocking;
 using Galdelio.Assets.Code.Galdelio.Art.Interactions;
 using Galdelio.Assets.Code.Galdelio.Art.Managers;
 using Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors;
+using Galdelio.Assets.Code.Galdelio.Game.Enums;
 using Galdelio.Hosting;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Xunit;
+using Zenject;
 
 namespace Galdelio.Tests
 {
@@ -110,6 +112,19 @@ namespace Galdelio.Tests
             // Turning right (positive turn) shifts the offset the other way, toward Min.
             Assert.InRange(half, -1.99f, -0.1f);
             Assert.Equal(-2f, hull.localPosition.x, 2);
+
+            // A layer set up again keeps its children's size, and with parallax off gives them back their own.
+            var background = Inactive("Background");
+            var sprite = new GameObject("Sprite").transform;
+            sprite.SetParent(background.transform, false);
+            var backgroundLayer = background.AddComponent<ParallaxLayer>();
+            ProjectContext.Instance.Container.Inject(backgroundLayer);
+            background.SetActive(true);
+            backgroundLayer.InitPosition();
+            ParallaxLayer.SetActive(true);
+            Near(Vector3.one / 0.9f, sprite.localScale);
+            ParallaxLayer.SetActive(false);
+            Near(Vector3.one, sprite.localScale);
         }
 
         [Fact]

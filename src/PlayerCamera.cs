@@ -54,8 +54,6 @@ public class PlayerCamera : MonoBehaviour {
         if (_playerController.PlayerMomentum == PlayerMomentum.Fast
 	        && _zoomedOut == false)
         {
-	        // _zoomedOut only changes when the zoom finishes, so a new coroutine may start every
-	        // frame until then.
 	        StartCoroutine(ChangeZoom(zoomMin + zoomMin * PunchoutIncrease, true));
         }
 
@@ -77,7 +75,10 @@ public class PlayerCamera : MonoBehaviour {
         // the default of 0.2.
         Vector3 skyboxZoom = Skybox.localScale;
         Vector3 skyboxDefault = new Vector3(1, 1, 1);
-        while (curTime < ZoomSpeed)
+        // The flag flips as the zoom starts, so LateUpdate starts no other until the momentum
+        // changes, and a zoom the other way ends this one.
+        _zoomedOut = zoomingOut;
+        while (curTime < ZoomSpeed && _zoomedOut == zoomingOut)
         {
             curTime += Time.deltaTime;
             zoom = Mathf.Lerp(startZoom, targetZoom, curTime/ZoomSpeed);
@@ -87,7 +88,6 @@ public class PlayerCamera : MonoBehaviour {
                 Skybox.localScale = Vector3.Lerp(skyboxZoom, skyboxDefault, curTime / ZoomSpeed);
             yield return null;
         }
-        _zoomedOut = zoomingOut;
     }
 
     public void ShakeCamera(float strength, float duration)
@@ -100,9 +100,7 @@ public class PlayerCamera : MonoBehaviour {
         float curTime = 0f;
         while (curTime < duration)
         {
-            // Counts fixedDeltaTime while yielding each frame, so the real length depends on frame
-            // rate.
-            curTime += Time.fixedDeltaTime;
+            curTime += Time.deltaTime;
 
             _cameraShakeOffset = new Vector3(UnityEngine.Random.Range(-strength, strength), UnityEngine.Random.Range(-strength, strength));
             yield return null;

@@ -59,7 +59,9 @@ namespace Galdelio.Tests
             var camera = Object.FindObjectOfType<PlayerCamera>();
 
             Host.Execute("hold Move_Vertical 1");
-            Host.Execute("wait 180");
+            for (var i = 0; i < 180 && player.GetComponent<PlayerController>().CurrentMomentum != PlayerMomentum.Fast; i++) Host.Execute("wait 1");
+            // One zoom runs from fast momentum on: it is done ZoomSpeed (a second) later.
+            Host.Execute("wait 60");
             Assert.Equal(540f * 1.2f, camera.GetComponent<Camera>().orthographicSize, 1);
             Near(new Vector3(1.2f, 1.2f, 1.2f), camera.Skybox.localScale);
             Host.Execute("release Move_Vertical");

@@ -234,9 +234,10 @@ namespace Galdelio.Tests
             Near(segments[0].position - segments[0].up * 3, segments[1].position);
             Near(new Vector3(3, 4), ik.transform.position);
             Assert.InRange(ik.transform.eulerAngles.z, 1f, 89f);
-            // The root row (last pair of vertices) hangs one unit below the root, Width to each side.
-            Near(new Vector3(5.5f, -1), filter.mesh.vertices[19]);
-            Near(new Vector3(4.5f, -1), filter.mesh.vertices[18]);
+            // The root row (last pair of vertices) hangs one unit below the root, Width to each side, in the
+            // filter's own space.
+            Near(new Vector3(0.5f, -1), filter.mesh.vertices[19]);
+            Near(new Vector3(-0.5f, -1), filter.mesh.vertices[18]);
             Assert.Equal(mesh.vertices, new Vector3[20]);
 
             Steps(10);

@@ -82,8 +82,8 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
 
       for (int i = 0; i < Mesh.sharedMesh.vertexCount / VERTEX_WIDTH; i++)
       {
-        verts.Add(rootTrans.position - new Vector3(0, Length) * i + new Vector3(Width,0));
-        verts.Add(rootTrans.position - new Vector3(0, Length) * i + new Vector3(-Width,0));
+        verts.Add(Mesh.transform.InverseTransformPoint(rootTrans.position - new Vector3(0, Length) * i + new Vector3(Width,0)));
+        verts.Add(Mesh.transform.InverseTransformPoint(rootTrans.position - new Vector3(0, Length) * i + new Vector3(-Width,0)));
       }
 
       // Both builders reverse the list, so vertex order matches in edit and play mode and the root
@@ -153,8 +153,8 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
 
       foreach (var child in _children)
       {
-        newPositions.Add(child.position + child.right * Width);
-        newPositions.Add(child.position + child.right * -Width);
+        newPositions.Add(Mesh.transform.InverseTransformPoint(child.position + child.right * Width));
+        newPositions.Add(Mesh.transform.InverseTransformPoint(child.position + child.right * -Width));
       }
 
       mesh.vertices = newPositions.Reversed().ToArray();

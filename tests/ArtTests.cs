@@ -276,6 +276,16 @@ namespace Galdelio.Tests
             pingPong.Textures = textures;
             pingPong.PingPong = true;
             pingPong.gameObject.SetActive(true);
+            var still = Inactive("Still").AddComponent<FrameBasedMaterialAnimation>();
+            still.Textures = textures.Take(1).ToArray();
+            still.PingPong = true;
+            still.gameObject.SetActive(true);
+            // With FollowSpeed 0 the eye stays put, looking at the cursor below it.
+            Object.FindObjectOfType<Camera>().tag = "MainCamera";
+            var cursor = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            var eye = new GameObject("Eye").AddComponent<MouseLookAndFollow>();
+            eye.FollowSpeed = 0;
+            eye.transform.position = new Vector3(cursor.x, cursor.y + 10);
 
             var spinner = new GameObject("Spinner", typeof(SpriteRenderer)).AddComponent<RotationAnimation>();
             spinner.Speed = 90;
@@ -308,6 +318,8 @@ namespace Galdelio.Tests
             Assert.Equal(new[] { 0, 1, 2, 0, 1, 2 }, seen[0].Take(6));
             Assert.Equal(new[] { 0, 1, 2, 0, 1, 2 }, seen[1].Take(6));
             Assert.Equal(new[] { 0, 1, 2, 1, 0, 1 }, seen[2].Take(6));
+            Assert.Same(textures[0], still.GetComponent<MeshRenderer>().material.mainTexture);
+            Near(Vector3.down, eye.transform.up);
             // Visible from the first frame's end, it turns clockwise at Speed degrees a second.
             Assert.Equal(360f - 39 * 1.5f, spinner.transform.eulerAngles.z, 1);
             foreach (var frames in new[] { flagFrames, bannerFrames })

@@ -29,8 +29,9 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
 
     void Start ()
     {
-      // Frames change every 0.05 s, which is 20 per second.
-      StartCoroutine(PingPong ? AnimForward() : AnimLoop());
+      // Frames change every 0.05 s, which is 20 per second. A single texture has nothing to
+      // ping-pong between, so it loops on its one frame.
+      StartCoroutine(PingPong && _totalFrames > 0 ? AnimForward() : AnimLoop());
     }
 
     IEnumerator AnimLoop()

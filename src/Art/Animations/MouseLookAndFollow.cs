@@ -21,9 +21,9 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
 
       _trans.position = Vector3.Lerp(_trans.position, target, Time.deltaTime * FollowSpeed);
 
-      // The angle comes from the target's world position. Subtracting 90 points local up, not
-      // right, along it.
-      float angle = Mathf.Atan2(target.y, target.x) * Mathf.Rad2Deg;
+      // The angle is of the line from this object to the target. Subtracting 90 points local up,
+      // not right, along it.
+      float angle = Mathf.Atan2(target.y - _trans.position.y, target.x - _trans.position.x) * Mathf.Rad2Deg;
 
       _trans.rotation = Quaternion.Euler(0,0,angle-90);
     }

@@ -59,6 +59,13 @@ public class ChartCamera : MonoBehaviour {
         _camera.orthographicSize = _zoomBase;
     }
 
+    private void OnDestroy() {
+        // The render texture made in Start goes with the camera.
+        if (_camera != null) {
+            Destroy(_camera.targetTexture);
+        }
+    }
+
     public void TweenTo(Vector3 position) {
         position.z = transform.position.z;
         cameraTween = transform.DOMove(position, 0.5f);

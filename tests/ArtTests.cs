@@ -5,10 +5,12 @@ using Galdelio.Assets.Code.Galdelio.Art.Animations.Flocking;
 using Galdelio.Assets.Code.Galdelio.Art.Interactions;
 using Galdelio.Assets.Code.Galdelio.Art.Managers;
 using Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors;
+using Galdelio.Assets.Code.Galdelio.Game.Enums;
 using Galdelio.Hosting;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Xunit;
+using Zenject;
 
 namespace Galdelio.Tests
 {
@@ -57,7 +59,9 @@ namespace Galdelio.Tests
             var camera = Object.FindObjectOfType<PlayerCamera>();
 
             Host.Execute("hold Move_Vertical 1");
-            Host.Execute("wait 180");
+            for (var i = 0; i < 180 && player.GetComponent<PlayerController>().CurrentMomentum != PlayerMomentum.Fast; i++) Host.Execute("wait 1");
+            // One zoom runs from fast momentum on: it is done ZoomSpeed (a second) later.
+            Host.Execute("wait 60");
             Assert.Equal(540f * 1.2f, camera.GetComponent<Camera>().orthographicSize, 1);
             Near(new Vector3(1.2f, 1.2f, 1.2f), camera.Skybox.localScale);
             Host.Execute("release Move_Vertical");
@@ -110,6 +114,19 @@ namespace Galdelio.Tests
             // Turning right (positive turn) shifts the offset the other way, toward Min.
             Assert.InRange(half, -1.99f, -0.1f);
             Assert.Equal(-2f, hull.localPosition.x, 2);
+
+            // A layer set up again keeps its children's size, and with parallax off gives them back their own.
+            var background = Inactive("Background");
+            var sprite = new GameObject("Sprite").transform;
+            sprite.SetParent(background.transform, false);
+            var backgroundLayer = background.AddComponent<ParallaxLayer>();
+            ProjectContext.Instance.Container.Inject(backgroundLayer);
+            background.SetActive(true);
+            backgroundLayer.InitPosition();
+            ParallaxLayer.SetActive(true);
+            Near(Vector3.one / 0.9f, sprite.localScale);
+            ParallaxLayer.SetActive(false);
+            Near(Vector3.one, sprite.localScale);
         }
 
         [Fact]
@@ -146,9 +163,13 @@ namespace Galdelio.Tests
             // 6 to 10 units a second toward the target, from within 1 unit of the origin.
             Assert.All(members, m => Assert.InRange(m.transform.position.x, 4f, 12f));
 
+            // The swarm moves on without touching the swarmlets killed before it.
+            var errors = 0;
+            Application.logMessageReceived += (m, s, t) => errors += t == LogType.Exception ? 1 : 0;
             swarm.Kill();
             Steps(10);
             Assert.Empty(Object.FindObjectsOfType<Swarmlet>());
+            Assert.Equal(0, errors);
             Assert.Equal(5, swarmGo.transform.Cast<Transform>().Count(t => t.name.StartsWith("Death")));
         }
 
@@ -213,9 +234,10 @@ namespace Galdelio.Tests
             Near(segments[0].position - segments[0].up * 3, segments[1].position);
             Near(new Vector3(3, 4), ik.transform.position);
             Assert.InRange(ik.transform.eulerAngles.z, 1f, 89f);
-            // The root row (last pair of vertices) hangs one unit below the root, Width to each side.
-            Near(new Vector3(5.5f, -1), filter.mesh.vertices[19]);
-            Near(new Vector3(4.5f, -1), filter.mesh.vertices[18]);
+            // The root row (last pair of vertices) hangs one unit below the root, Width to each side, in the
+            // filter's own space.
+            Near(new Vector3(0.5f, -1), filter.mesh.vertices[19]);
+            Near(new Vector3(-0.5f, -1), filter.mesh.vertices[18]);
             Assert.Equal(mesh.vertices, new Vector3[20]);
 
             Steps(10);
@@ -254,6 +276,16 @@ namespace Galdelio.Tests
             pingPong.Textures = textures;
             pingPong.PingPong = true;
             pingPong.gameObject.SetActive(true);
+            var still = Inactive("Still").AddComponent<FrameBasedMaterialAnimation>();
+            still.Textures = textures.Take(1).ToArray();
+            still.PingPong = true;
+            still.gameObject.SetActive(true);
+            // With FollowSpeed 0 the eye stays put, looking at the cursor below it.
+            Object.FindObjectOfType<Camera>().tag = "MainCamera";
+            var cursor = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            var eye = new GameObject("Eye").AddComponent<MouseLookAndFollow>();
+            eye.FollowSpeed = 0;
+            eye.transform.position = new Vector3(cursor.x, cursor.y + 10);
 
             var spinner = new GameObject("Spinner", typeof(SpriteRenderer)).AddComponent<RotationAnimation>();
             spinner.Speed = 90;
@@ -286,6 +318,8 @@ namespace Galdelio.Tests
             Assert.Equal(new[] { 0, 1, 2, 0, 1, 2 }, seen[0].Take(6));
             Assert.Equal(new[] { 0, 1, 2, 0, 1, 2 }, seen[1].Take(6));
             Assert.Equal(new[] { 0, 1, 2, 1, 0, 1 }, seen[2].Take(6));
+            Assert.Same(textures[0], still.GetComponent<MeshRenderer>().material.mainTexture);
+            Near(Vector3.down, eye.transform.up);
             // Visible from the first frame's end, it turns clockwise at Speed degrees a second.
             Assert.Equal(360f - 39 * 1.5f, spinner.transform.eulerAngles.z, 1);
             foreach (var frames in new[] { flagFrames, bannerFrames })

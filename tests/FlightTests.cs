@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.BehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Enums;
+using Galdelio.Assets.Code.Galdelio.Game.Config;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
@@ -29,10 +32,11 @@ namespace Galdelio.Tests
 
         public FlightTests(ITestOutputHelper output) { _out = output; }
 
-        private DiContainer NewGame()
+        private DiContainer NewGame(Action<IConfiguration> beforeNewGame = null)
         {
             Environment.SetEnvironmentVariable("GALDELIO_DATA_PATH", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
             Host.Start();
+            beforeNewGame?.Invoke(ProjectContext.Instance.Container.Resolve<IConfiguration>());
             Host.Execute("click New Game");
             Host.Execute("wait 300");
             // The opening storylet pauses the game until it is played through and closed.
@@ -172,6 +176,22 @@ namespace Galdelio.Tests
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<TransientMessage>(), m => m.Text.text.Contains(spectacle.Description));
             Assert.Equal(experience + spectacle.ExperienceGained, progression.CurrentExperience());
             Assert.InRange(Level(_qualities.Terror()), terror + spectacle.TerrorChange, terror + spectacle.TerrorChange + 2);
+        }
+
+        [Fact]
+        public void A_ring_whose_libraries_hold_no_scene_to_pick_is_generated_without_them()
+        {
+            // The core ring asks for two discoveries, spectacles and decorations each, of libraries with none in them.
+            NewGame(config =>
+            {
+                var empty = ScriptableObject.CreateInstance<SceneLibrary>();
+                empty.ScenesInLibrary = new List<SceneData>();
+                var core = config.BaseGameRegions[0].Core;
+                core.Discoveries = new SceneCollectionData { Library = empty, Count = 2 };
+                core.Spectacles = new SceneCollectionData { Library = empty, Count = 2 };
+                core.Decorations = new SceneCollectionData { Library = empty, Count = 2 };
+            });
+            Assert.Equal(new[] { "Port Ash" }, _captain.GeneratedWorld.GetCurrentSegment().GetAllScenes().Select(x => x.Name));
         }
 
         [Fact]

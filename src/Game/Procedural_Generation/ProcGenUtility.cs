@@ -173,9 +173,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             var discovery = GetBestItem(newScenes, GetChanceOfUnique(uniqueScenesToPlace, discoveriesToPlace));
 
-            // The pick is recorded even when it is null, and the list is what keeps later picks in
+            // A pick is recorded only when there is one, and the list is what keeps later picks in
             // this ring from repeating it.
-            ringData.TempDiscoveries.Add(discovery);
+            if (discovery != null)
+            {
+                ringData.TempDiscoveries.Add(discovery);
+            }
             return discovery;
         }
 
@@ -220,7 +223,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             var spectacle = GetBestItem(newScenes, GetChanceOfUnique(uniqueScenesToPlace, spectaclesToPlace));
 
-            ringData.TempSpectacles.Add(spectacle);
+            if (spectacle != null)
+            {
+                ringData.TempSpectacles.Add(spectacle);
+            }
             return spectacle;
 
         }
@@ -266,7 +272,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             var decoration = GetBestItem(newScenes, GetChanceOfUnique(uniqueScenesToPlace, decorationsToPlace));
 
-            ringData.TempDecorations.Add(decoration);
+            if (decoration != null)
+            {
+                ringData.TempDecorations.Add(decoration);
+            }
             return decoration;
         }
 

@@ -254,6 +254,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 //Get the valid denda
                 var prefab = _procGenUtility.GetValidEssential(segment, ringData);
 
+                // With no valid scene left to pick, nothing is placed.
+                if (prefab == null)
+                    continue;
+
                 //Find the position in which to place it. We want it the radiusEnd to be 
                 // padded in a little from segment end
                 var pos = RecommendedPosition((SceneData) prefab, segment, segmentDimens, sectorRadStart, sectorRadEnd,
@@ -301,6 +305,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 //Get the valid denda
                 var prefab = _procGenUtility.GetValidDiscovery(segment, ringData, alreadyLoaded);
 
+                // With no valid scene left to pick, nothing is placed.
+                if (prefab == null)
+                    continue;
+
                 //Find the position in which to place it. We want it the radiusEnd to be 
                 // padded in a little from segment end
                 var pos = RecommendedPosition(prefab, segment, segmentDimens, sectorRadStart, sectorRadEnd,
@@ -341,6 +349,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 //Get the valid denda
                 var prefab = _procGenUtility.GetValidSpectacle(segment, ringData, alreadyLoaded);
 
+                // With no valid scene left to pick, nothing is placed.
+                if (prefab == null)
+                    continue;
+
                 //Find the position in which to place it. We want it the radiusEnd to be 
                 // padded in a little from segment end
                 var pos = RecommendedPosition(prefab, segment, segmentDimens, sectorRadStart, sectorRadEnd,
@@ -379,6 +391,10 @@ private void GenerateDecorations(Segment segment, RingData ringData)
                 
         //Get the valid denda
         var prefab = _procGenUtility.GetValidDecoration(segment, ringData, alreadyLoaded);
+
+        // With no valid scene left to pick, nothing is placed.
+        if (prefab == null)
+            continue;
 
         //Find the position in which to place it. We want it the radiusEnd to be 
         // padded in a little from segment end

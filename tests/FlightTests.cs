@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Galdelio.Assets.Code.Galdelio.AI;
 using Galdelio.Assets.Code.Galdelio.Game.BehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
+using Galdelio.Assets.Code.Galdelio.Game.Data.ScriptableObjects;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes;
+using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Enums;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Interfaces;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
@@ -192,6 +196,41 @@ namespace Galdelio.Tests
                 core.Decorations = new SceneCollectionData { Library = empty, Count = 2 };
             });
             Assert.Equal(new[] { "Port Ash" }, _captain.GeneratedWorld.GetCurrentSegment().GetAllScenes().Select(x => x.Name));
+        }
+
+        [Fact]
+        public void Flying_into_a_neighbouring_region_unloads_the_old_regions_segments_and_links_the_new_ones()
+        {
+            // A second region east of the first, with its rings' libraries and no landmark of its own.
+            var container = NewGame(config =>
+            {
+                var reach = config.BaseGameRegions[0];
+                var east = ScriptableObject.CreateInstance<RegionData>();
+                east.Id = "region-east";
+                east.Name = "The East Reach";
+                east.Available = true;
+                east.Position = new Vector2(30000, 0);
+                east.CombatTracks = reach.CombatTracks;
+                RingData Ring(RingData r) => new RingData { EssentialLandmarks = new List<EssentialScene>(), Discoveries = r.Discoveries,
+                    Spectacles = r.Spectacles, Decorations = r.Decorations, Music = r.Music, Ambience = r.Ambience };
+                (east.Core, east.Inner, east.Outer) = (Ring(reach.Core), Ring(reach.Inner), Ring(reach.Outer));
+                typeof(Configuration).GetField("_baseGameRegions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(config, new[] { reach, east });
+            });
+            var world = _captain.GeneratedWorld;
+            var reachScenes = world.GetCurrentRegion().Segments.Values.SelectMany(x => x.GetAllScenes()).ToList();
+            Assert.Contains(reachScenes, x => x.ScriptInstance);
+
+            _player.transform.position = new Vector3(30000, 0);
+            Host.Execute("wait 180");
+            Assert.Equal("region-east", world.CurrentRegionId);
+            Assert.DoesNotContain(reachScenes, x => x.ScriptInstance);
+            var segments = world.GetCurrentRegion().Segments;
+            Assert.All(segments[SegmentPosition.Center].GetAllScenes(), x => Assert.True(x.ScriptInstance));
+            // The segment north of the centre links its scenes' node graphs to the centre's.
+            var graph = container.Resolve<MetaNodeGraph>();
+            NodeGraph[] Graphs(SegmentPosition position) =>
+                segments[position].GetAllScenes().Select(x => graph.GetSegment(segments[position]).GetGraphForScene(x)).ToArray();
+            Assert.Contains(Graphs(SegmentPosition.InnerNorth), x => x.connectedNodes.Intersect(Graphs(SegmentPosition.Center)).Any());
         }
 
         [Fact]

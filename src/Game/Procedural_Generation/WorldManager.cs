@@ -118,6 +118,15 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 			if (!RegionLocationHelper.IsWithinRegion(_player.PlayerTransform.position, currentRegion, _configuration.SpawnDistance))
 			{
 				currentRegion = RegionLocationHelper.FindNearestRegion(_player.PlayerTransform.position, _worldDataRepository.GetAllRegions());
+				// Loaded segments are known by position alone, so those of the region being left
+				// are unloaded while it is still the current one.
+				if (currentRegion != startingCurrentRegion)
+				{
+					foreach (var segmentPos in _worldGenerator.LoadedSegments.ToList())
+					{
+						_worldGenerator.UnloadSegment(_generatedWorld.GetCurrentRegion().Segments[segmentPos]);
+					}
+				}
 				_generatedWorld.CurrentRegionId = currentRegion.Id;
 			}
 

@@ -222,9 +222,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Helpers
         private static bool IsBetween(this float value, float lower, float upper) => value >= lower && value <= upper;
 
         /// <summary>
-        /// Test points are built around the world origin rather than region.Position, so the result
-        /// assumes the segment dimensions are measured so that this matches the region's angle and
-        /// distance frame. Duplicates are not removed.
+        /// Test points are built around region.Position, in the region's angle and distance frame.
+        /// Duplicates are not removed.
         /// </summary>
         public static List<SegmentPosition> GetNeighbours(Segment segment, RegionData region, IProcGenUtility procGenUtility)
         {
@@ -248,20 +247,20 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Helpers
             var quaStart = Quaternion.Euler(0, 0, (dim.RadiusStart - 1));
             // One degree before the start angle and one unit past the start length, this point
             // lands in the adjacent segment in the same ring.
-            var offset1  = quaStart * new Vector2((dim.LengthStart + 1), 0);
+            var offset1  = (Vector3) region.Position + quaStart * new Vector2((dim.LengthStart + 1), 0);
             //then for each test point, calculates which segment those points are in
             neighbours.Add(GetOccupiedSegment(offset1, region));
             //gets the end radius test points then the segment they are in and add it to the neighbours
             var quaEnd = Quaternion.Euler(0, 0, (dim.RadiusEnd + 1));
             // The same as the first test point, but one degree past the end angle, to find the
             // neighbour on the other side.
-            var offset2  = quaEnd * new Vector2((dim.LengthStart + 1), 0);
+            var offset2  = (Vector3) region.Position + quaEnd * new Vector2((dim.LengthStart + 1), 0);
             // The ring is decided from a point just inside the segment's own angle, so the
             // boundary test points above do not affect it.
             neighbours.Add(GetOccupiedSegment(offset2, region));
             
             //Check if it is inner
-            var isInner = GetRing(Quaternion.Euler(0, 0, (dim.RadiusStart + 1)) * new Vector2((dim.LengthStart + 1), 0), region) == RingPosition.Inner;
+            var isInner = GetRing((Vector3) region.Position + Quaternion.Euler(0, 0, (dim.RadiusStart + 1)) * new Vector2((dim.LengthStart + 1), 0), region) == RingPosition.Inner;
 
             //Get neighbours for inner ring segments
             if (isInner)
@@ -273,7 +272,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Helpers
                 var quaAverage = Quaternion.Euler(0, 0, dim.RadiusStart + Mathf.DeltaAngle(dim.RadiusStart, dim.RadiusEnd) / 2);
                 // Stepping one unit past the outer edge at the midpoint angle finds the outer
                 // segment beside it.
-                var offset3    = quaAverage * new Vector2((dim.LengthEnd + 1), 0);
+                var offset3    = (Vector3) region.Position + quaAverage * new Vector2((dim.LengthEnd + 1), 0);
                 
                 neighbours.Add(GetOccupiedSegment(offset3, region));
             }
@@ -283,7 +282,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Helpers
                 var quaAverage = Quaternion.Euler(0, 0, dim.RadiusStart + Mathf.DeltaAngle(dim.RadiusStart, dim.RadiusEnd) / 2);
                 // Stepping one unit inside the inner edge at the midpoint angle finds the inner
                 // segment beside it.
-                var offset3    = quaAverage * new Vector2((dim.LengthStart - 1), 0);
+                var offset3    = (Vector3) region.Position + quaAverage * new Vector2((dim.LengthStart - 1), 0);
 
                 neighbours.Add(GetOccupiedSegment(offset3, region));
             }

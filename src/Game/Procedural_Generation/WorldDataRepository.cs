@@ -141,9 +141,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
         public SceneData GetScene(GaldelioScene scene)
         {
-            if (scene.ParentSegment == null) UnityEngine.Debug.Log("Parent segment is null on scene: " + scene.Name);
-            // A null parent segment is only logged; execution continues into GetRing with that
-            // null segment.
+            // A scene with no parent segment has no ring to look its data up in, so it has none.
+            if (scene.ParentSegment == null)
+            {
+                UnityEngine.Debug.Log("Parent segment is null on scene: " + scene.Name);
+                return null;
+            }
             var returned = GetAllScenesForSegment(scene.ParentSegment);
             var value = returned.FirstOrDefault(x => x.Id.Equals(scene.Id));
             // A missing scene is logged and null is returned rather than throwing, unlike

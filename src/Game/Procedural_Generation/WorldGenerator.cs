@@ -369,8 +369,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
 private void GenerateDecorations(Segment segment, RingData ringData)
 {
-    // This reads the segment's decorations, which Clear at the start of generation resets.
-    var alreadyLoaded = segment.Decorations.Select(x => _worldDataRepository.GetScene(x)).ToList();
+    // Only essentials are passed as already used, as for discoveries and spectacles.
+    var alreadyLoaded = segment.Essentials.Select(x => _worldDataRepository.GetScene(x)).ToList();
 
     var spectacles = _procGenUtility.RecommendedDecorations(segment, ringData);
     var segmentDimens = _procGenUtility.GetSegmentDimensions(segment, _worldDataRepository.GetRegion(segment.ParentRegion));
@@ -468,11 +468,11 @@ private void GenerateDecorations(Segment segment, RingData ringData)
                 if (!colliders.Any(x => x != col))
                     return Result<Vector2>.Success(transform.position);
                 
-                // Retries draw the angle across the full radMin to radMax sector without the edge
-                // padding, so a retried position can land nearer the sector edges than the first
-                // try.
+                // Retries draw a new length and angle, keeping the edge padding for that length as
+                // the first try does.
                 length = _randomUtility.WithinRange(segmentDimensions.LengthStart + sceneData.Radius, segmentDimensions.LengthEnd - sceneData.Radius);
-                radian = _randomUtility.WithinRange(radMin, radMax);
+                radiusPad = includePadding ? (sceneData.Radius + _configuration.ProcGenPadding) / length * Mathf.Rad2Deg : 0;
+                radian = _randomUtility.WithinRange(radMin + radiusPad, radMax - radiusPad);
 
                 landmark.transform.position = RegionLocationHelper.GetPositionInRegion(regionPosition, radian, length);
             }

@@ -58,6 +58,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
       { 
         _logger.LogWarning($"Storylet Id does not match an event ({storyletId}) on scene {gameObject.scene.name}");
         Destroy(this);
+        return;
       }
 
       if (InteractionType == DiscoveryInteraction.Type.Loot)
@@ -153,6 +154,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
         if (_gameState.TimeStopped)
         {
           yield return null;
+          continue;
         }
         
         // With TimeToDespawn at 3, the loot goes after three buffered tick groups, polled every

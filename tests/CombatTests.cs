@@ -238,6 +238,13 @@ namespace Galdelio.Tests
             var before = character.GetEffectiveQualityLevel(hull);
             Host.Execute("wait 180");
             Assert.Equal(before - agent.PrimaryWeapon.Damage, character.GetEffectiveQualityLevel(hull));
+
+            // A hostile agent within aggro range puts the captain in combat; once it is gone, out of it.
+            var inCombat = container.Resolve<IWellKnownQualityProvider>().InCombat();
+            Assert.Equal(1, character.GetQualityLevel(inCombat));
+            UnityEngine.Object.Destroy(agent.gameObject);
+            Host.Execute("wait 1");
+            Assert.Equal(0, character.GetQualityLevel(inCombat));
         }
 
         [Fact]

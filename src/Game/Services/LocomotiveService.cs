@@ -93,9 +93,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
             // music is not restarted.
             if (inCombat && !_engagedInCombat)
             {
-                if (_characterService.CurrentCharacter.HasQualityAtAll(_wellKnownQualityProvider.InCombat()))
+                if (!_characterService.CurrentCharacter.HasQualityAtAll(_wellKnownQualityProvider.InCombat()))
                 {
-                    // InCombat is set to 1 only when the character already has that quality.
+                    // InCombat is granted at 1 when the character does not yet hold it.
                     _characterService.CurrentCharacter.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.InCombat(), 1);
                 }
                 
@@ -113,10 +113,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
             if (inCombat == false && _engagedInCombat)
             {
-                if (!_characterService.CurrentCharacter.HasQualityAtAll(_wellKnownQualityProvider.InCombat()))
+                if (_characterService.CurrentCharacter.HasQualityAtAll(_wellKnownQualityProvider.InCombat()))
                 {
-                    // This sets InCombat to 0 only when the character does not already have it,
-                    // which differs from the entry check.
+                    // InCombat is cleared to 0 when the character holds it.
                     _characterService.CurrentCharacter.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.InCombat(), 0);
                 }
                 _musicService.StopInterruptAndResume();

@@ -177,6 +177,33 @@ namespace Galdelio.Tests
         }
     
         [Fact]
+        public void AHomingShellSeeksAnAgentWithTwoColliders()
+        {
+            var container = NewGame();
+            var agent = Spawn(container).Agents.Single();
+            foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
+            agent.enabled = false;
+            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            agent.transform.position = player.transform.position + player.transform.up * 300;
+            // Two colliders on the agent's layer share its transform, and so its angle from the shell.
+            agent.gameObject.AddComponent<CircleCollider2D>().radius = 20;
+            var shell = (Projectile)player.PrimaryWeapon.Projectile;
+            shell.Arcing = 50;
+            try
+            {
+                Host.Execute("hold Fire1");
+                Host.Execute("wait 30");
+            }
+            finally
+            {
+                shell.Arcing = 0;
+                Host.Execute("release Fire1");
+            }
+
+            Assert.True(agent.CurrentHull < agent.MaxHull);
+        }
+
+        [Fact]
         public void HeatPastItsThresholdsBurnsTheHullAndSeizesTheThrustersUntilCooled()
         {
             var container = NewGame();

@@ -45,9 +45,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
                             projectile, collider1.transform));
 
                         var desiredRotation = GetDesiredRotation(targetArcRotationPosition, projectile);
-                        // Dictionary.Add throws if two targets are at exactly the same angle,
-                        // because the angle is used as the key.
-                        rotationValues.Add(angleToTarget, new ProjectileTarget(desiredRotation, collider1.transform));
+                        // The angle is the key, so of two targets at exactly the same angle (or
+                        // two colliders of one target) the later one is kept.
+                        rotationValues[angleToTarget] = new ProjectileTarget(desiredRotation, collider1.transform);
                     }
                 }
 

@@ -141,10 +141,11 @@ namespace Galdelio.Tests
         }
 
         [Fact]
-        public void ASaveFromANewerVersionIsRefused()
+        public void ASaveFromANewerVersionOrHoldingQualitiesNoLongerInTheGameIsRefused()
         {
             NewGame();
-            var snippetFile = Path.Combine(Folder(Captain.LineageFolderName), "saveSnippet.json");
+            var folder = Folder(Captain.LineageFolderName);
+            var snippetFile = Path.Combine(folder, "saveSnippet.json");
             var json = JObject.Parse(File.ReadAllText(snippetFile));
             json["GameVersion"] = "99.0.0";
             File.WriteAllText(snippetFile, json.ToString());
@@ -156,6 +157,27 @@ namespace Galdelio.Tests
             Host.Execute("wait 300");
 
             Assert.Contains("Save File is from a later version of the game", logged);
+            Assert.False(SceneManager.GetSceneByName("Init Game").isLoaded);
+            Assert.Null(Captain);
+
+            // A save from an older version whose captain holds a quality the game no longer has.
+            json["GameVersion"] = "0.0.1";
+            File.WriteAllText(snippetFile, json.ToString());
+            foreach (var save in new[] { "autosave_m.json", "autosave_s.json" })
+            {
+                var character = JObject.Parse(File.ReadAllText(Path.Combine(folder, save)));
+                var possession = (JObject)character["QualitiesPossessedList"][0].DeepClone();
+                possession["AssociatedQuality"]["Id"] = 99999;
+                ((JArray)character["QualitiesPossessedList"]).Add(possession);
+                File.WriteAllText(Path.Combine(folder, save), character.ToString());
+            }
+            Start();
+            Application.logMessageReceived += (message, stack, type) => logged += message;
+            Host.Execute("click Load Game");
+            Host.Execute("click Load");
+            Host.Execute("wait 300");
+
+            Assert.Contains("Save File holds qualities that are no longer in the game", logged);
             Assert.False(SceneManager.GetSceneByName("Init Game").isLoaded);
             Assert.Null(Captain);
         }

@@ -99,10 +99,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
                 throw new InvalidEnumArgumentException("Save File is from a later version of the game");
             }
 
-            // When any saved quality no longer exists in the repository, nothing is loaded and no
+            // When any saved quality no longer exists in the repository, nothing is loaded and an
             // error is raised.
             if(invalidQualities.Count > 0)
             {
+                throw new InvalidDataException("Save File holds qualities that are no longer in the game");
             }
             else
             {

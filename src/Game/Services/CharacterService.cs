@@ -114,12 +114,13 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
         }
 
         /// <summary>
-        /// Loads the character a second time from the minor save just to list possessions whose
-        /// quality id no longer resolves; an empty list means every quality is still known.
+        /// Loads the character a second time from the major save, the one AttemptToLoadSave loads,
+        /// just to list possessions whose quality id no longer resolves; an empty list means every
+        /// quality is still known.
         /// </summary>
         public List<CharacterQPossession> InvalidQualitiesOnCharacter(SaveFileSnippet saveSnippet)
         {
-            GaldelioCharacter saveCharacter = _characterRepository.LoadCharacter(false, saveSnippet.LineageFolderName);
+            GaldelioCharacter saveCharacter = _characterRepository.LoadCharacter(true, saveSnippet.LineageFolderName);
 
             return saveCharacter.QualitiesPossessedList.Where(x => _qualityRepository.Get(x.AssociatedQuality.Id) == null).ToList();
         }

@@ -142,12 +142,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
             foreach (var availability in shop.Availabilities)
             {
-                // A null quality ends the scan and the shop is treated as not a shipyard, even if
-                // a later item is a ship.
+                // A null quality is logged and skipped, as in ReturnShipsInShop, so a later ship
+                // still makes the shop a shipyard.
                 if (availability.Quality == null)
                 {
                     _logger.LogWarning("Quality on shop availability was null");
-                    return false;
+                    continue;
                 }
 
                 if (availability.Quality.AssignToSlot != null && availability.Quality.AssignToSlot == _wellKnownQualityProvider.CurrentLocomotive())

@@ -79,9 +79,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.BehaviourScripts
                 Text.faceColor = Color.Lerp(_clear, _baseColor, cur / FadeTime);
                 yield return null;
             }
-            // This timer is not tied to the object, so it still fires after disable or destroy;
+            // This timer is disposed with the object but still fires after a disable;
             // BeginFadeout checks activeSelf for that reason.
-            Observable.Timer(TimeSpan.FromSeconds(MessageDuration)).Subscribe(x => BeginFadeout());
+            Observable.Timer(TimeSpan.FromSeconds(MessageDuration)).Subscribe(x => BeginFadeout()).AddTo(this);
         }
 
         private void BeginFadeout()

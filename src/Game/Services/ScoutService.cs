@@ -38,6 +38,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
         private readonly IGameState _gameState;
 
         private IDisposable _disposable;
+        private IDisposable _scoutTimer;
 
         public ScoutService(IPlayerInput playerInput, ILocomotiveService locomotiveService,
             IFooterController footerController, IChartController chartController, ICharacterService characterService,
@@ -81,6 +82,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
         private void DisposeOfScoutService()
         {
              _disposable.Dispose();
+             _scoutTimer?.Dispose();
+             ScoutIsScouting = false;
         }
 
         public bool ScoutIsScouting { get; set; }
@@ -116,9 +119,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
                 var timeTaken  = scoutResult.Content.TimeTaken;
 
-                // The timer is never stored or disposed, so a scout already in flight still
-                // arrives after returning to the title screen.
-                Observable.Timer(TimeSpan.FromSeconds(timeTaken)).Subscribe(x =>
+                // The timer is kept so that returning to the title screen disposes a scout still
+                // in flight.
+                _scoutTimer = Observable.Timer(TimeSpan.FromSeconds(timeTaken)).Subscribe(x =>
                 {
                     ScoutArrives(scoutResult.Content);
                 });

@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
+using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold;
 using Galdelio.Hosting;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
@@ -117,6 +119,23 @@ namespace Galdelio.Tests
             Assert.Contains("Name: Captain\n", screen);
             // The facet's entry shows no level.
             Assert.Contains("Text: <b>Iron Will</b>\nYou do not bend.\nTitle: \n", Run("click HeaderButton"));
+        }
+
+        [Fact]
+        public void AStoryletOpeningOverTwoPanelsPushesOneLeftAndClosesTheOther()
+        {
+            var container = NewGame();
+            Run("click CloseButton");
+            Run("wait 10");
+            Run("click JournalButton");
+            Run("click HoldButton");
+
+            // The wreck's must event, as interacting with it opens it.
+            container.Resolve<IStoryletController>().GoToDiscoveryMustEvent(300);
+            var screen = Run("wait 40");
+            Assert.Contains("Title: A Drifting Wreck\n", screen);
+            Assert.Contains("Title: Journal\n", screen);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<HoldPresenter>());
         }
     }
 }

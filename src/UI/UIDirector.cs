@@ -371,8 +371,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI
 		}
 
 		/// <summary>
-		/// The slot is cleared first, so what occupied it is destroyed, or for the primary slot,
-		/// replaced by the promoted secondary.
+		/// The slot is cleared first, so what occupied it is destroyed; for the primary slot, the
+		/// secondary promoted by the clear goes back to its own slot.
 		/// </summary>
 		public void SetPanel(IPanelPresenter presenter, PanelOrder order)
 		{
@@ -380,6 +380,10 @@ namespace Galdelio.Assets.Code.Galdelio.UI
 			switch (order)
 			{
 			case PanelOrder.Primary:
+				if (_primaryContents != null)
+				{
+					MoveToPosition(_primaryContents, PanelOrder.Secondary);
+				}
 				_primaryContents = presenter;
 				_primaryContents.CurrentLocation = PanelOrder.Primary;
 				break;
@@ -395,13 +399,18 @@ namespace Galdelio.Assets.Code.Galdelio.UI
 		}
 
 		/// <summary>
-		/// The current primary is pushed to the left panel. A minor secondary hides when full
-		/// secondary contents exist; a non-minor secondary must not be null.
+		/// The current primary is pushed to the left panel, in place of the secondary there, which
+		/// is destroyed. A minor secondary hides when full secondary contents exist; a non-minor
+		/// secondary must not be null.
 		/// </summary>
 		public void SetPanels(IPanelPresenter primary, IPanelPresenter secondary, bool isMinor)
 		{
 			if (_primaryContents != null)
 			{
+				if (_secondaryContents != null)
+				{
+					_secondaryContents.Destroy();
+				}
 				MoveToPosition(_primaryContents, PanelOrder.Secondary);
 			}
 			_primaryContents = primary;

@@ -5,6 +5,7 @@ using Galdelio.Assets.Code.Galdelio.Game.Config;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD;
 using Galdelio.Hosting;
 using Priderel.Core.DataInterfaces;
 using Priderel.Core.Provider;
@@ -119,6 +120,22 @@ namespace Galdelio.Tests
             Assert.Contains("Name: Captain\n", screen);
             // The facet's entry shows no level.
             Assert.Contains("Text: <b>Iron Will</b>\nYou do not bend.\nTitle: \n", Run("click HeaderButton"));
+        }
+
+        [Fact]
+        public void TheHudCountsCrewAgainstQuartersAndAFooterButtonClicksOnce()
+        {
+            var container = NewGame();
+            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
+            var qualities = container.Resolve<IWellKnownQualityProvider>();
+            captain.AcquireQualityAtExplicitLevel(qualities.Crew(), 3);
+            Assert.Contains("CrewValueText: 3/" + captain.GetEffectiveQualityLevel(qualities.Quarters()) + "\n", Run("wait 1"));
+
+            // Experience redraws the footer's bar; its buttons still sound one click each.
+            container.Resolve<ICharacterProgressionService>().AwardPlayerExp(1, false);
+            var footer = UnityEngine.Object.FindObjectOfType<FooterPresenter>();
+            footer.JournalButton.onClick.Invoke();
+            Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<UnityEngine.AudioSource>().Count(s => s.clip == footer.ClickSFX && s.isActiveAndEnabled));
         }
 
         [Fact]

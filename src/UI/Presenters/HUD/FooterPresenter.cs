@@ -21,6 +21,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
 
 		private int _currentXp;
 		private int _maxXp;
+		private bool _clickSoundsAdded;
 
 		private const string LevelSpendAnimTrigger = "LevelAvailable";
 
@@ -50,7 +51,10 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
 			Tooltip.Bind( this.CharProgressionButton.gameObject, "Character Progression" );
 			Tooltip.Bind( this.XPBar.gameObject, "Current Exp - (" + CurrentXP + "/" + MaxXP + ")" );
 
-			//audio events
+			//audio events, added once
+			if( _clickSoundsAdded )
+				return;
+			_clickSoundsAdded = true;
 			this.HoldButton.onClick.AddListener( () => SfxService.Play( ClickSFX ) );
 			this.PossessionsButton.onClick.AddListener( () => SfxService.Play( ClickSFX ) );
 			this.ProfileButton.onClick.AddListener( () => SfxService.Play( ClickSFX ) );

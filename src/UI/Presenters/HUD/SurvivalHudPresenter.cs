@@ -243,7 +243,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
 		
 		public void UpdateCrew()
 		{
-			CrewValueText.text = Crew.ToString();
+			CrewValueText.text = Crew + "/" + Quarters;
 		}
 
 		/// <summary>

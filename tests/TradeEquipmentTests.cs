@@ -11,6 +11,7 @@ using Galdelio.Game.Data;
 using Priderel.Interfaces.Enums;
 using Galdelio.Hosting;
 using Priderel.Core.DataInterfaces;
+using Priderel.Core.Provider;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
@@ -80,6 +81,33 @@ namespace Galdelio.Tests
             Assert.Equal(0, captain.GetEffectiveQualityLevel(tea));
             // Its row no longer shows a count owned.
             Assert.Contains("Title: Crates of Tea\nButtonText: Sell\nQuantityOfItems: 1\nMoreButton [button]\n", Host.Execute("show"));
+            // Two crates coming aboard while the row shows let it sell one again.
+            captain.AcquireQuality(tea, 2);
+            Assert.True(Row("Crates of Tea", "Button").IsInteractable());
+        }
+
+        [Fact]
+        public void ACrewRowStaysShutWithNoFreeQuartersAfterAnotherPurchase()
+        {
+            var container = Docked();
+            var captain = container.Resolve<ICharacterService>().CurrentCharacter;
+            var qualities = container.Resolve<IQualityRepository>();
+            var quarters = container.Resolve<IWellKnownQualityProvider>().Quarters();
+            var crew = container.Resolve<IWellKnownQualityProvider>().Crew();
+            captain.AcquireQualityAtExplicitLevel(qualities.Get(18), 500);
+            captain.AcquireQualityAtExplicitLevel(crew, captain.GetEffectiveQualityLevel(quarters));
+            // The chandlery hires crew too, as a shop's availability can offer any quality.
+            var chandlery = container.Resolve<IShopService>().GetShopsGivenSetting(captain.Setting.Id).First(s => s.Name == "Chandlery");
+            chandlery.Availabilities.Add(new Priderel.Core.Availability { Quality = crew, PurchaseQuality = qualities.Get(18), Cost = 10 });
+            Host.Execute("click Chandlery");
+
+            // Every quarter is taken: one hire is refused, before and after a crate of tea is bought.
+            Row("Crew", "MoreButton").onClick.Invoke();
+            Assert.False(Row("Crew", "Button").IsInteractable());
+            Row("Crates of Tea", "MoreButton").onClick.Invoke();
+            Row("Crates of Tea", "Button").onClick.Invoke();
+            Assert.Equal(1, captain.GetEffectiveQualityLevel(qualities.Get(50)));
+            Assert.False(Row("Crew", "Button").IsInteractable());
         }
 
         [Fact]

@@ -148,7 +148,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                     x =>
                     {
                         UpdateQuantityPlayerOwns(curAvailability.Quality, x.EffectiveLevel, true);
-                    });
+                    }).AddTo(availabilityPresenter.Trans);
                 
                 _shopItemCollections.Add(new ShopItem(){Availability = availability, Presenter = availabilityPresenter, IsBuy = true});
             }
@@ -171,7 +171,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                     x =>
                     {
                         UpdateQuantityPlayerOwns(curAvailability.Quality, x.EffectiveLevel, false);
-                    });
+                    }).AddTo(availabilityPresenter.Trans);
                 
                 _shopItemCollections.Add(new ShopItem(){Availability = availability, Presenter = availabilityPresenter, IsBuy = false});
             }
@@ -230,10 +230,21 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             }
 
             // A purchase changes the player's wealth, so affordability is checked again on every
-            // row, not only this one.
+            // row, not only this one, each in its own direction and crew under the quarters cap.
             foreach (var shopItem in _shopItemCollections)
             {
-                shopItem.Presenter.SetBuySellButtonInteractability(_shopService.CheckTransactionsValidity(true, shopItem.Availability.PurchaseQuality,shopItem.Availability, shopItem.Presenter.ReturnQuantity()));
+                var interactable = _shopService.CheckTransactionsValidity(shopItem.IsBuy, shopItem.Availability.PurchaseQuality,shopItem.Availability, shopItem.Presenter.ReturnQuantity());
+
+                if (shopItem.IsBuy && shopItem.Availability.Quality == _wellKnownQualityProvider.Crew() && interactable)
+                {
+                    interactable = shopItem.Presenter.ReturnQuantity() <=
+                                   _characterService.CurrentCharacter.GetEffectiveQualityLevel(
+                                       _wellKnownQualityProvider.Quarters()) -
+                                   _characterService.CurrentCharacter.GetEffectiveQualityLevel(
+                                       _wellKnownQualityProvider.Crew());
+                }
+
+                shopItem.Presenter.SetBuySellButtonInteractability(interactable);
             }
         }
 

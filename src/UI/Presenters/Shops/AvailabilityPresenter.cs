@@ -97,7 +97,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Shops
 				}
 
 				// When selling, the button is off with nothing owned. Otherwise it is on only
-				// while the owned amount does not exceed the chosen quantity.
+				// while the chosen quantity does not exceed the owned amount.
 				if (!buy)
 				{
 					if (newAmount == 0)
@@ -106,7 +106,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Shops
 					}
 					else
 					{
-						Button.interactable = newAmount <= ReturnQuantity();
+						Button.interactable = ReturnQuantity() <= newAmount;
 					}
 				}
 				

@@ -5,6 +5,7 @@ using System.Linq;
 using Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviourScripts;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
+using Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets;
 using Galdelio.Game.Data;
 using Galdelio.Hosting;
 using Priderel.Core;
@@ -154,6 +155,25 @@ namespace Galdelio.Tests
                 Branch.DefaultRandom = new System.Random();
             }
             Assert.Equal(before + gain, Level(qualityId));
+        }
+
+        [Fact]
+        public void ABranchNoLongerOpenWhenChosenWarnsAndFollowsNothing()
+        {
+            NewGame();
+            DockAtPortAsh();
+            var letter = _container.Resolve<IQualityRepository>().Get(60);
+            Captain.AcquireQualityAtExplicitLevel(letter, 1);
+            var storylets = _container.Resolve<IStoryletController>();
+            storylets.GoToIn(100);
+            Assert.Contains("Show the harbourmaster's seal", Host.Execute("wait 40"));
+
+            // The seal is gone by the time its branch is clicked.
+            Captain.AcquireQualityAtExplicitLevel(letter, 0);
+            UnityEngine.Object.FindObjectsOfType<BranchPresenter>().Single(b => b.Name.text == "Show the harbourmaster's seal").Button.onClick.Invoke();
+            var screen = Host.Execute("wait 40");
+            Assert.Contains("You were not able to follow the branch", screen);
+            Assert.Contains("Show the harbourmaster's seal", screen);
         }
 
         [Fact]

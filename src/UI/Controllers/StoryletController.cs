@@ -482,6 +482,12 @@
         public void GoToBranch(int branchId, IBranchPresenter branchPres)
         {
             Result<IEnumerable<IResultPresentation>> result = _storyletService.TryGoToBranch(branchId);
+
+            if (!result.IsSuccess)
+            {
+                Alerter.Basic("Warning!", result.Message);
+                return;
+            }
             
             //if the branch returned results to show
             if (result.Content.Any())
@@ -688,9 +694,9 @@
         }
 
         /// <summary>
-        /// Each call binds a new CannotChangeStorylet trigger pair, and those bindings stay after
-        /// the panel is cleared. The null checks inside the triggers keep later toggles from
-        /// touching a cleared panel.
+        /// Each call binds a new CannotChangeStorylet trigger pair, released when its panel is
+        /// destroyed. The null checks inside the triggers keep later toggles from touching a
+        /// cleared panel.
         /// </summary>
         private void CreatePanel()
         {
@@ -705,7 +711,7 @@
                 ()=>
                 {
                     if (_storyletPanel != null) _storyletPanel.CloseDisabled(false);
-                });
+                }).AddTo(_storyletPanel.Trans);
             StoryletPanel.SetHasSecondary(true);
 
             // The art panel stays when a clear kept the secondary panel, so result screens keep
@@ -744,8 +750,8 @@
 
         /// <summary>
         /// Fades the primary panel out to alpha 0 over 0.2 seconds, runs the midpoint action, then
-        /// fades back to 1. The step is Time.fixedDeltaTime per frame, not frame time, so at a 0.02
-        /// fixed step each fade takes 10 frames whatever the real frame rate is.
+        /// fades back to 1. The step is the unscaled frame time, so the fades run while the game is
+        /// paused.
         /// </summary>
         private IEnumerator CrossfadePanel(Action midpointAction, bool keepSecondary)
         {
@@ -755,8 +761,8 @@
             while (count < fadeTime)
             {
                 // The ratio passes 1 on the last frame, but Mathf.Lerp clamps it, so alpha still
-                // ends at exactly 0. With a 0.02 step, the fade goes 0.9, 0.8 … 0.0.
-                count += Time.fixedDeltaTime;
+                // ends at exactly 0.
+                count += Time.unscaledDeltaTime;
                 StoryletPanel.SetAlpha(Mathf.Lerp(1f, 0f, count/fadeTime));
                 yield return null;
             }
@@ -770,7 +776,7 @@
 
             while (count < fadeTime)
             {
-                count += Time.fixedDeltaTime;
+                count += Time.unscaledDeltaTime;
                 StoryletPanel.SetAlpha(Mathf.Lerp(0f, 1f, count/fadeTime));
                 yield return null;
             }

@@ -45,14 +45,12 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
                 _level = value;
 
                 _barWidth = _incrementUnit * value;
-                // These two checks pin the width: anything under the maximum becomes the maximum,
-                // and then any non-negative width becomes 0, so only a negative maximum width
-                // survives.
-                if(_barWidth < _maxWidth)
+                // These two checks keep the width between 0 and the maximum.
+                if(_barWidth > _maxWidth)
                 {
                     _barWidth = _maxWidth;
                 }
-                if(_barWidth >= 0.0f)
+                if(_barWidth < 0.0f)
                 {
                     _barWidth = 0.0f;
                 }

@@ -30,6 +30,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Profile
 		public void Init(string name, Texture2D avatar, PossessionPresentation iron, PossessionPresentation hearts, PossessionPresentation mirrors, PossessionPresentation veils)
 		{
 			Name.text = name;
+			if (avatar != null)
+				Avatar.texture = avatar;
 			
 			Iron.Setup(iron);
 			Hearts.Setup(hearts);

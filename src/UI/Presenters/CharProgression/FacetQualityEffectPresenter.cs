@@ -33,9 +33,9 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.CharProgression
             ValueCircle.SetActive(true);
             ValueText.text = level.ToString();
             MakeCircular();
-            // Zero counts as negative here, so level 0 shows as "Name -0". With setTo the sign is
-            // only a space, e.g. "Name 3".
-            var sign = level > 0 ? " +" : " -";
+            // A positive level gets a plus; a negative one carries its own minus, e.g. "Name -2".
+            // With setTo the sign is only a space, e.g. "Name 3".
+            var sign = level > 0 ? " +" : " ";
             if (setTo)
             {
                 sign = " ";

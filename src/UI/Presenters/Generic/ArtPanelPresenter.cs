@@ -103,9 +103,9 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
                     yield break;
                 }
 
-                // This steps by the fixed timestep each rendered frame, not by the real frame
-                // time, so on-screen duration depends on the frame rate.
-                count += Time.fixedDeltaTime;
+                // This steps by the unscaled frame time, so the fade lasts 0.25 seconds, also
+                // while the game is paused.
+                count += Time.unscaledDeltaTime;
                 Background.color = Color.Lerp(Color.white, Color.black, count / fadeTime);
                 yield return null;
             }
@@ -121,7 +121,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
                     yield break;
                 }
 
-                count += Time.fixedDeltaTime;
+                count += Time.unscaledDeltaTime;
                 Background.color = Color.Lerp(Color.black, Color.white, count / fadeTime);
                 yield return null;
             }
@@ -137,7 +137,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
                     yield break;
                 }
 
-                count += Time.fixedDeltaTime;
+                count += Time.unscaledDeltaTime;
                 Foreground.color = Color.Lerp(Color.white, Color.clear, count / fadeTime);
                 yield return null;
             }
@@ -155,7 +155,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
                     yield break;
                 }
 
-                count += Time.fixedDeltaTime;
+                count += Time.unscaledDeltaTime;
                 Foreground.color = Color.Lerp(Color.clear, Color.white, count / fadeTime);
                 yield return null;
             }
@@ -175,7 +175,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
                     yield break;
                 }
 
-                count += Time.fixedDeltaTime;
+                count += Time.unscaledDeltaTime;
                 Foreground.color = Color.Lerp(Color.clear, Color.white, count / fadeTime);
                 yield return null;
             }
@@ -194,7 +194,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
                     yield break;
                 }
 
-                count += Time.fixedDeltaTime;
+                count += Time.unscaledDeltaTime;
                 Foreground.color = Color.Lerp(Color.white, Color.clear, count / fadeTime);
                 yield return null;
             }

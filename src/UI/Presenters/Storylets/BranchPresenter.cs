@@ -124,14 +124,13 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 					SfxService.Play(SfxService.SFXList.ChallengeFail, false);
 				}
 
-				// Waits for the animation. Each frame adds the fixed timestep rather than the
-				// frame time until 1 is reached.
+				// Waits a second of real time for the animation, running while the game is paused.
 				float count = 0f;
 				float total = 1f;
 
 				while (count < total)
 				{
-					count += Time.fixedDeltaTime;
+					count += Time.unscaledDeltaTime;
 					yield return null;
 				}
 			}

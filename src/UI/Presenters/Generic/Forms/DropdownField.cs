@@ -27,10 +27,11 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic.Forms
         }
 
         /// <summary>
-        /// This only changes the label text; the dropdown's selected value stays as it was.
+        /// Selects the index and shows its label.
         /// </summary>
         public void UpdateValueIndex(int newIndex)
         {
+            Dropdown.value = newIndex;
             DropdownLabel.text = Dropdown.options[newIndex].text;
         }
 

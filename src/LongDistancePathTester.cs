@@ -45,12 +45,11 @@ public class LongDistancePathTester : MonoBehaviour
     }
 
     /// <summary>
-    /// Computes the route again on every gizmo draw; injected fields are null until injection has
-    /// run.
+    /// Computes the route again on every gizmo draw, once injection has run.
     /// </summary>
     void OnDrawGizmos()
     {
-        if (StartNode != null && EndNode != null)
+        if (_metaNodeGraph != null && StartNode != null && EndNode != null)
         {
             var path = _metaNodeGraph.LongDistancePathFind(StartNode, EndNode);
             

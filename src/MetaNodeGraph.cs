@@ -113,6 +113,7 @@ public class MetaNodeGraph : MonoBehaviour
     void OnDrawGizmosSelected()
     {
         Gizmos.color = Color.cyan;
+        if (_segments == null) return;
 
         foreach (var segment in _segments)
         {
@@ -213,11 +214,14 @@ public class MetaNodeGraph : MonoBehaviour
     public List<AStarNode> LongDistancePathFind(PathFindingNode start, PathFindingNode end)
     {
         // Across graphs, a coarse A* over whole graphs picks the next graph, nodes[1], and the
-        // path then ends at the exit leading into it rather than at end.
+        // path then ends at the exit leading into it rather than at end. With no route between
+        // the graphs, or no exit facing the next one, there is no path.
         if (start.parent != end.parent)
         {
             var nodes = AStarPathfinding.AStar(GetNodes(), start.parent, end.parent, null, null);
+            if (nodes == null || nodes.Count < 2) return new List<AStarNode>();
             end = GetExitNode(start.transform.position, start.parent, (NodeGraph)(object)nodes[1]);
+            if (end == null) return new List<AStarNode>();
         }
         // The fine search only covers nodes inside start's own graph.
         return AStarPathfinding.AStar(start.parent.Nodes.Cast<AStarNode>().ToList(), start, end, null, null);

@@ -621,8 +621,12 @@ public class AgentController : Actor {
 					null
 				);
 
-				NodeGraphRegister((NodeGraph)graphToChange[1]);
-				TargetPosition = currentNodeGraph.GetClosestNode(transform.position).transform.position;
+				// With no route between the graphs the agent stays on its own.
+				if (graphToChange.Count > 1)
+				{
+					NodeGraphRegister((NodeGraph)graphToChange[1]);
+					TargetPosition = currentNodeGraph.GetClosestNode(transform.position).transform.position;
+				}
 			}
 		}
 		else

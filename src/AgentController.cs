@@ -305,7 +305,7 @@ public class AgentController : Actor {
 	{
 		if (CurrentOpponent != null)
 		{
-			if (CurrentOpponent.HasTag(TagName.Player))
+			if (CurrentOpponent.HasTag(TagName.Player) && _inAggroPool)
 			{
 				_playerController.HostileAgents--;
 			}

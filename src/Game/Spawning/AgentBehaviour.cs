@@ -39,12 +39,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
     }
 
     /// <summary>
-    /// Only checks for a missing passion; the distance is checked separately in Despawn, despite
-    /// the log text.
+    /// True for an agent with no passion beyond the despawn distance, which Despawn then destroys.
     /// </summary>
     public bool ShouldDespawn()
     {
-        if (_agentController.CurrentPassion == null)
+        if (_agentController.CurrentPassion == null && OutOfRange())
         {
           _logger.Log("Agent beyond despawn distance and has no passion");
           return true;
@@ -77,7 +76,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
       return DistanceToPlayer() > DespawnDistance();
     }
 
-    public void Despawn()
+    /// <summary>
+    /// Returns whether the agent was out of range and so destroyed.
+    /// </summary>
+    public bool Despawn()
     {
       // Unregisters from the node graph and stops the timer before destroying, so no tick runs
       // against a destroyed agent.
@@ -89,7 +91,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
           Timer.Dispose();
         }
         Destroy(gameObject);
+        return true;
       }
+      return false;
     }
   }
 }

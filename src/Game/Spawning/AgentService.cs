@@ -112,8 +112,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
         }
 
         /// <summary>
-        /// Agents despawned here are not subtracted from the per-type counts, unlike the timeout
-        /// path.
+        /// Agents near the player are left to their own despawn checks and stay tracked.
         /// </summary>
         public void DespawnScene(SceneBehaviour sceneBehaviour)
         {
@@ -123,8 +122,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
                 _agentsInScenes.Where(x => x.Value == sceneBehaviour).ToList();
             foreach (KeyValuePair<AgentBehaviour, SceneBehaviour> keyValuePair in agentsInScenes)
             {
-                keyValuePair.Key.Despawn();
-                _agentsInScenes.Remove(keyValuePair.Key);
+                if (keyValuePair.Key.Despawn())
+                {
+                    _agentCounts[keyValuePair.Key.AgentInfo]--;
+                    _agentsInScenes.Remove(keyValuePair.Key);
+                }
             }
         }
     }

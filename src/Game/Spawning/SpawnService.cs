@@ -23,7 +23,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
     public class SpawnService : ISpawnService
     {
         /// <summary>
-        /// Not used by the emptiness check, which derives its radius from neighbouring nodes.
+        /// The emptiness check's radius for a node with no connected nodes; other nodes derive
+        /// theirs from their neighbours.
         /// </summary>
         public const int EMPTY_RADIUS = 5;
         public const int SPAWN_GROUP_DESPAWN_CHECK_SECONDS = 60;
@@ -184,12 +185,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
 
         /// <summary>
         /// A node counts as empty when no Agent-tagged collider lies within the distance to its
-        /// nearest connected node; a node with no connections makes Min throw.
+        /// nearest connected node, or EMPTY_RADIUS for a node with no connections.
         /// </summary>
         private bool NodeIsEmpty(PathFindingNode node)
         {
             float emptyRadius =
-                node.connectedNodes.Select(x => Vector2.Distance(node.transform.position, x.transform.position)).Min();
+                node.connectedNodes.Select(x => Vector2.Distance(node.transform.position, x.transform.position)).DefaultIfEmpty(EMPTY_RADIUS).Min();
 
             return !Physics2D.OverlapCircleAll(node.transform.position, emptyRadius)
                 .Any(x => x.tag == Tags.Agent.ToString());

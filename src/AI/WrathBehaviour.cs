@@ -161,10 +161,11 @@ namespace Galdelio.Assets.Code.Galdelio.AI
 
         /// <summary>
         /// Highest wrath wins; ties keep the first one found, and only positive wrath counts. A set
-        /// opponent must have a wrath entry, or the lookup throws.
+        /// opponent must have a wrath entry, or the lookup throws. Destroyed objects lose theirs.
         /// </summary>
         public void CalculateOpponent()
         {
+            foreach (var gone in _currentWrath.Keys.Where(x => x == null).ToList()) _currentWrath.Remove(gone);
             GameObject closestToEnemy = null;
             int highestWrath = 0;
             foreach (var wrath in _currentWrath)

@@ -125,34 +125,33 @@ namespace Galdelio.Assets.Code.Galdelio.AI
                         continue;
                     }
 
-                    var possibleRd = rd[toExamine] + Vector2.Distance(toExamine.transform.position, connectedNode.transform.position);
-                    if (!open.Contains(connectedNode))
+                    var nodeScore = 0f;
+                    if (currentTactic != null)
                     {
-                       var nodeScore = 0f;
-                       if (currentTactic != null)
-                       {
-                           // Writes into the caller's context, so Agent keeps the last scored node
-                           // after the search.
-                           agentContext.Agent = connectedNode.gameObject;
-                           nodeScore = currentTactic.GetNodeScore(agentContext);
-                           // Inverts the score so better nodes cost less; with score 1 the factor
-                           // is 0.1 and with score 0 it is 1.1.
-                           nodeScore = 1f - nodeScore;
-                       }
-                       
-                       open.Add(connectedNode);
-                       rdm.Add(connectedNode, possibleRd);
-                       nf.Add(connectedNode, toExamine);
-                       // rd is set once, when a node first enters the open set, and is never
-                       // lowered afterwards.
-                       rd.Add(connectedNode, rd[toExamine] + Vector2.Distance(toExamine.transform.position, connectedNode.transform.position) * (nodeScore + 0.1f));
+                        // Writes into the caller's context, so Agent keeps the last scored node
+                        // after the search.
+                        agentContext.Agent = connectedNode.gameObject;
+                        nodeScore = currentTactic.GetNodeScore(agentContext);
+                        // Inverts the score so better nodes cost less; with score 1 the factor
+                        // is 0.1 and with score 0 it is 1.1.
+                        nodeScore = 1f - nodeScore;
                     }
 
-                    // Only rdm and the parent link are relaxed; rdm holds plain distance, not the
-                    // tactic-weighted rd.
-                    if (rdm[connectedNode] > possibleRd)
+                    var possibleRd = rd[toExamine] + Vector2.Distance(toExamine.transform.position, connectedNode.transform.position) * (nodeScore + 0.1f);
+                    if (!open.Contains(connectedNode))
                     {
-                        rdm[connectedNode] = possibleRd;
+                       open.Add(connectedNode);
+                       rdm.Add(connectedNode, float.MaxValue);
+                       nf.Add(connectedNode, toExamine);
+                       rd.Add(connectedNode, float.MaxValue);
+                    }
+
+                    // rd, the weighted cost so far, is relaxed with rdm, which adds the straight
+                    // distance to end at the lowest factor, 0.1, so it never overestimates.
+                    if (rd[connectedNode] > possibleRd)
+                    {
+                        rd[connectedNode] = possibleRd;
+                        rdm[connectedNode] = possibleRd + Vector2.Distance(connectedNode.transform.position, end.transform.position) * 0.1f;
                         nf[connectedNode] = toExamine;
                     }
                 }

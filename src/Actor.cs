@@ -196,8 +196,9 @@ public abstract class Actor : MonoBehaviour
             // Sort Dictionary by key
             var sortedEnemies = _closestEnemyDict.OrderBy(x => x.Key);
 
-            // Return the lowest key's value for the most ideal target
-            return sortedEnemies.FirstOrDefault().Value;
+            // Return the lowest key's value for the most ideal target, or the current angle when
+            // none is in front
+            return _closestEnemyDict.Count > 0 ? sortedEnemies.First().Value : currentAngle;
         }
 
         return currentAngle;

@@ -107,6 +107,14 @@ namespace Galdelio.Tests
             // and forth between two exits.
             var exit = start.ExitNodes.First();
             Assert.Same(exit, Assert.Single(container.Resolve<MetaNodeGraph>().LongDistancePathFind(exit, exit)));
+            // To a graph linked to none there is no path.
+            var island = new GameObject("Island").AddComponent<NodeGraph>();
+            island.connectedNodes = new List<AStarNode>();
+            var lone = new GameObject("Lone").AddComponent<PathFindingNode>();
+            lone.connectedNodes = new List<AStarNode>();
+            lone.transform.SetParent(island.transform);
+            Assert.Empty(container.Resolve<MetaNodeGraph>().LongDistancePathFind(exit, island.Nodes.Single()));
+            UnityEngine.Object.Destroy(island.gameObject);
             agent.CurrentPassion = container.Resolve<IPassionLibrary>().GetPassions().Single(p => p.LeaveGraph);
             agent._passionLocus = null;
             agent.transform.position = start.Nodes.OrderBy(n => Vector2.Distance(n.transform.position, agent.transform.position)).Last().transform.position;
@@ -118,7 +126,10 @@ namespace Galdelio.Tests
             Host.Execute("wait 180");
             Assert.True(Vector2.Distance(agent.transform.position, position) > 100);
 
-            // Kept near the player, its wrath grows each provocation period.
+            // Kept near the player, its wrath grows each provocation period; wrath for an object since destroyed counts no more.
+            var rival = new GameObject("Rival");
+            agent.GetComponent<WrathBehaviour>().AddWrath(rival, 100, 100);
+            UnityEngine.Object.Destroy(rival);
             near.Distance = wrathDistance;
             agent.enabled = false;
             agent.ActorRb.velocity = Vector2.zero;
@@ -131,6 +142,53 @@ namespace Galdelio.Tests
             Assert.Contains(agent.CurrentTactic.Name, new[] { "Close In", "Flee" });
             // It heads for the next node of its A* path on its graph.
             Assert.Contains(agent.GetCurrentNodeGraph().Nodes, n => Vector2.Distance(n.transform.position, agent.TargetPosition) < 1f);
+
+            // Beyond the aggro range it is no more one of the locomotive's hostile agents, nor does going take one away.
+            var locomotive = container.Resolve<ILocomotiveService>();
+            var hostile = locomotive.HostileAgents;
+            agent.transform.position = player.transform.position + new Vector3(0, 5000);
+            Host.Execute("wait 1");
+            UnityEngine.Object.Destroy(agent.gameObject);
+            Host.Execute("wait 1");
+            Assert.Equal(hostile - 1, locomotive.HostileAgents);
+        }
+
+        [Fact]
+        public void AnAgentDespawnsFarFromThePlayerAndFreesItsPlace()
+        {
+            var container = NewGame();
+            var (scene, agents) = Spawn(container);
+            var agent = Assert.Single(agents);
+            var service = container.Resolve<IAgentService>();
+            var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+            // The marauders at their maximum population, as many as there are; the others go, lest they shoot the locomotive down meanwhile.
+            var info = agent.GetComponent<AgentBehaviour>().AgentInfo;
+            info.MaximumPopulation = UnityEngine.Object.FindObjectsOfType<AgentBehaviour>().Count(a => a.AgentInfo == info);
+            foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
+            Assert.Contains(info, service.AgentsAtMaxPopulation);
+
+            // Near the locomotive, with no passion (held still, it picks none), it stays through its despawn check, in its scene and counted.
+            agent.enabled = false;
+            agent.ActorRb.velocity = Vector2.zero;
+            agent.CurrentPassion = null;
+            Host.Execute("wait 1830");
+            Assert.True(service.AnySpawnedInScene(scene));
+            Assert.Contains(info, service.AgentsAtMaxPopulation);
+
+            // Far from it, its scene's despawn takes it and frees its place.
+            agent.transform.position = player.transform.position + Vector3.up * 5000;
+            service.DespawnScene(scene);
+            Host.Execute("wait 1");
+            Assert.True(agent == null);
+            Assert.DoesNotContain(info, service.AgentsAtMaxPopulation);
+
+            // The scene spawns again, a node of its graph linked to none counting as free.
+            var lone = new GameObject("Lone").AddComponent<PathFindingNode>();
+            lone.connectedNodes = new List<AStarNode>();
+            lone.transform.SetParent(scene.NodeGraph.transform, false);
+            scene.NodeGraph.RefreshNodes();
+            for (var i = 0; i < 50 && !service.AnySpawnedInScene(scene); i++) container.Resolve<ISpawnService>().TrySpawn(scene);
+            Assert.True(service.AnySpawnedInScene(scene));
         }
 
         [Fact]

@@ -146,6 +146,22 @@ namespace Galdelio.Tests
             var path = AStarPathfinding.FindPath(new Vector2(5, -5), new Vector2(95, 105), null, nodes, null);
             Assert.Equal(new[] { "A", "B", "D" }, path.Select(x => x.name));
             Assert.Empty(AStarPathfinding.AStar(nodes, a, island, null, null));
+
+            // Of two equal ways, a tactic that favours nodes near the opponent takes the one past it.
+            var from = Node("From", 0, -500);
+            var far = Node("Far", 100, -400);
+            var near = Node("Near", -100, -400);
+            var to = Node("To", 0, -300);
+            Link(from, far);
+            Link(from, near);
+            Link(far, to);
+            Link(near, to);
+            var tactic = ScriptableObject.CreateInstance<Tactic>();
+            tactic.NodeWeighting = new List<Score> { new Score { Type = ConditionType.DistanceFromOpponent, Range = 300 } };
+            var opponent = new GameObject("Opponent");
+            opponent.transform.position = new Vector3(-150, -400);
+            var context = new AgentContext { Opponent = opponent };
+            Assert.Equal(new[] { "From", "Near", "To" }, AStarPathfinding.AStar(nodes, from, to, tactic, context).Select(x => x.name));
         }
 
         [Fact]

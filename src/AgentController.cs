@@ -241,7 +241,7 @@ public class AgentController : Actor {
 					if (CurrentPassion.DespawnOnFinish)
 					{
 						var agent = GetComponent<AgentBehaviour>() ?? GetComponentInParent<AgentBehaviour>();
-						agent.Despawn();
+						if (agent.Despawn()) _agentService.RemoveAgentFromFlockReturnIsLastAgentInFlock(agent);
 					}
 					// Passions chain through NextPassion. When the chain ends, the field is
 					// cleared so that a new passion is chosen next frame.

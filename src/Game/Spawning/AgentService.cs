@@ -47,11 +47,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
         public bool AnySpawnedInScene(SceneBehaviour sceneBehaviour) => _agentsInScenes.Any(x => x.Value == sceneBehaviour);
 
         /// <summary>
-        /// Always returns true after removing the agent, whether or not it was tracked.
+        /// Always returns true after removing the agent, whether or not it was tracked; a tracked
+        /// agent frees its type's place.
         /// </summary>
         public bool RemoveAgentFromFlockReturnIsLastAgentInFlock(AgentBehaviour agentToRemove)
         {
-            _agentsInScenes.Remove(agentToRemove);
+            if (_agentsInScenes.Remove(agentToRemove)) _agentCounts[agentToRemove.AgentInfo]--;
             return true;
         }
 

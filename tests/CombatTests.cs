@@ -79,6 +79,7 @@ namespace Galdelio.Tests
             agent.transform.position = start.transform.position;
             Host.Execute("wait 600");
             Assert.True(agent == null);
+            Assert.False(container.Resolve<IAgentService>().AnySpawnedInScene(scene));
         }
 
         [Fact]
@@ -200,6 +201,9 @@ namespace Galdelio.Tests
             var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
             var character = container.Resolve<ICharacterService>().CurrentCharacter;
             var experience = container.Resolve<ICharacterProgressionService>().CurrentExperience();
+            // The marauders at their maximum population, as many as there are.
+            var info = agent.GetComponent<AgentBehaviour>().AgentInfo;
+            info.MaximumPopulation = UnityEngine.Object.FindObjectsOfType<AgentBehaviour>().Count(a => a.AgentInfo == info);
             // A target that holds still (but for the hits' push), alone.
             foreach (var other in UnityEngine.Object.FindObjectsOfType<AgentController>().Where(a => a != agent)) UnityEngine.Object.Destroy(other.gameObject);
             agent.enabled = false;
@@ -216,8 +220,9 @@ namespace Galdelio.Tests
                 agent.transform.position = player.transform.position + player.transform.up * 300;
                 Host.Execute("wait 30");
             }
-            // At zero hull, its reward tier's experience and its loot; its death animation removes it.
+            // At zero hull, its reward tier's experience and its loot and its place; its death animation removes it.
             Assert.True(agent.Dying);
+            Assert.DoesNotContain(info, container.Resolve<IAgentService>().AgentsAtMaxPopulation);
             Assert.Equal(experience + AgentTierReward.GetRewardExperience(agent.Experience), container.Resolve<ICharacterProgressionService>().CurrentExperience());
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<DiscoveryBehaviour>(), d => d.name.StartsWith("LootDiscovery"));
             Host.Execute("release Fire1");

@@ -241,7 +241,7 @@ public class AgentController : Actor {
 					if (CurrentPassion.DespawnOnFinish)
 					{
 						var agent = GetComponent<AgentBehaviour>() ?? GetComponentInParent<AgentBehaviour>();
-						agent.Despawn();
+						if (agent.Despawn()) _agentService.RemoveAgentFromFlockReturnIsLastAgentInFlock(agent);
 					}
 					// Passions chain through NextPassion. When the chain ends, the field is
 					// cleared so that a new passion is chosen next frame.
@@ -305,7 +305,7 @@ public class AgentController : Actor {
 	{
 		if (CurrentOpponent != null)
 		{
-			if (CurrentOpponent.HasTag(TagName.Player))
+			if (CurrentOpponent.HasTag(TagName.Player) && _inAggroPool)
 			{
 				_playerController.HostileAgents--;
 			}
@@ -621,8 +621,12 @@ public class AgentController : Actor {
 					null
 				);
 
-				NodeGraphRegister((NodeGraph)graphToChange[1]);
-				TargetPosition = currentNodeGraph.GetClosestNode(transform.position).transform.position;
+				// With no route between the graphs the agent stays on its own.
+				if (graphToChange.Count > 1)
+				{
+					NodeGraphRegister((NodeGraph)graphToChange[1]);
+					TargetPosition = currentNodeGraph.GetClosestNode(transform.position).transform.position;
+				}
 			}
 		}
 		else

@@ -47,11 +47,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
         public bool AnySpawnedInScene(SceneBehaviour sceneBehaviour) => _agentsInScenes.Any(x => x.Value == sceneBehaviour);
 
         /// <summary>
-        /// Always returns true after removing the agent, whether or not it was tracked.
+        /// Always returns true after removing the agent, whether or not it was tracked; a tracked
+        /// agent frees its type's place.
         /// </summary>
         public bool RemoveAgentFromFlockReturnIsLastAgentInFlock(AgentBehaviour agentToRemove)
         {
-            _agentsInScenes.Remove(agentToRemove);
+            if (_agentsInScenes.Remove(agentToRemove)) _agentCounts[agentToRemove.AgentInfo]--;
             return true;
         }
 
@@ -112,8 +113,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
         }
 
         /// <summary>
-        /// Agents despawned here are not subtracted from the per-type counts, unlike the timeout
-        /// path.
+        /// Agents near the player are left to their own despawn checks and stay tracked.
         /// </summary>
         public void DespawnScene(SceneBehaviour sceneBehaviour)
         {
@@ -123,8 +123,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Spawning
                 _agentsInScenes.Where(x => x.Value == sceneBehaviour).ToList();
             foreach (KeyValuePair<AgentBehaviour, SceneBehaviour> keyValuePair in agentsInScenes)
             {
-                keyValuePair.Key.Despawn();
-                _agentsInScenes.Remove(keyValuePair.Key);
+                if (keyValuePair.Key.Despawn())
+                {
+                    _agentCounts[keyValuePair.Key.AgentInfo]--;
+                    _agentsInScenes.Remove(keyValuePair.Key);
+                }
             }
         }
     }

@@ -2,8 +2,8 @@
 // State holders only; nothing is drawn.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
+using BigGustave;
 
 namespace UnityEngine
 {
@@ -66,48 +66,50 @@ namespace UnityEngine
 
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-
-        // Stand-in image bytes: "GIMG", width, height, then RGBA bytes row by row.
-        internal byte[] Encode()
-        {
-            var ms = new MemoryStream();
-            var w = new BinaryWriter(ms);
-            w.Write(new[] { (byte)'G', (byte)'I', (byte)'M', (byte)'G' });
-            w.Write(width);
-            w.Write(height);
-            foreach (var c in _pixels)
-            {
-                Color32 b = c;
-                w.Write(new[] { b.r, b.g, b.b, b.a });
-            }
-            return ms.ToArray();
-        }
-
-        internal bool Decode(byte[] data)
-        {
-            if (data == null || data.Length < 12 || data[0] != 'G' || data[1] != 'I' || data[2] != 'M' || data[3] != 'G')
-                return false;
-            var r = new BinaryReader(new MemoryStream(data, 4, data.Length - 4));
-            int w = r.ReadInt32(), h = r.ReadInt32();
-            if (w < 0 || h < 0 || data.Length != 12 + 4L * w * h)
-                return false;
-            Reinitialize(w, h);
-            for (int i = 0; i < _pixels.Length; i++)
-            {
-                var b = r.ReadBytes(4);
-                _pixels[i] = new Color32(b[0], b[1], b[2], b[3]);
-            }
-            return true;
-        }
     }
 
     public static class ImageConversion
     {
-        public static byte[] EncodeToPNG(this Texture2D tex) => tex.Encode();
+        /// <summary>The pixels as an RGBA PNG; its rows run from the top, the texture's y from the bottom.</summary>
+        public static byte[] EncodeToPNG(this Texture2D tex)
+        {
+            var png = PngBuilder.Create(tex.width, tex.height, true);
+            for (int y = 0; y < tex.height; y++)
+            {
+                for (int x = 0; x < tex.width; x++)
+                {
+                    Color32 c = tex.GetPixel(x, y);
+                    png.SetPixel(new Pixel(c.r, c.g, c.b, c.a, false), x, tex.height - 1 - y);
+                }
+            }
+            return png.Save();
+        }
 
-        // Loads bytes written by EncodeToPNG, resizing the texture to match.
-        public static bool LoadImage(this Texture2D tex, byte[] data) => tex.Decode(data);
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable) => tex.Decode(data);
+        /// <summary>Loads a PNG, resizing the texture to match; false, the texture unchanged, when the bytes are no PNG.</summary>
+        public static bool LoadImage(this Texture2D tex, byte[] data)
+        {
+            Png png;
+            try
+            {
+                png = Png.Open(data);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            tex.Reinitialize(png.Width, png.Height);
+            for (int y = 0; y < png.Height; y++)
+            {
+                for (int x = 0; x < png.Width; x++)
+                {
+                    Pixel p = png.GetPixel(x, png.Height - 1 - y);
+                    tex.SetPixel(x, y, new Color32(p.R, p.G, p.B, p.A));
+                }
+            }
+            return true;
+        }
+
+        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable) => LoadImage(tex, data);
     }
 
     public class RenderTexture : Texture

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI.Button. Stand-in only: Click() presses it as the host's pointer would.
+// Stand-in for Unity's UnityEngine.UI.Button: a left click or a submit presses it, invoking onClick.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -18,8 +18,8 @@ namespace UnityEngine.UI
             set { m_OnClick = value; }
         }
 
-        /// <summary>Stand-in only: invokes onClick when the button is active and interactable; returns whether it did.</summary>
-        public bool Click()
+        /// <summary>Invokes onClick when the button is active and interactable; returns whether it did.</summary>
+        private bool Press()
         {
             if (!IsActive() || !IsInteractable())
             {
@@ -33,13 +33,13 @@ namespace UnityEngine.UI
         {
             if (eventData.button == PointerEventData.InputButton.Left)
             {
-                Click();
+                Press();
             }
         }
 
         public virtual void OnSubmit(BaseEventData eventData)
         {
-            Click();
+            Press();
         }
     }
 }

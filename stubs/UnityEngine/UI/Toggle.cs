@@ -33,8 +33,8 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>Stand-in only: flips the toggle as a click would, when active and interactable.</summary>
-        public bool Click()
+        /// <summary>Flips the toggle, when active and interactable; returns whether it did.</summary>
+        private bool InternalToggle()
         {
             if (!IsActive() || !IsInteractable())
             {
@@ -48,13 +48,13 @@ namespace UnityEngine.UI
         {
             if (eventData.button == PointerEventData.InputButton.Left)
             {
-                Click();
+                InternalToggle();
             }
         }
 
         public virtual void OnSubmit(BaseEventData eventData)
         {
-            Click();
+            InternalToggle();
         }
     }
 }

@@ -176,20 +176,20 @@ namespace Zenject
         }
     }
 
-    public class MemoryPoolBinder : FromBinder
+    public class MemoryPoolInitialSizeBinder<TItemContract> : FromBinder
     {
-        internal MemoryPoolBinder(BindInfo info) : base(info)
+        internal MemoryPoolInitialSizeBinder(BindInfo info) : base(info)
         {
         }
 
-        public MemoryPoolBinder WithInitialSize(int size)
+        public MemoryPoolInitialSizeBinder<TItemContract> WithInitialSize(int size)
         {
             Info.InitialSize = size;
             return this;
         }
 
         /// <summary>An empty pool grows by one item per Spawn (also the default).</summary>
-        public MemoryPoolBinder ExpandByOneAtATime()
+        public MemoryPoolInitialSizeBinder<TItemContract> ExpandByOneAtATime()
         {
             return this;
         }

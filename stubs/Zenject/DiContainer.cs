@@ -50,12 +50,12 @@ namespace Zenject
         }
 
         /// <summary>Binds the pool as a single instance; the source settings of the binder describe its items.</summary>
-        public MemoryPoolBinder BindMemoryPool<TItem, TPool>() where TPool : MemoryPool<TItem>
+        public MemoryPoolInitialSizeBinder<TItem> BindMemoryPool<TItem, TPool>() where TPool : MemoryPool<TItem>
         {
             BindInfo info = AddBinding(typeof(TPool));
             info.Single = true;
             info.PoolItemType = typeof(TItem);
-            return new MemoryPoolBinder(info);
+            return new MemoryPoolInitialSizeBinder<TItem>(info);
         }
 
         public bool HasBinding<TContract>()

@@ -108,16 +108,16 @@ namespace Rewired
         public class ControllerHelper
         {
             public MapHelper maps { get; } = new MapHelper();
-        }
 
-        /// <summary>The player's element maps (player 0's come from the InputManager's bindings).</summary>
-        public class MapHelper
-        {
-            internal readonly List<ActionElementMap> Maps = new List<ActionElementMap>();
-
-            public ActionElementMap GetFirstElementMapWithAction(int actionId, bool skipDisabledMaps)
+            /// <summary>The player's element maps (player 0's come from the InputManager's bindings).</summary>
+            public class MapHelper
             {
-                return Maps.FirstOrDefault(m => m.actionId == actionId);
+                internal readonly List<ActionElementMap> Maps = new List<ActionElementMap>();
+
+                public ActionElementMap GetFirstElementMapWithAction(int actionId, bool skipDisabledMaps)
+                {
+                    return Maps.FirstOrDefault(m => m.actionId == actionId);
+                }
             }
         }
     }

@@ -57,14 +57,14 @@ namespace Priderel.Presentation.Formatters
             return qEffect.AssociatedQuality == null ? string.Empty : qEffect.AssociatedQuality.Image;
         }
 
-        public string GetRequirementTooltip(BaseQRequirement qRequirement, IPossessesQualities ipq, bool isCost)
+        public string GetRequirementTooltip(BaseQRequirement qRequirement, IPossessesQualities possessor, bool isCost)
         {
             var quality = qRequirement.AssociatedQuality;
             if (quality == null)
             {
                 return string.Empty;
             }
-            var current = ipq == null ? 0 : ipq.GetEffectiveQualityLevel(quality);
+            var current = possessor == null ? 0 : possessor.GetEffectiveQualityLevel(quality);
             var min = qRequirement.MinLevel;
             var max = qRequirement.MaxLevel;
 

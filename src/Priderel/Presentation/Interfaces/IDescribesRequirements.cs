@@ -17,7 +17,7 @@ namespace Priderel.Presentation.Interfaces
         /// <summary>
         /// isCost tells the tooltip to describe the requirement as a cost rather than a gate.
         /// </summary>
-        string GetRequirementTooltip(BaseQRequirement qRequirement, IPossessesQualities ipq, bool isCost);
+        string GetRequirementTooltip(BaseQRequirement qRequirement, IPossessesQualities possessor, bool isCost);
         string ReplaceFormattingTokens(string copy);
     }
 }

@@ -81,7 +81,7 @@ namespace Priderel.Presentation.Formatters.RequirementTextFormatters
 
         private static string RemoveQuestTokens(this string text)
         {
-            return text.Replace("[complete]", string.Empty);
+            return text.Replace(QuestTokenExtensions.COMPLETE_TOKEN, string.Empty);
         }
 
         /// <summary>

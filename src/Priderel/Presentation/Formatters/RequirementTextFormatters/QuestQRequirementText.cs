@@ -78,7 +78,7 @@ namespace Priderel.Presentation.Formatters.RequirementTextFormatters
         private static string RemoveQuestTokens(this string text)
         {
             // Strips the "[complete]" token so it never shows in lock text.
-            return text.Replace("[complete]", string.Empty);
+            return text.Replace(QuestTokenExtensions.COMPLETE_TOKEN, string.Empty);
         }
 
         private static QualityLevelDescription[] GetLevelDescriptionsForRange(IEnumerable<QualityLevelDescription> levelDescriptions, int startsAt, int endsAt)

@@ -286,8 +286,7 @@ namespace Galdelio.Assets.Scenes {
         /// The t != baseType test keeps the base class out of the list even if it is not abstract.
         /// </summary>
         private static List<Type> GetDerivedClasses(Type baseType) {
-            var list = Assembly.GetExecutingAssembly().GetTypes().Where(t => t != baseType && baseType.IsAssignableFrom(t) && !t.IsAbstract).ToList();
-            return list;
+            return Assembly.GetExecutingAssembly().GetTypes().Where(t => t != baseType && baseType.IsAssignableFrom(t) && !t.IsAbstract).ToList();
         }
 
         /// <summary>

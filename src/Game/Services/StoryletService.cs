@@ -247,9 +247,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
     public Result<KeyValuePair<EventPresentation, IEnumerable<IResultPresentation>>> GetResultEventAndMessages()
     {
       var character = _characterService.CurrentCharacter;
-      var of = character.AtEvent;
+      var atEvent = character.AtEvent;
 
-      if (of == null)
+      if (atEvent == null)
       {
         return Result<KeyValuePair<EventPresentation, IEnumerable<IResultPresentation>>>.Failure("You aren't at an event! Something went wrong.");
       }
@@ -257,7 +257,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
       return new Result<KeyValuePair<EventPresentation, IEnumerable<IResultPresentation>>>()
       {
         Content = new KeyValuePair<EventPresentation, IEnumerable<IResultPresentation>>(
-          new EventPresentation(of, character, _storyFormatter, false),
+          new EventPresentation(atEvent, character, _storyFormatter, false),
           GetMessages()
           )
       };
@@ -271,14 +271,14 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
     public Result<bool> EndEvent()
     {
       var character = _characterService.CurrentCharacter;
-      var of = character.AtEvent;
+      var atEvent = character.AtEvent;
 
-      if (of == null)
+      if (atEvent == null)
       {
         return Result<bool>.Failure("Looks like a branchless event - we shouldn't have these in Galdelio.");
       }
 
-      var isLinked = of.LinkToEvent != null;
+      var isLinked = atEvent.LinkToEvent != null;
 
       character.FinishStorylet();
 

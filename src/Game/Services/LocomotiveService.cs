@@ -25,7 +25,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
         private readonly ICharacterService _characterService;
         private readonly PrefabFactory<PlayerController> _playerPrefabFactory;
         private readonly IWellKnownQualityProvider _wellKnownQualityProvider;
-        private readonly IWorldDataRepository _wdr;
+        private readonly IWorldDataRepository _worldDataRepository;
         private readonly IRandomUtility _randomUtility;
         private readonly IMusicService _musicService;
         private readonly PrefabFactory<LocomotiveProperties> _locoPrefabFactory;
@@ -49,13 +49,13 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
             ICharacterService characterService, 
             PrefabFactory<PlayerController> playerPrefabFactory,
             IWellKnownQualityProvider wellKnownQualityProvider,
-            IWorldDataRepository wdr, IRandomUtility randomUtility, IMusicService musicService, 
+            IWorldDataRepository worldDataRepository, IRandomUtility randomUtility, IMusicService musicService, 
             PrefabFactory<LocomotiveProperties> locoPrefabFactory, MetaNodeGraph metaNodeGraph)
         {
             _characterService = characterService;
             _playerPrefabFactory = playerPrefabFactory;
             _wellKnownQualityProvider = wellKnownQualityProvider;
-            _wdr = wdr;
+            _worldDataRepository = worldDataRepository;
             _randomUtility = randomUtility;
             _musicService = musicService;
             _locoPrefabFactory = locoPrefabFactory;
@@ -100,7 +100,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
                 }
                 
                 var possibleTracks =
-                    _wdr.GetRegion(_characterService.CurrentCharacter.GeneratedWorld.GetCurrentRegion()).CombatTracks;
+                    _worldDataRepository.GetRegion(_characterService.CurrentCharacter.GeneratedWorld.GetCurrentRegion()).CombatTracks;
 
                 // With 3 tracks this asks WithinRange for 0 to 2. An empty track list would make
                 // the index fail.

@@ -132,8 +132,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
                 throw new InvalidEnumArgumentException("lineageFolderName cannot be null");
             }
 
-            GaldelioCharacter c = _characterRepository.LoadCharacter(majorSave, lineageFolderName);
-            SetCurrentCharacter(c);
+            GaldelioCharacter character = _characterRepository.LoadCharacter(majorSave, lineageFolderName);
+            SetCurrentCharacter(character);
             // The folder name is set after loading so the next Save writes back to the same
             // lineage folder.
             CurrentCharacter.LineageFolderName = lineageFolderName;
@@ -168,7 +168,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
         public GaldelioCharacter CreateCharacter(string characterName)
         {
-            GaldelioCharacter sc = new GaldelioCharacter
+            GaldelioCharacter character = new GaldelioCharacter
             {
                 Name = characterName,
                 User = new User("New User")
@@ -178,41 +178,41 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
             // throw.
             Persona firstPersona = _personaRepository.GetAll().First();
 
-            firstPersona.BestowQualityEffects(sc);
+            firstPersona.BestowQualityEffects(character);
 
-            sc.Setting = _settingRepository.Get(_configuration.HighWildernessSettingId);
-            sc.CurrentArea = _areaRepository.Get(_configuration.HighWildernessAreaId);
+            character.Setting = _settingRepository.Get(_configuration.HighWildernessSettingId);
+            character.CurrentArea = _areaRepository.Get(_configuration.HighWildernessAreaId);
             // Hull starts at the character's effective MaxHull and crew at effective Quarters, so
             // these run after the persona's effects have been bestowed.
-            sc.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Hull(), sc.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull()));
-            sc.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Crew(), sc.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters()));
-            sc.Actions = 20;
+            character.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Hull(), character.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull()));
+            character.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Crew(), character.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters()));
+            character.Actions = 20;
 
-            sc.GeneratedWorld = _worldGenerator.GenerateNewWorld();
+            character.GeneratedWorld = _worldGenerator.GenerateNewWorld();
 
-            sc.Slots = _equipmentService.GetSlots().ToList();
+            character.Slots = _equipmentService.GetSlots().ToList();
             
-            List<IEquipment> unslottedEquipment = _equipmentService.GetUnslottedEquipment(sc).ToList();
+            List<IEquipment> unslottedEquipment = _equipmentService.GetUnslottedEquipment(character).ToList();
 
             // Weapon slots are matched by category and slot type; if none matches, the slot passed
             // to TryEquip is null.
-            Slot primSlot = sc.Slots.FirstOrDefault(x => (x.Category == Category.SmallWeapon || x.Category == Category.LargeWeapon) && x.Type == SlotType.Primary);
-            Slot secondSlot = sc.Slots.FirstOrDefault(x => (x.Category == Category.SmallWeapon || x.Category == Category.LargeWeapon) && x.Type == SlotType.Secondary);
+            Slot primSlot = character.Slots.FirstOrDefault(x => (x.Category == Category.SmallWeapon || x.Category == Category.LargeWeapon) && x.Type == SlotType.Primary);
+            Slot secondSlot = character.Slots.FirstOrDefault(x => (x.Category == Category.SmallWeapon || x.Category == Category.LargeWeapon) && x.Type == SlotType.Secondary);
 
             // The first unslotted item goes to the primary weapon slot and the second to the
             // secondary one; any further items stay unslotted.
             if (unslottedEquipment.Any())
             {
-                sc.TryEquip(primSlot, unslottedEquipment[0]);
+                character.TryEquip(primSlot, unslottedEquipment[0]);
                 if (unslottedEquipment.Count > 1)
                 {
-                    sc.TryEquip(secondSlot, unslottedEquipment[1]);
+                    character.TryEquip(secondSlot, unslottedEquipment[1]);
                 }
             }
 
             // The dictionary indexer throws if the character has no current-locomotive quality at
             // all; only an empty equipped possession is tolerated.
-            var locomotive = sc.QualitiesPossessedDictionary()[_wellKnownQualityProvider.CurrentLocomotive()].EquippedPossession;
+            var locomotive = character.QualitiesPossessedDictionary()[_wellKnownQualityProvider.CurrentLocomotive()].EquippedPossession;
             if (locomotive != null)
             {
                 // Random.Range with int arguments excludes the upper bound, so every index into
@@ -220,9 +220,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
                 locomotive.Name = LocomotiveConstants.StartingNames[UnityEngine.Random.Range(0, LocomotiveConstants.StartingNames.Length)];
             }
 
-            SetCurrentCharacter(sc);
+            SetCurrentCharacter(character);
 
-            return sc;
+            return character;
         }
 
         public PossessionPresentation GetEquippedQuality(Quality quality)
@@ -286,23 +286,23 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
         /// </summary>
         public void CreateNewSave(string characterName)
         {
-            var s = CreateCharacter(characterName);
+            var character = CreateCharacter(characterName);
 
             // The repository supplies a fresh folder so a new lineage never overwrites an existing
             // save.
             var uniqueName = _characterRepository.GetNewLineageFolder();
 
-            s.LineageFolderName = uniqueName;
+            character.LineageFolderName = uniqueName;
 
-            s.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Hull(), s.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull()));
-            s.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Crew(), s.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters()));
+            character.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Hull(), character.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull()));
+            character.AcquireQualityAtExplicitLevel(_wellKnownQualityProvider.Crew(), character.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters()));
 
-            s.GeneratedWorld = _worldGenerator.GenerateNewWorld();
+            character.GeneratedWorld = _worldGenerator.GenerateNewWorld();
 
-            _characterRepository.SaveOrUpdate(s, false, s.LineageFolderName);
-            _characterRepository.SaveOrUpdate(s, true, s.LineageFolderName);
+            _characterRepository.SaveOrUpdate(character, false, character.LineageFolderName);
+            _characterRepository.SaveOrUpdate(character, true, character.LineageFolderName);
 
-            SaveAvatar(s.LineageFolderName);
+            SaveAvatar(character.LineageFolderName);
         }
 
         public void SaveAvatar(string lineageFolder)

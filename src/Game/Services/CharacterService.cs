@@ -307,21 +307,21 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
         public void SaveAvatar(string lineageFolder)
         {
-            var avatar = Resources.Load<Texture2D>("PriderelIcons/avatar_default");
+            var avatar = Resources.Load<Texture2D>(AvatarHelper.DEFAULT_AVATAR);
 
             // The avatar lives beside the save files under
             // characterrepository/<lineage>/avatar.png; LoadAvatar reads the same path.
-            var path = "characterrepository" + "/" + lineageFolder + "/avatar.png";
+            var path = AvatarHelper.STORAGE_ROOT + "/" + lineageFolder + "/" + AvatarHelper.AVATAR_NAME;
             _fileHelper.SaveBinary(avatar.EncodeToPNG(), path);
         }
 
         public Texture2D LoadAvatar(string lineageFolder)
         {
-            var path = "characterrepository" + "/" + lineageFolder + "/avatar.png";
+            var path = AvatarHelper.STORAGE_ROOT + "/" + lineageFolder + "/" + AvatarHelper.AVATAR_NAME;
             var bytes = _fileHelper.ReadBinary(path);
             // The 300 by 300 size is only the initial size, because LoadImage resizes the texture
             // to match the PNG it decodes.
-            var tex = new Texture2D(300, 300);
+            var tex = new Texture2D(AvatarHelper.IMAGE_WIDTH, AvatarHelper.IMAGE_HEIGHT);
             tex.LoadImage(bytes);
             return tex;
         }

@@ -184,12 +184,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
             foreach (var pair in region.Segments)
             {
-                var scene = pair.Value.GetAllScenes();
+                var scenes = pair.Value.GetAllScenes();
 
-                foreach (var galdelioSceneData in scene)
+                foreach (var theScene in scenes)
                 {
-                    var theScene = galdelioSceneData;
-
                     var sceneData = _worldDataRepository.GetScene(theScene);
 
                     if (sceneData != null)

@@ -32,22 +32,22 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
 
             if (colliders.Length > 0)
             {
-                foreach (var collider1 in colliders)
+                foreach (var collider in colliders)
                 {
-                    var dirToTarget = (collider1.transform.position - projectile.position).normalized;
+                    var dirToTarget = (collider.transform.position - projectile.position).normalized;
                     // Only colliders in front of the projectile are considered, meaning within 90
                     // degrees of its up direction.
                     if ( Vector3.Dot(dirToTarget, projectile.up) > 0)
                     {
                         Debug.Log("Target is in front of this game object.");
-                        var angleToTarget = GetTargetsAngleFromProjectile(collider1.transform, projectile);
-                        var targetArcRotationPosition = (GetMaximumArcPosition(Vector3.Distance(projectile.position, collider1.transform.position), arc,
-                            projectile, collider1.transform));
+                        var angleToTarget = GetTargetsAngleFromProjectile(collider.transform, projectile);
+                        var targetArcRotationPosition = (GetMaximumArcPosition(Vector3.Distance(projectile.position, collider.transform.position), arc,
+                            projectile, collider.transform));
 
                         var desiredRotation = GetDesiredRotation(targetArcRotationPosition, projectile);
                         // The angle is the key, so of two targets at exactly the same angle (or
                         // two colliders of one target) the later one is kept.
-                        rotationValues[angleToTarget] = new ProjectileTarget(desiredRotation, collider1.transform);
+                        rotationValues[angleToTarget] = new ProjectileTarget(desiredRotation, collider.transform);
                     }
                 }
 

@@ -12,7 +12,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Services
     public class ProjectileService : IProjectileService
     {
         /// <summary>
-        /// This field is never read in the shown code.
+        /// This field is never read.
         /// </summary>
         private bool Once;
         public ProjectileTarget ReturnValidTarget(string targetLayerName, float weaponRange, float arc, Transform projectile)

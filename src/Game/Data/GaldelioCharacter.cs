@@ -76,9 +76,6 @@ namespace Galdelio.Game.Data
         }
 
         /// <summary>
-        /// Also empties slots whose equipment is no longer owned or usable.
-        /// </summary>
-        /// <summary>
         /// Equipment (what a ship slot takes) enhances only while slotted; goods enhance once a unit (hold space);
         /// other equipped possessions as usual.
         /// </summary>
@@ -103,6 +100,9 @@ namespace Galdelio.Game.Data
             return items.SelectMany(x => x.Enhancements).Where(x => quality.Equals(x.AssociatedQuality)).Sum(x => x.Level);
         }
 
+        /// <summary>
+        /// Also empties slots whose equipment is no longer owned or usable.
+        /// </summary>
         public override void ReevaluateEnhancements()
         {
             base.ReevaluateEnhancements();

@@ -6,7 +6,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.MemoryPools
 {
     public class TestEnemy
     {
-        public System.Int32 Id { get; set; }
+        public int Id { get; set; }
         public class Pool : MemoryPool<TestEnemy> { }
         private List<int> _data;
         public static int CurrentId = 0;

@@ -38,12 +38,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             // Unlike the other recommenders, this counts segments with no scenes of any kind, not
             // undiscovered ones.
-            var unpopulatedRegions = neighbours.Count(x => !x.GetAllScenes().Any());
+            var unpopulatedSegments = neighbours.Count(x => !x.GetAllScenes().Any());
             var alreadyPlaced = neighbours.Sum(x => x.Essentials.Count);
 
             var yetToPlace = ringData.EssentialLandmarks.Count - alreadyPlaced;
 
-            return GetProcNumber(unpopulatedRegions, yetToPlace);
+            return GetProcNumber(unpopulatedSegments, yetToPlace);
         }
 
         private List<Segment> SegmentAndNeighbours(Segment segment)
@@ -56,36 +56,36 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
         {
             var neighbours = SegmentAndNeighbours(segment);
 
-            var unpopulatedRegions = neighbours.Count(x => !x.Discovered);
+            var unpopulatedSegments = neighbours.Count(x => !x.Discovered);
             var alreadyPlaced = neighbours.Sum(x => x.Discoveries.Count);
 
             var yetToPlace = ringData.Discoveries.Count - alreadyPlaced;
 
-            return GetProcNumber(unpopulatedRegions, yetToPlace);
+            return GetProcNumber(unpopulatedSegments, yetToPlace);
         }
 
         public int RecommendedSpectacles(Segment segment, RingData ringData)
         {
             var neighbours = SegmentAndNeighbours(segment);
 
-            var unpopulatedRegions = neighbours.Count(x => !x.Discovered);
+            var unpopulatedSegments = neighbours.Count(x => !x.Discovered);
             var alreadyPlaced = neighbours.Sum(x => x.Spectacles.Count);
 
             var yetToPlace = ringData.Spectacles.Count - alreadyPlaced;
 
-            return GetProcNumber(unpopulatedRegions, yetToPlace);
+            return GetProcNumber(unpopulatedSegments, yetToPlace);
         }
 
         public int RecommendedDecorations(Segment segment, RingData ringData)
         {
             var neighbours = SegmentAndNeighbours(segment);
 
-            var unpopulatedRegions = neighbours.Count(x => !x.Discovered);
+            var unpopulatedSegments = neighbours.Count(x => !x.Discovered);
             var alreadyPlaced = neighbours.Sum(x => x.Decorations.Count);
 
             var yetToPlace = ringData.Decorations.Count - alreadyPlaced;
 
-            return GetProcNumber(unpopulatedRegions, yetToPlace);
+            return GetProcNumber(unpopulatedSegments, yetToPlace);
         }
 
         public SceneData GetValidEssential(Segment segment, RingData ringData)
@@ -351,7 +351,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             return tagString.ToLower().Split(',');
         }
 
-        private int GetProcNumber(int unpopulatedRegions, int yetToPlace)
+        private int GetProcNumber(int unpopulatedSegments, int yetToPlace)
         {
             // Neighbours may already hold as many scenes as the ring data lists, or more, making
             // yetToPlace zero or negative; nothing more is asked for then.
@@ -362,7 +362,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             // With one or no unpopulated segment left, that segment is asked for everything still
             // outstanding.
-            if (unpopulatedRegions <= 1)
+            if (unpopulatedSegments <= 1)
             {
                 return yetToPlace;
             }
@@ -371,7 +371,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             // The float cast keeps the division fractional so it can be rounded rather than
             // truncated: 7 left over 3 unpopulated segments gives 2.33, rounded to 2; 5 over 2
             // gives 2.5, which Mathf.RoundToInt rounds to even, 2.
-            var test = Mathf.RoundToInt((float)yetToPlace / unpopulatedRegions);
+            var test = Mathf.RoundToInt((float)yetToPlace / unpopulatedSegments);
 
             // Once anything is left to place, each segment is asked for at least one, so earlier
             // segments may take more than an even share.

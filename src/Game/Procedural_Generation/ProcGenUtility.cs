@@ -114,12 +114,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             // the same EssentialLandmarks entries, the check compares references.
             var newScenes = validScenes.Where(x => !placedScenes.Contains(x));
 
-            var ringPosition = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
-            var segmentsYetToPlace = ringPosition.Count(x => !x.Discovered);
+            var ringSegments = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
+            var segmentsYetToPlace = ringSegments.Count(x => !x.Discovered);
 
             // Integer division first: 5 landmarks over 3 segments gives 1, times 3 undiscovered
             // segments gives 3.
-            var essentialsToPlace = ringData.EssentialLandmarks.Count / ringPosition.Count * segmentsYetToPlace;
+            var essentialsToPlace = ringData.EssentialLandmarks.Count / ringSegments.Count * segmentsYetToPlace;
             var uniqueScenesToPlace = newScenes.Count(x => x.Rarity == ProcRarity.Unique);
 
             var uniqueScene = GetBestItem(newScenes, GetChanceOfUnique(uniqueScenesToPlace, essentialsToPlace));
@@ -161,8 +161,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 newScenes = fromXML.Where(x => !ringData.TempDiscoveries.Contains(x));
             }
 
-            var ringPosition = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
-            var segmentsYetToPlace = ringPosition.Count(x => !x.Discovered);
+            var ringSegments = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
+            var segmentsYetToPlace = ringSegments.Count(x => !x.Discovered);
 
             // Integer division comes first: 7 discoveries over 3 ring segments gives 2, times 2
             // undiscovered segments gives 4, so remainders are dropped.
@@ -213,8 +213,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 newScenes = fromXML.Where(x => !ringData.TempSpectacles.Contains(x));
             }
 
-            var ringPosition = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
-            var segmentsYetToPlace = ringPosition.Count(x => !x.Discovered);
+            var ringSegments = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
+            var segmentsYetToPlace = ringSegments.Count(x => !x.Discovered);
 
             var spectaclesToPlace = ringData.Spectacles.Count / segment.ParentRegion
                                         .GetSegmentsForRing(DetermineRing(segment.Position)).Count *
@@ -262,8 +262,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 newScenes = fromXML.Where(x => !ringData.TempDecorations.Contains(x));
             }
 
-            var ringPosition = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
-            var segmentsYetToPlace = ringPosition.Count(x => !x.Discovered);
+            var ringSegments = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
+            var segmentsYetToPlace = ringSegments.Count(x => !x.Discovered);
 
             var decorationsToPlace = ringData.Decorations.Count / segment.ParentRegion
                                          .GetSegmentsForRing(DetermineRing(segment.Position)).Count *

@@ -371,11 +371,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             // The float cast keeps the division fractional so it can be rounded rather than
             // truncated: 7 left over 3 unpopulated segments gives 2.33, rounded to 2; 5 over 2
             // gives 2.5, which Mathf.RoundToInt rounds to even, 2.
-            var test = Mathf.RoundToInt((float)yetToPlace / unpopulatedSegments);
+            var perSegment = Mathf.RoundToInt((float)yetToPlace / unpopulatedSegments);
 
             // Once anything is left to place, each segment is asked for at least one, so earlier
             // segments may take more than an even share.
-            return test > 1 ? test : 1;
+            return perSegment > 1 ? perSegment : 1;
         }
 
         public SegmentDimensions GetSegmentDimensions(Segment segment, RegionData region)

@@ -108,7 +108,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             var validScenes = ringData.EssentialLandmarks
                 .Where(x => HasTagMatch(essentialSceneTags, GetTags(x.Scene.Tags)))
-                .Select(fi => fi.Scene).ToList();
+                .Select(x => x.Scene).ToList();
 
             // placedScenes is re-evaluated for every candidate here, and because both come from
             // the same EssentialLandmarks entries, the check compares references.
@@ -122,8 +122,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             var essentialsToPlace = ringData.EssentialLandmarks.Count / ringSegments.Count * segmentsYetToPlace;
             var uniqueScenesToPlace = newScenes.Count(x => x.Rarity == ProcRarity.Unique);
 
-            var uniqueScene = GetBestItem(newScenes, GetChanceOfUnique(uniqueScenesToPlace, essentialsToPlace));
-            return uniqueScene;
+            return GetBestItem(newScenes, GetChanceOfUnique(uniqueScenesToPlace, essentialsToPlace));
         }
 
         public SceneData GetValidDiscovery(Segment segment, RingData ringData, List<SceneData> essentialScenesPlaced)

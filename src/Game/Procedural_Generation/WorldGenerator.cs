@@ -230,7 +230,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             foreach (var essential in essentials)
             {
-                segment.AddEssential((SceneData) essential.Scene, essential.Position, true);
+                segment.AddEssential(essential.Scene, essential.Position, true);
             }
         }
 
@@ -260,7 +260,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
                 //Find the position in which to place it. We want it the radiusEnd to be 
                 // padded in a little from segment end
-                var pos = RecommendedPosition((SceneData) prefab, segment, segmentDimens, sectorRadStart, sectorRadEnd,
+                var pos = RecommendedPosition(prefab, segment, segmentDimens, sectorRadStart, sectorRadEnd,
                     !(segment.Position == SegmentPosition.Center));
                 
                 // The cursor moves on even when placement fails, so a failed scene leaves its
@@ -461,7 +461,7 @@ private void GenerateDecorations(Segment segment, RingData ringData)
                 // The search circle is the scene's radius plus the padding, so two placed scenes
                 // always keep at least that padding between their colliders. Earlier placements
                 // are still under the stash and take part in this check.
-                var colliders = Physics2D.OverlapCircleAll((Vector2) transform.position, sceneData.Radius + _configuration.ProcGenPadding);
+                var colliders = Physics2D.OverlapCircleAll(transform.position, sceneData.Radius + _configuration.ProcGenPadding);
                 
                 // The probe's own collider always overlaps itself, so it is excluded. Any other
                 // collider counts as a clash.

@@ -372,18 +372,18 @@ private void GenerateDecorations(Segment segment, RingData ringData)
     // Only essentials are passed as already used, as for discoveries and spectacles.
     var alreadyLoaded = segment.Essentials.Select(x => _worldDataRepository.GetScene(x)).ToList();
 
-    var spectacles = _procGenUtility.RecommendedDecorations(segment, ringData);
+    var decorations = _procGenUtility.RecommendedDecorations(segment, ringData);
     var segmentDimens = _procGenUtility.GetSegmentDimensions(segment, _worldDataRepository.GetRegion(segment.ParentRegion));
     // The slices work as they do for essentials: the range is split evenly by the recommended
     // count.
-    var radiusRange = (float) (segmentDimens.RadiusEnd - segmentDimens.RadiusStart) / spectacles;
+    var radiusRange = (float) (segmentDimens.RadiusEnd - segmentDimens.RadiusStart) / decorations;
     float currentRadiusStart = segmentDimens.RadiusStart;
             
     //Clear temps
     if(ringData.TempDecorations.Count > 0)
         ringData.TempDecorations = new List<SceneData>();
             
-    for (var i = 0; i < spectacles; i++)
+    for (var i = 0; i < decorations; i++)
     {
         //Defines how far apart sectors stretch
         float sectorRadStart = currentRadiusStart;

@@ -251,7 +251,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 float sectorRadStart = currentRadiusStart;
                 float sectorRadEnd = currentRadiusStart + radiusRange;
                 
-                //Get the valid denda
+                //Get the valid scene
                 var prefab = _procGenUtility.GetValidEssential(segment, ringData);
 
                 // With no valid scene left to pick, nothing is placed.
@@ -302,7 +302,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 float sectorRadStart = currentRadiusStart;
                 float sectorRadEnd = currentRadiusStart + radiusRange;
                 
-                //Get the valid denda
+                //Get the valid scene
                 var prefab = _procGenUtility.GetValidDiscovery(segment, ringData, alreadyLoaded);
 
                 // With no valid scene left to pick, nothing is placed.
@@ -346,7 +346,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 float sectorRadStart = currentRadiusStart;
                 float sectorRadEnd = currentRadiusStart + radiusRange;
                 
-                //Get the valid denda
+                //Get the valid scene
                 var prefab = _procGenUtility.GetValidSpectacle(segment, ringData, alreadyLoaded);
 
                 // With no valid scene left to pick, nothing is placed.
@@ -389,7 +389,7 @@ private void GenerateDecorations(Segment segment, RingData ringData)
         float sectorRadStart = currentRadiusStart;
         float sectorRadEnd = currentRadiusStart + radiusRange;
                 
-        //Get the valid denda
+        //Get the valid scene
         var prefab = _procGenUtility.GetValidDecoration(segment, ringData, alreadyLoaded);
 
         // With no valid scene left to pick, nothing is placed.

@@ -39,11 +39,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             return _allRegions;
         }
 
-        public RegionData GetRegion(Region crd)
+        public RegionData GetRegion(Region region)
         {
             // Matches on region Id only; an Id absent from configuration is treated as fatal here,
             // while GetRegionById falls back to a display string.
-            var regionData = GetAllRegions().FirstOrDefault(x => x.Id.Equals(crd.Id));
+            var regionData = GetAllRegions().FirstOrDefault(x => x.Id.Equals(region.Id));
 
             if (regionData == null)
             {
@@ -74,11 +74,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
         /// <summary>
         /// Returns the ring data of the segment's region that matches the segment's position.
         /// </summary>
-        public RingData GetRing(Segment csd)
+        public RingData GetRing(Segment segment)
         {
-            var regionData = GetRegion(csd.ParentRegion);
+            var regionData = GetRegion(segment.ParentRegion);
 
-            switch (ProcGenUtility.DetermineRing(csd.Position))
+            switch (ProcGenUtility.DetermineRing(segment.Position))
             {
                 case RingPosition.Core:
                     return regionData.Core;

@@ -9,8 +9,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Interfaces
     public interface IWorldDataRepository
     {
         RegionData[] GetAllRegions();
-        RegionData GetRegion(Region crd);
-        RingData GetRing(Segment crd);
+        RegionData GetRegion(Region region);
+        RingData GetRing(Segment segment);
         SceneData GetScene(GaldelioScene scene);
         /// <summary>
         /// Takes a region id and returns a string.

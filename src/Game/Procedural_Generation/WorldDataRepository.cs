@@ -98,8 +98,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
         /// </summary>
         public int ReturnExperienceForRegion(Region region)
         {
-            var regions = GetRegion(region);
-            return regions.BaseExperience;
+            return GetRegion(region).BaseExperience;
         }
 
         public List<SceneData> ReturnDiscoveryLibraryForSegment(Segment seg)

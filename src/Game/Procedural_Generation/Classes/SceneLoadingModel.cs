@@ -13,11 +13,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes
 
         public Vector2 Position;
 
-        public SceneLoadingModel(GaldelioScene c, SceneData s, Vector2 p)
+        public SceneLoadingModel(GaldelioScene galdelioScene, SceneData sceneData, Vector2 position)
         {
-            GaldelioScene = c;
-            SceneData = s;
-            Position = p;
+            GaldelioScene = galdelioScene;
+            SceneData = sceneData;
+            Position = position;
         }
     }
 }

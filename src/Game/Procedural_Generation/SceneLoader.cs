@@ -63,10 +63,10 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
       _currentSceneCount++;
     }
 
-    private void LoadScene(SceneData sd)
+    private void LoadScene(SceneData sceneData)
     {
       _loadingScene = true;
-      SceneManager.LoadSceneAsync(sd.name, LoadSceneMode.Additive);
+      SceneManager.LoadSceneAsync(sceneData.name, LoadSceneMode.Additive);
     }
 
     private void RepositionScene(Scene scene, GaldelioScene galdelioScene, Vector2 position)

@@ -68,9 +68,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Classes
                 if (landmarkBehaviour.GetType() == typeof(LabelBehavior))
                 {
                     newLandmark.Type = LandmarkType.Label;
-                    var landmarkBehavior = (LabelBehavior)landmarkBehaviour;
-                    newLandmark.Label = landmarkBehavior.textMesh.text;
-                    newLandmark.LabelType = landmarkBehavior.LType;
+                    var labelBehaviour = (LabelBehavior)landmarkBehaviour;
+                    newLandmark.Label = labelBehaviour.textMesh.text;
+                    newLandmark.LabelType = labelBehaviour.LType;
                 }
                 else if (landmarkBehaviour.GetType() == typeof(PortBehaviour))
                 {

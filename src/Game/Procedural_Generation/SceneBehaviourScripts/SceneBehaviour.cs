@@ -43,7 +43,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
 
     public System.Collections.Generic.List<string> Tags { get; set; }
 
-    private const string LATER_NAME = "SceneRootObject";
+    private const string LAYER_NAME = "SceneRootObject";
 
     [HideInInspector] public bool FinishedStartup = false;
 
@@ -55,7 +55,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
     public void Awake()
     {
       // The root object joins the SceneRootObject layer for its trigger collisions.
-      gameObject.layer = LayerMask.NameToLayer(LATER_NAME);
+      gameObject.layer = LayerMask.NameToLayer(LAYER_NAME);
 
       _circleCollider2D = gameObject.AddComponent<CircleCollider2D>();
       // The trigger reaches spawn distance beyond the scene edge, so spawning starts before the

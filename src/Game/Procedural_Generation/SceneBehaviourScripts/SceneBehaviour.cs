@@ -79,9 +79,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
       }
     }
 
-    public virtual void OnTriggerEnter2D(Collider2D colin) {
+    public virtual void OnTriggerEnter2D(Collider2D other) {
 
-      if (colin.gameObject.tag != AgentTag.Player.ToString())
+      if (other.gameObject.tag != AgentTag.Player.ToString())
         return;
 
       _spawnService.TrySpawn(this);

@@ -141,8 +141,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
 
     public LandmarkBehaviour GetLandmarkBehaviour(string id)
     {
-      var landMark = Landmarks.FirstOrDefault(x => x.InstanceId == id);
-      return landMark;
+      return Landmarks.FirstOrDefault(x => x.InstanceId == id);
     }
 
     public void CheckForLandmarkOnCharacter(LandmarkBehaviour landMark)

@@ -27,7 +27,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
     [Inject] private ITime _time = null;
     [Inject] private ILogger _logger = null;
 
-    private int STORYLET_ID;
+    private int _storyletId;
 
     public DiscoveryInteraction.Type InteractionType;
     [Header("How long before the discovery will depsawn")]
@@ -50,7 +50,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
       // Registered first so a discovery created just before returning to the title screen is still
       // cleared.
       _gameState.ReturningToTitleScreen.BindSingleTrigger(DestroyOnReturnToTitleScreen, true);
-      STORYLET_ID = storyletId;
+      _storyletId = storyletId;
       _timer = 0;
       _waiting = false;
 
@@ -98,7 +98,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
         _playerInCollider = true;
         // The discovery stays available only while the player is inside the trigger; exit removes
         // the same storylet and instance pair.
-        _availableDiscoveries.AddDiscovery(STORYLET_ID, this);
+        _availableDiscoveries.AddDiscovery(_storyletId, this);
       }
     }
 
@@ -107,7 +107,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
       if (col.gameObject.HasTag(TagName.Player))
       {
         _playerInCollider = false;
-        _availableDiscoveries.RemoveDiscovery(new KeyValuePair<DiscoveryBehaviour, int>(this, STORYLET_ID));
+        _availableDiscoveries.RemoveDiscovery(new KeyValuePair<DiscoveryBehaviour, int>(this, _storyletId));
       }
     }
     

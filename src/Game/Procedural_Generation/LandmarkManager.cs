@@ -77,14 +77,14 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             decoHandler.DecoManager = this;
             // The count is taken once at the start, so every queued decoration is placed even
             // while the list shrinks.
-            var amountPerObject = decoHandler.DecorationsAvailable.Count;
-            for(int i = 0; i < amountPerObject; i++)
+            var decorationCount = decoHandler.DecorationsAvailable.Count;
+            for(int i = 0; i < decorationCount; i++)
             {
-                var Landmark = Instantiate(SceneObject);
+                var landmark = Instantiate(SceneObject);
                 // The list empties from the front, so index 0 is always the next unplaced entry
                 // and the list is empty after the loop.
-                Landmark.transform.position = decoHandler.DecorationsAvailable[0].Position;
-                Landmark.transform.SetParent(Decorations.transform);
+                landmark.transform.position = decoHandler.DecorationsAvailable[0].Position;
+                landmark.transform.SetParent(Decorations.transform);
                 decoHandler.DecorationsAvailable.RemoveAt(0);               
             }
         }
@@ -94,8 +94,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             // No decoration is spawned while the template object sits at x = 0.
             if(SceneObject.transform.position.x != 0)
             {
-                var gameObject = Instantiate(SceneObject);
-                gameObject.transform.position = pos;
+                var decoration = Instantiate(SceneObject);
+                decoration.transform.position = pos;
             }
         }
     }

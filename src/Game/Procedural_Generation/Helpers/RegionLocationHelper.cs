@@ -109,7 +109,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.Helpers
              {
                  var deg           = 45 * i;
                  // With threshold 10 and i = 2, the sample point is pos + (0, 10).
-                 var posPortCenter = (Vector3) pos + new Vector3(threshold * Mathf.Cos(deg * Mathf.Deg2Rad), threshold * Mathf.Sin(deg * Mathf.Deg2Rad));
+                 var posPortCenter = pos + new Vector3(threshold * Mathf.Cos(deg * Mathf.Deg2Rad), threshold * Mathf.Sin(deg * Mathf.Deg2Rad));
                  segments.Add(GetOccupiedSegment(posPortCenter, region));
              }
 

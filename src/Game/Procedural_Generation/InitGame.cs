@@ -124,14 +124,14 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             
             
             //Unload Menu Scene
-            var sc = SceneManager.GetSceneByName("Title Screen");
+            var titleScene = SceneManager.GetSceneByName("Title Screen");
             // GetSceneByName returns an invalid scene when the title screen is not loaded, so the
             // checks avoid unloading one that is not there.
-            if (sc.name != null)
+            if (titleScene.name != null)
             {
-                if (sc.path != null)
+                if (titleScene.path != null)
                 {
-                    SceneManager.UnloadSceneAsync(sc);
+                    SceneManager.UnloadSceneAsync(titleScene);
                 }
             }
             

@@ -38,12 +38,12 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             // Unlike the other recommenders, this counts segments with no scenes of any kind, not
             // undiscovered ones.
-            var unpopulatedRegions = neighbours.Count(x => !x.GetAllScenes().Any());
+            var unpopulatedSegments = neighbours.Count(x => !x.GetAllScenes().Any());
             var alreadyPlaced = neighbours.Sum(x => x.Essentials.Count);
 
             var yetToPlace = ringData.EssentialLandmarks.Count - alreadyPlaced;
 
-            return GetProcNumber(unpopulatedRegions, yetToPlace);
+            return GetProcNumber(unpopulatedSegments, yetToPlace);
         }
 
         private List<Segment> SegmentAndNeighbours(Segment segment)
@@ -56,36 +56,36 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
         {
             var neighbours = SegmentAndNeighbours(segment);
 
-            var unpopulatedRegions = neighbours.Count(x => !x.Discovered);
+            var unpopulatedSegments = neighbours.Count(x => !x.Discovered);
             var alreadyPlaced = neighbours.Sum(x => x.Discoveries.Count);
 
             var yetToPlace = ringData.Discoveries.Count - alreadyPlaced;
 
-            return GetProcNumber(unpopulatedRegions, yetToPlace);
+            return GetProcNumber(unpopulatedSegments, yetToPlace);
         }
 
         public int RecommendedSpectacles(Segment segment, RingData ringData)
         {
             var neighbours = SegmentAndNeighbours(segment);
 
-            var unpopulatedRegions = neighbours.Count(x => !x.Discovered);
+            var unpopulatedSegments = neighbours.Count(x => !x.Discovered);
             var alreadyPlaced = neighbours.Sum(x => x.Spectacles.Count);
 
             var yetToPlace = ringData.Spectacles.Count - alreadyPlaced;
 
-            return GetProcNumber(unpopulatedRegions, yetToPlace);
+            return GetProcNumber(unpopulatedSegments, yetToPlace);
         }
 
         public int RecommendedDecorations(Segment segment, RingData ringData)
         {
             var neighbours = SegmentAndNeighbours(segment);
 
-            var unpopulatedRegions = neighbours.Count(x => !x.Discovered);
+            var unpopulatedSegments = neighbours.Count(x => !x.Discovered);
             var alreadyPlaced = neighbours.Sum(x => x.Decorations.Count);
 
             var yetToPlace = ringData.Decorations.Count - alreadyPlaced;
 
-            return GetProcNumber(unpopulatedRegions, yetToPlace);
+            return GetProcNumber(unpopulatedSegments, yetToPlace);
         }
 
         public SceneData GetValidEssential(Segment segment, RingData ringData)
@@ -108,22 +108,21 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             var validScenes = ringData.EssentialLandmarks
                 .Where(x => HasTagMatch(essentialSceneTags, GetTags(x.Scene.Tags)))
-                .Select(fi => fi.Scene).ToList();
+                .Select(x => x.Scene).ToList();
 
             // placedScenes is re-evaluated for every candidate here, and because both come from
             // the same EssentialLandmarks entries, the check compares references.
             var newScenes = validScenes.Where(x => !placedScenes.Contains(x));
 
-            var ringPosition = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
-            var segmentsYetToPlace = ringPosition.Count(x => !x.Discovered);
+            var ringSegments = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
+            var segmentsYetToPlace = ringSegments.Count(x => !x.Discovered);
 
             // Integer division first: 5 landmarks over 3 segments gives 1, times 3 undiscovered
             // segments gives 3.
-            var essentialsToPlace = ringData.EssentialLandmarks.Count / ringPosition.Count * segmentsYetToPlace;
+            var essentialsToPlace = ringData.EssentialLandmarks.Count / ringSegments.Count * segmentsYetToPlace;
             var uniqueScenesToPlace = newScenes.Count(x => x.Rarity == ProcRarity.Unique);
 
-            var uniqueScene = GetBestItem(newScenes, GetChanceOfUnique(uniqueScenesToPlace, essentialsToPlace));
-            return uniqueScene;
+            return GetBestItem(newScenes, GetChanceOfUnique(uniqueScenesToPlace, essentialsToPlace));
         }
 
         public SceneData GetValidDiscovery(Segment segment, RingData ringData, List<SceneData> essentialScenesPlaced)
@@ -161,8 +160,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 newScenes = fromXML.Where(x => !ringData.TempDiscoveries.Contains(x));
             }
 
-            var ringPosition = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
-            var segmentsYetToPlace = ringPosition.Count(x => !x.Discovered);
+            var ringSegments = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
+            var segmentsYetToPlace = ringSegments.Count(x => !x.Discovered);
 
             // Integer division comes first: 7 discoveries over 3 ring segments gives 2, times 2
             // undiscovered segments gives 4, so remainders are dropped.
@@ -213,8 +212,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 newScenes = fromXML.Where(x => !ringData.TempSpectacles.Contains(x));
             }
 
-            var ringPosition = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
-            var segmentsYetToPlace = ringPosition.Count(x => !x.Discovered);
+            var ringSegments = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
+            var segmentsYetToPlace = ringSegments.Count(x => !x.Discovered);
 
             var spectaclesToPlace = ringData.Spectacles.Count / segment.ParentRegion
                                         .GetSegmentsForRing(DetermineRing(segment.Position)).Count *
@@ -262,8 +261,8 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 newScenes = fromXML.Where(x => !ringData.TempDecorations.Contains(x));
             }
 
-            var ringPosition = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
-            var segmentsYetToPlace = ringPosition.Count(x => !x.Discovered);
+            var ringSegments = segment.ParentRegion.GetSegmentsForRing(DetermineRing(segment.Position));
+            var segmentsYetToPlace = ringSegments.Count(x => !x.Discovered);
 
             var decorationsToPlace = ringData.Decorations.Count / segment.ParentRegion
                                          .GetSegmentsForRing(DetermineRing(segment.Position)).Count *
@@ -351,7 +350,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             return tagString.ToLower().Split(',');
         }
 
-        private int GetProcNumber(int unpopulatedRegions, int yetToPlace)
+        private int GetProcNumber(int unpopulatedSegments, int yetToPlace)
         {
             // Neighbours may already hold as many scenes as the ring data lists, or more, making
             // yetToPlace zero or negative; nothing more is asked for then.
@@ -362,7 +361,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             // With one or no unpopulated segment left, that segment is asked for everything still
             // outstanding.
-            if (unpopulatedRegions <= 1)
+            if (unpopulatedSegments <= 1)
             {
                 return yetToPlace;
             }
@@ -371,11 +370,11 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
             // The float cast keeps the division fractional so it can be rounded rather than
             // truncated: 7 left over 3 unpopulated segments gives 2.33, rounded to 2; 5 over 2
             // gives 2.5, which Mathf.RoundToInt rounds to even, 2.
-            var test = Mathf.RoundToInt((float)yetToPlace / unpopulatedRegions);
+            var perSegment = Mathf.RoundToInt((float)yetToPlace / unpopulatedSegments);
 
             // Once anything is left to place, each segment is asked for at least one, so earlier
             // segments may take more than an even share.
-            return test > 1 ? test : 1;
+            return perSegment > 1 ? perSegment : 1;
         }
 
         public SegmentDimensions GetSegmentDimensions(Segment segment, RegionData region)

@@ -230,7 +230,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
             foreach (var essential in essentials)
             {
-                segment.AddEssential((SceneData) essential.Scene, essential.Position, true);
+                segment.AddEssential(essential.Scene, essential.Position, true);
             }
         }
 
@@ -251,7 +251,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 float sectorRadStart = currentRadiusStart;
                 float sectorRadEnd = currentRadiusStart + radiusRange;
                 
-                //Get the valid denda
+                //Get the valid scene
                 var prefab = _procGenUtility.GetValidEssential(segment, ringData);
 
                 // With no valid scene left to pick, nothing is placed.
@@ -260,7 +260,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
 
                 //Find the position in which to place it. We want it the radiusEnd to be 
                 // padded in a little from segment end
-                var pos = RecommendedPosition((SceneData) prefab, segment, segmentDimens, sectorRadStart, sectorRadEnd,
+                var pos = RecommendedPosition(prefab, segment, segmentDimens, sectorRadStart, sectorRadEnd,
                     !(segment.Position == SegmentPosition.Center));
                 
                 // The cursor moves on even when placement fails, so a failed scene leaves its
@@ -302,7 +302,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 float sectorRadStart = currentRadiusStart;
                 float sectorRadEnd = currentRadiusStart + radiusRange;
                 
-                //Get the valid denda
+                //Get the valid scene
                 var prefab = _procGenUtility.GetValidDiscovery(segment, ringData, alreadyLoaded);
 
                 // With no valid scene left to pick, nothing is placed.
@@ -346,7 +346,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation
                 float sectorRadStart = currentRadiusStart;
                 float sectorRadEnd = currentRadiusStart + radiusRange;
                 
-                //Get the valid denda
+                //Get the valid scene
                 var prefab = _procGenUtility.GetValidSpectacle(segment, ringData, alreadyLoaded);
 
                 // With no valid scene left to pick, nothing is placed.
@@ -372,24 +372,24 @@ private void GenerateDecorations(Segment segment, RingData ringData)
     // Only essentials are passed as already used, as for discoveries and spectacles.
     var alreadyLoaded = segment.Essentials.Select(x => _worldDataRepository.GetScene(x)).ToList();
 
-    var spectacles = _procGenUtility.RecommendedDecorations(segment, ringData);
+    var decorations = _procGenUtility.RecommendedDecorations(segment, ringData);
     var segmentDimens = _procGenUtility.GetSegmentDimensions(segment, _worldDataRepository.GetRegion(segment.ParentRegion));
     // The slices work as they do for essentials: the range is split evenly by the recommended
     // count.
-    var radiusRange = (float) (segmentDimens.RadiusEnd - segmentDimens.RadiusStart) / spectacles;
+    var radiusRange = (float) (segmentDimens.RadiusEnd - segmentDimens.RadiusStart) / decorations;
     float currentRadiusStart = segmentDimens.RadiusStart;
             
     //Clear temps
     if(ringData.TempDecorations.Count > 0)
         ringData.TempDecorations = new List<SceneData>();
             
-    for (var i = 0; i < spectacles; i++)
+    for (var i = 0; i < decorations; i++)
     {
         //Defines how far apart sectors stretch
         float sectorRadStart = currentRadiusStart;
         float sectorRadEnd = currentRadiusStart + radiusRange;
                 
-        //Get the valid denda
+        //Get the valid scene
         var prefab = _procGenUtility.GetValidDecoration(segment, ringData, alreadyLoaded);
 
         // With no valid scene left to pick, nothing is placed.
@@ -461,7 +461,7 @@ private void GenerateDecorations(Segment segment, RingData ringData)
                 // The search circle is the scene's radius plus the padding, so two placed scenes
                 // always keep at least that padding between their colliders. Earlier placements
                 // are still under the stash and take part in this check.
-                var colliders = Physics2D.OverlapCircleAll((Vector2) transform.position, sceneData.Radius + _configuration.ProcGenPadding);
+                var colliders = Physics2D.OverlapCircleAll(transform.position, sceneData.Radius + _configuration.ProcGenPadding);
                 
                 // The probe's own collider always overlaps itself, so it is excluded. Any other
                 // collider counts as a clash.

@@ -43,7 +43,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
 
     public System.Collections.Generic.List<string> Tags { get; set; }
 
-    private const string LATER_NAME = "SceneRootObject";
+    private const string LAYER_NAME = "SceneRootObject";
 
     [HideInInspector] public bool FinishedStartup = false;
 
@@ -55,7 +55,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
     public void Awake()
     {
       // The root object joins the SceneRootObject layer for its trigger collisions.
-      gameObject.layer = LayerMask.NameToLayer(LATER_NAME);
+      gameObject.layer = LayerMask.NameToLayer(LAYER_NAME);
 
       _circleCollider2D = gameObject.AddComponent<CircleCollider2D>();
       // The trigger reaches spawn distance beyond the scene edge, so spawning starts before the
@@ -79,9 +79,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
       }
     }
 
-    public virtual void OnTriggerEnter2D(Collider2D colin) {
+    public virtual void OnTriggerEnter2D(Collider2D other) {
 
-      if (colin.gameObject.tag != AgentTag.Player.ToString())
+      if (other.gameObject.tag != AgentTag.Player.ToString())
         return;
 
       _spawnService.TrySpawn(this);
@@ -141,8 +141,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Procedural_Generation.SceneBehaviou
 
     public LandmarkBehaviour GetLandmarkBehaviour(string id)
     {
-      var landMark = Landmarks.FirstOrDefault(x => x.InstanceId == id);
-      return landMark;
+      return Landmarks.FirstOrDefault(x => x.InstanceId == id);
     }
 
     public void CheckForLandmarkOnCharacter(LandmarkBehaviour landMark)

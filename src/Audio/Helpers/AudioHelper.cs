@@ -18,13 +18,13 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Helpers
 			if (linear != 0)
 				dB = SMOOTHSTEP * Mathf.Log10(linear);
 			else
-				dB = -144.0f;
+				dB = MINATTEN;
 			return dB;
 		}
 
 		public static float DecibelToLinear(float dB)
 		{
-			float linear = Mathf.Pow(10.0f, dB / SMOOTHSTEP);
+			float linear = Mathf.Pow(POWERNUMBER, dB / SMOOTHSTEP);
 			return linear;
 		}
 	}

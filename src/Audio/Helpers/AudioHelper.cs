@@ -24,8 +24,7 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Helpers
 
 		public static float DecibelToLinear(float dB)
 		{
-			float linear = Mathf.Pow(POWERNUMBER, dB / SMOOTHSTEP);
-			return linear;
+			return Mathf.Pow(POWERNUMBER, dB / SMOOTHSTEP);
 		}
 	}
 }

@@ -252,8 +252,7 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
         public float CurrentVolume()
         {
             _mixer.GetFloat(MUSIC_VOL, out float volume);
-            volume = AudioHelper.DecibelToLinear(volume);
-            return volume;
+            return AudioHelper.DecibelToLinear(volume);
         }
 
         public void ToggleLoop(bool shouldLoop)

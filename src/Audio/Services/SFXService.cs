@@ -127,8 +127,7 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Services
         public float CurrentVolume()
         {
             _mixer.GetFloat(SFX_VOL, out float volume);
-            volume = AudioHelper.DecibelToLinear(volume);
-            return volume;
+            return AudioHelper.DecibelToLinear(volume);
         }
 
         public void ChangeSnapshot(SnapshotType type)

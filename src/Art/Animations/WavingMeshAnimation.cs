@@ -79,13 +79,13 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
                 {
                     // With PinEnd the weight follows half a sine over the vertex index: 0 at the
                     // start, 1 mid-array, near 0 at the end.
-                    multiplier = Mathf.Sin(i * (float)1 / (float)v.Length * Mathf.PI);
+                    multiplier = Mathf.Sin(i / (float)v.Length * Mathf.PI);
                 }
                 else
                 {
                     // Otherwise the weight ramps linearly with index; for 10 vertices, vertex 5
                     // gets 0.5.
-                    multiplier = i * (float)1 / (float)v.Length;
+                    multiplier = i / (float)v.Length;
                 }
 
                 var amp = Amplitude * multiplier;

@@ -78,13 +78,13 @@ namespace Assets.Scripts.Mocked_Animation
                 {
                     // With PinEnd the weight rises from 0 at the first vertex to 1 mid-array and
                     // falls back near 0, so both ends stay still.
-                    multiplier = Mathf.Sin(i * (float)1 / (float)v.Length * Mathf.PI);
+                    multiplier = Mathf.Sin(i / (float)v.Length * Mathf.PI);
                 }
                 else
                 {
                     // Otherwise the weight grows linearly with vertex index, from 0 at the first
                     // vertex to just under 1 at the last.
-                    multiplier = i * (float)1 / (float)v.Length;
+                    multiplier = i / (float)v.Length;
                 }
 
                 var amp = Amplitude * multiplier;

@@ -67,11 +67,11 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
         {
             var mesh = _mesh.mesh;
 
-            var v = new Vector3[BaseHeight.Length];
+            var vertices = new Vector3[BaseHeight.Length];
 
-            for (var i = 0; i < v.Length; i++)
+            for (var i = 0; i < vertices.Length; i++)
             {
-                var r = BaseHeight[i];
+                var vertex = BaseHeight[i];
 
                 float multiplier = 0f;
 
@@ -79,26 +79,26 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
                 {
                     // With PinEnd the weight follows half a sine over the vertex index: 0 at the
                     // start, 1 mid-array, near 0 at the end.
-                    multiplier = Mathf.Sin(i / (float)v.Length * Mathf.PI);
+                    multiplier = Mathf.Sin(i / (float)vertices.Length * Mathf.PI);
                 }
                 else
                 {
                     // Otherwise the weight ramps linearly with index; for 10 vertices, vertex 5
                     // gets 0.5.
-                    multiplier = i / (float)v.Length;
+                    multiplier = i / (float)vertices.Length;
                 }
 
                 var amp = Amplitude * multiplier;
 
                 // Phase depends on time and the base vertex height, so the wave travels along y;
                 // only x is displaced.
-                var h = Mathf.Sin((_randomOffset + Time.time) * Speed + BaseHeight[i].y * Frequency) * amp;
-                r.x += h;
+                var displacement = Mathf.Sin((_randomOffset + Time.time) * Speed + BaseHeight[i].y * Frequency) * amp;
+                vertex.x += displacement;
 
-                v[i] = r;
+                vertices[i] = vertex;
             }
 
-            mesh.vertices = v;
+            mesh.vertices = vertices;
             mesh.RecalculateNormals();
         }
     }

@@ -66,11 +66,11 @@ namespace Assets.Scripts.Mocked_Animation
         {
             var mesh = _mesh.mesh;
 
-            var v = new Vector3[BaseHeight.Length];
+            var vertices = new Vector3[BaseHeight.Length];
 
-            for (var i = 0; i < v.Length; i++)
+            for (var i = 0; i < vertices.Length; i++)
             {
-                var r = BaseHeight[i];
+                var vertex = BaseHeight[i];
 
                 float multiplier = 0f;
 
@@ -78,26 +78,26 @@ namespace Assets.Scripts.Mocked_Animation
                 {
                     // With PinEnd the weight rises from 0 at the first vertex to 1 mid-array and
                     // falls back near 0, so both ends stay still.
-                    multiplier = Mathf.Sin(i / (float)v.Length * Mathf.PI);
+                    multiplier = Mathf.Sin(i / (float)vertices.Length * Mathf.PI);
                 }
                 else
                 {
                     // Otherwise the weight grows linearly with vertex index, from 0 at the first
                     // vertex to just under 1 at the last.
-                    multiplier = i / (float)v.Length;
+                    multiplier = i / (float)vertices.Length;
                 }
 
                 var amp = Amplitude * multiplier;
 
                 // Phase depends on time and the base vertex height, so the wave travels along y;
                 // only x is displaced.
-                var h = Mathf.Sin((_randomOffset + Time.time) * Speed + BaseHeight[i].y * Frequency) * amp;
-                r.x += h;
+                var displacement = Mathf.Sin((_randomOffset + Time.time) * Speed + BaseHeight[i].y * Frequency) * amp;
+                vertex.x += displacement;
 
-                v[i] = r;
+                vertices[i] = vertex;
             }
 
-            mesh.vertices = v;
+            mesh.vertices = vertices;
             mesh.RecalculateNormals();
         }
     }

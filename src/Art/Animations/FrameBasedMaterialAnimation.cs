@@ -16,7 +16,7 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
     /// <summary>
     /// This is the last index, not the count; 5 textures give 4.
     /// </summary>
-    int _totalFrames => Textures.Count() - 1;
+    int _lastFrame => Textures.Count() - 1;
 
     private void Awake()
     {
@@ -31,7 +31,7 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
     {
       // Frames change every 0.05 s, which is 20 per second. A single texture has nothing to
       // ping-pong between, so it loops on its one frame.
-      StartCoroutine(PingPong && _totalFrames > 0 ? AnimForward() : AnimLoop());
+      StartCoroutine(PingPong && _lastFrame > 0 ? AnimForward() : AnimLoop());
     }
 
     IEnumerator AnimLoop()
@@ -40,7 +40,7 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
       {
         _material.mainTexture = Textures[_currentFrame];
 
-        if (_currentFrame == _totalFrames)
+        if (_currentFrame == _lastFrame)
         {
           _currentFrame = 0;
         }
@@ -58,7 +58,7 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
     /// </summary>
     IEnumerator AnimForward()
     {
-      while (_currentFrame < _totalFrames)
+      while (_currentFrame < _lastFrame)
       {
         _material.mainTexture = Textures[_currentFrame];
         _currentFrame++;

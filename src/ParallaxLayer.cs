@@ -68,11 +68,11 @@ public class ParallaxLayer : MonoBehaviour
 		hasSetup = true;
 	}
 
-	public static void SetActive(bool a){
+	public static void SetActive(bool active){
 		var layers = FindObjectsOfType<ParallaxLayer> ();
 
 		foreach (var layer in layers)
-			layer.Setup (a);
+			layer.Setup (active);
 	}
 
 	public static bool GetActive(){

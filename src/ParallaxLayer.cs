@@ -93,11 +93,11 @@ public class ParallaxLayer : MonoBehaviour
                 int childCount = ChildCount(this.transform);
                 if (_lastChildCount != childCount)
                 {
-                    var sp = gameObject.GetComponentsInChildren<SpriteRenderer>();
+                    var spriteRenderers = gameObject.GetComponentsInChildren<SpriteRenderer>();
                     
-                    foreach (var e in sp)
+                    foreach (var spriteRenderer in spriteRenderers)
                     {
-                        e.sortingLayerName = SortingLayer;
+                        spriteRenderer.sortingLayerName = SortingLayer;
                     }
                 }
 

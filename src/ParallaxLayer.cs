@@ -44,9 +44,9 @@ public class ParallaxLayer : MonoBehaviour
 		var scale = 1.0f - Depth;
 
 		if (!active)
-			transform.transform.localScale = Vector3.one;
+			transform.localScale = Vector3.one;
 		else
-			transform.transform.localScale = new Vector3 (scale, scale, scale);
+			transform.localScale = new Vector3 (scale, scale, scale);
 		
 
 		var scaleUp = 1f / scale;

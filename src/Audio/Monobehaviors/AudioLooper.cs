@@ -110,17 +110,17 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors
 
 		IEnumerator FadeInAndPlay(float fadeIn)
 		{
-			var c = 0f;
+			var elapsed = 0f;
 
 			_audioSource.clip = MainClip;
             _audioSource.Play ();
 
-			while(c < fadeIn)
+			while(elapsed < fadeIn)
 			{
 				// The fade advances by the fixed timestep each rendered frame, so its real length
 				// depends on frame rate.
-				c += Time.fixedDeltaTime;
-				_audioSource.volume = Mathf.Lerp (0f, _maxVolume, c / FadeIn);
+				elapsed += Time.fixedDeltaTime;
+				_audioSource.volume = Mathf.Lerp (0f, _maxVolume, elapsed / FadeIn);
 				yield return null;
 			}
 		}
@@ -128,31 +128,31 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Monobehaviors
 		IEnumerator CrossfadeIntroClip(float waitTime){
 			yield return Yielders.Get (waitTime);
 
-			var c = 0f;
+			var elapsed = 0f;
 
 			_audioSource.clip = MainClip;
 			_audioSource.Play ();
 
-			while(c < _crossfadeTime)
+			while(elapsed < _crossfadeTime)
 			{
-				c += Time.fixedDeltaTime;
-				_audioSource.volume = Mathf.Lerp (0f, _maxVolume, c / _crossfadeTime);
+				elapsed += Time.fixedDeltaTime;
+				_audioSource.volume = Mathf.Lerp (0f, _maxVolume, elapsed / _crossfadeTime);
 				yield return null;
 			}
 		}
 
 		IEnumerator FadeOutAndStop(float fadeOut)
 		{
-			var c = 0f;
+			var elapsed = 0f;
 
 			// Fades down from the current volume, so a fade cut short by a new start continues
 			// smoothly.
 			var curVol = _audioSource.volume;
 
-			while(c < fadeOut)
+			while(elapsed < fadeOut)
 			{
-				c += Time.deltaTime;
-				_audioSource.volume = Mathf.Lerp (curVol, 0f, c / fadeOut);
+				elapsed += Time.deltaTime;
+				_audioSource.volume = Mathf.Lerp (curVol, 0f, elapsed / fadeOut);
 				yield return null;
 			}
 

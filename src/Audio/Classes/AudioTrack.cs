@@ -10,11 +10,11 @@ namespace Galdelio.Assets.Code.Galdelio.Audio.Classes
 		public float Delay;
 		public bool Loops;
 
-		public AudioTrack(AudioClip track, int pri, float delay, bool loops = false)
+		public AudioTrack(AudioClip track, int priority, float delay, bool loops = false)
 		{
 			// Track, priority, delay and looping are stored as given.
 			Track = track;
-			Priority = pri;
+			Priority = priority;
 			Delay = delay;
 			Loops = loops;
 		}

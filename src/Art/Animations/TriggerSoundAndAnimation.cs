@@ -24,11 +24,11 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations
 			PlayAtLocation(_parentTrans.position, strengthMod);
 		}
 
-		public void PlayAtLocation(Vector3 p, float strengthMod)
+		public void PlayAtLocation(Vector3 position, float strengthMod)
 		{
 			// The transform is moved before playing, so the sound and particles start at the given
 			// point.
-			_trans.position = p;
+			_trans.position = position;
 			if (Sound != null)
 				Sound.PlayRandom (strengthMod);
 			if (Particles)

@@ -62,11 +62,11 @@ namespace Galdelio.Assets.Code.Galdelio.Art.Animations.Flocking
 
         instance.transform.SetParent(_swarmContainer);
 
-        var swarm = instance.GetComponent<Swarmlet>();
+        var swarmlet = instance.GetComponent<Swarmlet>();
 
-        swarm.SetTargets(MoveTarget, SwarmRadius);
+        swarmlet.SetTargets(MoveTarget, SwarmRadius);
 
-        _swarm[i] = swarm;
+        _swarm[i] = swarmlet;
       }
 
       // Only a Prefab that is live in the scene is destroyed, and only after every copy has been

@@ -157,9 +157,9 @@ public class ChartRegionObject : MonoBehaviour {
         alpha = 1 - alpha;
         Text.DOFade(alpha, fadeTimer);
         DescText.DOFade(alpha, fadeTimer);
-        foreach (var spriteRenderer in RegionView.GetComponentsInChildren<Renderer>()) {
-            if (spriteRenderer.material.HasProperty("_Color")) {
-                spriteRenderer.material.DOFade(alpha, fadeTimer);
+        foreach (var regionRenderer in RegionView.GetComponentsInChildren<Renderer>()) {
+            if (regionRenderer.material.HasProperty("_Color")) {
+                regionRenderer.material.DOFade(alpha, fadeTimer);
             }
         }
     }

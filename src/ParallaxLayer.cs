@@ -44,9 +44,9 @@ public class ParallaxLayer : MonoBehaviour
 		var scale = 1.0f - Depth;
 
 		if (!active)
-			transform.transform.localScale = Vector3.one;
+			transform.localScale = Vector3.one;
 		else
-			transform.transform.localScale = new Vector3 (scale, scale, scale);
+			transform.localScale = new Vector3 (scale, scale, scale);
 		
 
 		var scaleUp = 1f / scale;
@@ -68,11 +68,11 @@ public class ParallaxLayer : MonoBehaviour
 		hasSetup = true;
 	}
 
-	public static void SetActive(bool a){
+	public static void SetActive(bool active){
 		var layers = FindObjectsOfType<ParallaxLayer> ();
 
 		foreach (var layer in layers)
-			layer.Setup (a);
+			layer.Setup (active);
 	}
 
 	public static bool GetActive(){
@@ -93,11 +93,11 @@ public class ParallaxLayer : MonoBehaviour
                 int childCount = ChildCount(this.transform);
                 if (_lastChildCount != childCount)
                 {
-                    var sp = gameObject.GetComponentsInChildren<SpriteRenderer>();
+                    var spriteRenderers = gameObject.GetComponentsInChildren<SpriteRenderer>();
                     
-                    foreach (var e in sp)
+                    foreach (var spriteRenderer in spriteRenderers)
                     {
-                        e.sortingLayerName = SortingLayer;
+                        spriteRenderer.sortingLayerName = SortingLayer;
                     }
                 }
 

@@ -19,7 +19,7 @@ public abstract class Actor : MonoBehaviour
     /// Game state service, injected by Zenject.
     /// </summary>
     [Inject]
-    protected IGameState aal;
+    protected IGameState _gameState;
 
     public Rigidbody2D ActorRb;
     protected bool _actorReady = false;
@@ -123,7 +123,7 @@ public abstract class Actor : MonoBehaviour
 
         // When the init scene is not loaded, the actor is treated as running in play-test mode.
         if (SceneManager.GetSceneByName(INIT_GAME_SCENE_NAME).name == null)
-            aal.PlayTestMode = true;
+            _gameState.PlayTestMode = true;
         // Enable the actor.
         _actorReady = true;
 

@@ -85,7 +85,7 @@ public class AgentController : Actor {
 		{
 			gameObject.AddComponent<WrathBehaviour>();
 		}
-		GetComponent<WrathBehaviour>().Init(Time, WrathLibrary, _playerController, QualityRepository, CharacterService, Configuration, aal);
+		GetComponent<WrathBehaviour>().Init(Time, WrathLibrary, _playerController, QualityRepository, CharacterService, Configuration, _gameState);
 
 		var graph = _metaNodeGraph.GetGraphForPoint(transform.position);
 		if (graph == null) graph = FindObjectOfType<NodeGraph>();
@@ -180,7 +180,7 @@ public class AgentController : Actor {
 	{
 		// Nothing below runs until the actor is ready, while it is dying, or during a return to
 		// the title screen.
-		if (!_actorReady || Dying || aal.ReturningToTitleScreen.Value) return;
+		if (!_actorReady || Dying || _gameState.ReturningToTitleScreen.Value) return;
 		AgentAnimationManager.Aggro = CurrentOpponent != null;
 
 		if (CurrentOpponent != null)
@@ -723,7 +723,7 @@ public class AgentController : Actor {
 
 	protected override void UpdateAudioAndAnimation()
 	{
-		if (!_actorReady || aal.TitleScreen || aal.LoadingGame || aal.TimeStopped)
+		if (!_actorReady || _gameState.TitleScreen || _gameState.LoadingGame || _gameState.TimeStopped)
 		{
 			return;
 		}
@@ -913,7 +913,7 @@ public class AgentController : Actor {
 
 	public void SetOpponent(GameObject target)
 	{
-		if (aal.ReturningToTitleScreen.Value) return;
+		if (_gameState.ReturningToTitleScreen.Value) return;
 		// Moving from a player target to a non-player target releases this agent's place in the
 		// hostile count. Clearing the tactic makes the next Update choose a new one for the new
 		// opponent.

@@ -88,7 +88,7 @@ public class PlayerController : Actor
         _playerInput.WhenKeyUp.Where(x => x.Option == ControlOption.Interact).Subscribe(x => Interact()).AddTo(this);
         _characterObservable.WhenEquipmentChange.Subscribe(x => EquipArmaments()).AddTo(this);
         // Made through the project container, so no scene unload removes it.
-        aal.ReturningToTitleScreen.BindSingleTrigger(() => Destroy(gameObject), true);
+        _gameState.ReturningToTitleScreen.BindSingleTrigger(() => Destroy(gameObject), true);
     }
 
     /// <summary>
@@ -144,7 +144,7 @@ public class PlayerController : Actor
         Trans.position = port.transform.position;
         ResetPlayer();
         WarpPortName = null;
-        aal.HavePortToWarpTo = false;
+        _gameState.HavePortToWarpTo = false;
     }
 
     public override void PlayLevelUpAnimation()
@@ -167,10 +167,10 @@ public class PlayerController : Actor
     protected override void Update()
     {
         if (!_actorReady) return;
-        if (aal.HavePortToWarpTo) TryToWarp();
+        if (_gameState.HavePortToWarpTo) TryToWarp();
         UpdatePrompt();
 
-        if (aal.TimeStopped || aal.LoadingGame)
+        if (_gameState.TimeStopped || _gameState.LoadingGame)
         {
             _throttle = 0f;
             _angularThruster = 0;
@@ -258,7 +258,7 @@ public class PlayerController : Actor
     private void HeatTick()
     {
         var character = _characterService.CurrentCharacter;
-        if (character == null || aal.TimeStopped || aal.LoadingGame) return;
+        if (character == null || _gameState.TimeStopped || _gameState.LoadingGame) return;
         UpdateNodeGraph();
 
         var heat = character.Heat;

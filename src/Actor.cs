@@ -60,7 +60,7 @@ public abstract class Actor : MonoBehaviour
     public int _angularThruster;
 
     [ReadOnly]
-    public float _thrustI;
+    public float _thrustHeat;
 
     [ReadOnly]
     public Vector3 Displacement;
@@ -329,26 +329,26 @@ public abstract class Actor : MonoBehaviour
         if(_leftLateralOn || _rightLateralOn && !_thrustBlocked)
         {
             
-            // Heat _thrustI rises at ThrustDepletion per second while lateral thrust is on.
+            // _thrustHeat rises at ThrustDepletion per second while lateral thrust is on.
             // Reaching 1 blocks lateral thrust until it cools back to 0, so the block has
             // hysteresis.
-            if(_thrustI>= 1f)
+            if(_thrustHeat>= 1f)
             {
                 _thrustBlocked = true;
-                _thrustI = 1f;
+                _thrustHeat = 1f;
             }
             else
-                _thrustI += UnityEngine.Time.fixedDeltaTime * ThrustDepletion;
+                _thrustHeat += UnityEngine.Time.fixedDeltaTime * ThrustDepletion;
         }
         else
         {
-            if (_thrustI <= 0f)
+            if (_thrustHeat <= 0f)
             {
-                _thrustI = 0f;
+                _thrustHeat = 0f;
                 _thrustBlocked = false;
             }
             else
-                _thrustI -= UnityEngine.Time.fixedDeltaTime * ThrustRegain;
+                _thrustHeat -= UnityEngine.Time.fixedDeltaTime * ThrustRegain;
         }
     }
 

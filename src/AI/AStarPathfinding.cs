@@ -60,14 +60,14 @@ namespace Galdelio.Assets.Code.Galdelio.AI
                 return new List<AStarNode> { start };
             }
 
-            // nf maps each node to the node it was reached from; rd holds the cost so far; rdm
-            // holds the value used to pick the next node.
-            var nf = new Dictionary<AStarNode, AStarNode>();
-            var rd = new Dictionary<AStarNode, float>()
+            // cameFrom maps each node to the node it was reached from; costSoFar holds the cost so far;
+            // estimatedCost holds the value used to pick the next node.
+            var cameFrom = new Dictionary<AStarNode, AStarNode>();
+            var costSoFar = new Dictionary<AStarNode, float>()
             {
                 {start, 0}
             };
-            var rdm = new Dictionary<AStarNode, float>()
+            var estimatedCost = new Dictionary<AStarNode, float>()
             {
                 {start, Vector2.Distance(start.transform.position, end.transform.position)}
             };
@@ -78,14 +78,14 @@ namespace Galdelio.Assets.Code.Galdelio.AI
             while (open.Count > 0)
             {
                 float minValue = float.MaxValue;
-                // Linear scan of the open set for the lowest rdm, so each step costs O(open).
+                // Linear scan of the open set for the lowest estimatedCost, so each step costs O(open).
                 var toExamine = open.First();
 
                 foreach (var node in open)
                 {
-                    if (minValue > rdm[node])
+                    if (minValue > estimatedCost[node])
                     {
-                        minValue = rdm[node];
+                        minValue = estimatedCost[node];
                         toExamine = node;
                     }
                 }
@@ -99,16 +99,16 @@ namespace Galdelio.Assets.Code.Galdelio.AI
                     // end.
                     if (connectedNode == end)
                     {
-                        var temp = new List<AStarNode>{connectedNode};
+                        var path = new List<AStarNode>{connectedNode};
                         AStarNode current = toExamine;
-                        // Walks parent links back to start, which has no entry in nf, then
+                        // Walks parent links back to start, which has no entry in cameFrom, then
                         // reverses into start-to-end order.
                         while (current != null)
                         {
-                            temp.Add(current);
-                            if (nf.ContainsKey(current))
+                            path.Add(current);
+                            if (cameFrom.ContainsKey(current))
                             {
-                                current = nf[current];
+                                current = cameFrom[current];
                             }
                             else
                             {
@@ -116,8 +116,8 @@ namespace Galdelio.Assets.Code.Galdelio.AI
                             }
 
                         }
-                        temp.Reverse();
-                        return temp;
+                        path.Reverse();
+                        return path;
                     }
 
                     if (closed.Contains(connectedNode))
@@ -137,22 +137,22 @@ namespace Galdelio.Assets.Code.Galdelio.AI
                         nodeScore = 1f - nodeScore;
                     }
 
-                    var possibleRd = rd[toExamine] + Vector2.Distance(toExamine.transform.position, connectedNode.transform.position) * (nodeScore + 0.1f);
+                    var possibleCost = costSoFar[toExamine] + Vector2.Distance(toExamine.transform.position, connectedNode.transform.position) * (nodeScore + 0.1f);
                     if (!open.Contains(connectedNode))
                     {
                        open.Add(connectedNode);
-                       rdm.Add(connectedNode, float.MaxValue);
-                       nf.Add(connectedNode, toExamine);
-                       rd.Add(connectedNode, float.MaxValue);
+                       estimatedCost.Add(connectedNode, float.MaxValue);
+                       cameFrom.Add(connectedNode, toExamine);
+                       costSoFar.Add(connectedNode, float.MaxValue);
                     }
 
-                    // rd, the weighted cost so far, is relaxed with rdm, which adds the straight
-                    // distance to end at the lowest factor, 0.1, so it never overestimates.
-                    if (rd[connectedNode] > possibleRd)
+                    // costSoFar, the weighted cost so far, is relaxed with estimatedCost, which adds the
+                    // straight distance to end at the lowest factor, 0.1, so it never overestimates.
+                    if (costSoFar[connectedNode] > possibleCost)
                     {
-                        rd[connectedNode] = possibleRd;
-                        rdm[connectedNode] = possibleRd + Vector2.Distance(connectedNode.transform.position, end.transform.position) * 0.1f;
-                        nf[connectedNode] = toExamine;
+                        costSoFar[connectedNode] = possibleCost;
+                        estimatedCost[connectedNode] = possibleCost + Vector2.Distance(connectedNode.transform.position, end.transform.position) * 0.1f;
+                        cameFrom[connectedNode] = toExamine;
                     }
                 }
             }

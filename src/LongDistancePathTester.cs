@@ -32,12 +32,12 @@ public class LongDistancePathTester : MonoBehaviour
         if (Random)
         {
             // Casts each meta graph entry to NodeGraph; an entry of another type throws here.
-            var tab = (NodeGraph) _metaNodeGraph.GetNodes()[_randomUtility.RandomInt(_metaNodeGraph.GetNodes().Count)];
-            StartNode = tab.Nodes[_randomUtility.RandomInt(tab.Nodes.Length)];
+            var graph = (NodeGraph) _metaNodeGraph.GetNodes()[_randomUtility.RandomInt(_metaNodeGraph.GetNodes().Count)];
+            StartNode = graph.Nodes[_randomUtility.RandomInt(graph.Nodes.Length)];
 
             // The end node may come from the same graph as the start, or be the same node.
-            tab = (NodeGraph) _metaNodeGraph.GetNodes()[_randomUtility.RandomInt(_metaNodeGraph.GetNodes().Count)];
-            EndNode = tab.Nodes[_randomUtility.RandomInt(tab.Nodes.Length)];
+            graph = (NodeGraph) _metaNodeGraph.GetNodes()[_randomUtility.RandomInt(_metaNodeGraph.GetNodes().Count)];
+            EndNode = graph.Nodes[_randomUtility.RandomInt(graph.Nodes.Length)];
             Random = false;
         }
 

@@ -462,11 +462,10 @@ public class AgentController : Actor {
 
 			if (item.gameObject != gameObject)
 			{
-				// Despite its name, this value is a plain distance, not a squared one.
-				var sqrDistance = Vector2.Distance(transform.position, item.transform.position);
-				if (sqrDistance < closestDistance)
+				var distance = Vector2.Distance(transform.position, item.transform.position);
+				if (distance < closestDistance)
 				{
-					closestDistance = sqrDistance;
+					closestDistance = distance;
 					closestActor = item.gameObject;
 				}
 			}

@@ -280,10 +280,10 @@ public class AgentController : Actor {
 	{
 		if (CurrentOpponent != null && CurrentOpponent.HasTag(TagName.Player))
 		{
-			var d = Vector2.Distance(_trans.position, CurrentOpponent.transform.position);
+			var distance = Vector2.Distance(_trans.position, CurrentOpponent.transform.position);
 			// HostileAgents counts agents within aggro range of the player. _inAggroPool keeps
 			// this agent from adding or removing itself more than once.
-			AggroPool(d < Configuration.CombatAggroRange);
+			AggroPool(distance < Configuration.CombatAggroRange);
 		}
 	}
 

@@ -600,7 +600,7 @@ public class AgentController : Actor {
 
 		if (_passionLocus == null) return;
 
-		var graph = _metaNodeGraph.LongDistancePathFind(
+		var path = _metaNodeGraph.LongDistancePathFind(
 			currentNodeGraph.GetClosestNode(transform.position),
 			_passionLocus
 		);
@@ -608,7 +608,7 @@ public class AgentController : Actor {
 		// A long-distance path of two or fewer entries means the locus is on this graph or an
 		// adjacent one. If it is on another graph, the agent switches to the next graph along the
 		// route between graphs.
-		if (graph == null || graph.Count <= 2)
+		if (path == null || path.Count <= 2)
 		{
 			if (_passionLocus.parent != currentNodeGraph)
 			{
@@ -630,7 +630,7 @@ public class AgentController : Actor {
 		}
 		else
 		{
-			TargetPosition = graph[1].transform.position;
+			TargetPosition = path[1].transform.position;
 		}
 
 		TargetAngle = float.MaxValue;

@@ -191,9 +191,9 @@ public class AgentController : Actor {
 				Opponent = CurrentOpponent,
 				ClosestAgent = ClosestActor(),
 				PercentageHullRemaining = (int)(CurrentHull / MaxHull * 100),
-				CanRamAttack = CantRam(),
+				CantRamAttack = CantRam(),
 				HasRammed = SuccessfulRam(),
-				CanMeleeAttack = CantMelee(),
+				CantMeleeAttack = CantMelee(),
 				HasMeleeAttacked = SuccessfulMelee(),
 				Tags = Tags
 			};

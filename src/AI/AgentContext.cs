@@ -28,10 +28,10 @@ namespace Galdelio.Assets.Code.Galdelio.AI
         /// Returned as the AgentHealth condition value without scaling.
         /// </summary>
         public int PercentageHullRemaining { get; set; }
-        public float CanRamAttack { get; set; }
+        public float CantRamAttack { get; set; }
         public float HasRammed { get; set; }
 
-        public float CanMeleeAttack { get; set; }
+        public float CantMeleeAttack { get; set; }
         public float HasMeleeAttacked { get; set; }
 
         public GameObject Agent { get; set; }

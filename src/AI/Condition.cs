@@ -31,8 +31,8 @@ namespace Galdelio.Assets.Code.Galdelio.AI
                 {ConditionType.DistanceFromLandmarks, (context) => DistanceBetween(context.Agent, context.ClosestLandmark)},
                 {ConditionType.HullRemaining, (context) => context.PercentageHullRemaining},
                 {ConditionType.LineOfSight, (context) => LineOfSight(context.Agent, context.Opponent)},
-                {ConditionType.CantRam, (context)=> context.CanRamAttack},
-                {ConditionType.CantMelee, (context)=> context.CanMeleeAttack},
+                {ConditionType.CantRam, (context)=> context.CantRamAttack},
+                {ConditionType.CantMelee, (context)=> context.CantMeleeAttack},
                 {ConditionType.HasRammed, (context)=> context.HasRammed},
                 {ConditionType.HasMeleeAttacked, (context)=> context.HasMeleeAttacked},
             };

@@ -14,11 +14,11 @@ namespace Galdelio.Assets.Code.Galdelio.AI
         /// <summary>
         /// Capability and history flags are given as floats rather than bools.
         /// </summary>
-        float CanRamAttack { get; }
+        float CantRamAttack { get; }
         float HasRammed { get; }
         float HasMeleeAttacked { get; }
 
-        float CanMeleeAttack { get; }
+        float CantMeleeAttack { get; }
 
 
         GameObject Agent { get; set; }

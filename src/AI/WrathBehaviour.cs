@@ -166,14 +166,14 @@ namespace Galdelio.Assets.Code.Galdelio.AI
         public void CalculateOpponent()
         {
             foreach (var gone in _currentWrath.Keys.Where(x => x == null).ToList()) _currentWrath.Remove(gone);
-            GameObject closestToEnemy = null;
+            GameObject highestWrathTarget = null;
             int highestWrath = 0;
             foreach (var wrath in _currentWrath)
             {
                 if (wrath.Value > highestWrath)
                 {
                     highestWrath = wrath.Value;
-                    closestToEnemy = wrath.Key;
+                    highestWrathTarget = wrath.Key;
                 }
             }
             
@@ -184,7 +184,7 @@ namespace Galdelio.Assets.Code.Galdelio.AI
                 // A new opponent is taken only once its wrath reaches 20.
                 if (highestWrath >= 20)
                 {
-                    _agentController.SetOpponent(closestToEnemy);
+                    _agentController.SetOpponent(highestWrathTarget);
                 }
             }
             else
@@ -199,7 +199,7 @@ namespace Galdelio.Assets.Code.Galdelio.AI
                 {
                     // Switches only when another target's wrath is strictly higher; ties keep the
                     // current opponent.
-                    _agentController.SetOpponent(closestToEnemy);
+                    _agentController.SetOpponent(highestWrathTarget);
                 }
 
                 // No positive wrath anywhere clears the opponent.

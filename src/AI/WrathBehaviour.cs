@@ -58,14 +58,14 @@ namespace Galdelio.Assets.Code.Galdelio.AI
             {
                 if (provocation.OriginTags.AnyIntersect(_agentController.Tags))
                 {
-                    bool isTag = true;
+                    bool attackerCounts = true;
 
                     if (provocation.IgnoreIfSameTags)
                     {
-                        isTag = !_agentController.Tags.AnyIntersect(actor.Tags);
+                        attackerCounts = !_agentController.Tags.AnyIntersect(actor.Tags);
                     }
 
-                    if (isTag && provocation.QualityCheck(_qualityRepository, _characterService.CurrentCharacter))
+                    if (attackerCounts && provocation.QualityCheck(_qualityRepository, _characterService.CurrentCharacter))
                     {
                         var context = new AgentContext()
                         {

@@ -72,16 +72,16 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Weapons
             StartCoroutine(WeaponCooldown());
         }
 
-        public void SuccessfulRamming(Actor playerController)
+        public void SuccessfulRamming(Actor target)
         {
             StartCoroutine(WeaponCooldown());
-            playerController.ReceivedDamage(Damage);
+            target.ReceivedDamage(Damage);
         }
         
-        public void SuccessfulMelee(Actor playerController)
+        public void SuccessfulMelee(Actor target)
         {
             StartCoroutine(WeaponCooldown());
-            playerController.ReceivedDamage(Damage);
+            target.ReceivedDamage(Damage);
         }
 
         /// <summary>

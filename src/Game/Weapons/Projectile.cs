@@ -56,9 +56,9 @@ namespace Galdelio.Assets.Code.Galdelio.Game.Weapons
             }
         }
 
-        public void InitFire(int range, int damage, float speedDiff, ProjectileTarget projTarget, IProjectileService projectileService, IGameState gamestate, IUnityTime unityTime, Actor firingAgentController)
+        public void InitFire(int range, int damage, float speedDiff, ProjectileTarget projTarget, IProjectileService projectileService, IGameState gamestate, IUnityTime unityTime, Actor firingActor)
         {
-            _firingActor = firingAgentController;
+            _firingActor = firingActor;
             _gameState = gamestate;
             _unityTime = unityTime;
             _projectileService = projectileService;

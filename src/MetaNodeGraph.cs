@@ -139,7 +139,7 @@ public class MetaNodeGraph : MonoBehaviour
         List<PathFindingNode> exitNode = new List<PathFindingNode>();
         foreach (var node in start.ExitNodes)
         {
-            if (Vector2.Dot((Vector2) node.transform.localPosition.normalized, direction.normalized) > 0.8f ||
+            if (Vector2.Dot(node.transform.localPosition.normalized, direction.normalized) > 0.8f ||
                 direction == Vector2.zero)
             {
                 exitNode.Add(node);
@@ -149,7 +149,7 @@ public class MetaNodeGraph : MonoBehaviour
         List<PathFindingNode> destNode = new List<PathFindingNode>();
         foreach (var node in destination.ExitNodes)
         {
-            if (Vector2.Dot((Vector2) node.transform.localPosition.normalized, direction.normalized) < -0.8f ||
+            if (Vector2.Dot(node.transform.localPosition.normalized, direction.normalized) < -0.8f ||
                 direction == Vector2.zero)
             {
                 destNode.Add(node);
@@ -220,7 +220,7 @@ public class MetaNodeGraph : MonoBehaviour
         {
             var nodes = AStarPathfinding.AStar(GetNodes(), start.parent, end.parent, null, null);
             if (nodes == null || nodes.Count < 2) return new List<AStarNode>();
-            end = GetExitNode(start.transform.position, start.parent, (NodeGraph)(object)nodes[1]);
+            end = GetExitNode(start.transform.position, start.parent, (NodeGraph)nodes[1]);
             if (end == null) return new List<AStarNode>();
         }
         // The fine search only covers nodes inside start's own graph.

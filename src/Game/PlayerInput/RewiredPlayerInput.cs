@@ -52,7 +52,7 @@ namespace Galdelio.Assets.Code.Galdelio.Game.PlayerInput
         private IObservable<ControlVelocity> EachFrame(System.Func<ControlOption, bool> test)
         {
             var streams = Options()
-                .Select(x => (System.IObservable<ControlVelocity>)Observable.EveryUpdate().Where(_ => test(x)).Select(_ => GetInput(x)))
+                .Select(x => Observable.EveryUpdate().Where(_ => test(x)).Select(_ => GetInput(x)))
                 .ToArray();
             return streams[0].Merge(streams.Skip(1).ToArray());
         }

@@ -19,7 +19,7 @@ public abstract class Actor : MonoBehaviour
     /// Game state service, injected by Zenject.
     /// </summary>
     [Inject]
-    protected IGameState aal;
+    protected IGameState _gameState;
 
     public Rigidbody2D ActorRb;
     protected bool _actorReady = false;
@@ -60,7 +60,7 @@ public abstract class Actor : MonoBehaviour
     public int _angularThruster;
 
     [ReadOnly]
-    public float _thrustI;
+    public float _thrustHeat;
 
     [ReadOnly]
     public Vector3 Displacement;
@@ -123,7 +123,7 @@ public abstract class Actor : MonoBehaviour
 
         // When the init scene is not loaded, the actor is treated as running in play-test mode.
         if (SceneManager.GetSceneByName(INIT_GAME_SCENE_NAME).name == null)
-            aal.PlayTestMode = true;
+            _gameState.PlayTestMode = true;
         // Enable the actor.
         _actorReady = true;
 
@@ -329,26 +329,26 @@ public abstract class Actor : MonoBehaviour
         if(_leftLateralOn || _rightLateralOn && !_thrustBlocked)
         {
             
-            // Heat _thrustI rises at ThrustDepletion per second while lateral thrust is on.
+            // _thrustHeat rises at ThrustDepletion per second while lateral thrust is on.
             // Reaching 1 blocks lateral thrust until it cools back to 0, so the block has
             // hysteresis.
-            if(_thrustI>= 1f)
+            if(_thrustHeat>= 1f)
             {
                 _thrustBlocked = true;
-                _thrustI = 1f;
+                _thrustHeat = 1f;
             }
             else
-                _thrustI += UnityEngine.Time.fixedDeltaTime * ThrustDepletion;
+                _thrustHeat += UnityEngine.Time.fixedDeltaTime * ThrustDepletion;
         }
         else
         {
-            if (_thrustI <= 0f)
+            if (_thrustHeat <= 0f)
             {
-                _thrustI = 0f;
+                _thrustHeat = 0f;
                 _thrustBlocked = false;
             }
             else
-                _thrustI -= UnityEngine.Time.fixedDeltaTime * ThrustRegain;
+                _thrustHeat -= UnityEngine.Time.fixedDeltaTime * ThrustRegain;
         }
     }
 

@@ -85,7 +85,7 @@ public class AgentController : Actor {
 		{
 			gameObject.AddComponent<WrathBehaviour>();
 		}
-		GetComponent<WrathBehaviour>().Init(Time, WrathLibrary, _playerController, QualityRepository, CharacterService, Configuration, aal);
+		GetComponent<WrathBehaviour>().Init(Time, WrathLibrary, _playerController, QualityRepository, CharacterService, Configuration, _gameState);
 
 		var graph = _metaNodeGraph.GetGraphForPoint(transform.position);
 		if (graph == null) graph = FindObjectOfType<NodeGraph>();
@@ -180,7 +180,7 @@ public class AgentController : Actor {
 	{
 		// Nothing below runs until the actor is ready, while it is dying, or during a return to
 		// the title screen.
-		if (!_actorReady || Dying || aal.ReturningToTitleScreen.Value) return;
+		if (!_actorReady || Dying || _gameState.ReturningToTitleScreen.Value) return;
 		AgentAnimationManager.Aggro = CurrentOpponent != null;
 
 		if (CurrentOpponent != null)
@@ -191,9 +191,9 @@ public class AgentController : Actor {
 				Opponent = CurrentOpponent,
 				ClosestAgent = ClosestActor(),
 				PercentageHullRemaining = (int)(CurrentHull / MaxHull * 100),
-				CanRamAttack = CantRam(),
+				CantRamAttack = CantRam(),
 				HasRammed = SuccessfulRam(),
-				CanMeleeAttack = CantMelee(),
+				CantMeleeAttack = CantMelee(),
 				HasMeleeAttacked = SuccessfulMelee(),
 				Tags = Tags
 			};
@@ -280,10 +280,10 @@ public class AgentController : Actor {
 	{
 		if (CurrentOpponent != null && CurrentOpponent.HasTag(TagName.Player))
 		{
-			var d = Vector2.Distance(_trans.position, CurrentOpponent.transform.position);
+			var distance = Vector2.Distance(_trans.position, CurrentOpponent.transform.position);
 			// HostileAgents counts agents within aggro range of the player. _inAggroPool keeps
 			// this agent from adding or removing itself more than once.
-			AggroPool(d < Configuration.CombatAggroRange);
+			AggroPool(distance < Configuration.CombatAggroRange);
 		}
 	}
 
@@ -462,11 +462,10 @@ public class AgentController : Actor {
 
 			if (item.gameObject != gameObject)
 			{
-				// Despite its name, this value is a plain distance, not a squared one.
-				var sqrDistance = Vector2.Distance(transform.position, item.transform.position);
-				if (sqrDistance < closestDistance)
+				var distance = Vector2.Distance(transform.position, item.transform.position);
+				if (distance < closestDistance)
 				{
-					closestDistance = sqrDistance;
+					closestDistance = distance;
 					closestActor = item.gameObject;
 				}
 			}
@@ -601,7 +600,7 @@ public class AgentController : Actor {
 
 		if (_passionLocus == null) return;
 
-		var graph = _metaNodeGraph.LongDistancePathFind(
+		var path = _metaNodeGraph.LongDistancePathFind(
 			currentNodeGraph.GetClosestNode(transform.position),
 			_passionLocus
 		);
@@ -609,7 +608,7 @@ public class AgentController : Actor {
 		// A long-distance path of two or fewer entries means the locus is on this graph or an
 		// adjacent one. If it is on another graph, the agent switches to the next graph along the
 		// route between graphs.
-		if (graph == null || graph.Count <= 2)
+		if (path == null || path.Count <= 2)
 		{
 			if (_passionLocus.parent != currentNodeGraph)
 			{
@@ -631,7 +630,7 @@ public class AgentController : Actor {
 		}
 		else
 		{
-			TargetPosition = graph[1].transform.position;
+			TargetPosition = path[1].transform.position;
 		}
 
 		TargetAngle = float.MaxValue;
@@ -723,7 +722,7 @@ public class AgentController : Actor {
 
 	protected override void UpdateAudioAndAnimation()
 	{
-		if (!_actorReady || aal.TitleScreen || aal.LoadingGame || aal.TimeStopped)
+		if (!_actorReady || _gameState.TitleScreen || _gameState.LoadingGame || _gameState.TimeStopped)
 		{
 			return;
 		}
@@ -913,7 +912,7 @@ public class AgentController : Actor {
 
 	public void SetOpponent(GameObject target)
 	{
-		if (aal.ReturningToTitleScreen.Value) return;
+		if (_gameState.ReturningToTitleScreen.Value) return;
 		// Moving from a player target to a non-player target releases this agent's place in the
 		// hostile count. Clearing the tactic makes the next Update choose a new one for the new
 		// opponent.

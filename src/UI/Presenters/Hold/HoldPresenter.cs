@@ -17,7 +17,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold
     public class HoldPresenter : PanelPresenter, IHoldPresenter
     {
         private int _numberOfHoldItems;
-        private int _currentMaxHull;
+        private int _currentMaxHold;
 
         public Button CloseButton;
         public HyperText Name;
@@ -45,16 +45,16 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold
             get { return _numberOfHoldItems; }
             set
             {
-                _numberOfHoldItems = value; UpdateHullPercentageBar();
+                _numberOfHoldItems = value; UpdateHoldPercentageBar();
             }
         }
 
-        public int CurrentMaxHull
+        public int CurrentMaxHold
         {
-            get { return _currentMaxHull; }
+            get { return _currentMaxHold; }
             set
             {
-                _currentMaxHull = value; UpdateHullPercentageBar();
+                _currentMaxHold = value; UpdateHoldPercentageBar();
             }
         }
 
@@ -90,7 +90,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold
         /// </summary>
         public void SetOccupiedHold(int current, int max)
         {
-            CurrentMaxHull = max;
+            CurrentMaxHold = max;
             NumberOfHoldItems = current;
         }
 
@@ -124,20 +124,20 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold
             return output;
         }
 
-        public void UpdateHullPercentageBar()
+        public void UpdateHoldPercentageBar()
         {
             // An empty hold gives 0 outright. A nonzero count with a max of zero divides to
             // infinity rather than throwing, and the slider clamps it.
             if (NumberOfHoldItems != 0)
             {
                 // Floats avoid integer division, e.g. 12 of 40 gives 0.3 instead of 0.
-                HoldBar.value = (float) NumberOfHoldItems/(float) CurrentMaxHull;
+                HoldBar.value = (float) NumberOfHoldItems/(float) CurrentMaxHold;
             }
             else
             {
                 HoldBar.value = 0;
             }
-            HoldBarText.text = "Hold: " + NumberOfHoldItems + "/" + CurrentMaxHull;
+            HoldBarText.text = "Hold: " + NumberOfHoldItems + "/" + CurrentMaxHold;
         }
     }
 }

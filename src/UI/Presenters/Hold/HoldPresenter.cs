@@ -131,7 +131,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold
             if (NumberOfHoldItems != 0)
             {
                 // Floats avoid integer division, e.g. 12 of 40 gives 0.3 instead of 0.
-                HoldBar.value = (float) NumberOfHoldItems/(float) CurrentMaxHold;
+                HoldBar.value = (float) NumberOfHoldItems/CurrentMaxHold;
             }
             else
             {

@@ -32,7 +32,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
             _label = label;
             _range = range;
             // A range of zero makes this infinite or NaN.
-            _incrementUnit = _maxWidth / (float)range;
+            _incrementUnit = _maxWidth / range;
             _currentOccupiedAmount = 0;
             Level = level;
             UpdateHoldText();

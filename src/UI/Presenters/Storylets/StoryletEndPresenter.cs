@@ -66,19 +66,19 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
             var results = messages.ToArray();
 
             // Keeps the visible quality messages. Hidden ones never appear in any section.
-            var nonQualityMessages = results.Where(x => x.IsQualityMessage)
+            var qualityMessages = results.Where(x => x.IsQualityMessage)
                 .OfType<QResultPresentation>()
                 .Where(y => y.Category != Category.Hidden)
                 .ToList();
 
             // Quests are added before objectives so that objectives attach to a quest heading from
             // this same outcome.
-            foreach (var newQuest in nonQualityMessages.Where(x => x.Category == Category.Quest))
+            foreach (var newQuest in qualityMessages.Where(x => x.Category == Category.Quest))
             {
                 AddQuest(newQuest);
             }
 
-            foreach (var objective in nonQualityMessages
+            foreach (var objective in qualityMessages
                 .Where(x => x.Category == Category.Objective && x.QuestId != 0))
             {
                 // Objectives that stayed at level 0 throughout are left out.
@@ -100,7 +100,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 
             // Messages that are neither quests nor objectives and have no quest. Ones with a quest
             // ID here are dropped.
-            var questMessages = nonQualityMessages
+            var questMessages = qualityMessages
                 .Where(x => x.Category != Category.Quest && x.Category != Category.Objective && x.QuestId == 0).ToList();
 
             foreach (var headline in
@@ -123,7 +123,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 
             // The headline area holds quests, objectives and headlines. It is hidden only when
             // none of the three exists.
-            if (!nonQualityMessages.Any(x => x.Category == Category.Quest || x.Category == Category.Objective || x.Priority == ResultMessagePriority.Headline))
+            if (!qualityMessages.Any(x => x.Category == Category.Quest || x.Category == Category.Objective || x.Priority == ResultMessagePriority.Headline))
             {
                 HeadlineMessages.gameObject.SetActive(false);
             }

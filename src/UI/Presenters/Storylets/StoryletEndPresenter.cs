@@ -100,17 +100,17 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 
             // Messages that are neither quests nor objectives and have no quest. Ones with a quest
             // ID here are dropped.
-            var questMessages = qualityMessages
+            var nonQuestMessages = qualityMessages
                 .Where(x => x.Category != Category.Quest && x.Category != Category.Objective && x.QuestId == 0).ToList();
 
             foreach (var headline in
-                questMessages.Where(x => x.Priority == ResultMessagePriority.Headline))
+                nonQuestMessages.Where(x => x.Priority == ResultMessagePriority.Headline))
             {
                 AddHeadline(headline);
             }
 
             foreach (var standard in
-                questMessages.Where(x => x.Priority == ResultMessagePriority.Standard))
+                nonQuestMessages.Where(x => x.Priority == ResultMessagePriority.Standard))
             {
                 AddStandard(standard);
             }

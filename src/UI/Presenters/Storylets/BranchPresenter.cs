@@ -78,10 +78,10 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 			// A fresh list is made on each call. Earlier requirement presenters are not removed
 			// from the container here.
 			RequirementPresenters = new List<IRequirementPresenter>();
-			foreach (var challenge in theBranch.QualityRequirements)
+			foreach (var qualityRequirement in theBranch.QualityRequirements)
 			{
 				var requirement = _requirementFactory.Create(RequirementContainer, string.Empty);
-				requirement.Initialize(challenge);
+				requirement.Initialize(qualityRequirement);
 				RequirementPresenters.Add(requirement);
 			}
 

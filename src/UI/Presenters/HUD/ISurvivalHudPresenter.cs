@@ -10,12 +10,12 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
     public interface ISurvivalHudPresenter : IPresenter
     {
         /// <summary>
-        /// Fuel and supplies take both a starting amount and a fraction for their bars; the bool
-        /// flag has no meaning stated in this contract.
+        /// Fuel and supplies take both a starting amount and a fraction for their bars;
+        /// isPlayerDocked says whether the locomotive is in port.
         /// </summary>
-        void Init(int startingFuel, float percentageFuel, int startingSupplies, float percentageSupplies, int startingCondition, int startingTerror, bool b, int startingHull, int startingMaxHull, int startingCrew, int startingQuarters);
-        void UpdateFuelPercentage(float f);
-        void UpdateSuppliesPercentage(float f);
+        void Init(int startingFuel, float percentageFuel, int startingSupplies, float percentageSupplies, int startingCondition, int startingTerror, bool isPlayerDocked, int startingHull, int startingMaxHull, int startingCrew, int startingQuarters);
+        void UpdateFuelPercentage(float percentage);
+        void UpdateSuppliesPercentage(float percentage);
         /// <summary>
         /// UpdateHull and UpdateCrew take no arguments, so they read the Hull, MaxHull, Crew and
         /// Quarters properties that were set beforehand.
@@ -35,7 +35,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
         /// <summary>
         /// Takes an effective quality level, not a percentage, despite the method's name.
         /// </summary>
-        void UpdateTerrorPercentage(int getEffectiveQualityLevel);
+        void UpdateTerrorPercentage(int terrorLevel);
         /// <summary>
         /// The flag tells the warning whether terror went up or went down.
         /// </summary>

@@ -9,7 +9,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
 	/// </summary>
 	public interface ITooltipPresenter
 	{
-		void Show(Sprite image, string title, string bod);
+		void Show(Sprite image, string title, string body);
 
 		void Show(string title, string body);
 

@@ -19,7 +19,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.CharProgression
 		/// <summary>
 		/// Takes the four base stats in the order irons, mirrors, veils, hearts.
 		/// </summary>
-		void Init(IWellKnownQualityProvider _wellKnownQualityProvider, int irons, int mirrors, int veils, int hearts);
+		void Init(IWellKnownQualityProvider wellKnownQualityProvider, int irons, int mirrors, int veils, int hearts);
 
 		/// <summary>
 		/// Uses the same stat order as Init.

@@ -110,9 +110,9 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Generic
         private void Update()
         {
             if (!_updateOverTime) { return; }
-            var x = _updateFunc();
+            var body = _updateFunc();
             // Same trimming as SetText so dynamic and static bodies lay out alike.
-            Body.text = string.IsNullOrEmpty(x) ? string.Empty : x.TrimEnd('\r', '\n');
+            Body.text = string.IsNullOrEmpty(body) ? string.Empty : body.TrimEnd('\r', '\n');
         }
 
         /// <summary>

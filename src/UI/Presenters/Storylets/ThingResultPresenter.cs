@@ -25,8 +25,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Storylets
 		{
 			// Positive changes get a leading "+"; zero and negative values print as they are, e.g.
 			// 3 to 5 shows "+2", 5 to 3 shows "-2", 4 to 4 shows "0".
-			int num = resultPresentation.LevelAfter - resultPresentation.LevelBefore;
-			ValueText.text = ((num <= 0) ? num.ToString() : ("+" + num));
+			int levelChange = resultPresentation.LevelAfter - resultPresentation.LevelBefore;
+			ValueText.text = ((levelChange <= 0) ? levelChange.ToString() : ("+" + levelChange));
 			Icon.sprite = ImageHelper.GetIcon(resultPresentation.ImageName, IconSize.Small);
 			// Empty title, so the tooltip shows only the result message.
 			Tooltip.Bind(base.gameObject, string.Empty, resultPresentation.Message);

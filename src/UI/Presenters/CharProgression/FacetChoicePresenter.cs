@@ -29,8 +29,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.CharProgression
         {
             Name.text = parentBranch.Name;
             // The branch text and the result event text are joined with a blank line between them.
-            var d = parentBranch.Description + "\n \n" + resultEvent.Description;
-            Description.text = d;
+            Description.text = parentBranch.Description + "\n \n" + resultEvent.Description;
             Icon.sprite = ImageHelper.GetIcon(parentBranch.Image, IconSize.Normal);
             ResizeImage();
         }

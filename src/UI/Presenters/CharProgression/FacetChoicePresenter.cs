@@ -72,11 +72,11 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.CharProgression
         /// </summary>
         private void ResizeImage()
         {
-            var offsety = Icon.sprite.rect.height;
-            var offsetx = (offsety - ImageHelper.DefaultIconSize);
-            offsetx *= (ImageHelper.EventPreviewIconSize / ImageHelper.DefaultIconSize);
-            Icon.rectTransform.offsetMin = new Vector2(-offsetx, 0);
-            Icon.rectTransform.offsetMax = new Vector2(0, offsetx);
+            var height = Icon.sprite.rect.height;
+            var offset = (height - ImageHelper.DefaultIconSize);
+            offset *= (ImageHelper.EventPreviewIconSize / ImageHelper.DefaultIconSize);
+            Icon.rectTransform.offsetMin = new Vector2(-offset, 0);
+            Icon.rectTransform.offsetMax = new Vector2(0, offset);
         }
 
         public override string PrefabPath

@@ -151,8 +151,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Shops
 		public int ReturnQuantity()
 		{
 			// Empty text counts as zero. Non-numeric text makes int.Parse throw a FormatException.
-			int currentQuantity = string.IsNullOrEmpty(QuantityOfItems.text) ? 0 : int.Parse(QuantityOfItems.text);
-			return currentQuantity;
+			return string.IsNullOrEmpty(QuantityOfItems.text) ? 0 : int.Parse(QuantityOfItems.text);
 			
 		}
 

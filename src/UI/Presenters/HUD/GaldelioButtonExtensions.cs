@@ -23,7 +23,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD
 		{
 			GameObject notificationObject = FetchNotificationGameObject( button );
 			notificationObject.SetActive( false );
-			notificationObject.GetComponentInChildren<Text>().text = (0).ToString();
+			notificationObject.GetComponentInChildren<Text>().text = "0";
 		}
 
 		/// <summary>

@@ -182,7 +182,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                     // required qualities.
                     var button = _indexPresenter.AddItem(1, shop.Name, () => _shopController.DisplayShop(shop), !shop.QualitiesRequired.OpenFor(_characterService.CurrentCharacter));
                     button.Shop = shop;
-                    button.ButtonIcon = _spriteProvider.Sovcereigns;
+                    button.ButtonIcon = _spriteProvider.Sovereigns;
                     _buttons.Add(button);
                 }
                 else if (shipYard == null)
@@ -199,7 +199,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
             var btn = _indexPresenter.AddItem(2, shipYard.Name, () => _shipyardController.DisplayShipyard(shipYard), !shipYard.QualitiesRequired.OpenFor(_characterService.CurrentCharacter));
             btn.Shop = shipYard;
-            btn.ButtonIcon = _spriteProvider.Sovcereigns;
+            btn.ButtonIcon = _spriteProvider.Sovereigns;
             _buttons.Add(btn);
         }
 

@@ -11,7 +11,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Providers
         Sprite Veils { get; }
         Sprite Mirrors { get; }
         Sprite Hearts { get; }
-        Sprite Sovcereigns { get; }
+        Sprite Sovereigns { get; }
         /// <summary>
         /// GetByName takes a sprite name; this contract says nothing about what comes back for an
         /// unknown name.

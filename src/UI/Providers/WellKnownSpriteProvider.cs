@@ -49,7 +49,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Providers
 			}
 		}
 
-		Sprite IWellKnownSpriteProvider.Sovcereigns
+		Sprite IWellKnownSpriteProvider.Sovereigns
 		{
 			get
 			{

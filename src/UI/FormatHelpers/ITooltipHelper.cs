@@ -15,6 +15,6 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
 		/// <summary>
 		/// Returns a colour for an enhancement value.
 		/// </summary>
-		string GetColorForEhancement(int value);
+		string GetColorForEnhancement(int value);
 	}
 }

@@ -60,7 +60,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
                     stringBuilder.Append($"<b>");
                     // The colour depends only on sign: negative values are red, zero and positive
                     // ones green.
-                    stringBuilder.Append($"<color={this.GetColorForEhancement(enhancement.Level)}>");
+                    stringBuilder.Append($"<color={this.GetColorForEnhancement(enhancement.Level)}>");
                     // Only positive values get a "+"; negatives keep their own minus sign and zero
                     // has no sign, e.g. "+2 Hull", "-1 Hold", "0 Hull".
                     if (enhancement.Level > 0)
@@ -138,7 +138,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
                 foreach (var enhancement in possession.Enhancements.Where(x => x.Key.Id != this._wellKnownQualityProvider.OccupiedHold().Id))
                 {
                     stringBuilder.Append($"<b>");
-                    stringBuilder.Append($"<color={this.GetColorForEhancement(enhancement.Value)}>");
+                    stringBuilder.Append($"<color={this.GetColorForEnhancement(enhancement.Value)}>");
                     if (enhancement.Value > 0)
                     {
                         stringBuilder.Append("+");
@@ -163,7 +163,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
         /// Returns a hex RGBA colour for a rich-text color tag; the two overloads share it so
         /// colours stay consistent.
         /// </summary>
-        public String GetColorForEhancement(int value)
+        public String GetColorForEnhancement(int value)
         {
             if (value < 0)
             {

@@ -112,7 +112,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Presenters.Hold
 
             if (value.Value != 0)
             {
-                output += " <color=" + TooltipHelper.GetColorForEhancement(value.Value) + ">";
+                output += " <color=" + TooltipHelper.GetColorForEnhancement(value.Value) + ">";
 
                 if (value.Value >= 0)
                 {

@@ -30,21 +30,21 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append(quality.Description);
 
-            IEquipment q = this._equipmentLibrary.GetByQualityId(quality.Id);
+            Armament armament = this._equipmentLibrary.GetByQualityId(quality.Id) as Armament;
             
             // Armament stats show only when the item resolves to an Armament; for anything else
             // the lookup result is not used.
-            if (q as Armament != null)
+            if (armament != null)
             {
                 stringBuilder.Append("\n\n");
                 stringBuilder.Append($"<b>");
                 // Damage shown is per volley: 5 per projectile with 3 projectiles shows "Damage:
                 // 15".
-                stringBuilder.Append($"Damage: " + (q as Armament).Damage * (q as Armament).NumberOfProjectiles);
+                stringBuilder.Append($"Damage: " + armament.Damage * armament.NumberOfProjectiles);
                 stringBuilder.Append($" ● ");
-                stringBuilder.Append($"Range: " + (q as Armament).MaximumRange);
+                stringBuilder.Append($"Range: " + armament.MaximumRange);
                 stringBuilder.Append($" ● ");
-                stringBuilder.Append($"Heat: " + (q as Armament).HeatIncrease);
+                stringBuilder.Append($"Heat: " + armament.HeatIncrease);
                 stringBuilder.Append($"</b>");
             }
             
@@ -115,17 +115,17 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append(possession.Description);
 
-            IEquipment q = this._equipmentLibrary.GetByQualityId(possession.Id);
+            Armament armament = this._equipmentLibrary.GetByQualityId(possession.Id) as Armament;
             
-            if (q as Armament != null)
+            if (armament != null)
             {
                 stringBuilder.Append("\n\n");
                 stringBuilder.Append($"<b>");
-                stringBuilder.Append($"Damage: " + (q as Armament).Damage * (q as Armament).NumberOfProjectiles);
+                stringBuilder.Append($"Damage: " + armament.Damage * armament.NumberOfProjectiles);
                 stringBuilder.Append($" ● ");
-                stringBuilder.Append($"Range: " + (q as Armament).MaximumRange);
+                stringBuilder.Append($"Range: " + armament.MaximumRange);
                 stringBuilder.Append($" ● ");
-                stringBuilder.Append($"Heat: " + (q as Armament).HeatIncrease);
+                stringBuilder.Append($"Heat: " + armament.HeatIncrease);
                 stringBuilder.Append($"</b>");
             }
             

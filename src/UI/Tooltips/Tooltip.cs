@@ -112,25 +112,25 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Tooltips
 		/// </summary>
 		public void Bind(GameObject gameObject, string title, string body)
 		{
-			ObservableLongHoverTrigger observableLongHoverTrigger = gameObject.GetComponent<ObservableLongHoverTrigger>();
-			ObservableLongHoverTrigger observableLongHoverTrigger2 = null;
-			if (observableLongHoverTrigger != null)
+			ObservableLongHoverTrigger existingTrigger = gameObject.GetComponent<ObservableLongHoverTrigger>();
+			ObservableLongHoverTrigger trigger = null;
+			if (existingTrigger != null)
 			{
-				observableLongHoverTrigger2 = observableLongHoverTrigger;
+				trigger = existingTrigger;
 			}
 			else
 			{
-				observableLongHoverTrigger2 = gameObject.AddComponent<ObservableLongHoverTrigger>();
+				trigger = gameObject.AddComponent<ObservableLongHoverTrigger>();
 			}
-			_disposables.Add(observableLongHoverTrigger2.OnLongHoverEnterAsObservable().Subscribe(delegate
+			_disposables.Add(trigger.OnLongHoverEnterAsObservable().Subscribe(delegate
 			{
 				Show(title, body);
 			}));
-			_disposables.Add(observableLongHoverTrigger2.OnLongHoverExitAsObservable().Subscribe(delegate
+			_disposables.Add(trigger.OnLongHoverExitAsObservable().Subscribe(delegate
 			{
 				Hide();
 			}));
-			_disposables.Add(observableLongHoverTrigger2.OnDestroyAsObservable().Subscribe(delegate
+			_disposables.Add(trigger.OnDestroyAsObservable().Subscribe(delegate
 			{
 				Hide();
 			}));

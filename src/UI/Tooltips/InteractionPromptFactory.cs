@@ -21,8 +21,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Tooltips
 		/// </summary>
 		public InteractionPromptPresenter Create(RectTransform parent)
 		{
-			InteractionPromptPresenter original = Resources.Load<InteractionPromptPresenter>("Prefabs/UI/Views/Generic/InteractionPrompt");
-			return _diContainer.InstantiatePrefabForComponent<InteractionPromptPresenter>(original, (Transform)parent);
+			InteractionPromptPresenter original = Resources.Load<InteractionPromptPresenter>(_prefabPath);
+			return _diContainer.InstantiatePrefabForComponent<InteractionPromptPresenter>(original, parent);
 		}
 	}
 }

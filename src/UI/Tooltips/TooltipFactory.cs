@@ -21,8 +21,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Tooltips
 		/// </summary>
 		public TooltipPresenter Create(RectTransform parent)
 		{
-			TooltipPresenter original = Resources.Load<TooltipPresenter>("Prefabs/UI/Views/Generic/Tooltip");
-			return _diContainer.InstantiatePrefabForComponent<TooltipPresenter>(original, (Transform)parent);
+			TooltipPresenter original = Resources.Load<TooltipPresenter>(_prefabPath);
+			return _diContainer.InstantiatePrefabForComponent<TooltipPresenter>(original, parent);
 		}
 	}
 }

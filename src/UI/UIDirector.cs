@@ -240,10 +240,10 @@ namespace Galdelio.Assets.Code.Galdelio.UI
 		/// </summary>
 		private void UpdateFonts(float val)
 		{
-			Default.FontSize = Mathf.RoundToInt((float)DefaultTextSize * val);
-			Header1.FontSize = Mathf.RoundToInt((float)Header1TextSize * val);
-			Header2.FontSize = Mathf.RoundToInt((float)Header2TextSize * val);
-			Small.FontSize = Mathf.RoundToInt((float)SmallTextSize * val);
+			Default.FontSize = Mathf.RoundToInt(DefaultTextSize * val);
+			Header1.FontSize = Mathf.RoundToInt(Header1TextSize * val);
+			Header2.FontSize = Mathf.RoundToInt(Header2TextSize * val);
+			Small.FontSize = Mathf.RoundToInt(SmallTextSize * val);
 		}
 
 		/// <summary>
@@ -320,8 +320,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI
 
 		public bool PanelsEmpty()
 		{
-			bool result = _primaryContents == null && _secondaryContents == null;
-			return result;
+			return _primaryContents == null && _secondaryContents == null;
 		}
 
 		public void ClearPanel(PanelOrder panel)

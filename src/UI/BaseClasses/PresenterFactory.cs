@@ -46,8 +46,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.BaseClasses
             }
             // A suffix is appended to the cached path, e.g. path "UI/Panel" with suffix "Alt"
             // loads "UI/PanelAlt".
-            var result = Create(string.IsNullOrEmpty(prefabSuffix) ? _prefabPath : _prefabPath + prefabSuffix, transform);
-            return result;
+            return Create(string.IsNullOrEmpty(prefabSuffix) ? _prefabPath : _prefabPath + prefabSuffix, transform);
         }
 
         public TInterface Create(GameObject parent)
@@ -55,13 +54,12 @@ namespace Galdelio.Assets.Code.Galdelio.UI.BaseClasses
             return Create(parent.transform);
         }
 
-        private TInterface Create(string path, Transform t)
+        private TInterface Create(string path, Transform parent)
         {
             var prefab = Resources.Load<T>(path);
             // Instantiating through the container is what fills the [Inject] members of the new
             // presenter.
-            var o = _diContainer.InstantiatePrefabForComponent<T>(prefab, t);
-            return o;
+            return _diContainer.InstantiatePrefabForComponent<T>(prefab, parent);
         }
     }
 }

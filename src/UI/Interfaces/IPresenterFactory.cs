@@ -12,6 +12,6 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Interfaces
 		/// </summary>
 		T Create(Transform transform, string prefabSuffix = "");
 
-		T Create(GameObject transform);
+		T Create(GameObject parent);
 	}
 }

@@ -57,7 +57,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             IShopService shopService,
             IShopController shopController,
             IWellKnownSpriteProvider spriteProvider,
-            ICharacterObservable charactrObservable,
+            ICharacterObservable characterObservable,
             IShipyardController shipyardController)
         {
             _indexPresenterFactory = indexPresenterFactory;
@@ -71,7 +71,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             _shopService = shopService;
             _shopController = shopController;
             _spriteProvider = spriteProvider;
-            _characterObservable = charactrObservable;
+            _characterObservable = characterObservable;
             _shipyardController = shipyardController;
         }
 

@@ -115,7 +115,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         /// The parameter is the enabled state to set, so false disables every button; nothing
         /// changes while not docked.
         /// </summary>
-        private void UpdateButtons(bool disable)
+        private void UpdateButtons(bool enabled)
         {
             if (!_gameState.IsDocked)
             {
@@ -124,7 +124,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
             foreach (var button in _buttons)
             {
-                button.ButtonEnabled = disable;
+                button.ButtonEnabled = enabled;
             }
             
         }

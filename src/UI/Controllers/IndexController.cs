@@ -7,6 +7,7 @@ using Priderel.Core.QAssocExtensions;
 using Priderel.Core.Subcutaneous;
 using Galdelio.Assets.Code.Galdelio.Game.Services;
 using Galdelio.Assets.Code.Galdelio.UI.BaseClasses;
+using Galdelio.Assets.Code.Galdelio.UI.Enums;
 using Galdelio.Assets.Code.Galdelio.UI.Interfaces;
 using Galdelio.Assets.Code.Galdelio.UI.Presenters.HUD;
 using Galdelio.Assets.Code.Galdelio.UI.Providers;
@@ -146,7 +147,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             {
                 // Only shop buttons carry a Shop here; area buttons (order 0) have none and must
                 // be skipped.
-                if (button.Order == 1)
+                if (button.Order == (int)PortIndexItemType.Shop)
                 {
                     button.Hidden = !button.Shop.QualitiesRequired.OpenFor(_characterService.CurrentCharacter);
                 }
@@ -158,7 +159,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
             foreach (var button in _buttons)
             {
-                if (button.Order == 2)
+                if (button.Order == (int)PortIndexItemType.Shipyard)
                 {
                     button.Hidden = !button.Shop.QualitiesRequired.OpenFor(_characterService.CurrentCharacter);
                 }
@@ -180,7 +181,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                 {
                     // The last argument is the hidden flag, true when the captain lacks the shop's
                     // required qualities.
-                    var button = _indexPresenter.AddItem(1, shop.Name, () => _shopController.DisplayShop(shop), !shop.QualitiesRequired.OpenFor(_characterService.CurrentCharacter));
+                    var button = _indexPresenter.AddItem((int)PortIndexItemType.Shop, shop.Name, () => _shopController.DisplayShop(shop), !shop.QualitiesRequired.OpenFor(_characterService.CurrentCharacter));
                     button.Shop = shop;
                     button.ButtonIcon = _spriteProvider.Sovereigns;
                     _buttons.Add(button);
@@ -197,7 +198,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                 return;
             }
 
-            var btn = _indexPresenter.AddItem(2, shipYard.Name, () => _shipyardController.DisplayShipyard(shipYard), !shipYard.QualitiesRequired.OpenFor(_characterService.CurrentCharacter));
+            var btn = _indexPresenter.AddItem((int)PortIndexItemType.Shipyard, shipYard.Name, () => _shipyardController.DisplayShipyard(shipYard), !shipYard.QualitiesRequired.OpenFor(_characterService.CurrentCharacter));
             btn.Shop = shipYard;
             btn.ButtonIcon = _spriteProvider.Sovereigns;
             _buttons.Add(btn);
@@ -213,7 +214,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                 var loopedArea = area;
 
                 var name = area.Name;
-                _buttons.Add(_indexPresenter.AddItem(0, name, () => MoveToArea(loopedArea), false));
+                _buttons.Add(_indexPresenter.AddItem((int)PortIndexItemType.Area, name, () => MoveToArea(loopedArea), false));
             }
         }
 

@@ -210,11 +210,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             
             foreach (var area in areas)
             {
-                // Copies the area so each button's callback keeps its own area.
-                var loopedArea = area;
-
-                var name = area.Name;
-                _buttons.Add(_indexPresenter.AddItem((int)PortIndexItemType.Area, name, () => MoveToArea(loopedArea), false));
+                _buttons.Add(_indexPresenter.AddItem((int)PortIndexItemType.Area, area.Name, () => MoveToArea(area), false));
             }
         }
 

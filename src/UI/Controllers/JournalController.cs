@@ -81,9 +81,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
                 var presenter = _questFactory.Create(journalPresenter.Container);
                 presenter.Init(quest, _toggledQuests[quest.Id]);
-                // Copies the quest so each header callback keeps its own id.
-                var q = quest;
-                presenter.OnClickHeader.Subscribe(x => ToggleQuest(presenter, q.Id));
+                presenter.OnClickHeader.Subscribe(x => ToggleQuest(presenter, quest.Id));
 
                 var objectives = _characterService.GetObjectivesForQuest(quest.Id);
                 foreach (var objective in objectives)

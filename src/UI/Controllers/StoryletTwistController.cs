@@ -33,12 +33,11 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
             foreach (var childBranch in eventPresentation.ChildBranches)
             {
-                var childBranchPresentation = childBranch;
                 var childPresenter = twistPresenter.CreateBranch(childBranch);
 
                 // The callback captures this branch's own presenter, so picking a branch keeps
                 // exactly that one and removes its siblings.
-                childPresenter.Initialize(childBranchPresentation, () =>
+                childPresenter.Initialize(childBranch, () =>
                 {
                     CreateEndContent(twistPresenter, childPresenter);
                 });

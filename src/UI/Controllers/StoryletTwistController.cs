@@ -15,11 +15,11 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         public StoryletTwistController
         (
             IStoryletService storyletService
-            ,IPresenterFactory<IStoryletTwistPresenter> storyletEndPresenterFactory
+            ,IPresenterFactory<IStoryletTwistPresenter> twistPresenterFactory
         )
         {
             _storyletService = storyletService;
-            _twistFactory = storyletEndPresenterFactory;
+            _twistFactory = twistPresenterFactory;
         }
 
         /// <summary>

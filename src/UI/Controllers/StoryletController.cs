@@ -227,11 +227,8 @@
 
                 foreach (EventPreviewPresentation evnt in alwaysAvailableEvents)
                 {
-                    // Each event gets its own copy so that every preview's click handler opens its
-                    // own event id.
-                    var tempEvent = evnt;
                     var evntSection = _eventPreviewFactory.Create(availablePres.Trans);
-                    evntSection.Initialize(tempEvent, () => GoToIn(tempEvent.Id));
+                    evntSection.Initialize(evnt, () => GoToIn(evnt.Id));
                 }
 
                 ArtworkPanel.SetBackground(ImageHelper.GetIcon(_storyletService.GetCurrentArea().ImageName, IconSize.Ambient));
@@ -333,8 +330,7 @@
             foreach (BranchPresentation branch in branches)
             {
                 var branchPres = _branchFactory.Create(section.BranchContainer);
-                var tempBranch = branch;
-                branchPres.Initialize(branch, () => GoToTwist(tempBranch.Id));
+                branchPres.Initialize(branch, () => GoToTwist(branch.Id));
             }
             DisplayStoryletArtwork(eventResult.Content);
             ClearFooterButton();
@@ -361,8 +357,7 @@
             foreach (BranchPresentation branch in branches)
             {
                 var branchPres = _branchFactory.Create(section.BranchContainer);
-                var tempBranch = branch;
-                branchPres.Initialize(branch, () => GoToBranch(tempBranch.Id, branchPres));
+                branchPres.Initialize(branch, () => GoToBranch(branch.Id, branchPres));
             }
             DisplayStoryletArtwork(eventResult.Content);
             
@@ -403,8 +398,7 @@
             foreach (BranchPresentation branch in branches)
             {
                 var branchPres = _branchFactory.Create(section.BranchContainer);
-                var tempBranch = branch;
-                branchPres.Initialize(branch, () => GoToBranch(tempBranch.Id, branchPres));
+                branchPres.Initialize(branch, () => GoToBranch(branch.Id, branchPres));
             }
             DisplayStoryletArtwork(eventResult.Content);
             

@@ -191,11 +191,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                 IEquipmentSlotPresenter slot = _slots[index];
                 if (EquipmentHelper.CanEquip(slot.Slot, equipmentPres.Equipment.AssociatedQuality.Category))
                 {
-                    // Copies the slot into a local so each click handler keeps its own slot.
-                    var localisedI = slot;
-
                     slot.Highlight();
-                    slot.SetOnClick(() => EquipItem(localisedI, equipmentPres));
+                    slot.SetOnClick(() => EquipItem(slot, equipmentPres));
                 }
                 else
                 {

@@ -131,12 +131,12 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         private void RedrawHold()
         {
             var maxHold = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHold());
-            var currentLocation = _characterService.GetEquippedQuality(_wellKnownQualityProvider.CurrentLocomotive());
+            var locomotive = _characterService.GetEquippedQuality(_wellKnownQualityProvider.CurrentLocomotive());
             // Indexing the dictionary throws if the locomotive has no entry for one of these
             // qualities.
-            var enhA = currentLocation.Enhancements[_wellKnownQualityProvider.Quarters()];
-            var enhB = currentLocation.Enhancements[_wellKnownQualityProvider.MaxHold()];
-            var enhC = currentLocation.Enhancements[_wellKnownQualityProvider.MaxHull()];
+            var enhA = locomotive.Enhancements[_wellKnownQualityProvider.Quarters()];
+            var enhB = locomotive.Enhancements[_wellKnownQualityProvider.MaxHold()];
+            var enhC = locomotive.Enhancements[_wellKnownQualityProvider.MaxHull()];
             var qualA = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters());
             var qualB = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHold());
             var qualC = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull());

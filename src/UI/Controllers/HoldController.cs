@@ -134,19 +134,19 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             var locomotive = _characterService.GetEquippedQuality(_wellKnownQualityProvider.CurrentLocomotive());
             // Indexing the dictionary throws if the locomotive has no entry for one of these
             // qualities.
-            var enhA = locomotive.Enhancements[_wellKnownQualityProvider.Quarters()];
-            var enhB = locomotive.Enhancements[_wellKnownQualityProvider.MaxHold()];
-            var enhC = locomotive.Enhancements[_wellKnownQualityProvider.MaxHull()];
-            var qualA = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters());
-            var qualB = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHold());
-            var qualC = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull());
+            var quartersEnhancement = locomotive.Enhancements[_wellKnownQualityProvider.Quarters()];
+            var holdEnhancement = locomotive.Enhancements[_wellKnownQualityProvider.MaxHold()];
+            var hullEnhancement = locomotive.Enhancements[_wellKnownQualityProvider.MaxHull()];
+            var quartersLevel = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters());
+            var holdLevel = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHold());
+            var hullLevel = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull());
 
             // Each pair holds the enhancement bonus and the rest of the effective level. Effective
             // 12 with enhancement 4 gives (4, 8).
             _holdPresenter.SetEnhancements(
-                new KeyValuePair<int, int>(enhA, qualA - enhA),
-                new KeyValuePair<int, int>(enhB, qualB - enhB),
-                new KeyValuePair<int, int>(enhC, qualC - enhC));
+                new KeyValuePair<int, int>(quartersEnhancement, quartersLevel - quartersEnhancement),
+                new KeyValuePair<int, int>(holdEnhancement, holdLevel - holdEnhancement),
+                new KeyValuePair<int, int>(hullEnhancement, hullLevel - hullEnhancement));
 
             
             _holdPresenter.SetOccupiedHold(_characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.OccupiedHold()), maxHold);

@@ -245,20 +245,20 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         private void DisplayHoldSlots(int maxHold)
         {
             var posList = _characterService.GetPossessionsForCategory(Category.Goods);
-            var unlotted = _equipmentService.GetUnslottedEquipment(_characterService.CurrentCharacter);
+            var unslotted = _equipmentService.GetUnslottedEquipment(_characterService.CurrentCharacter);
 
             var c = 0;
-            foreach (var un in unlotted)
+            foreach (var equipment in unslotted)
             {
                 // Each item takes a slot plus an inner presenter, and both are tracked so the next
                 // redraw destroys them.
                 var itemSlot = _slotFactory.Create(_holdPresenter.GetHoldContainer(), string.Empty);               
-                var unlotQualImg = _equipmentPresenterFactory.Create(itemSlot.QualityContainer, string.Empty);
+                var equipmentPresenter = _equipmentPresenterFactory.Create(itemSlot.QualityContainer, string.Empty);
                 
-                unlotQualImg.Init(un, _characterService.GetQuality(un.AssociatedQuality));
-                unlotQualImg.SetButton(() => ListenForSlot(unlotQualImg), "\n\n<b><i>Click to equip this item</i></b>");
+                equipmentPresenter.Init(equipment, _characterService.GetQuality(equipment.AssociatedQuality));
+                equipmentPresenter.SetButton(() => ListenForSlot(equipmentPresenter), "\n\n<b><i>Click to equip this item</i></b>");
                 _holdSlots.Add(itemSlot);
-                _holdSlots.Add(unlotQualImg);
+                _holdSlots.Add(equipmentPresenter);
 
                 c++;
             }

@@ -247,7 +247,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             var posList = _characterService.GetPossessionsForCategory(Category.Goods);
             var unslotted = _equipmentService.GetUnslottedEquipment(_characterService.CurrentCharacter);
 
-            var c = 0;
+            var filledSlots = 0;
             foreach (var equipment in unslotted)
             {
                 // Each item takes a slot plus an inner presenter, and both are tracked so the next
@@ -260,7 +260,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                 _holdSlots.Add(itemSlot);
                 _holdSlots.Add(equipmentPresenter);
 
-                c++;
+                filledSlots++;
             }
 
             foreach (var pos in posList)
@@ -276,13 +276,13 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                     _holdSlots.Add(itemSlot);
                     _holdSlots.Add(qualityImage);
 
-                    c++;
+                    filledSlots++;
                 }
             }
 
             // With maxHold 10 and 7 items, three empty slots are added. When items exceed maxHold,
             // no empty slots are added and nothing is cut off.
-            var diff = maxHold - c;
+            var diff = maxHold - filledSlots;
             if (diff > 0)
             {
                 for (var i = 0; i < diff; i++)

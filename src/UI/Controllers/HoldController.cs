@@ -287,9 +287,9 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             {
                 for (var i = 0; i < diff; i++)
                 {
-                    var localisedSlot = _slotFactory.Create(_holdPresenter.GetHoldContainer(), string.Empty);
+                    var emptySlot = _slotFactory.Create(_holdPresenter.GetHoldContainer(), string.Empty);
                     
-                    _holdSlots.Add(localisedSlot);
+                    _holdSlots.Add(emptySlot);
                 }
             }
         }

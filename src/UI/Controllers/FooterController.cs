@@ -181,9 +181,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         private void ShouldLevelSpendGlow(IFooterPresenter footerPresenter)
         {
             var spendCount = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.LevelSpend());
-            var charCount = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Level());
-            var b = spendCount < charCount;
-            footerPresenter.ShouldGlow(b);
+            var level = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Level());
+            footerPresenter.ShouldGlow(spendCount < level);
         }
 
         private void DisposeOfObserables()

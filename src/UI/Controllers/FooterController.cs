@@ -187,9 +187,9 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
         private void DisposeOfObserables()
         {
-            foreach (var r in _disposables)
+            foreach (var disposable in _disposables)
             {
-                r.Dispose();
+                disposable.Dispose();
             }
             
             // A fresh list replaces the old one, so disposed subscriptions are never disposed

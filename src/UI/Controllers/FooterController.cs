@@ -126,7 +126,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             // than once on a repeat call.
             if (_disposables.Count > 0)
             {
-                DisposeOfObserables();
+                DisposeOfObservables();
             }
             
             _disposables.Add(_characterObservable.WhenCurrentExpChange.Subscribe(x =>
@@ -160,7 +160,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         /// </summary>
         public void HideFooterObject()
         {
-            DisposeOfObserables();
+            DisposeOfObservables();
             _footerPresenter.Destroy();
         }
 
@@ -185,7 +185,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             footerPresenter.ShouldGlow(spendCount < level);
         }
 
-        private void DisposeOfObserables()
+        private void DisposeOfObservables()
         {
             foreach (var disposable in _disposables)
             {

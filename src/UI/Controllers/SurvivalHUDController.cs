@@ -49,7 +49,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         {
             if (_disposables != null && _disposables.Count > 0)
             {
-                DisposeOfObserables();
+                DisposeOfObservables();
             }
 
             _disposables = new List<IDisposable>();
@@ -145,7 +145,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         {
             if (_disposables != null && _disposables.Count > 0)
             {
-                DisposeOfObserables();
+                DisposeOfObservables();
             }
 
             _survivalHudPresenter.HideHUDUiObject();
@@ -178,7 +178,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         /// Replacing the list instead of clearing it leaves a fresh, empty list for the next round
         /// of subscriptions.
         /// </summary>
-        private void DisposeOfObserables()
+        private void DisposeOfObservables()
         {
             foreach (var disposable in _disposables)
             {

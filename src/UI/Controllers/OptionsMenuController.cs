@@ -37,7 +37,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
         private IGenericMenu _overview;
         private IDropdownField _qualityDropdownField;
-        private IDropdownField _resoltionDropdownField;
+        private IDropdownField _resolutionDropdownField;
         private string[] _resolutions;
         private IControlsPresenter _controlsView;
 
@@ -157,10 +157,10 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             qualDropdown.Init("Quality:", QualitySettings.names, _preferences.QualitySetting, SetQualitySettings);
 	        this._qualityDropdownField = qualDropdown;
 
-	        int selectedResoltuion = this.SetupResolutionList();
+	        int selectedResolution = this.SetupResolutionList();
             IDropdownField resolutionDropdown = _dropdownFactory.Create(page.ButtonContainer);
-            resolutionDropdown.Init("Resolution:", this._resolutions, selectedResoltuion, this.SetResolution);
-	        this._resoltionDropdownField = resolutionDropdown;
+            resolutionDropdown.Init("Resolution:", this._resolutions, selectedResolution, this.SetResolution);
+	        this._resolutionDropdownField = resolutionDropdown;
 
             IToggleField fullScreenToggle = _toggleFactory.Create(page.ButtonContainer);
             fullScreenToggle.Init("Full screen:", _preferences.FullscreenMode, SetFullScreen);
@@ -206,7 +206,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         /// </summary>
         private void SetResolution(int resolution)
         {
-	        this._resoltionDropdownField.UpdateValueIndex(resolution);
+	        this._resolutionDropdownField.UpdateValueIndex(resolution);
 	        string resString = this._resolutions[resolution];
 	        string w = resString.Split('x')[0];
 	        string h = resString.Split('x')[1];

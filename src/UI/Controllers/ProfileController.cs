@@ -125,8 +125,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
             // MinorLateral qualities are not grouped. They all go into one category, which is
             // created only when at least one exists and is placed after the sorted groups.
-            var percieved = _characterService.GetPossessionsForCategory(Category.MinorLateral);
-            if (percieved.Any())
+            var perceived = _characterService.GetPossessionsForCategory(Category.MinorLateral);
+            if (perceived.Any())
             {
                 //create category
                 if (!_toggledGroups.ContainsKey(GeneralCategory))
@@ -139,7 +139,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                 percCat.Init(GeneralCategory, _toggledGroups[GeneralCategory]);
                 percCat.OnClickHeader.Subscribe(x => { ToggleGroup(percCat); });
 
-                foreach (var piece in percieved)
+                foreach (var piece in perceived)
                 {
                     var previewPiece = _qualityPreviewFactory.Create(percCat.PreviewGrid);
                     previewPiece.Init(piece);

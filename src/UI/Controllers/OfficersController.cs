@@ -115,7 +115,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
 
 			_scrollPanelPresenter.OnCloseClick.Subscribe((x) => { Hide(); });
 
-			Director.SetPanel((IPanelPresenter)this._scrollPanelPresenter, correctPanel.Key);
+			Director.SetPanel(this._scrollPanelPresenter, correctPanel.Key);
 		}
 
 		/// <summary>

@@ -78,7 +78,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             _currentlyOpen = true;
             SetUpScrollPanel();
 
-            var posPresenter = _possessionsPresenterFactory.Create((Transform) _scrollPanelPresenter.GetContent());
+            var posPresenter = _possessionsPresenterFactory.Create(_scrollPanelPresenter.GetContent());
 
             var currency = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Sovereigns());
             posPresenter.SetCurrency(currency);

@@ -17,7 +17,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Interfaces
     {
         private readonly IPresenterFactory<IDeathInterstitialPresenter> _deathPresenterFactory;
         private readonly IPresenterFactory<IMenuButtonPresenter> _buttonFactory;
-        private readonly IPresenterFactory<IDeathChoicePresenter> _availableFacetPresenterFactory;
+        private readonly IPresenterFactory<IDeathChoicePresenter> _deathChoicePresenterFactory;
         private readonly IGameState _gameState;
         private readonly ISFXService _sfxService;
         private readonly IMusicService _musicService;
@@ -33,7 +33,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Interfaces
 
         public DeathInterstitialController(IPresenterFactory<IDeathInterstitialPresenter> deathPresenterFactory,
             IPresenterFactory<IMenuButtonPresenter> buttonFactory,
-            IPresenterFactory<IDeathChoicePresenter> availableFacetPresenterFactory,
+            IPresenterFactory<IDeathChoicePresenter> deathChoicePresenterFactory,
             IGameState gameState,
             ISFXService sfxService,
             IMusicService musicService,
@@ -44,7 +44,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Interfaces
         {
             _deathPresenterFactory = deathPresenterFactory;
             _buttonFactory = buttonFactory;
-            _availableFacetPresenterFactory = availableFacetPresenterFactory;
+            _deathChoicePresenterFactory = deathChoicePresenterFactory;
             _gameState = gameState;
             _sfxService = sfxService;
             _musicService = musicService;
@@ -73,14 +73,14 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Interfaces
             quitButtonPresenter.WhenClickButton.Subscribe(x => _uiDirector.Crossfade(2f, ReturnToTitleScreen));
             quitButtonPresenter.ButtonText = "Quit to Title Screen";
 
-            var leftPresenter = _availableFacetPresenterFactory.Create(_deathPresenter.LeftContainer);
+            var leftPresenter = _deathChoicePresenterFactory.Create(_deathPresenter.LeftContainer);
             var leftButtonPresenter = _buttonFactory.Create(leftPresenter.ButtonContainer);
             // Unlike the quit button, this unloads scenes at once and fades afterwards.
             leftButtonPresenter.WhenClickButton.Subscribe(x => PrepareToContinue());
             leftButtonPresenter.ButtonText = "Resume from last autosave";
             leftPresenter.Init("It is not my time!", true, "death_screen_restart");
 
-            var rightPresenter = _availableFacetPresenterFactory.Create(_deathPresenter.RightContainer);
+            var rightPresenter = _deathChoicePresenterFactory.Create(_deathPresenter.RightContainer);
             var rightButtonPresenter = _buttonFactory.Create(rightPresenter.ButtonContainer);
             rightButtonPresenter.WhenClickButton.Subscribe(x => Disabled());
             rightButtonPresenter.ButtonText = "Pass on a legacy to a new captain";

@@ -26,13 +26,13 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         private IArtPanelPresenter _artPanel;
 
         public ShipyardController(IShopService shopService, IPresenterFactory<IArtPanelPresenter> artworkFactory,IPresenterFactory<IShipyardPresenter> shipFactory,
-            IGameState gameState, IPresenterFactory<IScrollPanelPresenter> scrollPanelPresenter, IPresenterFactory<IShipAvailabilityPresenter> shipAvailabilityFactory)
+            IGameState gameState, IPresenterFactory<IScrollPanelPresenter> panelFactory, IPresenterFactory<IShipAvailabilityPresenter> shipAvailabilityFactory)
         {
             _shopService = shopService;
             _artworkFactory = artworkFactory;
             _shipFactory = shipFactory;
             _gameState = gameState;
-            _panelFactory = scrollPanelPresenter;
+            _panelFactory = panelFactory;
             _shipAvailabilityFactory = shipAvailabilityFactory;
         }
 

@@ -383,17 +383,17 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             newSnippetObject.Dispose();
         }
 
-        private Action SetupSnippet(SaveFileSnippet x)
+        private Action SetupSnippet(SaveFileSnippet snippet)
         {
             var saveGameView = this._saveGameViewPresenterFactory.Create(this._scrollViewPresenter.ContainerObject);
 
             // Dates follow the player's current culture, so the same save can show differently on
             // machines with other locales.
-            saveGameView.InitSaveGameProperties($"{x.Name}", $"{x.Location}, {x.Region}",
-                $"{x.SavedOn.ToString(global::System.Globalization.CultureInfo.CurrentCulture)}",
-                $"{x.GameVersion}");
+            saveGameView.InitSaveGameProperties($"{snippet.Name}", $"{snippet.Location}, {snippet.Region}",
+                $"{snippet.SavedOn.ToString(global::System.Globalization.CultureInfo.CurrentCulture)}",
+                $"{snippet.GameVersion}");
 
-            this.CreateSnippetButtons(saveGameView, x.LineageFolderName);
+            this.CreateSnippetButtons(saveGameView, snippet.LineageFolderName);
             return null;
         }
 

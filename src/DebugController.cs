@@ -340,7 +340,7 @@ public class DebugController : Controller, IDebugController
 
                 // Places the player at the scene's position offset upward by its radius, i.e. on
                 // the scene's edge rather than its centre.
-                debugButton.WhenClickButton.Subscribe(x => WarpAndRot(galdelioScene.Name, galdelioScene.Position + new Vector2(0, (float)galdelioScene.Radius)));
+                debugButton.WhenClickButton.Subscribe(x => WarpAndRot(galdelioScene.Name, galdelioScene.Position + new Vector2(0, galdelioScene.Radius)));
 
                 _warpButtons.Add(debugButton);
             }

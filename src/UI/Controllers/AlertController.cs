@@ -43,9 +43,9 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers {
             button.WhenClickButton.Subscribe(x => {
                 alert.Close();
             });
-            var button2 = _buttonFactory.Create(alert.ButtonContainer());
-            button2.ButtonText = string.IsNullOrEmpty(buttonMessage) ? "Okay" : buttonMessage;
-            button2.WhenClickButton.Subscribe(x => {
+            var actionButton = _buttonFactory.Create(alert.ButtonContainer());
+            actionButton.ButtonText = string.IsNullOrEmpty(buttonMessage) ? "Okay" : buttonMessage;
+            actionButton.WhenClickButton.Subscribe(x => {
                 ActionThenClose(buttonAction, alert);
             });
         }

@@ -126,7 +126,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
             // than once on a repeat call.
             if (_disposables.Count > 0)
             {
-                DisposeOfObserables();
+                DisposeOfObservables();
             }
             
             _disposables.Add(_characterObservable.WhenCurrentExpChange.Subscribe(x =>
@@ -160,7 +160,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         /// </summary>
         public void HideFooterObject()
         {
-            DisposeOfObserables();
+            DisposeOfObservables();
             _footerPresenter.Destroy();
         }
 
@@ -181,16 +181,15 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         private void ShouldLevelSpendGlow(IFooterPresenter footerPresenter)
         {
             var spendCount = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.LevelSpend());
-            var charCount = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Level());
-            var b = spendCount < charCount;
-            footerPresenter.ShouldGlow(b);
+            var level = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Level());
+            footerPresenter.ShouldGlow(spendCount < level);
         }
 
-        private void DisposeOfObserables()
+        private void DisposeOfObservables()
         {
-            foreach (var r in _disposables)
+            foreach (var disposable in _disposables)
             {
-                r.Dispose();
+                disposable.Dispose();
             }
             
             // A fresh list replaces the old one, so disposed subscriptions are never disposed

@@ -131,22 +131,22 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         private void RedrawHold()
         {
             var maxHold = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHold());
-            var currentLocation = _characterService.GetEquippedQuality(_wellKnownQualityProvider.CurrentLocomotive());
+            var locomotive = _characterService.GetEquippedQuality(_wellKnownQualityProvider.CurrentLocomotive());
             // Indexing the dictionary throws if the locomotive has no entry for one of these
             // qualities.
-            var enhA = currentLocation.Enhancements[_wellKnownQualityProvider.Quarters()];
-            var enhB = currentLocation.Enhancements[_wellKnownQualityProvider.MaxHold()];
-            var enhC = currentLocation.Enhancements[_wellKnownQualityProvider.MaxHull()];
-            var qualA = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters());
-            var qualB = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHold());
-            var qualC = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull());
+            var quartersEnhancement = locomotive.Enhancements[_wellKnownQualityProvider.Quarters()];
+            var holdEnhancement = locomotive.Enhancements[_wellKnownQualityProvider.MaxHold()];
+            var hullEnhancement = locomotive.Enhancements[_wellKnownQualityProvider.MaxHull()];
+            var quartersLevel = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.Quarters());
+            var holdLevel = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHold());
+            var hullLevel = _characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.MaxHull());
 
             // Each pair holds the enhancement bonus and the rest of the effective level. Effective
             // 12 with enhancement 4 gives (4, 8).
             _holdPresenter.SetEnhancements(
-                new KeyValuePair<int, int>(enhA, qualA - enhA),
-                new KeyValuePair<int, int>(enhB, qualB - enhB),
-                new KeyValuePair<int, int>(enhC, qualC - enhC));
+                new KeyValuePair<int, int>(quartersEnhancement, quartersLevel - quartersEnhancement),
+                new KeyValuePair<int, int>(holdEnhancement, holdLevel - holdEnhancement),
+                new KeyValuePair<int, int>(hullEnhancement, hullLevel - hullEnhancement));
 
             
             _holdPresenter.SetOccupiedHold(_characterService.CurrentCharacter.GetEffectiveQualityLevel(_wellKnownQualityProvider.OccupiedHold()), maxHold);
@@ -191,11 +191,8 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                 IEquipmentSlotPresenter slot = _slots[index];
                 if (EquipmentHelper.CanEquip(slot.Slot, equipmentPres.Equipment.AssociatedQuality.Category))
                 {
-                    // Copies the slot into a local so each click handler keeps its own slot.
-                    var localisedI = slot;
-
                     slot.Highlight();
-                    slot.SetOnClick(() => EquipItem(localisedI, equipmentPres));
+                    slot.SetOnClick(() => EquipItem(slot, equipmentPres));
                 }
                 else
                 {
@@ -248,22 +245,22 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
         private void DisplayHoldSlots(int maxHold)
         {
             var posList = _characterService.GetPossessionsForCategory(Category.Goods);
-            var unlotted = _equipmentService.GetUnslottedEquipment(_characterService.CurrentCharacter);
+            var unslotted = _equipmentService.GetUnslottedEquipment(_characterService.CurrentCharacter);
 
-            var c = 0;
-            foreach (var un in unlotted)
+            var filledSlots = 0;
+            foreach (var equipment in unslotted)
             {
                 // Each item takes a slot plus an inner presenter, and both are tracked so the next
                 // redraw destroys them.
                 var itemSlot = _slotFactory.Create(_holdPresenter.GetHoldContainer(), string.Empty);               
-                var unlotQualImg = _equipmentPresenterFactory.Create(itemSlot.QualityContainer, string.Empty);
+                var equipmentPresenter = _equipmentPresenterFactory.Create(itemSlot.QualityContainer, string.Empty);
                 
-                unlotQualImg.Init(un, _characterService.GetQuality(un.AssociatedQuality));
-                unlotQualImg.SetButton(() => ListenForSlot(unlotQualImg), "\n\n<b><i>Click to equip this item</i></b>");
+                equipmentPresenter.Init(equipment, _characterService.GetQuality(equipment.AssociatedQuality));
+                equipmentPresenter.SetButton(() => ListenForSlot(equipmentPresenter), "\n\n<b><i>Click to equip this item</i></b>");
                 _holdSlots.Add(itemSlot);
-                _holdSlots.Add(unlotQualImg);
+                _holdSlots.Add(equipmentPresenter);
 
-                c++;
+                filledSlots++;
             }
 
             foreach (var pos in posList)
@@ -279,20 +276,20 @@ namespace Galdelio.Assets.Code.Galdelio.UI.Controllers
                     _holdSlots.Add(itemSlot);
                     _holdSlots.Add(qualityImage);
 
-                    c++;
+                    filledSlots++;
                 }
             }
 
             // With maxHold 10 and 7 items, three empty slots are added. When items exceed maxHold,
             // no empty slots are added and nothing is cut off.
-            var diff = maxHold - c;
+            var diff = maxHold - filledSlots;
             if (diff > 0)
             {
                 for (var i = 0; i < diff; i++)
                 {
-                    var localisedSlot = _slotFactory.Create(_holdPresenter.GetHoldContainer(), string.Empty);
+                    var emptySlot = _slotFactory.Create(_holdPresenter.GetHoldContainer(), string.Empty);
                     
-                    _holdSlots.Add(localisedSlot);
+                    _holdSlots.Add(emptySlot);
                 }
             }
         }

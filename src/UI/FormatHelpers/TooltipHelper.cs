@@ -30,21 +30,21 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append(quality.Description);
 
-            IEquipment q = this._equipmentLibrary.GetByQualityId(quality.Id);
+            Armament armament = this._equipmentLibrary.GetByQualityId(quality.Id) as Armament;
             
             // Armament stats show only when the item resolves to an Armament; for anything else
             // the lookup result is not used.
-            if (q as Armament != null)
+            if (armament != null)
             {
                 stringBuilder.Append("\n\n");
                 stringBuilder.Append($"<b>");
                 // Damage shown is per volley: 5 per projectile with 3 projectiles shows "Damage:
                 // 15".
-                stringBuilder.Append($"Damage: " + (q as Armament).Damage * (q as Armament).NumberOfProjectiles);
+                stringBuilder.Append($"Damage: " + armament.Damage * armament.NumberOfProjectiles);
                 stringBuilder.Append($" ● ");
-                stringBuilder.Append($"Range: " + (q as Armament).MaximumRange);
+                stringBuilder.Append($"Range: " + armament.MaximumRange);
                 stringBuilder.Append($" ● ");
-                stringBuilder.Append($"Heat: " + (q as Armament).HeatIncrease);
+                stringBuilder.Append($"Heat: " + armament.HeatIncrease);
                 stringBuilder.Append($"</b>");
             }
             
@@ -60,7 +60,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
                     stringBuilder.Append($"<b>");
                     // The colour depends only on sign: negative values are red, zero and positive
                     // ones green.
-                    stringBuilder.Append($"<color={this.GetColorForEhancement(enhancement.Level)}>");
+                    stringBuilder.Append($"<color={this.GetColorForEnhancement(enhancement.Level)}>");
                     // Only positive values get a "+"; negatives keep their own minus sign and zero
                     // has no sign, e.g. "+2 Hull", "-1 Hold", "0 Hull".
                     if (enhancement.Level > 0)
@@ -115,17 +115,17 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append(possession.Description);
 
-            IEquipment q = this._equipmentLibrary.GetByQualityId(possession.Id);
+            Armament armament = this._equipmentLibrary.GetByQualityId(possession.Id) as Armament;
             
-            if (q as Armament != null)
+            if (armament != null)
             {
                 stringBuilder.Append("\n\n");
                 stringBuilder.Append($"<b>");
-                stringBuilder.Append($"Damage: " + (q as Armament).Damage * (q as Armament).NumberOfProjectiles);
+                stringBuilder.Append($"Damage: " + armament.Damage * armament.NumberOfProjectiles);
                 stringBuilder.Append($" ● ");
-                stringBuilder.Append($"Range: " + (q as Armament).MaximumRange);
+                stringBuilder.Append($"Range: " + armament.MaximumRange);
                 stringBuilder.Append($" ● ");
-                stringBuilder.Append($"Heat: " + (q as Armament).HeatIncrease);
+                stringBuilder.Append($"Heat: " + armament.HeatIncrease);
                 stringBuilder.Append($"</b>");
             }
             
@@ -138,7 +138,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
                 foreach (var enhancement in possession.Enhancements.Where(x => x.Key.Id != this._wellKnownQualityProvider.OccupiedHold().Id))
                 {
                     stringBuilder.Append($"<b>");
-                    stringBuilder.Append($"<color={this.GetColorForEhancement(enhancement.Value)}>");
+                    stringBuilder.Append($"<color={this.GetColorForEnhancement(enhancement.Value)}>");
                     if (enhancement.Value > 0)
                     {
                         stringBuilder.Append("+");
@@ -163,7 +163,7 @@ namespace Galdelio.Assets.Code.Galdelio.UI.FormatHelpers
         /// Returns a hex RGBA colour for a rich-text color tag; the two overloads share it so
         /// colours stay consistent.
         /// </summary>
-        public String GetColorForEhancement(int value)
+        public String GetColorForEnhancement(int value)
         {
             if (value < 0)
             {
